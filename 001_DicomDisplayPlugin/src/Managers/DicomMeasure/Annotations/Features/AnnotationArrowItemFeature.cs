@@ -1,0 +1,30 @@
+using DicomDisplayPlugin.Managers.DicomMeasure.Features;
+using Newtonsoft.Json;
+
+namespace DicomDisplayPlugin.Managers.DicomMeasure.Annotations.Features
+{
+    public class AnnotationArrowItemFeature : DicomAnnotationFeature
+    {
+        public AnnotationArrowItemFeature() : base()
+        {
+        }
+
+        public AnnotationArrowItemFeature(MeasureDicomPoint startPoint, MeasureDicomPoint endPoint, double borderThickness, string borderStroke) : base(startPoint, endPoint, borderThickness, borderStroke)
+        {
+        }
+
+        /// <summary>
+        /// The clone keeps the same Id and shares the InnerPoints reference.
+        /// </summary>
+        protected override IDicomItemFeature InClone()
+        {
+            return new AnnotationArrowItemFeature()
+            {
+                Id = this.Id,
+                StrokeThickness = StrokeThickness,
+                BorderStroke = BorderStroke,
+                InnerPoints = InnerPoints,
+            };
+        }
+    }
+}

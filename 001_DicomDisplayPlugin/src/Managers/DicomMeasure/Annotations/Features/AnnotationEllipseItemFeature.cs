@@ -1,0 +1,31 @@
+using DicomDisplayPlugin.Managers.DicomMeasure.Features;
+
+namespace DicomDisplayPlugin.Managers.DicomMeasure.Annotations.Features
+{
+    public class AnnotationEllipseItemFeature : DicomAnnotationFeature
+    {
+        public AnnotationEllipseItemFeature() : base()
+        {
+        }
+
+        public AnnotationEllipseItemFeature(MeasureDicomPoint startPoint, MeasureDicomPoint endPoint, double borderThickness, string borderStroke) : base(startPoint, endPoint, borderThickness, borderStroke)
+        {
+        }
+
+        /// <summary>
+        /// The clone keeps the same Id and shares the InnerPoints reference; StrokeThickness and
+        /// BorderStroke are copied.
+        /// </summary>
+        protected override IDicomItemFeature InClone()
+        {
+            var cloneFeature = new AnnotationEllipseItemFeature()
+            {
+                Id = this.Id,
+                StrokeThickness = StrokeThickness,
+                BorderStroke = BorderStroke,
+                InnerPoints = InnerPoints,
+            };
+            return cloneFeature;
+        }
+    }
+}

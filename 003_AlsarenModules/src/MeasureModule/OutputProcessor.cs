@@ -1,0 +1,6 @@
+namespace Alsaren.Modules.MeasureModule
+{
+    public class OutputProcessor
+    {
+    }
+}

@@ -1,0 +1,54 @@
+using System;
+using System.Threading.Tasks;
+using Alsaren.IUS.Common.Base;
+using Alsaren.IUS.Common.Entries;
+using Alsaren.IUS.Common.Events;
+using Alsaren.IUS.Common.Network.TCP;
+using Alsaren.IUS.Common.Utilities;
+using Alsaren.miviVel.Common.Client.Shared.Common.ViewModels;
+using Alsaren.miviVel.Protocol.Message.Request;
+using Alsaren.IUS.Common.Network.Models;
+using Alsaren.IUS.Common.Network.Log;
+using Alsaren.IUS.Common.Network.TCPNet;
+using miviVel.Video.Management.Managers;
+
+
+namespace miviVel.Video.Management.ViewModels
+{
+    /// <summary>
+    /// 展示动作
+    /// </summary>
+    class ModalActionViewModel: BasePageViewModel, IModalActionViewModel
+    {
+        private readonly Action _action;
+        /// <summary>
+        /// Starts the action as soon as it is constructed and requests close once it finishes. A
+        /// null or empty description leaves Description unchanged.
+        /// </summary>
+        public ModalActionViewModel(Action action, string descpription = null)
+        {
+            this._action = action;
+            if (!string.IsNullOrEmpty(descpription))
+            {
+                this.Description = descpription.Translate();
+            }
+            OnLoadedAsync();
+        }
+
+        private async void OnLoadedAsync()
+        {
+            await DoActionAsync();
+        }
+
+        private async Task DoActionAsync()
+        {
+            IsBusy = true;
+            // The action runs on a thread-pool thread, so it must not touch WPF objects owned by
+            // the UI thread.
+            await Task.Run(() => { this._action(); });
+            IsBusy = false;
+
+            OnClosedRequest();
+        }
+    }
+}

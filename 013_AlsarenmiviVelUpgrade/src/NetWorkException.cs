@@ -1,0 +1,11 @@
+using System;
+
+namespace Alsaren.miviVel.Upgrade
+{
+    public class NetWorkException : Exception
+    {
+        public NetWorkException(string msg) : base(msg)
+        {
+        }
+    }
+}
