@@ -259,7 +259,7 @@ namespace Uninstaller
 
                 var list = new List<string> { "TIMEOUT /T 3", "del *.* /Q" };
 
-                File.WriteAllLines(batPath, list, Encoding.UTF8);
+                File.WriteAllLines(batPath, list, new UTF8Encoding(false));
                 Process.Start(new ProcessStartInfo
                 {
                     FileName = batPath,

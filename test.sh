@@ -1,0 +1,18 @@
+#!/usr/bin/env bash
+# Builds miviVel.sln and runs the tests under Mono; the last line is "N passed, N failed".
+set -u
+cd "$(dirname "$0")"
+if ! command -v mono >/dev/null 2>&1; then
+    apt-get update && apt-get install -y mono-complete || exit 1
+fi
+export MONO_IOMAP=all
+export MONO_REGISTRY_PATH="${MONO_REGISTRY_PATH:-$(mktemp -d)}"
+dotnet build miviVel.sln -nologo -v q -clp:ErrorsOnly || { echo "0 passed, 1 failed"; exit 1; }
+runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
+out=$(mktemp -d)
+mono "$runner" tests/miviVel.Tests/bin/Debug/net48/miviVel.Tests.dll -noappdomain -xml "$out/results.xml" -parallel none
+rc=$?
+passed=$(grep -o 'passed="[0-9]*"' "$out/results.xml" | head -1 | grep -o '[0-9]*')
+failed=$(grep -o 'failed="[0-9]*"' "$out/results.xml" | head -1 | grep -o '[0-9]*')
+echo "${passed:-0} passed, ${failed:-1} failed"
+[ $rc -eq 0 ] && [ "${failed:-1}" = "0" ]
