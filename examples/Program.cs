@@ -1,0 +1,26 @@
+using System;
+
+namespace miviVel.Examples
+{
+    /// <summary>
+    /// Runs the example named by the first argument.
+    /// </summary>
+    internal static class Program
+    {
+        private static int Main(string[] args)
+        {
+            var name = args.Length > 0 ? args[0] : string.Empty;
+            var rest = args.Length > 0 ? new string[args.Length - 1] : args;
+            if (args.Length > 0)
+            {
+                Array.Copy(args, 1, rest, 0, rest.Length);
+            }
+            switch (name)
+            {
+                default:
+                    Console.WriteLine("usage: miviVel.Examples <example> [arguments]");
+                    return 1;
+            }
+        }
+    }
+}
