@@ -12,13 +12,13 @@ namespace ReportTemplateDesigner.ViewModel
             return (float.IsNaN(float1) && float.IsNaN(float2) || Math.Abs(float1 - float2) <= Math.Abs(precision));
         }
 
-        public static double ToDegrees(double angle)
+        public static double ToDegrees(this double angle)
         {
             // Converts radians to degrees, for example π becomes 180.
             return angle / Math.PI * 180.0;
         }
 
-        public static double ToRadians(double angle)
+        public static double ToRadians(this float angle)
         {
             return angle * Math.PI / 180.0;
         }
