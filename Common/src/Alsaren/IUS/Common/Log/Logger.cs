@@ -67,6 +67,12 @@ namespace Alsaren.IUS.Common.Log
         /// </summary>
         public static void WriteLineError(string format, params object[] args) => Write(LogLevel.Error, Format(format, args));
 
+        /// <summary>
+        /// Writes a line recording what a user did.
+        /// </summary>
+        public static void WriteUserOperationLog(string operation, string accountName = null) =>
+            Write(LogLevel.Info, accountName == null ? "[User] " + operation : $"[User {accountName}] {operation}");
+
         private static string Format(string format, object[] args)
         {
             try
