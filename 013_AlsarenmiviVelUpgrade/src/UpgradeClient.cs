@@ -307,6 +307,6 @@ namespace Alsaren.miviVel.Upgrade
             return false;
         }
 
-        public static UpgradeClient Instance = _instance ?? new UpgradeClient();
+        public static UpgradeClient Instance => _instance ?? (_instance = new UpgradeClient());
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using Newtonsoft.Json;
@@ -47,7 +48,7 @@ namespace Alsaren.miviVel.Upgrade
                     string productVersion = fvi.FileVersion;
 
 
-                    string name = file.Replace(_rootPath.TrimEnd('\\') + "\\", "RootPath\\");
+                    string name = file.Replace(Path.DirectorySeparatorChar, '\\').Replace(_rootPath.Replace(Path.DirectorySeparatorChar, '\\').TrimEnd('\\') + "\\", "RootPath\\");
                     _fileVersionDic.Add(name,
                         new UpgradeFileInfo()
                         {
