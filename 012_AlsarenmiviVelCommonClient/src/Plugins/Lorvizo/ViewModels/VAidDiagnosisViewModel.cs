@@ -6,7 +6,6 @@ using System.Collections.ObjectModel;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
 using Alsaren.IUS.Common.Client.ViewModels;
 using Alsaren.miviVel.Common.Client.Managers;
-using Alsaren.miviVel.Protocol.Infrastructures.Layouts;
 using Alsaren.IUS.Common.Log;
 using Newtonsoft.Json;
 using Alsaren.IUS.Common.Utilities;

@@ -1,0 +1,18 @@
+using System;
+using System.Collections.Generic;
+using Alsaren.miviVel.Protocol.Infrastructures;
+
+namespace Alsaren.miviVel.Common.Client.Common.Interfaces
+{
+    /// <summary>
+    /// What the client shell provides: UI thread, login source, folders.
+    /// </summary>
+    public interface IPlatformManager
+    {
+        /// <summary>The UI thread.</summary>
+        IMainDispatcher MainDispatcher { get; }
+
+        /// <summary>Where this client signs in from.</summary>
+        LoginSource LoginSource { get; }
+    }
+}

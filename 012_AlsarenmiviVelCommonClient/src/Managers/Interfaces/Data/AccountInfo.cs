@@ -1,0 +1,20 @@
+using System;
+using System.Collections.Generic;
+
+namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data
+{
+    /// <summary>
+    /// The signed-in account as the server gives it.
+    /// </summary>
+    public class AccountInfo
+    {
+        /// <summary>Account id.</summary>
+        public string AccountId { get; set; }
+
+        /// <summary>Account name.</summary>
+        public string AccountName { get; set; }
+
+        /// <summary>Session id.</summary>
+        public string SessionId { get; set; }
+    }
+}

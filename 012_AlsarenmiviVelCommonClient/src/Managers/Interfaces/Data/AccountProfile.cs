@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+
+namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data
+{
+    /// <summary>
+    /// An account saved on this machine.
+    /// </summary>
+    public class AccountProfile
+    {
+        /// <summary>Account id.</summary>
+        public string AccountId { get; set; }
+
+        /// <summary>Account name.</summary>
+        public string AccountName { get; set; }
+
+        /// <summary>Password.</summary>
+        public string Password { get; set; }
+
+        /// <summary>Remember password.</summary>
+        public bool RememberPassword { get; set; }
+
+        /// <summary>Auto login.</summary>
+        public bool AutoLogin { get; set; }
+
+        /// <summary>Client id.</summary>
+        public string ClientId { get; set; }
+
+        /// <summary>Process id.</summary>
+        public int ProcessId { get; set; }
+
+        /// <summary>Is password expirated.</summary>
+        public bool IsPasswordExpirated { get; set; }
+
+        /// <summary>Number of login failures.</summary>
+        public int NumberOfLoginFailures { get; set; }
+
+        /// <summary>Last login time.</summary>
+        public DateTime LastLoginTime { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+
+namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data
+{
+    /// <summary>
+    /// Which registration service is used.
+    /// </summary>
+    public enum CurrentRegistCategory
+    {
+        /// <summary>China.</summary>
+        China,
+
+        /// <summary>International.</summary>
+        International,
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+using System.Collections.Generic;
+
+namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data
+{
+    /// <summary>
+    /// An account just registered.
+    /// </summary>
+    public class CurrentRegisterAccount
+    {
+        /// <summary>The phone number or mail address registered with.</summary>
+        public string RegistInfo { get; set; }
+
+        /// <summary>User name.</summary>
+        public string UserName { get; set; }
+
+        /// <summary>Password.</summary>
+        public string Password { get; set; }
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Alsaren.miviVel.Protocol.Infrastructures;
+using Alsaren.miviVel.Protocol.Messages.RegisterAccount;
+using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data;
+
+namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
+{
+    /// <summary>
+    /// The signed-in account's details.
+    /// </summary>
+    public interface IAccountManager
+    {
+        /// <summary>Whether the account may use AI diagnosis.</summary>
+        bool HasAIDiagnosis { get; }
+
+        /// <summary>Whether a visitor is signed in.</summary>
+        bool IsVisitor { get; set; }
+    }
+}

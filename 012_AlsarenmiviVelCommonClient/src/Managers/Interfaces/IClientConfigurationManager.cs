@@ -1,0 +1,30 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Alsaren.miviVel.Protocol.Infrastructures;
+using Alsaren.miviVel.Protocol.Messages.RegisterAccount;
+using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data;
+
+namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
+{
+    /// <summary>
+    /// The client's configuration.
+    /// </summary>
+    public interface IClientConfigurationManager
+    {
+        /// <summary>Whether this is the all-in-one (scanner) version.</summary>
+        bool IsAllInOneVersion { get; }
+
+        /// <summary>Whether the client runs against the cloud service.</summary>
+        bool IsCloudVersion { get; }
+
+        /// <summary>The account name signing in.</summary>
+        string AccountName { get; set; }
+
+        /// <summary>The sign-in token given on the command line.</summary>
+        string TokenId { get; }
+
+        /// <summary>Whether the account signs in with its first password.</summary>
+        bool IsFirstLogin { get; set; }
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Alsaren.miviVel.Protocol.Infrastructures;
+using Alsaren.miviVel.Protocol.Messages.RegisterAccount;
+using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data;
+
+namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
+{
+    /// <summary>
+    /// Reports of exams.
+    /// </summary>
+    public interface INewReportManager
+    {
+    }
+}

@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Generic;
+
+namespace Alsaren.miviVel.Protocol.Infrastructures
+{
+    /// <summary>
+    /// Outcome of a sign-in; Succeed names the same value as Success.
+    /// </summary>
+    public enum LoginStatus
+    {
+        /// <summary>Unknown.</summary>
+        Unknown,
+
+        /// <summary>Success.</summary>
+        Success,
+
+        /// <summary>Succeed .</summary>
+        Succeed = Success,
+
+        /// <summary>Unknown error.</summary>
+        UnknownError,
+
+        /// <summary>Account name not exist.</summary>
+        AccountNameNotExist,
+
+        /// <summary>Account name password not correct.</summary>
+        AccountNamePasswordNotCorrect,
+
+        /// <summary>Password or account error.</summary>
+        PasswordOrAccountError,
+
+        /// <summary>Account name is incorrect.</summary>
+        AccountNameIsIncorrect,
+
+        /// <summary>Password is incorrect.</summary>
+        PasswordIsIncorrect,
+
+        /// <summary>Password expirated.</summary>
+        PasswordExpirated,
+
+        /// <summary>Account suspended.</summary>
+        AccountSuspended,
+
+        /// <summary>Account has no features.</summary>
+        AccountHasNoFeatures,
+
+        /// <summary>Insufficient permissions.</summary>
+        InsufficientPermissions,
+
+        /// <summary>Do not login again.</summary>
+        DoNotLoginAgain,
+
+        /// <summary>Version too low.</summary>
+        VersionTooLow,
+
+        /// <summary>Wrong verify code.</summary>
+        WrongVerifyCode,
+
+        /// <summary>Login timeout.</summary>
+        LoginTimeout,
+
+        /// <summary>Off line successful.</summary>
+        OffLineSuccessful,
+
+        /// <summary>Off line profiles is null.</summary>
+        OffLineProfilesIsNull,
+    }
+}
