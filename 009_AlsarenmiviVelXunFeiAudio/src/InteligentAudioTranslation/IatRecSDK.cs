@@ -135,8 +135,8 @@ namespace Alsaren.miviVel.XunFeiAudio.InteligentAudioTranslation
         }
 
         /// <summary>
-        /// Marks the stream as last so the sender thread sends the final status 2 frame, though the
-        /// socket is closed right after.
+        /// Marks the stream as last so the sender thread sends the final status 2 frame; the
+        /// session ends when the service answers it.
         /// </summary>
         public void stop()
         {
@@ -148,7 +148,6 @@ namespace Alsaren.miviVel.XunFeiAudio.InteligentAudioTranslation
                     SeaterAudioRecorder.StopRecording();
                     SeaterAudioRecorder = null;
                 }
-                _webSocket?.Close();
                 _audioStatus = AudioStatus.SCY_AUDIO_SAMPLE_LAST;
             }
             catch (Exception e)

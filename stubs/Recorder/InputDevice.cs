@@ -1,0 +1,25 @@
+// Stand-in for the Recorder audio library (not served by any registry): the capture device a
+// recorder opens.
+using System;
+
+namespace Recorder
+{
+    /// <summary>
+    /// A capture device named by its driver Guid.
+    /// </summary>
+    public class InputDevice
+    {
+        /// <summary>
+        /// Names the device by its driver Guid.
+        /// </summary>
+        public InputDevice(Guid driverGuid)
+        {
+            DriverGuid = driverGuid;
+        }
+
+        /// <summary>
+        /// The device's driver Guid.
+        /// </summary>
+        public Guid DriverGuid { get; }
+    }
+}
