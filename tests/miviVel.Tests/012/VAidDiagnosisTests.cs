@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+using Alsaren.IUS.Common.Setting.ConfigModel.Parameters;
+using Alsaren.IUS.Common.Utilities;
+using Alsaren.miviVel.Common.Client.Common.Interfaces;
+using Alsaren.miviVel.Common.Client.Managers;
+using Alsaren.miviVel.Common.Client.Managers.Interfaces;
+using Alsaren.miviVel.Common.Client.Plugins.Lorvizo.ViewModels;
+using Alsaren.miviVel.Protocol.Infrastructures;
+using Alsaren.miviVel.Protocol.Infrastructures.AIDiagnosis;
+using Xunit;
+
+namespace miviVel.Tests._012
+{
+    public class VAidDiagnosisTests
+    {
+        private class Host : IPlatformManager, IMainDispatcher, IAccountManager, ISystemManager, INewReportManager
+        {
+            public IMainDispatcher MainDispatcher => this;
+            public LoginSource LoginSource => LoginSource.PC;
+            public void Invoke(Action action) => action();
+            public void DoModalAction(Action action) => action();
+            public bool HasAIDiagnosis => true;
+            public bool IsVisitor { get; set; }
+            public T GetParameter<T>(string name) where T : class, IParameter => null;
+            public T GetValue<T>(string name, T defaultValue = default(T)) => name == "AIDiagnosis" ? (T)(object)true : defaultValue;
+            public void AddServerItemParameter(IParameter parameter) { }
+            public void SaveUserSetting() { }
+            public string DoCmd(string command) => string.Empty;
+        }
+
+        [Fact]
+        public void LesionJsonBecomesGradeSizeAndRatioLines()
+        {
+            var host = new Host();
+            AppManager.Instance.RegisterManager<IPlatformManager>(host);
+            AppManager.Instance.RegisterManager<IAccountManager>(host);
+            AppManager.Instance.RegisterManager<ISystemManager>(host);
+            AppManager.Instance.RegisterManager<INewReportManager>(host);
+            TranslateHelper.AddLanguageResource("English", "{\"Level\":\"Level {0}\"}");
+            var panel = VAidDiagnosisViewModel.GetInstance();
+
+            var lesion = new DetectedObjectInfo { Label = AILabelEnum.BIRADS41 };
+            lesion.Descriptions.Add(new DetectedObjectDescription
+            {
+                DescriptionType = EnumDescriptionType.LesionDesc,
+                Description = "{\"HorizontalLengthInPixel\":200,\"VerticalLengthInPixel\":120.4}",
+            });
+            lesion.Descriptions.Add(new DetectedObjectDescription { DescriptionType = EnumDescriptionType.EdgeDesc, Description = "smooth" });
+            var permeation = new DetectedObjectInfo { Label = AILabelEnum.Noduleadea };
+
+            panel.UpdateDescription(new Dictionary<int, DetectedObjectInfo> { [1] = lesion, [2] = permeation }, 0.01);
+
+            Assert.True(panel.IsVisible);
+            var line = Assert.Single(panel.AIDiagnosises);
+            Assert.Equal("BI-RADS Level 4a\r\nLesionSize 2cm x 1.2cm\r\nAspectRatio <1\r\nSmooth", line.Description);
+            Assert.Equal("Noduleadea", Assert.Single(panel.AIDiagnosisesLeftTip).Description);
+
+            // Only left-tip findings keep the panel hidden; a malformed lesion record aborts the update.
+            panel.UpdateDescription(new Dictionary<int, DetectedObjectInfo> { [2] = permeation }, 0.01);
+            Assert.False(panel.IsVisible);
+            lesion.Descriptions[0].Description = "{not json";
+            Assert.ThrowsAny<Exception>(() => panel.UpdateDescription(new Dictionary<int, DetectedObjectInfo> { [1] = lesion }, 0.01));
+        }
+    }
+}
