@@ -6,7 +6,6 @@ using System.Runtime.InteropServices;
 using System.Windows;
 using Alsaren.Infrastructure;
 using Alsaren.Infrastructure.Interfaces;
-using Alsaren.Infrastructure.Models;
 using Alsaren.Infrastructure.Utilities;
 using Alsaren.Models.Base;
 using Alsaren.Models.Base.ProbeAndApplications;
@@ -18,7 +17,6 @@ using Alsaren.Models.Base.Persistence;
 using Alsaren.Modules.ClipboardModule;
 using Alsaren.Modules.SequenceModule;
 using Alsaren.Services.SystemServices;
-using Alsaren.Infrastructure.ViewModels;
 using Alsaren.Infrastructure.Collections;
 namespace Alsaren.Modules.CommentModule
 {

@@ -6,7 +6,6 @@ using Alsaren.Infrastructure.Enums;
 using Alsaren.Infrastructure.Utilities;
 using System.Windows;
 using Alsaren.Models.Base.Persistence;
-using Alsaren.Services.CursorService;
 
 namespace Alsaren.Modules.CommentModule
 {

@@ -5,7 +5,6 @@ using Alsaren.Infrastructure;
 using Alsaren.Infrastructure.Utilities;
 using Alsaren.Modules.RenderModule;
 using Alsaren.Models.Base.Persistence;
-using Alsaren.Services.CursorService;
 
 namespace Alsaren.Modules.CommentModule
 {

@@ -1,7 +1,6 @@
 using System;
 using Alsaren.Models.Base.Modes;
-using Alsaren.Modules.MeasureModule.Modes;
-using Alsaren.Modules.SystemServices.ModeService;
+using Alsaren.Modules.MeasureModule.Applications;
 
 namespace Alsaren.Modules.MeasureModule
 {

@@ -12,8 +12,6 @@ using Alsaren.Infrastructure.CustomEventArgs;
 using Alsaren.Infrastructure.Enums;
 using Alsaren.Infrastructure.Interfaces;
 using Alsaren.Infrastructure.Utilities;
-using Alsaren.Mode.Interfaces;
-using Alsaren.Mode.Interfaces.ProbeAndApplications;
 using Alsaren.Models.Base;
 using Alsaren.Models.Base.Modes;
 using Alsaren.Models.Base.Parameters;
@@ -23,7 +21,6 @@ using Alsaren.Models.Base.Utilities;
 using Alsaren.Models.Base.VisualAreas;
 using Alsaren.Models.Base.Visuals;
 using Alsaren.Modules.ExamInfoModule;
-using Alsaren.Models.Base.Persistence.HistoryCompatible;
 using Alsaren.Modules.ClipboardModule;
 using Alsaren.Modules.ClipboardModule.CustomEventArgs;
 using Alsaren.Modules.MeasureModule.Applications;
@@ -38,7 +35,6 @@ using Alsaren.Modules.RenderModule;
 using Alsaren.Modules.RenderModule.CustomEventArgs;
 using Alsaren.Modules.SequenceModule;
 using Alsaren.Services.SystemServices;
-using Alsaren.Utilities;
 
 namespace Alsaren.Modules.MeasureModule
 {

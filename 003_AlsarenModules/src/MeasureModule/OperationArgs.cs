@@ -1,5 +1,4 @@
 using System;
-using Alsaren.Infrastructure.Events;
 using Alsaren.Modules.RenderModule;
 
 namespace Alsaren.Modules.MeasureModule

@@ -1,7 +1,6 @@
 using System;
 using Alsaren.Infrastructure;
 using Alsaren.Infrastructure.Enums;
-using Alsaren.Infrastructure.Events;
 using Alsaren.Infrastructure.Utilities;
 using Alsaren.Models.Base;
 

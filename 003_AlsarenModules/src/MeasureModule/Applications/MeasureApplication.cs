@@ -3,9 +3,6 @@ using System.Linq;
 using Alsaren.Infrastructure;
 using Alsaren.Infrastructure.Collections;
 using Alsaren.Models.Base.ProbeAndApplications;
-using Alsaren.Modules.MeasureModule.Modes;
-using Alsaren.Modules.SystemServices;
-using Alsaren.Modules.SystemServices.MeasureService;
 
 namespace Alsaren.Modules.MeasureModule.Applications
 {

@@ -5,9 +5,6 @@ using Alsaren.Infrastructure.Collections;
 using Alsaren.Models.Base.ProbeAndApplications;
 using Alsaren.Modules.MeasureModule.ItemMetas;
 using Alsaren.Modules.MeasureModule.Items;
-using Alsaren.Modules.MeasureModule.Modes;
-using Alsaren.Modules.SystemServices;
-using Alsaren.Modules.SystemServices.MeasureService;
 
 namespace Alsaren.Modules.MeasureModule.Applications
 {

@@ -4,7 +4,6 @@ namespace Alsaren.Modules.MeasureModule.Applications
     using System.Collections.Generic;
     using System.Linq;
 
-    using Alsaren.Core;
     using Alsaren.Infrastructure;
     using Alsaren.Infrastructure.Collections;
     using Alsaren.Models.Base.Modes;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Alsaren.Infrastructure;
 using Alsaren.Infrastructure.Collections;
-using Alsaren.Models.Base.Adorners;
 using Alsaren.Models.Base.VisualAreas;
 using Alsaren.Modules.MeasureModule.Applications;
 using Alsaren.Modules.MeasureModule.ItemMetas;

@@ -1,7 +1,6 @@
 using Alsaren.Infrastructure;
 using Alsaren.Infrastructure.Collections;
 using Alsaren.Infrastructure.DataTypes;
-using Alsaren.Infrastructure.ViewModels.RedefineViewModels;
 using Alsaren.Modules.MeasureModule.Applications;
 using Alsaren.Modules.MeasureModule.ItemMetas;
 using Alsaren.Services.MessageService;

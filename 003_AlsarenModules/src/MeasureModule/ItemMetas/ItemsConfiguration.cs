@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Alsaren.Infrastructure.Enums;
-using Alsaren.Modules.MeasureModule.Storage.Constants;
 using Alsaren.Modules.MeasureModule.Formulas;
 using Alsaren.Modules.MeasureModule.Primitives;
 using Alsaren.Models.AdditionalFeatures.AutoMeasure;

@@ -10,8 +10,6 @@ using Alsaren.Infrastructure.Enums;
 using Alsaren.Models.Base.Parameters;
 using Alsaren.Services.SystemServices;
 using Alsaren.Modules.MeasureModule.Applications;
-using Alsaren.Modules.ExamInfo;
-using Alsaren.Modules.Clipboard;
 
 namespace Alsaren.Modules.MeasureModule.ItemMetas
 {

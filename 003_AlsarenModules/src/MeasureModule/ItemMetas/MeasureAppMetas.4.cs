@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using Alsaren.Modules.MeasureModule.Formulas;
-using Alsaren.Modules.MeasureModule.OBFormulas;
-using Alsaren.Modules.MeasureModule.ReportHeadFieldCode;
 using ValueUnit = Alsaren.Infrastructure.Enums.Unit;
 
 namespace Alsaren.Modules.MeasureModule.ItemMetas

@@ -4,14 +4,9 @@ using System.Linq;
 using System.Text;
 using System.Xml.XPath;
 using System.Xml.Serialization;
-using Alsaren.Infrastructure.Constants;
 using Alsaren.Infrastructure.Enums;
-using Alsaren.Modules.MeasureModule.ItemMetas.Models;
 using Alsaren.Models.AdditionalFeatures.AutoMeasure;
-using Alsaren.Models.AdditionalFeatures.Exam;
 using Alsaren.Infrastructure;
-using Alsaren.Modules.ExamInfoModule.Model;
-using Alsaren.Utilities;
 
 namespace Alsaren.Modules.MeasureModule.ItemMetas
 {

@@ -1,6 +1,4 @@
 using System.Text;
-using Alsaren.CommonInfo;
-using Alsaren.Utility;
 using Alsaren.Models.AdditionalFeatures.AutoMeasure;
 using System;
 

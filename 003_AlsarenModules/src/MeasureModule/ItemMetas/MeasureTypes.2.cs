@@ -3,11 +3,7 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas {
     using System.Collections.Generic;
     using System.Globalization;
     using Alsaren.Infrastructure.Enums;
-    using Alsaren.Modules.MeasureModule.Calculations;
     using Alsaren.Modules.MeasureModule.Primitives;
-    using Alsaren.Modules.MeasureModule.Primitives.ImtNt.AutoIMT;
-    using Alsaren.Modules.MeasureModule.Primitives.StraightLine;
-    using Alsaren.Modules.MeasureModule.Primitives.ImtNt.AutoNT;
 
     public static partial class MeasureTypes {
         #region Pre-Defined simple Measure Types

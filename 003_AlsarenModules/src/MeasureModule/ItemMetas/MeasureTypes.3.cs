@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using Alsaren.Infrastructure.Constants;
 using Alsaren.Infrastructure.Enums;
-using Alsaren.Infrastructure.Models.Measure;
 using Alsaren.Models.AdditionalFeatures.AutoMeasure;
-using Alsaren.Modules.MeasureModule.Primitives.ImtNt.AutoIMT;
 using Alsaren.Modules.MeasureModule.Primitives.LvStudy;
 using LvStudyPrimitive = Alsaren.Modules.MeasureModule.Primitives.LvStudy.LvStudy;
 using LvStudyByLineGroupPrimitive = Alsaren.Modules.MeasureModule.Primitives.LvStudy.LvStudyByLineGroup;

@@ -8,10 +8,8 @@ using System.Xml;
 using Alsaren.Infrastructure;
 using Alsaren.Infrastructure.Collections;
 using Alsaren.Infrastructure.Enums;
-using Alsaren.Mode.Interfaces;
 using Alsaren.Modules.MeasureModule.Results;
 using Alsaren.Modules.MeasurementModule.Infrastructure.OBTables;
-using Alsaren.Utilities;
 
 namespace Alsaren.Modules.MeasureModule.OBGraphs
 {

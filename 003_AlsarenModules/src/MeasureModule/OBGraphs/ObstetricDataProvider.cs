@@ -8,7 +8,6 @@ using System.Xml;
 using Alsaren.Infrastructure;
 using Alsaren.Infrastructure.Collections;
 using Alsaren.Infrastructure.Enums;
-using Alsaren.Infrastructure.ViewModels;
 using Alsaren.Modules.ExamInfoModule;
 using Alsaren.Modules.MeasureModule.Applications;
 using Alsaren.Modules.MeasureModule.Results;
@@ -18,7 +17,6 @@ using Alsaren.Models.Base.Parameters;
 using Alsaren.Models.Base.Persistence;
 using Alsaren.Models.Base.ProbeAndApplications;
 using Alsaren.Models.Base.ParamMetas;
-using Alsaren.Mode.Interfaces;
 using Alsaren.Services.SystemServices;
 
 namespace Alsaren.Modules.MeasureModule.OBGraphs

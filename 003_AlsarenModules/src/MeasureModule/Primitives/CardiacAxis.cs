@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using Alsaren.Mode.Interfaces;
 using Alsaren.Infrastructure.Collections;
 using Alsaren.Infrastructure.Enums;
 using Alsaren.Infrastructure;

@@ -9,7 +9,6 @@ using Alsaren.Infrastructure.Enums;
 using Alsaren.Infrastructure.Utilities;
 using Alsaren.Infrastructure.Interfaces;
 
-using Alsaren.Utilities;
 
 using Alsaren.DataManager.Infrastructure;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Windows;
-using Alsaren.Core.Annotations;
 using Alsaren.Infrastructure.Collections;
 using Alsaren.Infrastructure.Enums;
 using Alsaren.Modules.MeasureModule.Calculators;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Alsaren.Modules.ClipboardModule;
-using Alsaren.Models.Base.Exam;
 using Alsaren.Modules.MeasureModule.Items;
 using Alsaren.Modules.MeasureModule.Primitives.MultiMethod;
 using Alsaren.Models.Base.Modes;
@@ -12,13 +11,10 @@ using Alsaren.Models.Base.Utilities;
 using Alsaren.Modules.MeasureModule.ItemMetas;
 using System.Windows;
 using Alsaren.Infrastructure;
-using Alsaren.Infrastructure.Logging;
 using Alsaren.Modules.MeasureModule.Results;
-using Alsaren.Modules.MeasureModule.Constraints;
 using Alsaren.Modules.MeasureModule.Formulas;
 using Alsaren.Modules.RenderModule;
 using Alsaren.Infrastructure.Collections;
-using Alsaren.Infrastructure.Extensions;
 using Alsaren.Models.Base.VisualAreas;
 using Alsaren.Modules.MeasureModule.Calculators;
 

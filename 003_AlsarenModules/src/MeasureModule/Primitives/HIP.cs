@@ -9,17 +9,12 @@ using Alsaren.Modules.MeasureModule.ItemMetas;
 using Alsaren.Infrastructure;
 using Alsaren.Modules.RenderModule;
 using Alsaren.DataManager.Infrastructure;
-using Alsaren.Infrastructure.Geometries;
-using Alsaren.Infrastructure.Logging;
 using Alsaren.Models.Base.Modes;
 using Alsaren.Models.Base.Utilities;
 using Alsaren.Infrastructure.Collections;
 using Alsaren.Modules.MeasureModule.Primitives.MultiMethod;
 using System.Windows;
-using Alsaren.Infrastructure.Extensions;
 using Alsaren.Modules.ClipboardModule;
-using Alsaren.Models.Base.Images;
-using Alsaren.Models.Base.Exam;
 using Alsaren.Modules.MeasureModule.Calculators;
 
 namespace Alsaren.Modules.MeasureModule.Primitives

@@ -6,7 +6,6 @@ using Alsaren.Infrastructure.Enums;
 using Alsaren.Models.Base.Modes;
 using Alsaren.Modules.MeasureModule.Calculators;
 using Alsaren.Modules.MeasureModule.Formulas;
-using Alsaren.Modules.MeasureModule.Geometries;
 using Alsaren.Modules.MeasureModule.ItemMetas;
 using Alsaren.Modules.MeasureModule.Items;
 using Alsaren.Modules.MeasureModule.Results;

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Xml;
 using Alsaren.Models.Base.Persistence;
-using Alsaren.Modules.MeasureModule.Geometries;
 using Alsaren.Modules.MeasureModule.Items;
 using Alsaren.Modules.MeasureModule.Results;
 using Alsaren.Infrastructure.Enums;

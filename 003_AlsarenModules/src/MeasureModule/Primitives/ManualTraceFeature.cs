@@ -5,7 +5,6 @@ using System.Windows;
 using System.Xml;
 using Alsaren.Infrastructure.Enums;
 using Alsaren.Models.Base.Persistence;
-using Alsaren.Modules.MeasureModule.Geometries;
 using Alsaren.Modules.MeasureModule.Items;
 using Alsaren.Modules.MeasureModule.Results;
 

@@ -8,14 +8,8 @@ using Alsaren.Modules.MeasureModule.Results;
 using Alsaren.Modules.MeasureModule.Calculators;
 using Alsaren.Modules.MeasureModule.Formulas;
 using Alsaren.Modules.RenderModule;
-using Alsaren.Modules.MeasureModule.Rules;
-using Alsaren.Services.SystemServices.AnatomyProxyService;
-using Alsaren.Modules.MeasureModule.Compile;
-using Alsaren.Services.SystemServices.LicenseManagerService;
 using System.Windows;
 using Alsaren.Infrastructure;
-using Alsaren.Modules.MeasureModule.FormattedResults;
-using Alsaren.Utilities;
 
 namespace Alsaren.Modules.MeasureModule.Primitives
 {

@@ -4,13 +4,10 @@ using System.Xml;
 using Alsaren.Infrastructure.Collections;
 using Alsaren.Infrastructure.Enums;
 using Alsaren.Models.Base.Persistence;
-using Alsaren.Models.Base.Workspace;
 using Alsaren.Modules.MeasureModule.Results;
 using System.Windows;
 using Alsaren.Modules.MeasureModule.Items;
 using Alsaren.Modules.MeasureModule.ItemMetas;
-using ValueType = Alsaren.Modules.MeasureModule.ItemMetas.ValueType;
-using Alsaren.Utilities;
 
 namespace Alsaren.Modules.MeasureModule.Primitives
 {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Alsaren.Infrastructure.Enums;
-using Alsaren.Infrastructure.Storage;
 using Alsaren.Modules.MeasureModule.Items;
-using Alsaren.Utilities;
 using System.Xml;
 using Alsaren.Models.Base.Persistence;
 

@@ -1,10 +1,7 @@
 using System;
 using Alsaren.Infrastructure.Enums;
-using Alsaren.Infrastructure.Extensions;
-using Alsaren.Infrastructure.Prism;
 using Alsaren.Modules.MeasureModule.Calculators;
 using Alsaren.Modules.MeasureModule.Formulas;
-using Alsaren.Modules.MeasureModule.Geometry;
 using Alsaren.Modules.MeasureModule.ItemMetas;
 using Alsaren.Modules.MeasureModule.Items;
 using Alsaren.Modules.MeasureModule.Results;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Xml;
-using Alsaren.Infrastructure.ValueObject;
 using Alsaren.Modules.ExamInfoModule;
 using Alsaren.Modules.MeasureModule.OBGraphs;
 using Alsaren.Models.Base.Persistence;

@@ -4,7 +4,6 @@ using Alsaren.Models.Base.Persistence;
 using Alsaren.Infrastructure.Collections;
 using Alsaren.Infrastructure.Enums;
 using Alsaren.Models.Base.Utilities;
-using Alsaren.Utilities;
 using Alsaren.Infrastructure;
 
 namespace Alsaren.Modules.MeasureModule.Results

@@ -2,7 +2,6 @@ namespace Alsaren.Modules.MeasureModule.Primitives.CFVelocityProfile
 {
     using System;
     using Alsaren.DataManager.Infrastructure;
-    using Alsaren.DataManager.Utilities;
     using Alsaren.Infrastructure;
     using Alsaren.Infrastructure.Enums;
     using Alsaren.Models.Base;

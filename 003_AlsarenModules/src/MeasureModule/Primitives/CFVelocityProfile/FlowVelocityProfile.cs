@@ -11,9 +11,7 @@ namespace Alsaren.Modules.MeasureModule.Primitives.CFVelocityProfile
 
     using Alsaren.Infrastructure.Collections;
     using Alsaren.Infrastructure.Enums;
-    using Alsaren.Infrastructure.Language;
     using Alsaren.Models.Base.Persistence;
-    using Alsaren.Models.Base.Persistence.Legacy;
     using Alsaren.Modules.MeasureModule.Results;
 
     #endregion

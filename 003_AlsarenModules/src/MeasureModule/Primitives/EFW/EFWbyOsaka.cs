@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using Alsaren.Infrastructure.Collections;
 using Alsaren.Modules.MeasureModule.Formulas;
 using Alsaren.Modules.MeasureModule.ItemMetas;
-using Alsaren.Modules.MeasureModule.Primitives.Caliper;
 using Alsaren.Modules.MeasureModule.Results;
-using Alsaren.Modules.MeasureModule.Primitives.Mode;
 
 namespace Alsaren.Modules.MeasureModule.Primitives.EFW
 {

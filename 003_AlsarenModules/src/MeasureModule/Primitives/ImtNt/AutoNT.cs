@@ -9,7 +9,6 @@ using Alsaren.Models.AdditionalFeatures.AutoMeasure;
 using Alsaren.Modules.MeasureModule.Calculators;
 using Alsaren.Modules.MeasureModule.ItemMetas;
 using Alsaren.Modules.MeasureModule.Items;
-using Alsaren.Modules.MeasureModule.Primitives.NT;
 using Alsaren.Modules.MeasureModule.Results;
 
 namespace Alsaren.Modules.MeasureModule.Primitives.ImtNt {

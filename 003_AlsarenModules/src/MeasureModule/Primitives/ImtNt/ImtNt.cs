@@ -2,20 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Alsaren.Infrastructure.Interfaces;
-using Alsaren.Infrastructure.Services;
 using Alsaren.Models.AdditionalFeatures.AutoMeasure;
 using Alsaren.Modules.MeasureModule.Calculators;
-using Alsaren.Modules.MeasureModule.Function;
 using Alsaren.Modules.MeasureModule.ItemMetas;
 using Alsaren.Modules.MeasureModule.Items;
 using Alsaren.Modules.MeasureModule.Results;
-using Alsaren.Utilities;
 using Alsaren.Models.Base;
 using System.Globalization;
-using Alsaren.Models.MeasureModule;
 using System.Windows;
-using Alsaren.Modules.MeasureModule.PrimitiveShapes;
-using Alsaren.Models.Base.Implementations;
 using Alsaren.DataManager.Infrastructure;
 namespace Alsaren.Modules.MeasureModule.Primitives.ImtNt
 {

@@ -5,7 +5,6 @@ using Alsaren.Modules.MeasureModule.Calculators;
 using Alsaren.Modules.MeasureModule.Formulas;
 using Alsaren.Modules.MeasureModule.Items;
 using Alsaren.Modules.MeasureModule.Primitives.MultiMethod;
-using Alsaren.Modules.MeasureModule.Primitives.SingleMethod;
 using Alsaren.Modules.MeasureModule.Results;
 
 namespace Alsaren.Modules.MeasureModule.Primitives.LvStudy

@@ -3,11 +3,9 @@ using System.Linq;
 using Alsaren.Infrastructure.Collections;
 using Alsaren.Infrastructure.Enums;
 using Alsaren.Models.Base.VisualAreas;
-using Alsaren.Models.ExamModels;
 using Alsaren.Modules.MeasureModule.Calculators;
 using Alsaren.Modules.MeasureModule.ItemMetas;
 using Alsaren.Modules.MeasureModule.Items;
-using Alsaren.Modules.MeasureModule.Mvvm;
 using Alsaren.Modules.MeasureModule.Results;
 using Alsaren.Modules.RenderModule;
 

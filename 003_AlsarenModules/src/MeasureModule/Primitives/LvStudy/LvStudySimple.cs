@@ -1,22 +1,11 @@
 using System;
 using Alsaren.Infrastructure;
 using Alsaren.Infrastructure.Enums;
-using Alsaren.Infrastructure.Events;
-using Alsaren.Modules.MeasureModule.Architecture.Manipulator;
-using Alsaren.Modules.MeasureModule.Architecture.Manipulator.MethodSelector;
-using Alsaren.Modules.MeasureModule.Architecture.Utils;
 using Alsaren.Modules.MeasureModule.Calculators;
-using Alsaren.Modules.MeasureModule.Collections;
-using Alsaren.Modules.MeasureModule.Events;
 using Alsaren.Modules.MeasureModule.Formulas;
 using Alsaren.Modules.MeasureModule.ItemMetas;
 using Alsaren.Modules.MeasureModule.Items;
 using Alsaren.Modules.MeasureModule.Results;
-using Alsaren.Modules.RenderModule.Helpers;
-using Alsaren.Modules.RenderModule.Interfaces;
-using Alsaren.Modules.RenderModule.PointHandlers;
-using Alsaren.Modules.RenderModule.SmartStrategy;
-using Alsaren.Utilities;
 
 namespace Alsaren.Modules.MeasureModule.Primitives.LvStudy
 {

@@ -5,24 +5,12 @@ using System.Windows;
 using Alsaren.Infrastructure;
 using Alsaren.Infrastructure.Collections;
 using Alsaren.Infrastructure.Enums;
-using Alsaren.Infrastructure.Events;
-using Alsaren.Infrastructure.Services;
-using Alsaren.Modules.ClipboardModule.Interfaces;
-using Alsaren.Modules.ClipboardModule.Services;
-using Alsaren.Modules.MeasureModule.Architecture.Manipulator;
 using Alsaren.Modules.MeasureModule.Calculators;
-using Alsaren.Modules.MeasureModule.Collections;
-using Alsaren.Modules.MeasureModule.Events;
 using Alsaren.Modules.MeasureModule.Formulas;
 using Alsaren.Modules.MeasureModule.ItemMetas;
 using Alsaren.Modules.MeasureModule.Items;
 using Alsaren.Modules.MeasureModule.Results;
 using Alsaren.Modules.RenderModule;
-using Alsaren.Modules.RenderModule.Helpers;
-using Alsaren.Modules.RenderModule.Interfaces;
-using Alsaren.Modules.RenderModule.PointHandlers;
-using Alsaren.Modules.RenderModule.SmartStrategy;
-using Alsaren.Utilities;
 
 namespace Alsaren.Modules.MeasureModule.Primitives.LvStudy
 {

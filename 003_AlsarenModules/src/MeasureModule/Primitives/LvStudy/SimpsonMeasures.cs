@@ -5,7 +5,6 @@ using Alsaren.Modules.MeasureModule.ItemMetas;
 using Alsaren.Modules.MeasureModule.Items;
 using System.Windows;
 using Alsaren.Modules.RenderModule;
-using Alsaren.Modules.Annotations;
 using Alsaren.Models.AdditionalFeatures.AutoMeasure;
 
 namespace Alsaren.Modules.MeasureModule.Primitives.LvStudy

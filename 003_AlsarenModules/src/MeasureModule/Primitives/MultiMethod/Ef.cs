@@ -1,8 +1,6 @@
-using Alsaren.Models.AdditionalFeatures.HeartMeasurement;
 using Alsaren.Modules.MeasureModule.Calculators;
 using Alsaren.Modules.MeasureModule.ItemMetas;
 using Alsaren.Modules.MeasureModule.Items;
-using Alsaren.Modules.MeasureModule.Primitives.Volume;
 using Alsaren.Modules.RenderModule;
 
 namespace Alsaren.Modules.MeasureModule.Primitives.MultiMethod {

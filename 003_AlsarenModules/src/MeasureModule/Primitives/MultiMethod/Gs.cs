@@ -3,9 +3,7 @@ using Alsaren.Modules.MeasureModule.Calculators;
 using Alsaren.Modules.MeasureModule.ItemMetas;
 using Alsaren.Modules.MeasureModule.Items;
 using Alsaren.Modules.MeasureModule.Results;
-using Alsaren.Modules.MeasureModule.Primitives.Volume;
 using Alsaren.Modules.RenderModule;
-using Alsaren.Modules.MeasureModule.Primitives.Length;
 namespace Alsaren.Modules.MeasureModule.Primitives.MultiMethod {
     /// <summary>
     /// Gestational sac item; the constructor rejects any meta whose base type is not GS.

@@ -1,18 +1,13 @@
 using System;
 using System.Linq;
 using System.Windows;
-using Alsaren.Core.Extensions;
 using Alsaren.DataManager.Infrastructure;
 using Alsaren.Infrastructure.Collections;
 using Alsaren.Infrastructure.Enums;
 using Alsaren.Infrastructure.Utilities;
-using Alsaren.Models.AdditionalFeatures.HeartMeasurement;
 using Alsaren.Modules.MeasureModule.Calculators;
 using Alsaren.Modules.MeasureModule.ItemMetas;
 using Alsaren.Modules.MeasureModule.Items;
-using Alsaren.Modules.MeasureModule.MeasureToolbox.Callipers;
-using Alsaren.Modules.MeasureModule.Primitives.Angle;
-using Alsaren.Modules.MeasureModule.Primitives.Ratio;
 using Alsaren.Modules.MeasureModule.Results;
 using Alsaren.Modules.RenderModule;
 

@@ -2,14 +2,10 @@ using System;
 using Alsaren.Modules.MeasureModule.Calculators;
 using Alsaren.Modules.MeasureModule.ItemMetas;
 using Alsaren.Modules.MeasureModule.Items;
-using Alsaren.Modules.MeasureModule.Primitives.Length;
-using Alsaren.Modules.MeasureModule.Primitives.Volume;
 using System.Windows;
 using Alsaren.Modules.MeasureModule.Results;
 using Alsaren.Infrastructure.Utilities;
 using Alsaren.Models.Base;
-using Alsaren.Models.AdditionalFeatures.SpectrumCache;
-using Alsaren.Models.Base.ModeMeasureExport;
 using Alsaren.Modules.RenderModule;
 using Alsaren.DataManager.Infrastructure;
 namespace Alsaren.Modules.MeasureModule.Primitives.MultiMethod {

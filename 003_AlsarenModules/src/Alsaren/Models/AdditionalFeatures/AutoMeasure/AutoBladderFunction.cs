@@ -1,5 +1,4 @@
 using Alsaren.DataManager.Infrastructure;
-using Alsaren.DataManager.Infrastructure.Interfaces;
 using Alsaren.Infrastructure;
 using Alsaren.Infrastructure.Collections;
 using Alsaren.Models.Base;

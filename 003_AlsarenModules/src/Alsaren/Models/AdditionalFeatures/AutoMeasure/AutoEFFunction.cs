@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using Alsaren.DataManager.Infrastructure;
-using Alsaren.DataManager.Infrastructure.Interfaces;
 using Alsaren.Infrastructure;
 using Alsaren.Infrastructure.Collections;
 using Alsaren.Models.SpecificImpl.PhysicalCoordinates;

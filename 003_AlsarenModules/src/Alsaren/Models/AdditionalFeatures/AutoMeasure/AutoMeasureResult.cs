@@ -3,7 +3,6 @@ using Alsaren.Infrastructure.Collections;
 using Alsaren.Models.Base.Utilities;
 using Alsaren.Models.Base.VisualAreas;
 using Alsaren.Models.SpecificImpl.PhysicalCoordinates;
-using Alsaren.Modules.MeasureModule.Primitives.ImtNt.AutoIMT;
 using Alsaren.Modules.MeasureModule.Results;
 using Alsaren.Modules.MeasureModule.Formulas;
 

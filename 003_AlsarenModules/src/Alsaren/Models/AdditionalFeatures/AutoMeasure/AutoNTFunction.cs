@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using Alsaren.DataManager.Data;
 using Alsaren.DataManager.Infrastructure;
-using Alsaren.DataManager.Infrastructure.Interfaces;
 using Alsaren.Infrastructure;
 using Alsaren.Infrastructure.Collections;
 using Alsaren.Infrastructure.Enums;
@@ -14,7 +12,6 @@ using Alsaren.Models.Base.VisualAreas;
 using Alsaren.Models.Base.ViewPorts;
 using Alsaren.Models.SpecificImpl.PhysicalCoordinates;
 using Alsaren.Modules.MeasureModule.Formulas;
-using Alsaren.Modules.MeasureModule.Primitives.ImtNt.AutoIMT;
 using Alsaren.Modules.MeasureModule.Results;
 using System.Diagnostics;
 using System.Timers;

@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Globalization;
+using System.IO;
+
+namespace Alsaren.Infrastructure
+{
+    /// <summary>
+    /// The product's settings: an INI file (<c>[section]</c> lines, then <c>key=value</c> lines),
+    /// by default <c>..\etc\AppSettings.ini</c> beside the program. A missing file, section or key
+    /// gives the caller's default.
+    /// </summary>
+    public static class ResourceManager
+    {
+        private static Dictionary<string, Dictionary<string, string>> _sections;
+        private static string _settingsFile;
+
+        /// <summary>The settings file; setting it reloads the settings.</summary>
+        public static string SettingsFile
+        {
+            get { return _settingsFile ?? Path.Combine(ServiceManager.RootPath, "..", "etc", "AppSettings.ini"); }
+            set
+            {
+                _settingsFile = value;
+                _sections = null;
+            }
+        }
+
+        /// <summary>The text under <paramref name="section"/>/<paramref name="key"/>, or <paramref name="defaultValue"/>.</summary>
+        public static string AppSettings(string section, string key, string defaultValue)
+        {
+            string value;
+            return AppSetting(section).TryGetValue(key, out value) ? value : defaultValue;
+        }
+
+        /// <summary>Every key and value of <paramref name="section"/> (empty when absent).</summary>
+        public static IDictionary<string, string> AppSetting(string section)
+        {
+            Dictionary<string, string> values;
+            return Load().TryGetValue(section, out values) ? new Dictionary<string, string>(values) : new Dictionary<string, string>();
+        }
+
+        /// <summary>The value under <paramref name="section"/>/<paramref name="key"/> as <typeparamref name="T"/>, or <paramref name="defaultValue"/>.</summary>
+        public static T GetValue<T>(string section, string key, T defaultValue)
+        {
+            var text = AppSettings(section, key, null);
+            if (text == null)
+            {
+                return defaultValue;
+            }
+            try
+            {
+                if (typeof(T) == typeof(bool) && (text == "0" || text == "1"))
+                {
+                    return (T)(object)(text == "1");
+                }
+                return (T)TypeDescriptor.GetConverter(typeof(T)).ConvertFromString(null, CultureInfo.InvariantCulture, text.Trim());
+            }
+            catch (Exception)
+            {
+                return defaultValue;
+            }
+        }
+
+        private static Dictionary<string, Dictionary<string, string>> Load()
+        {
+            var sections = _sections;
+            if (sections != null)
+            {
+                return sections;
+            }
+            sections = new Dictionary<string, Dictionary<string, string>>(StringComparer.OrdinalIgnoreCase);
+            if (File.Exists(SettingsFile))
+            {
+                Dictionary<string, string> current = null;
+                foreach (var raw in File.ReadAllLines(SettingsFile))
+                {
+                    var line = raw.Trim();
+                    if (line.Length == 0 || line.StartsWith(";") || line.StartsWith("#"))
+                    {
+                        continue;
+                    }
+                    if (line.StartsWith("[") && line.EndsWith("]"))
+                    {
+                        var name = line.Substring(1, line.Length - 2).Trim();
+                        if (!sections.TryGetValue(name, out current))
+                        {
+                            current = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                            sections.Add(name, current);
+                        }
+                        continue;
+                    }
+                    var equals = line.IndexOf('=');
+                    if (current != null && equals > 0)
+                    {
+                        current[line.Substring(0, equals).Trim()] = line.Substring(equals + 1).Trim();
+                    }
+                }
+            }
+            _sections = sections;
+            return sections;
+        }
+    }
+}

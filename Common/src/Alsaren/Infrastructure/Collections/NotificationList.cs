@@ -1,0 +1,221 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Alsaren.Infrastructure.Collections
+{
+    /// <summary>
+    /// An ordered list that raises <see cref="CollectionChanged"/> with the added and removed items
+    /// after every change, unless a lock from <see cref="LockOnCollectionChanged"/> is held.
+    /// </summary>
+    public class NotificationList<T> : IList<T>, IReadableList<T>
+    {
+        private readonly List<T> _items;
+        private int _lockCount;
+
+        /// <summary>Raised after each change.</summary>
+        public event CollectionChangedEventHandler<T> CollectionChanged;
+
+        /// <summary>An empty list.</summary>
+        public NotificationList()
+            : this((CollectionChangedEventHandler<T>)null, 4)
+        {
+        }
+
+        /// <summary>An empty list with room for <paramref name="capacity"/> items.</summary>
+        public NotificationList(int capacity)
+            : this((CollectionChangedEventHandler<T>)null, capacity)
+        {
+        }
+
+        /// <summary>An empty list whose changes go to <paramref name="handler"/>.</summary>
+        public NotificationList(CollectionChangedEventHandler<T> handler, int capacity = 4)
+        {
+            _items = new List<T>(Math.Max(capacity, 0));
+            if (handler != null)
+            {
+                CollectionChanged += handler;
+            }
+        }
+
+        /// <summary>A list holding <paramref name="items"/>, whose later changes go to <paramref name="handler"/>.</summary>
+        public NotificationList(IEnumerable<T> items, CollectionChangedEventHandler<T> handler = null)
+            : this(handler, 4)
+        {
+            if (items != null)
+            {
+                _items.AddRange(items);
+            }
+        }
+
+        /// <summary>Number of items.</summary>
+        public int Count => _items.Count;
+
+        /// <summary>True when the list holds no item.</summary>
+        public bool IsEmpty => _items.Count == 0;
+
+        /// <summary>Always false.</summary>
+        public bool IsReadOnly => false;
+
+        /// <summary>Gets or replaces the item at <paramref name="index"/>.</summary>
+        public T this[int index]
+        {
+            get { return _items[index]; }
+            set
+            {
+                var old = _items[index];
+                OnItemRemoved(old);
+                CheckAdd(value);
+                _items[index] = value;
+                OnCollectionChanged(new[] { value }, new[] { old });
+            }
+        }
+
+        /// <summary>
+        /// Holds back change events until the returned object is disposed.
+        /// </summary>
+        public IDisposable LockOnCollectionChanged()
+        {
+            _lockCount++;
+            return new Unlocker(() => _lockCount--);
+        }
+
+        /// <summary>Adds an item at the end.</summary>
+        public virtual void Add(T item)
+        {
+            Insert(_items.Count, item);
+        }
+
+        /// <summary>Adds items at the end, raising one change.</summary>
+        public virtual void AddRange(IEnumerable<T> items)
+        {
+            var added = items.ToList();
+            foreach (var item in added)
+            {
+                CheckAdd(item);
+            }
+            _items.AddRange(added);
+            OnCollectionChanged(added, null);
+        }
+
+        /// <summary>Inserts an item at <paramref name="index"/>.</summary>
+        public virtual void Insert(int index, T item)
+        {
+            CheckAdd(item);
+            _items.Insert(index, item);
+            OnCollectionChanged(new[] { item }, null);
+        }
+
+        /// <summary>Removes an item; false when it was not there.</summary>
+        public virtual bool Remove(T item)
+        {
+            var index = _items.IndexOf(item);
+            if (index < 0)
+            {
+                return false;
+            }
+            RemoveAt(index);
+            return true;
+        }
+
+        /// <summary>Removes the item at <paramref name="index"/>.</summary>
+        public virtual void RemoveAt(int index)
+        {
+            var item = _items[index];
+            _items.RemoveAt(index);
+            OnItemRemoved(item);
+            OnCollectionChanged(null, new[] { item });
+        }
+
+        /// <summary>Removes every item that matches; returns how many.</summary>
+        public int RemoveAll(Predicate<T> match)
+        {
+            var removed = _items.Where(x => match(x)).ToList();
+            _items.RemoveAll(match);
+            removed.ForEach(OnItemRemoved);
+            OnCollectionChanged(null, removed);
+            return removed.Count;
+        }
+
+        /// <summary>Removes every item.</summary>
+        public virtual void Clear()
+        {
+            var removed = _items.ToList();
+            _items.Clear();
+            removed.ForEach(OnItemRemoved);
+            OnCollectionChanged(null, removed);
+        }
+
+        /// <summary>Moves the item at <paramref name="oldIndex"/> to <paramref name="newIndex"/>.</summary>
+        public void Move(int oldIndex, int newIndex)
+        {
+            var item = _items[oldIndex];
+            _items.RemoveAt(oldIndex);
+            _items.Insert(newIndex, item);
+            OnCollectionChanged(null, null);
+        }
+
+        /// <summary>True when the list holds <paramref name="item"/>.</summary>
+        public bool Contains(T item) => _items.Contains(item);
+
+        /// <summary>Index of <paramref name="item"/>, or -1.</summary>
+        public int IndexOf(T item) => _items.IndexOf(item);
+
+        /// <summary>The first item that matches, or the default.</summary>
+        public T Find(Predicate<T> match) => _items.Find(match);
+
+        /// <summary>Every item that matches.</summary>
+        public List<T> FindAll(Predicate<T> match) => _items.FindAll(match);
+
+        /// <summary>Index of the first item that matches, or -1.</summary>
+        public int FindIndex(Predicate<T> match) => _items.FindIndex(match);
+
+        /// <summary>True when an item matches.</summary>
+        public bool Exists(Predicate<T> match) => _items.Exists(match);
+
+        /// <summary>Copies the items into <paramref name="array"/>.</summary>
+        public void CopyTo(T[] array, int arrayIndex) => _items.CopyTo(array, arrayIndex);
+
+        /// <summary>Enumerates the items in order.</summary>
+        public IEnumerator<T> GetEnumerator() => _items.GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+
+        /// <summary>Called before an item goes in; a subclass may refuse it by throwing.</summary>
+        protected virtual void CheckAdd(T item)
+        {
+        }
+
+        /// <summary>Called after an item went out.</summary>
+        protected virtual void OnItemRemoved(T item)
+        {
+        }
+
+        /// <summary>Raises <see cref="CollectionChanged"/> unless locked.</summary>
+        protected virtual void OnCollectionChanged(IEnumerable<T> added, IEnumerable<T> removed)
+        {
+            var handler = CollectionChanged;
+            if (_lockCount == 0 && handler != null)
+            {
+                handler(this, new CollectionChangedArgs<T>(added, removed));
+            }
+        }
+
+        private sealed class Unlocker : IDisposable
+        {
+            private Action _release;
+
+            public Unlocker(Action release)
+            {
+                _release = release;
+            }
+
+            public void Dispose()
+            {
+                _release?.Invoke();
+                _release = null;
+            }
+        }
+    }
+}
