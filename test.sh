@@ -5,6 +5,18 @@ cd "$(dirname "$0")"
 if ! command -v mono >/dev/null 2>&1; then
     apt-get update && apt-get install -y mono-complete || exit 1
 fi
+# WinForms' Screen (read by 005) needs an X display under Mono: start a private Xvfb when none is set.
+if [ -z "${DISPLAY:-}" ]; then
+    if ! command -v Xvfb >/dev/null 2>&1; then
+        apt-get update && apt-get install -y xvfb || exit 1
+    fi
+    xdisplay=$(mktemp)
+    Xvfb -displayfd 3 -screen 0 1920x1080x24 -nolisten tcp 3>"$xdisplay" >/dev/null 2>&1 &
+    xvfb_pid=$!
+    trap 'kill $xvfb_pid 2>/dev/null' EXIT
+    for _ in $(seq 50); do [ -s "$xdisplay" ] && break; sleep 0.1; done
+    export DISPLAY=":$(head -1 "$xdisplay")"
+fi
 export MONO_IOMAP=all
 export MONO_REGISTRY_PATH="${MONO_REGISTRY_PATH:-$(mktemp -d)}"
 dotnet build miviVel.sln -nologo -v q -clp:ErrorsOnly || { echo "0 passed, 1 failed"; exit 1; }

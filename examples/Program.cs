@@ -17,6 +17,7 @@ namespace miviVel.Examples
             }
             switch (name)
             {
+                case "rtc": return RtcExample.Run(rest);
                 default:
                     Console.WriteLine("usage: miviVel.Examples <example> [arguments]");
                     return 1;

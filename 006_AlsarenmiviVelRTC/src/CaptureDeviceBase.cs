@@ -15,9 +15,9 @@ namespace Alsaren.miviVel.RTC
             Width = width;
             PixelFormat = pixelFormat;
             RowLength = Width * (int)pixelFormat;
-            // Padding is added from width modulo 4, not from row bytes. Example: width 10 with
-            // 24bpp gives RowLength 30 and Stride 32.
-            Stride = RowLength + (width % 4 == 0 ? 0 : 4 - width % 4);
+            // Rows are padded to a multiple of 4 bytes. Example: width 10 with 24bpp gives
+            // RowLength 30 and Stride 32.
+            Stride = RowLength + (RowLength % 4 == 0 ? 0 : 4 - RowLength % 4);
             // The buffer holds height rows at Stride bytes each, so padding is included.
             ImageBuffer = new byte[height * Stride];
         }

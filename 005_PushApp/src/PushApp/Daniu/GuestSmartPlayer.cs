@@ -365,7 +365,7 @@ namespace PushApp.Daniu
 					StatusChanged?.Invoke(this, new LiveStatusData(LiveStatus.StatusSucceed));
 					break;
 				case EventUrlConnectionFailed: //连接地址失败
-					StatusChanged?.Invoke(this, new LiveStatusData(LiveStatus.StatusSucceed));
+					StatusChanged?.Invoke(this, new LiveStatusData(LiveStatus.StatusError));
 					break;
 				case EventStreamDisconnected: //与流媒体服务器断开连接
 					StatusChanged?.Invoke(this, new LiveStatusData(LiveStatus.StatusError));

@@ -88,8 +88,9 @@ namespace PushApp.Helpers
         {
             try
             {
-                // Devices are appended without clearing, so each call adds every device to the
-                // list again. FirstOrDefault below then matches the earliest copy.
+                // The list is rebuilt on each call, so a device that was unplugged is no longer
+                // matched.
+                _cameraList.Clear();
                 var videoDevices = new FilterInfoCollection(FilterCategory.VideoInputDevice).ToList();
 
                 foreach (FilterInfo info in videoDevices)

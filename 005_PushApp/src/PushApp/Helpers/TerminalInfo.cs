@@ -85,9 +85,8 @@ namespace PushApp.Helpers
 
         public override string ToString()
         {
-            // TerminalId is not written here, so this text is one field short of what the
-            // constructor parses.
-            return $"{LiveProtocol}|{Url}|{TerminalEnable}|{CameraEnable}|{IsMergeChannel}|{TerminalWidth}|{TerminalHeight}|{CameraWidth}|{CameraHeight}";
+            // Writes the ten fields in the order the constructor parses them.
+            return $"{TerminalId}|{LiveProtocol}|{Url}|{TerminalEnable}|{CameraEnable}|{IsMergeChannel}|{TerminalWidth}|{TerminalHeight}|{CameraWidth}|{CameraHeight}";
         }
     }
 }

@@ -153,7 +153,7 @@ namespace miviVel.Windows.Player
                         throw new InvalidOperationException($"EnableGuestFramePull failed.value:{value}");
 
                     _guestFramePull = value;
-                    _guestLayerConfig.base_.type_ = _guestFramePull ? 1 : 0;
+                    _guestLayerConfig.base_.enable_ = _guestFramePull ? 1 : 0;
 
                     UpdateRegion();
                 }
@@ -295,6 +295,9 @@ namespace miviVel.Windows.Player
                     case ResolutionMode.Custom:
                     outHeight = 1080;
                     break;
+                    case ResolutionMode._960X540:
+                    outHeight = 540;
+                    break;
                     default:
                     outHeight = 720;
                     break;
@@ -303,7 +306,7 @@ namespace miviVel.Windows.Player
                 var radio = (System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width * 1.0) / System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height;
                 OutputWidth = System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width;
                 OutputHeight = System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height;
-                if (SystemParameters.PrimaryScreenHeight > outHeight)
+                if (OutputHeight > outHeight)
                 {
                     OutputHeight = outHeight;
                     OutputWidth = (int)(outHeight * radio);

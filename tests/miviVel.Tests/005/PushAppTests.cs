@@ -1,0 +1,102 @@
+using System;
+using System.IO;
+using System.Linq;
+using Alsaren.miviVel.Push.Configuration;
+using miviVel.Windows.Player;
+using NT;
+using PushApp.Helpers;
+using PushApp.Managers;
+using Xunit;
+
+namespace miviVel.Tests.PushApp
+{
+    public class PushAppTests
+    {
+        [Fact]
+        public void CmdParseHelperAppliesKeysAndKeepsSettingsOnBadValues()
+        {
+            CmdParseHelper.ParseCommand(new[]
+            {
+                "/p:pushurl=rtmp://127.0.0.1/live/a=b", "/p:type=0", "/p:region=BottomLeft", "/p:rate=0.5",
+                "/p:adp=0", "/p:mode=Loudback", "/p:cid=standin-camera", "/p:tid=standin-capture"
+            });
+            var config = CommonConfig.PushConfig;
+            Assert.Equal("rtmp://127.0.0.1/live/a=b", config.Url);
+            Assert.True(config.IsLocalTerminal);
+            Assert.Equal(CameraRegion.BottomLeft, config.Region);
+            Assert.Equal(0.5, config.ImageRate);
+            Assert.Equal(0, config.AudioDeviceIndex);
+            Assert.Equal(AudioMode.Loudback, config.Mode);
+            Assert.Contains("standin-camera", config.CameraDeviceId);
+            // The largest capability within 1280x720 is chosen.
+            Assert.Equal(new System.Drawing.Size(640, 480), CommonConfig.CameraResolution);
+            Assert.Equal(new System.Drawing.Size(1280, 720), CommonConfig.TerminalResolution);
+
+            // A missing audio device, an unknown camera and a bad number change nothing.
+            CmdParseHelper.ParseCommand(new[] { "/p:adp=7", "/p:cid=nosuchcamera", "/p:rate=x", "/p:type=1" });
+            Assert.Equal(0, config.AudioDeviceIndex);
+            Assert.Contains("standin-camera", config.CameraDeviceId);
+            Assert.Equal(0.5, config.ImageRate);
+            Assert.False(config.IsLocalTerminal);
+            config.Mode = AudioMode.Normal;
+        }
+
+        [Fact]
+        public void GetLogPathTakesPlpOrFallsBackToLogFolder()
+        {
+            Assert.Equal("/tmp/push logs", CmdParseHelper.GetLogPath(new[] { "/p:pid=1", "/p:plp=/tmp/push logs" }));
+            var fallback = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log");
+            Assert.Equal(fallback, CmdParseHelper.GetLogPath(new[] { "/p:plp=" }));
+        }
+
+        [Fact]
+        public void TerminalInfoSurvivesToStringAndBack()
+        {
+            var info = new TerminalInfo("T1|1|rtmp://127.0.0.1/live/t1|True|False|True|1920|1080|640|480");
+            var copy = new TerminalInfo(info.ToString());
+            Assert.Equal(info, copy);
+            Assert.Equal(new object[] { "T1", 1, true, false, true, 1920, 1080, 640, 480 },
+                new object[] { copy.TerminalId, copy.LiveProtocol, copy.TerminalEnable, copy.CameraEnable, copy.IsMergeChannel,
+                    copy.TerminalWidth, copy.TerminalHeight, copy.CameraWidth, copy.CameraHeight });
+        }
+
+        [Fact]
+        public void StartAndStopPushDriveThePublisherAndItsLayers()
+        {
+            SuperMixStreamPusher.Init();
+            CommonConfig.PushConfig.Region = CameraRegion.BottomLeft;
+            CommonConfig.PushConfig.ImageRate = 1;
+
+            // Without a URL the publisher refuses to start; the pipe answers "Error".
+            CommonConfig.PushConfig.Url = string.Empty;
+            PushManager.Instance.Init();
+            Assert.Throws<InvalidOperationException>(() => PushManager.Instance.StartPusher());
+            Assert.False(PushManager.Instance.IsPushing);
+
+            var url = "rtmp://127.0.0.1/live/" + Guid.NewGuid().ToString("N");
+            CommonConfig.PushConfig.Url = url;
+            PushManager.Instance.Init();
+            PushManager.Instance.StartPusher();
+            var publisher = NTSmartPublisherSDK_x64.Publishers.Values.Single(p => p.Url == url);
+            Assert.True(publisher.IsPublishing);
+            Assert.True(publisher.IsPreviewing);
+            Assert.Equal(new[] { 0, 1, 2, 3, 4, 5 }, publisher.Layers.Keys.OrderBy(k => k));
+
+            // Turning the screen on shows its layer at the 960x540 output size.
+            PushManager.Instance.EnableScreen = true;
+            var screen = publisher.Layers[2];
+            Assert.Equal(1, screen.enable_);
+            Assert.Equal(540, screen.region_.height_);
+            PushManager.Instance.ChangeImageRate(0.5);
+            Assert.Equal(270, publisher.Layers[2].region_.height_);
+            PushManager.Instance.EnableScreen = false;
+            Assert.Equal(0, publisher.Layers[2].enable_);
+
+            PushManager.Instance.StopPusher();
+            Assert.False(publisher.IsPublishing);
+            Assert.False(PushManager.Instance.IsPushing);
+            // Stopping what is not pushing is a no-op.
+            PushManager.Instance.StopPusher();
+        }
+    }
+}
