@@ -18,6 +18,7 @@ namespace miviVel.Examples
             switch (name)
             {
                 case "rtc": return RtcExample.Run(rest);
+                case "dictate": return DictateExample.Run(rest);
                 default:
                     Console.WriteLine("usage: miviVel.Examples <example> [arguments]");
                     return 1;
