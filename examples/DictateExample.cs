@@ -45,13 +45,13 @@ namespace miviVel.Examples
                     new Dictionary<string, object> { { "format", "audio/L16;rate=16000" }, { "encoding", "raw" } },
                     url,
                     DirectSoundCapture.PcmFileModuleName);
-                long captured = 0;
+                var answered = 0;
                 var finished = new ManualResetEventSlim();
                 var ok = false;
-                sdk.PcmDataBufferAvailableEvent += (s, e) => Interlocked.Add(ref captured, e.PcmDataBuffer.Length);
                 sdk.MessageReceived += (s, e) =>
                 {
                     var response = JsonConvert.DeserializeObject<ResponseData>(e.Message);
+                    Interlocked.Increment(ref answered);
                     var words = response.Payload?.result?.Words?.SelectMany(w => w.Candidates).Select(c => c.Word);
                     Console.WriteLine("code {0} {1}: {2}", response.code, response.message, words == null ? string.Empty : string.Join(" ", words));
                     if (response.code != 0 || response.Payload?.status == 2)
@@ -61,14 +61,15 @@ namespace miviVel.Examples
                     }
                 };
                 sdk.start();
-                // The recorder plays the file at capture speed; when it is all captured, give the
-                // sender a few ticks to drain its queue, then end the session.
+                // The recorder plays the file at capture speed. The sender sends a frame while more
+                // than a frame is queued, so once every frame but the last (partial or full) one has
+                // been answered, the file is through: end the session.
+                var frames = (length - 1) / sdk.FrameSize;
                 var deadline = DateTime.Now.AddMilliseconds(length / 32 + 5000);
-                while (Interlocked.Read(ref captured) < length && !finished.IsSet && DateTime.Now < deadline)
+                while (Volatile.Read(ref answered) < frames && !finished.IsSet && DateTime.Now < deadline)
                 {
                     Thread.Sleep(50);
                 }
-                Thread.Sleep(sdk.ThreadSleep * 5);
                 if (!finished.IsSet)
                 {
                     sdk.stop();

@@ -42,7 +42,7 @@ namespace miviVel.Tests.XunFeiAudio
 
         /// <summary>
         /// Dictates pcm to a service stand-in through IatRecSDK, signing with the given secret, and
-        /// stops once the recorder has played it all; returns the answers received.
+        /// stops once every frame the sender will send has been answered; returns the answers.
         /// </summary>
         private static List<ResponseData> Dictate(string secret, byte[] pcm)
         {
@@ -51,7 +51,6 @@ namespace miviVel.Tests.XunFeiAudio
             AudioRecorder.SourceFile = file;
             var answers = new ConcurrentQueue<ResponseData>();
             var finished = new ManualResetEventSlim();
-            long captured = 0;
             using (var service = new DictationServer("test-key", "test-secret"))
             {
                 service.Start();
@@ -61,7 +60,6 @@ namespace miviVel.Tests.XunFeiAudio
                     new Dictionary<string, object> { { "format", "audio/L16;rate=16000" }, { "encoding", "raw" } },
                     SkyNetAuth.generateAuthUrl("test-key", secret, service.Url),
                     DirectSoundCapture.PcmFileModuleName);
-                sdk.PcmDataBufferAvailableEvent += (s, e) => Interlocked.Add(ref captured, e.PcmDataBuffer.Length);
                 sdk.MessageReceived += (s, e) =>
                 {
                     var answer = JsonConvert.DeserializeObject<ResponseData>(e.Message);
@@ -72,11 +70,11 @@ namespace miviVel.Tests.XunFeiAudio
                     }
                 };
                 sdk.start();
-                for (var i = 0; i < 200 && Interlocked.Read(ref captured) < pcm.Length && !finished.IsSet; i++)
+                for (var i = 0; i < 200 && answers.Count < (pcm.Length - 1) / sdk.FrameSize && !finished.IsSet; i++)
                 {
                     Thread.Sleep(50);
                 }
-                if (!finished.Wait(500))
+                if (!finished.IsSet)
                 {
                     sdk.stop();
                 }
