@@ -18,6 +18,8 @@ namespace miviVel.Examples
             switch (name)
             {
                 case "upgrade": return UpgradeExample.Run(rest);
+                case "rtc": return RtcExample.Run(rest);
+                case "dictate": return DictateExample.Run(rest);
                 default:
                     Console.WriteLine("usage: miviVel.Examples <example> [arguments]");
                     return 1;
