@@ -3,6 +3,7 @@
 // service does its real work on a release folder. Services add their handlers in Start.
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Alsaren.IUS.Common.Network.Leaf;
 using Alsaren.miviVel.Protocol.Initializers;
@@ -18,10 +19,10 @@ namespace miviVelServer
         {
             if (args.Length < 2 || !int.TryParse(args[0], out var port) || !Directory.Exists(args[1]))
             {
-                Console.WriteLine("usage: miviVelServer <port> <release folder>");
+                Console.WriteLine("usage: miviVelServer <port> <release folder> [account:password ...]");
                 return 1;
             }
-            using (var server = Start(port, args[1]))
+            using (var server = Start(port, args[1], args.Skip(2).ToArray()))
             {
                 Console.WriteLine($"miviVelServer listening on 127.0.0.1:{server.Port}, release folder {Path.GetFullPath(args[1])}");
                 new ManualResetEvent(false).WaitOne();
@@ -33,12 +34,15 @@ namespace miviVelServer
         /// Starts listening on 127.0.0.1:<paramref name="port"/> (0 picks a free port) with every
         /// service's handlers registered.
         /// </summary>
-        public static ServerLeaf Start(int port, string releaseFolder)
+        public static ServerLeaf Start(int port, string releaseFolder, params string[] accounts)
         {
             UpgradeTagsInitializer.Initialize();
+            ClientTagsInitializer.Initialize();
             var server = new ServerLeaf(port);
             server.Start();
             UpgradeService.Register(server, releaseFolder);
+            AccountService.Register(server, accounts);
+            AfterSalesService.Register(server);
             return server;
         }
     }

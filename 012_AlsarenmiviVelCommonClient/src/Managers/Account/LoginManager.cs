@@ -7,6 +7,7 @@ using Alsaren.IUS.Common.Client;
 using Alsaren.IUS.Common.Log;
 using Alsaren.IUS.Common.Utilities;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
+using Alsaren.miviVel.Common.Client.Managers.Local;
 using Alsaren.miviVel.Protocol.Infrastructures;
 
 namespace Alsaren.miviVel.Common.Client.Managers.Account

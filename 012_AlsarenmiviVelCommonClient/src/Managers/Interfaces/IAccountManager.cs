@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using Alsaren.miviVel.Protocol.Infrastructures;
 using Alsaren.miviVel.Protocol.Messages.RegisterAccount;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data;
+using Alsaren.IUS.Common.Network.Leaf;
 
 namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
 {
@@ -17,5 +18,8 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
 
         /// <summary>Whether a visitor is signed in.</summary>
         bool IsVisitor { get; set; }
+
+        /// <summary>The signed-in account's details.</summary>
+        AccountDetail CurrentAccountDetail { get; }
     }
 }

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using Alsaren.miviVel.Protocol.Infrastructures;
 using Alsaren.miviVel.Protocol.Messages.RegisterAccount;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data;
+using Alsaren.IUS.Common.Network.Leaf;
 
 namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
 {
@@ -17,6 +18,15 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
 
         /// <summary>The signed-in account; null before sign-in.</summary>
         AccountInfo Account { get; }
+
+        /// <summary>The connection's leaf.</summary>
+        ClientLeaf Leaf { get; }
+
+        /// <summary>The after-sales service.</summary>
+        IAfterSales AfterSales { get; }
+
+        /// <summary>File transfer to the storage server.</summary>
+        IMessageCenter MessageCenter { get; }
 
         /// <summary>Raised when a QR-scan sign-in completes (true) or fails.</summary>
         event EventHandler<bool> ScanLoginState;

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using Alsaren.miviVel.Protocol.Infrastructures;
 using Alsaren.miviVel.Protocol.Messages.RegisterAccount;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data;
+using Alsaren.IUS.Common.Network.Leaf;
 
 namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
 {

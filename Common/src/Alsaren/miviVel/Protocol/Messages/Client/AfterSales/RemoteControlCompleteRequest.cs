@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+using Alsaren.IUS.Common.Network.Transfer;
+using System.Threading.Tasks;
+
+namespace Alsaren.miviVel.Protocol.Messages.Client.AfterSales
+{
+    /// <summary>
+    /// Ends remote control of a terminal.
+    /// </summary>
+    public class RemoteControlCompleteRequest : Message
+    {
+        /// <summary>Terminal id.</summary>
+        public string TerminalId { get; set; }
+    }
+}

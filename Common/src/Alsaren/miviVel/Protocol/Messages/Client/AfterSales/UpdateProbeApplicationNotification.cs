@@ -1,0 +1,25 @@
+using System;
+using System.Collections.Generic;
+using Alsaren.IUS.Common.Network.Transfer;
+using System.Threading.Tasks;
+
+namespace Alsaren.miviVel.Protocol.Messages.Client.AfterSales
+{
+    /// <summary>
+    /// A terminal's probe applications (XML).
+    /// </summary>
+    public class UpdateProbeApplicationNotification : Message
+    {
+        /// <summary>Terminal id.</summary>
+        public string TerminalId { get; set; }
+
+        /// <summary>Content.</summary>
+        public string Content { get; set; }
+
+        /// <summary>Failed.</summary>
+        public bool Failed { get; set; }
+
+        /// <summary>The message as this kind, or null.</summary>
+        public static UpdateProbeApplicationNotification Convert(Message message) => message as UpdateProbeApplicationNotification;
+    }
+}

@@ -1,0 +1,74 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Alsaren.miviVel.Common.Client.Common.Interfaces;
+using Alsaren.miviVel.Common.Client.Managers;
+using Alsaren.miviVel.Common.Client.Managers.Account;
+using Alsaren.miviVel.Common.Client.Managers.AfterSales;
+using Alsaren.miviVel.Common.Client.Managers.Interfaces;
+using Alsaren.miviVel.Common.Client.Managers.Local;
+using Alsaren.miviVel.Common.Client.Managers.miviVelClient;
+using Alsaren.miviVel.Protocol.Infrastructures;
+
+namespace miviVel.Examples
+{
+    /// <summary>
+    /// <c>login &lt;host:port&gt; &lt;account&gt; &lt;password&gt;</c>: plays the client shell — registers the
+    /// client's managers, signs in through the login manager, lists the after-sales terminals and
+    /// signs off, printing each result.
+    /// </summary>
+    internal static class LoginExample
+    {
+        /// <summary>
+        /// The shell's side of the platform: the console has no UI thread, so work runs in place.
+        /// </summary>
+        private class ConsolePlatform : IPlatformManager, IMainDispatcher
+        {
+            public IMainDispatcher MainDispatcher => this;
+
+            public LoginSource LoginSource => LoginSource.PC;
+
+            public void Invoke(Action action) => action();
+
+            public void DoModalAction(Action action) => action();
+        }
+
+        public static int Run(string[] args)
+        {
+            if (args.Length < 3)
+            {
+                Console.WriteLine("usage: login <host:port> <account> <password>");
+                return 1;
+            }
+            var cloud = new CloudClientManager(args[0]);
+            AppManager.Instance.RegisterManager<IPlatformManager>(new ConsolePlatform());
+            AppManager.Instance.RegisterManager<IvCloudClientManager>(cloud);
+            AppManager.Instance.RegisterManager<ILocalDataManager>(new LocalDataManager(Path.Combine(Path.GetTempPath(), "miviVel-login-example")));
+            AppManager.Instance.RegisterManager<IClientConfigurationManager>(new ClientConfigurationManager());
+            AppManager.Instance.RegisterManager<IAccountManager>(new AccountManager());
+            var loginManager = new LoginManager();
+            AppManager.Instance.RegisterManager<ILoginManager>(loginManager);
+            var remoteManagement = new RemoteManagementManager();
+            AppManager.Instance.RegisterManager<IRemoteManagementManager>(remoteManagement);
+
+            loginManager.Login += (s, e) => Console.WriteLine($"login: {e.Status}");
+            loginManager.AccountLogin(Process.GetCurrentProcess().Id, args[1], args[2], LoginSource.PC);
+            if (loginManager.LoginArgs?.Status != LoginStatus.Success)
+            {
+                cloud.Dispose();
+                return 2;
+            }
+            Console.WriteLine($"account id: {cloud.Account.AccountId}");
+            var terminals = remoteManagement.GetTerminalsAsync(20).Result.ToList();
+            Console.WriteLine($"terminals: {terminals.Count}");
+            foreach (var terminal in terminals)
+            {
+                Console.WriteLine($"  {terminal.Id} {terminal.Name} {terminal.Status} model {terminal.Model} app {terminal.AppVersion} '{terminal.Description}'");
+            }
+            Console.WriteLine($"logoff: {loginManager.LogOffAsync().Result}");
+            cloud.Dispose();
+            return 0;
+        }
+    }
+}

@@ -1,0 +1,109 @@
+// Part of the server stand-in: the sign-in service is a plain stand-in (a real sign-in service is
+// not rebuilt). It knows the accounts the server was started with and the ones registered since;
+// every verification code it "sends" is the fixed VerifyCode, printed on its console.
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using Alsaren.IUS.Common.Network.Leaf;
+using Alsaren.miviVel.Protocol.Infrastructures;
+using Alsaren.miviVel.Protocol.Messages.Client.Login;
+using Alsaren.miviVel.Protocol.Messages.Login;
+using Alsaren.miviVel.Protocol.Messages.RegisterAccount;
+
+namespace miviVelServer
+{
+    /// <summary>
+    /// Answers the sign-in, sign-off, registration and password recovery messages.
+    /// </summary>
+    public static class AccountService
+    {
+        /// <summary>
+        /// The verification code every registration and recovery step expects.
+        /// </summary>
+        public const string VerifyCode = "246810";
+
+        private class Account
+        {
+            public string Id;
+            public string Name;
+            public string Password;
+        }
+
+        /// <summary>
+        /// Adds the account handlers; <paramref name="accounts"/> are "name:password" pairs.
+        /// </summary>
+        public static void Register(ServerLeaf server, string[] accounts)
+        {
+            var byName = new ConcurrentDictionary<string, Account>(StringComparer.OrdinalIgnoreCase);
+            foreach (var pair in accounts.Select(a => a.Split(new[] { ':' }, 2)).Where(p => p.Length == 2))
+            {
+                byName[pair[0]] = new Account { Id = Guid.NewGuid().ToString("N"), Name = pair[0], Password = pair[1] };
+            }
+            Console.WriteLine($"sign-in stand-in: {byName.Count} account(s); verification code {VerifyCode}");
+
+            server.Handle<ClientLoginRequest3>(r => Login(byName, r.Name, r.Password));
+            server.Handle<ClientLoginRequest2>(r => Login(byName, r.Name, r.Password));
+            server.Handle<VisitorLoginRequest>(r => new LoginResult2 { Status = LoginStatus.Success, AccountId = "visitor-" + Guid.NewGuid().ToString("N"), AccountSessionId = Guid.NewGuid().ToString("N") });
+            server.Handle<ScanLoginRequest>(r =>
+            {
+                var account = r.UniqueCode == VerifyCode ? byName.Values.FirstOrDefault() : null;
+                return new ScanLoginResult { Success = account != null, AccountId = account?.Id, AccountName = account?.Name };
+            });
+            server.Handle<ClientLogoffRequest>(r => new LogoffResult { Status = LogoffStatus.Success });
+            server.Handle<SendVerifyCodeRequest>(r => new RegistAccountResult
+            {
+                Status = byName.ContainsKey(r.RegistInfo) ? RegistAccountStatus.AccountExists : Sent(r.RegistInfo, RegistAccountStatus.Success),
+            });
+            server.Handle<RegistAccountRequest>(r =>
+            {
+                if (r.VerifyCode != VerifyCode)
+                {
+                    return new RegistAccountResult { Status = RegistAccountStatus.WrongVerifyCode };
+                }
+                var account = new Account { Id = Guid.NewGuid().ToString("N"), Name = r.UserName, Password = r.Password };
+                if (byName.ContainsKey(r.UserName) || !byName.TryAdd(r.RegistInfo, account))
+                {
+                    return new RegistAccountResult { Status = RegistAccountStatus.AccountExists };
+                }
+                byName[r.UserName] = account;
+                return new RegistAccountResult { Status = RegistAccountStatus.Success };
+            });
+            server.Handle<SendRecoverPasswordVerifyCodeRequest>(r => new RecoverPasswordResult
+            {
+                Status = byName.ContainsKey(r.RegistInfo) ? Sent(r.RegistInfo, RecoverPasswordStatus.Success) : RecoverPasswordStatus.AccountNotExist,
+            });
+            server.Handle<RecoverPasswordRequest>(r =>
+            {
+                if (!byName.TryGetValue(r.RegistInfo, out var account))
+                {
+                    return new RecoverPasswordResult { Status = RecoverPasswordStatus.AccountNotExist };
+                }
+                if (!string.IsNullOrEmpty(r.VerifyCode) && r.VerifyCode != VerifyCode)
+                {
+                    return new RecoverPasswordResult { Status = RecoverPasswordStatus.WrongVerifyCode };
+                }
+                account.Password = r.Password;
+                return new RecoverPasswordResult { Status = RecoverPasswordStatus.Success };
+            });
+        }
+
+        private static LoginResult2 Login(ConcurrentDictionary<string, Account> byName, string name, string password)
+        {
+            if (name == null || !byName.TryGetValue(name, out var account))
+            {
+                return new LoginResult2 { Status = LoginStatus.AccountNameNotExist };
+            }
+            if (account.Password != password)
+            {
+                return new LoginResult2 { Status = LoginStatus.AccountNamePasswordNotCorrect };
+            }
+            return new LoginResult2 { Status = LoginStatus.Success, AccountId = account.Id, AccountSessionId = Guid.NewGuid().ToString("N") };
+        }
+
+        private static T Sent<T>(string registInfo, T status)
+        {
+            Console.WriteLine($"sign-in stand-in: verification code {VerifyCode} sent to {registInfo}");
+            return status;
+        }
+    }
+}
