@@ -357,7 +357,7 @@ namespace miviVel.Video.Management.ViewModels
         {
             Permissions = new ObservableCollection<OptionViewModel<VideoPermissions>>();
 
-            foreach (var obj in Enum.GetValues(typeof(VideoPermissions)))
+            foreach (var obj in Enum.GetValues(typeof(VideoPermissions)).Cast<object>().Distinct())
             {
                 if (obj is VideoPermissions permission)
                 {

@@ -1,0 +1,9 @@
+namespace miviVel.Video.Management.ViewModels
+{
+    /// <summary>
+    /// The login page; the UI manager opens <c>LoginWindow</c> for it.
+    /// </summary>
+    public interface ILoginPageViewModel : IPageViewModel
+    {
+    }
+}

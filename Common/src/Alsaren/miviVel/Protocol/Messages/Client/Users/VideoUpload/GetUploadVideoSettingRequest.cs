@@ -1,0 +1,11 @@
+using Alsaren.miviVel.Protocol.Messages.Client;
+
+namespace Alsaren.miviVel.Protocol.Messages.Client.Users.VideoUpload
+{
+    /// <summary>
+    /// Asks which video storage the uploads go to.
+    /// </summary>
+    public class GetUploadVideoSettingRequest : ClientRequestMessage
+    {
+    }
+}

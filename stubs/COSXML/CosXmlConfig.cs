@@ -1,0 +1,55 @@
+// Stand-in for the COS XML SDK (not served here): only the members the video uploader calls.
+namespace COSXML
+{
+    /// <summary>
+    /// The client's settings.
+    /// </summary>
+    public class CosXmlConfig
+    {
+        /// <summary>The account's app id.</summary>
+        public string Appid { get; private set; }
+
+        /// <summary>The bucket's region.</summary>
+        public string Region { get; private set; }
+
+        /// <summary>
+        /// Builds a <see cref="CosXmlConfig"/>.
+        /// </summary>
+        public class Builder
+        {
+            private readonly CosXmlConfig _config = new CosXmlConfig();
+
+            /// <summary>Sets the app id.</summary>
+            public Builder SetAppid(string appid)
+            {
+                _config.Appid = appid;
+                return this;
+            }
+
+            /// <summary>Sets the region.</summary>
+            public Builder SetRegion(string region)
+            {
+                _config.Region = region;
+                return this;
+            }
+
+            /// <summary>Debug logging (kept, not acted on by the stand-in).</summary>
+            public Builder SetDebugLog(bool debugLog)
+            {
+                return this;
+            }
+
+            /// <summary>Connection limit (kept, not acted on by the stand-in).</summary>
+            public Builder SetConnectionLimit(int connectionLimit)
+            {
+                return this;
+            }
+
+            /// <summary>The settings.</summary>
+            public CosXmlConfig Build()
+            {
+                return _config;
+            }
+        }
+    }
+}
