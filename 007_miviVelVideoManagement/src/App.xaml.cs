@@ -107,7 +107,7 @@ namespace miviVel.Video.Management
             // StartupUri has to be replaced before base.OnStartup, which is where the startup
             // window is created from it.
             if (AppManager.Instance.IsUploadWonderful)
-                StartupUri = new Uri("pack://application:,,, /Views/UploadWonderfulCaseWindow.xaml");
+                StartupUri = new Uri("pack://application:,,,/Views/UploadWonderfulCaseWindow.xaml");
             //调用父级初始化方法
             base.OnStartup(e);
 

@@ -26,10 +26,11 @@ namespace miviVel.Video.Management
         /// Default constructor.
         /// </summary>
         public MainWindow()
-            : base(resizeable: true)
+            : base()
         {
             // The static Instance always points to the most recently constructed MainWindow.
             Instance = this;
+            ResizeMode = ResizeMode.CanResize;
             InitializeComponent();
             // The available column is widened for every language other than Chinese, presumably
             // because of longer labels.

@@ -107,14 +107,14 @@ namespace miviVel.Video.Management.Managers
                     TranslateHelper.CurrentLanguage = Args[1];
                 }
 
-                if (args.Length >= 8)
+                if (args.Length >= 16)
                 {
                     _userRoleType = Args[7];
                     _isUploadWonderful = Convert.ToBoolean(Args[9]);
                     _isOverseasWonderfulCase = Convert.ToBoolean(Args[11]);
                     _regularOnly = Convert.ToBoolean(Args[13]);
                     _accountId = Args[15];
-                    if (args.Length > 16)
+                    if (args.Length >= 38)
                     {
                         _id = Args[17];
                         _title = Args[19];
@@ -198,6 +198,11 @@ namespace miviVel.Video.Management.Managers
                 return System.Configuration.ConfigurationManager.AppSettings["ReleaseMivivelServer"];
             }
         }
+
+        /// <summary>
+        /// The registered communication manager.
+        /// </summary>
+        public ICommunicationManager CommunicationManager => GetManager<ICommunicationManager>();
 
         public static string BaseFolder
         {

@@ -6,7 +6,6 @@ using Alsaren.IUS.Common.Log;
 using Alsaren.IUS.Common.Network.Leaf;
 using Alsaren.IUS.Common.Network.Transfer;
 using Alsaren.miviVel.Protocol.Messages.Client;
-using Alsaren.miviVel.Protocol.Messages.Client.Users.VideoUpload;
 
 namespace miviVel.Video.Management.Managers
 {

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media;
-using miviVel.Video.Management.Common;
 using miviVel.Video.Management.Managers;
 using Alsaren.IUS.Common;
 using Alsaren.IUS.Common.Log;

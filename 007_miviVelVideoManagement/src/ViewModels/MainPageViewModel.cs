@@ -7,23 +7,11 @@ using System.Windows;
 using miviVel.Video.Management.Helpers;
 using miviVel.Video.Management.Managers;
 using miviVel.Video.Management.Models;
-using miviVel.Video.Management.Properties;
 using miviVel.Video.Management.Utilities;
 using miviVel.Video.Management.Views;
-using Alsaren.IUS.Common.CommonJson;
 using Alsaren.IUS.Common.Log;
-using Alsaren.IUS.Common.Network.Http;
 using Alsaren.IUS.Common.Utilities;
-using Alsaren.miviVel.Common.Client.Shared.Common.Infrastructures;
 using Alsaren.miviVel.Common.Client.Shared.Common.ViewModels;
-using Alsaren.miviVel.Common.Client.Shared.Common.ViewModels.DataModels;
-using Alsaren.miviVel.Common.Client.Shared.UI.Utils;
-using Alsaren.miviVel.Common.Client.Shared.User.Managers;
-using Alsaren.miviVel.Common.Client.Shared.User.Models;
-using Alsaren.miviVel.Protocol.Infrastructures.Common;
-using Alsaren.miviVel.Protocol.Infrastructures.DataTransaction;
-using Alsaren.miviVel.Protocol.Responses;
-using Alsaren.miviVel.Protocol.Testing;
 
 namespace miviVel.Video.Management.ViewModels
 {

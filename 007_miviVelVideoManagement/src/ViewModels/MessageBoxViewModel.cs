@@ -1,6 +1,5 @@
 using System.CodeDom;
 using System.Collections.Generic;
-using Alsaren.miviVel.Common.Client.Shared.Common.Utilities;
 using Alsaren.miviVel.Common.Client.Shared.Common.ViewModels;
 using miviVel.Video.Management.Managers;
 

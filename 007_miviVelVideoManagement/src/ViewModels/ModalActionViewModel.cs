@@ -1,15 +1,7 @@
 using System;
 using System.Threading.Tasks;
-using Alsaren.IUS.Common.Base;
-using Alsaren.IUS.Common.Entries;
-using Alsaren.IUS.Common.Events;
-using Alsaren.IUS.Common.Network.TCP;
 using Alsaren.IUS.Common.Utilities;
 using Alsaren.miviVel.Common.Client.Shared.Common.ViewModels;
-using Alsaren.miviVel.Protocol.Message.Request;
-using Alsaren.IUS.Common.Network.Models;
-using Alsaren.IUS.Common.Network.Log;
-using Alsaren.IUS.Common.Network.TCPNet;
 using miviVel.Video.Management.Managers;
 
 

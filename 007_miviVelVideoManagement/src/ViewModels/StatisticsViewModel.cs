@@ -7,7 +7,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using Alsaren.IUS.Common.Log;
-using Alsaren.IUS.Common.Services.Client.Exceptions;
 using Alsaren.IUS.Common.Utilities;
 using Alsaren.miviVel.Common.Client.Shared.Common.ViewModels;
 using miviVel.Video.Management.Managers;

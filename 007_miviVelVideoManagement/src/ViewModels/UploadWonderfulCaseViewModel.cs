@@ -342,7 +342,7 @@ namespace miviVel.Video.Management.ViewModels
                 // used to log in automatically.
                 if (startArgs == null||!startArgs.Any())
                 {
-                     await _uiManager.ShowPageAsync(loginPageViewModel,false,true);
+                     await _uiManager.ShowPageAsync<ILoginPageViewModel>(loginPageViewModel,false,true);
                 }
                 else
                 {

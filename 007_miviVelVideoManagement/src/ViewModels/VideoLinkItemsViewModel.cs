@@ -5,6 +5,7 @@ using miviVel.Video.Management.Managers;
 using miviVel.Video.Management.Models;
 using Alsaren.IUS.Common.Utilities;
 using Alsaren.miviVel.Protocol.Infrastructures;
+using Alsaren.miviVel.Common.Client.Shared.Common.ViewModels;
 
 namespace miviVel.Video.Management.ViewModels
 {

@@ -4,30 +4,16 @@ using System.Collections.ObjectModel;
 using System.Data;
 using System.IO;
 using Alsaren.IUS.Common.Log;
-using Alsaren.IUS.Common.Network.Http;
 using Alsaren.IUS.Common.Utilities;
-using Alsaren.miviVel.Common.Client.Shared.Common.Infrastructures;
 using Alsaren.miviVel.Common.Client.Shared.Common.ViewModels;
-using Alsaren.miviVel.Common.Client.Shared.Common.ViewModels.DataModels;
-using Alsaren.miviVel.Common.Client.Shared.UI.Utils;
-using Alsaren.miviVel.Common.Client.Shared.User.Models;
-using Alsaren.miviVel.Common.Client.Shared.User.Managers;
-using Alsaren.miviVel.Common.Client.Storage.StorageServices;
 using Alsaren.miviVel.Protocol.Infrastructures;
-using Alsaren.miviVel.Protocol.Infrastructures.Common;
-using Alsaren.miviVel.Protocol.Infrastructures.DataTransaction;
-using Alsaren.miviVel.Protocol.Responses;
-using Alsaren.miviVel.Protocol.Testing;
 using miviVel.Video.Management.Models;
-using miviVel.Video.Management.Properties;
 using miviVel.Video.Management.Managers;
 using System.Linq;
 using System.Windows;
 using miviVel.Video.Management.Helpers;
-using Alsaren.miviVel.Protocol.Requests;
 using miviVel.Video.Management.Views;
 using System.Security.Policy;
-using TencentCloud.Ocr.V20181119.Models;
 
 namespace miviVel.Video.Management.ViewModels
 {

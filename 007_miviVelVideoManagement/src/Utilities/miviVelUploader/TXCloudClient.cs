@@ -1,8 +1,6 @@
 using COSXML;
 using COSXML.Auth;
-using COSXML.Common;
 using COSXML.CosException;
-using COSXML.Log;
 using COSXML.Model.Object;
 using COSXML.Model.Tag;
 using Newtonsoft.Json;

@@ -48,7 +48,7 @@ namespace miviVel.Video.Management.Views.Controls
         /// </summary>
         private void OnClose(object sender, RoutedEventArgs e)
         {
-            var window = this.FindVisualParent<Window>();
+            var window = UIHelper.FindVisualParent<Window>(this);
             window?.Close();
         }
     }

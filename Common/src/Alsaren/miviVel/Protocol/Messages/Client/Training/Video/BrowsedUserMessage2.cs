@@ -27,7 +27,7 @@ namespace Alsaren.miviVel.Protocol.Messages.Client.Training.Video
         public string Email { get; set; }
 
         /// <summary>How long the user watched, in minutes.</summary>
-        public double OnlineMinutes { get; set; }
+        public int OnlineMinutes { get; set; }
 
         /// <summary>The user's groups.</summary>
         public List<string> UserGroupNames { get; set; } = new List<string>();

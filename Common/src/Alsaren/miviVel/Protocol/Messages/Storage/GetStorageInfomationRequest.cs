@@ -1,6 +1,6 @@
 using Alsaren.miviVel.Protocol.Messages.Client;
 
-namespace Alsaren.miviVel.Protocol.Messages.Messages.Storage
+namespace Alsaren.miviVel.Protocol.Messages.Storage
 {
     /// <summary>
     /// Asks where uploaded files are stored.

@@ -1,7 +1,7 @@
 using Alsaren.IUS.Common.Network.Transfer;
 using Alsaren.miviVel.Protocol.Infrastructures;
 
-namespace Alsaren.miviVel.Protocol.Messages.Messages.Login
+namespace Alsaren.miviVel.Protocol.Messages.Login
 {
     /// <summary>
     /// The answer to a logoff.

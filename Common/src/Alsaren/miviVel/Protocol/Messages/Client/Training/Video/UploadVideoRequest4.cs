@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Alsaren.miviVel.Protocol.Infrastructures;
 using Alsaren.miviVel.Protocol.Messages.Client;
 
-namespace Alsaren.miviVel.Protocol.Messages.Client.Videos
+namespace Alsaren.miviVel.Protocol.Messages.Client.Training.Video
 {
     /// <summary>
     /// Adds a video, or updates the one with the given id.
@@ -44,7 +44,7 @@ namespace Alsaren.miviVel.Protocol.Messages.Client.Videos
         public DateTime UpdateTime { get; set; }
 
         /// <summary>The linked items.</summary>
-        public List<Alsaren.miviVel.Protocol.Messages.Client.Training.Video.UploadVideoLinkItemInfoMessage> VideoLinkItemInfoMessages { get; set; } = new List<Alsaren.miviVel.Protocol.Messages.Client.Training.Video.UploadVideoLinkItemInfoMessage>();
+        public List<UploadVideoLinkItemInfoMessage> VideoLinkItemInfoMessages { get; set; } = new List<UploadVideoLinkItemInfoMessage>();
 
         /// <summary>The categories.</summary>
         public List<string> VideoCategoryIds { get; set; } = new List<string>();

@@ -1,6 +1,6 @@
 using Alsaren.miviVel.Protocol.Messages.Client;
 
-namespace Alsaren.miviVel.Protocol.Messages.Client.Users.VideoUpload
+namespace Alsaren.miviVel.Protocol.Messages.Client.Training.Video
 {
     /// <summary>
     /// Asks which video storage the uploads go to.

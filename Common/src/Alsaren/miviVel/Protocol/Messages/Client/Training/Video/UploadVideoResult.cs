@@ -1,6 +1,6 @@
 using Alsaren.IUS.Common.Network.Transfer;
 
-namespace Alsaren.miviVel.Protocol.Messages.Client.Videos
+namespace Alsaren.miviVel.Protocol.Messages.Client.Training.Video
 {
     /// <summary>
     /// The id of the added or updated video.

@@ -1,6 +1,6 @@
 using Alsaren.IUS.Common.Network.Transfer;
 
-namespace Alsaren.miviVel.Protocol.Messages.Client.Users.VideoUpload
+namespace Alsaren.miviVel.Protocol.Messages.Client.Training.Video
 {
     /// <summary>
     /// Which video storage the uploads go to.

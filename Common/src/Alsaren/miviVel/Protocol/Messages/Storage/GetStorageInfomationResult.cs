@@ -1,6 +1,6 @@
 using Alsaren.IUS.Common.Network.Transfer;
 
-namespace Alsaren.miviVel.Protocol.Messages.Messages.Storage
+namespace Alsaren.miviVel.Protocol.Messages.Storage
 {
     /// <summary>
     /// Where uploaded files are stored.

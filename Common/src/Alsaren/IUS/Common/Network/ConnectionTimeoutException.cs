@@ -1,6 +1,6 @@
 using System;
 
-namespace Alsaren.IUS.Common.Client.Exceptions
+namespace Alsaren.IUS.Common.Network
 {
     /// <summary>
     /// The server could not be reached in time.
