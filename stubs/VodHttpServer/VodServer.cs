@@ -1,7 +1,8 @@
 // Stand-in for the video upload endpoints the video management program calls: the product's own
 // resumable upload service (/VodVideo/Videos/GetRsume, /VodVideo/Videos/UploadVideo) and the
 // Netease VOD service (upload init, upload host, fragment upload and offset query, video id query).
-// Both keep the bytes in a local folder; nothing is transcoded or served back.
+// It is also the file storage for posters and images (/storage/upload, /storage/<name>). Uploads
+// are kept in a local folder; nothing is transcoded.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -91,6 +92,14 @@ namespace VodHttpServer
                     Requests.Add(request.HttpMethod + " " + request.Url.AbsolutePath);
                     body = Route(request, input, ref status);
                 }
+                if (body == null)
+                {
+                    var stored = File.ReadAllBytes(PathOf(Path.Combine("storage", Path.GetFileName(request.Url.AbsolutePath))));
+                    context.Response.ContentLength64 = stored.Length;
+                    context.Response.OutputStream.Write(stored, 0, stored.Length);
+                    context.Response.Close();
+                    return;
+                }
             }
             catch (Exception ex)
             {
@@ -120,6 +129,17 @@ namespace VodHttpServer
                     return JsonConvert.SerializeObject(new { code = 200, lbs = Url + "/lbs", upload = new[] { Url + "/nos" } });
                 case "/app/vod/video/query":
                     return NeteaseQuery(JObject.Parse(Encoding.UTF8.GetString(input)));
+            }
+            if (path == "/storage/upload")
+            {
+                var name = Guid.NewGuid().ToString("N") + Path.GetExtension(query["name"] ?? string.Empty);
+                Directory.CreateDirectory(PathOf("storage"));
+                File.WriteAllBytes(PathOf(Path.Combine("storage", name)), input);
+                return Url + "/storage/" + name;
+            }
+            if (path.StartsWith("/storage/") && File.Exists(PathOf(Path.Combine("storage", Path.GetFileName(path)))))
+            {
+                return null;
             }
             if (path.StartsWith("/nos/"))
             {

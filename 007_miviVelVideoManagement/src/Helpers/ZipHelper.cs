@@ -27,9 +27,9 @@ namespace miviVel.Video.Management.Helpers
 
             using (var zip = ZipArchive.Create())
             {
-                // The trailing separator is appended so entry keys come out relative to
-                // inDirectory rather than including its last folder name.
-                zip.AddAllFromDirectory(inDirectory + "\\");
+                // The trailing separator (this platform's) is appended so entry keys come out
+                // relative to inDirectory rather than starting with a separator.
+                zip.AddAllFromDirectory(inDirectory.TrimEnd('\\', '/') + Path.DirectorySeparatorChar);
                 // 设置 Zip 压缩等级
                 zip.DeflateCompressionLevel = CompressionLevel.BestSpeed;
                 using (var file = new FileStream(zipFile, FileMode.Create, FileAccess.Write))
@@ -102,7 +102,7 @@ namespace miviVel.Video.Management.Helpers
 
             using (var zip = ZipArchive.Create())
             {
-                zip.AddAllFromDirectory(inDirectory + "\\");
+                zip.AddAllFromDirectory(inDirectory.TrimEnd('\\', '/') + Path.DirectorySeparatorChar);
                 // 设置 Zip 压缩等级
                 zip.DeflateCompressionLevel = CompressionLevel.BestSpeed;
                 MemoryStream memoryStream = new MemoryStream();
@@ -164,7 +164,7 @@ namespace miviVel.Video.Management.Helpers
 
             using (var zip = ZipArchive.Create())
             {
-                zip.AddAllFromDirectory(inDirectory + "\\");
+                zip.AddAllFromDirectory(inDirectory.TrimEnd('\\', '/') + Path.DirectorySeparatorChar);
                 // 设置 Zip 压缩等级
                 zip.DeflateCompressionLevel = CompressionLevel.BestSpeed;
                 MemoryStream memoryStream = new MemoryStream();

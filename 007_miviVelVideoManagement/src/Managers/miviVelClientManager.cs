@@ -375,6 +375,7 @@ namespace miviVel.Video.Management.Managers
                         // that second reply is missing, UploadInfo keeps its earlier value.
                         if (loginStatus == LoginStatus.Succeed)
                         {
+                            _sessionId = sessionId;
                             // 获取上传链接
                             var request2 = new GetStorageInfomationRequest();
                             var result2 = GetStorageInfomationResult.Convert(ClientLeafExtension.Send(Leaf, request2, 10000));

@@ -130,7 +130,7 @@ namespace miviVel.Video.Management.ViewModels
                     AppManager.Instance.MainDispatcher.Invoke(() =>
                     {
                         item.ButtonText = TranslateHelper.Translate("ExportQRCode");
-                        Description = e.Title;
+                        item.Description = e.Title;
                         // The server-returned id is stored on the row, because QR export builds
                         // its link from it.
                         item.Id = id;

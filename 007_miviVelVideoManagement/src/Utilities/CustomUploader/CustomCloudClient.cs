@@ -152,7 +152,7 @@ namespace miviVel.Video.Management.Utilities.CustomUploader
                         // Add would append to an existing Content-Range value, so the previous
                         // chunk's header is removed first.
                         webClient.Headers.Remove(HttpRequestHeader.ContentRange);
-                        webClient.Headers.Add(HttpRequestHeader.ContentRange, "bytes " + position + "-" + (position + byteCount) + "/" + fs.Length);
+                        webClient.Headers.Add(HttpRequestHeader.ContentRange, "bytes " + position + "-" + (position + bBuffer.Length - 1) + "/" + fs.Length);
                         string uploadUrl = _uploadUrl + "?&filename=" + md5Str + System.IO.Path.GetExtension(fileName) + "&clientid=" + clientId;
                         var result1 = webClient.UploadData(uploadUrl, "POST", bBuffer);
                         string temp = System.Text.Encoding.Default.GetString(result1);
