@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace Alsaren.IUS.Common.Utilities
 {
@@ -7,13 +8,7 @@ namespace Alsaren.IUS.Common.Utilities
     /// </summary>
     public static class IdHelper
     {
-        /// <summary>
-        /// A new id: a 32-digit hex string for string, a Guid for Guid.
-        /// </summary>
-        public static T Generate<T>()
-        {
-            var id = Guid.NewGuid();
-            return typeof(T) == typeof(Guid) ? (T)(object)id : (T)(object)id.ToString("N");
-        }
+        /// <summary>A new unique id (a 32-digit hex string).</summary>
+        public static T Generate<T>() { return (T)(object)Guid.NewGuid().ToString("N"); }
     }
 }

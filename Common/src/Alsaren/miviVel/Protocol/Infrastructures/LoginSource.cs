@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+
 namespace Alsaren.miviVel.Protocol.Infrastructures
 {
     /// <summary>
@@ -5,19 +8,28 @@ namespace Alsaren.miviVel.Protocol.Infrastructures
     /// </summary>
     public enum LoginSource
     {
-        /// <summary>The desktop client.</summary>
-        Online,
-        /// <summary>An automatic sign-in with a saved profile.</summary>
-        Auto,
-        /// <summary>A sign-in again after the connection dropped.</summary>
-        Relogin,
-        /// <summary>The video management program.</summary>
-        UIManagement,
-        /// <summary>The mobile app.</summary>
+        /// <summary>Pc.</summary>
+        PC,
+
+        /// <summary>App.</summary>
         APP,
-        /// <summary>An enterprise client.</summary>
+
+        /// <summary>Auto.</summary>
+        Auto,
+
+        /// <summary>Relogin.</summary>
+        Relogin,
+
+        /// <summary>Online.</summary>
+        Online,
+
+        /// <summary>Enterprise.</summary>
         Enterprise,
-        /// <summary>The Lorvizo client.</summary>
-        Lorvizo
+
+        /// <summary>Lorvizo.</summary>
+        Lorvizo,
+
+        /// <summary>Uimanagement.</summary>
+        UIManagement,
     }
 }

@@ -1,47 +1,68 @@
+using System;
+using System.Collections.Generic;
+
 namespace Alsaren.miviVel.Protocol.Infrastructures
 {
     /// <summary>
-    /// The server's answer to a sign-in. Names the callers spell two ways share one value.
+    /// Outcome of a sign-in; Succeed names the same value as Success.
     /// </summary>
     public enum LoginStatus
     {
-        /// <summary>Signed in.</summary>
-        Success = 0,
-        /// <summary>Same as <see cref="Success"/>.</summary>
+        /// <summary>Unknown.</summary>
+        Unknown,
+
+        /// <summary>Success.</summary>
+        Success,
+
+        /// <summary>Succeed .</summary>
         Succeed = Success,
-        /// <summary>Failed for an unknown reason.</summary>
-        UnknownError = 1,
-        /// <summary>Same as <see cref="UnknownError"/>.</summary>
-        Unknown = UnknownError,
-        /// <summary>No such account.</summary>
-        AccountNameIsIncorrect,
-        /// <summary>The password is wrong.</summary>
-        PasswordIsIncorrect,
-        /// <summary>Account or password wrong.</summary>
-        PasswordOrAccountError,
-        /// <summary>The account may not sign in again.</summary>
-        DoNotLoginAgain,
-        /// <summary>The account's role may not use this program.</summary>
-        InsufficientPermissions,
-        /// <summary>The account has none of the features this program needs.</summary>
-        AccountHasNoFeatures,
-        /// <summary>No saved profile for an offline sign-in.</summary>
-        OffLineProfilesIsNull,
-        /// <summary>Signed in offline.</summary>
-        OffLineSuccessful,
-        /// <summary>No such account name.</summary>
+
+        /// <summary>Unknown error.</summary>
+        UnknownError,
+
+        /// <summary>Account name not exist.</summary>
         AccountNameNotExist,
-        /// <summary>Account name and password do not match.</summary>
+
+        /// <summary>Account name password not correct.</summary>
         AccountNamePasswordNotCorrect,
-        /// <summary>The account is suspended.</summary>
-        AccountSuspended,
-        /// <summary>The server did not answer in time.</summary>
-        LoginTimeout,
-        /// <summary>The password has expired.</summary>
+
+        /// <summary>Password or account error.</summary>
+        PasswordOrAccountError,
+
+        /// <summary>Account name is incorrect.</summary>
+        AccountNameIsIncorrect,
+
+        /// <summary>Password is incorrect.</summary>
+        PasswordIsIncorrect,
+
+        /// <summary>Password expirated.</summary>
         PasswordExpirated,
-        /// <summary>The client is older than the server accepts.</summary>
+
+        /// <summary>Account suspended.</summary>
+        AccountSuspended,
+
+        /// <summary>Account has no features.</summary>
+        AccountHasNoFeatures,
+
+        /// <summary>Insufficient permissions.</summary>
+        InsufficientPermissions,
+
+        /// <summary>Do not login again.</summary>
+        DoNotLoginAgain,
+
+        /// <summary>Version too low.</summary>
         VersionTooLow,
-        /// <summary>The verification code is wrong.</summary>
-        WrongVerifyCode
+
+        /// <summary>Wrong verify code.</summary>
+        WrongVerifyCode,
+
+        /// <summary>Login timeout.</summary>
+        LoginTimeout,
+
+        /// <summary>Off line successful.</summary>
+        OffLineSuccessful,
+
+        /// <summary>Off line profiles is null.</summary>
+        OffLineProfilesIsNull,
     }
 }

@@ -1,15 +1,20 @@
+using System;
+using System.Collections.Generic;
+
 namespace Alsaren.miviVel.Protocol.Infrastructures
 {
     /// <summary>
-    /// The server's answer to a sign-out. Names the callers spell two ways share one value.
+    /// Outcome of a sign-off; UnknownError names the same value as Unknown.
     /// </summary>
     public enum LogoffStatus
     {
-        /// <summary>Signed out.</summary>
-        Success = 0,
-        /// <summary>Failed for an unknown reason.</summary>
-        UnknownError = 1,
-        /// <summary>Same as <see cref="UnknownError"/>.</summary>
-        Unknown = UnknownError
+        /// <summary>Unknown.</summary>
+        Unknown,
+
+        /// <summary>Unknown error .</summary>
+        UnknownError = Unknown,
+
+        /// <summary>Success.</summary>
+        Success,
     }
 }
