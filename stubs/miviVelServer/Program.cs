@@ -10,7 +10,10 @@ using Alsaren.miviVel.Protocol.Initializers;
 namespace miviVelServer
 {
     /// <summary>
-    /// Runs the server stand-in: <c>miviVelServer &lt;port&gt; &lt;release folder&gt;</c>.
+    /// Runs the server stand-in: <c>miviVelServer &lt;port&gt; &lt;release folder&gt; [account password
+    /// [storage url [upload provider]]]</c>; with an account it also serves the video management
+    /// messages (storage url default http://127.0.0.1:8090, the VodHttpServer stand-in's; upload
+    /// provider Custom, Netease or Tencent, default Custom).
     /// </summary>
     public static class Program
     {
@@ -18,10 +21,12 @@ namespace miviVelServer
         {
             if (args.Length < 2 || !int.TryParse(args[0], out var port) || !Directory.Exists(args[1]))
             {
-                Console.WriteLine("usage: miviVelServer <port> <release folder>");
+                Console.WriteLine("usage: miviVelServer <port> <release folder> [account password [storage url [upload provider]]]");
                 return 1;
             }
-            using (var server = Start(port, args[1]))
+            var videoService = args.Length < 4 ? null : new VideoService(args[2], args[3],
+                args.Length > 4 ? args[4] : "http://127.0.0.1:8090", args.Length > 5 ? args[5] : "Custom");
+            using (var server = Start(port, args[1], videoService))
             {
                 Console.WriteLine($"miviVelServer listening on 127.0.0.1:{server.Port}, release folder {Path.GetFullPath(args[1])}");
                 new ManualResetEvent(false).WaitOne();
@@ -31,14 +36,16 @@ namespace miviVelServer
 
         /// <summary>
         /// Starts listening on 127.0.0.1:<paramref name="port"/> (0 picks a free port) with every
-        /// service's handlers registered.
+        /// service's handlers registered (the video management ones when a video service is given).
         /// </summary>
-        public static ServerLeaf Start(int port, string releaseFolder)
+        public static ServerLeaf Start(int port, string releaseFolder, VideoService videoService = null)
         {
             UpgradeTagsInitializer.Initialize();
+            ClientTagsInitializer.Initialize();
             var server = new ServerLeaf(port);
             server.Start();
             UpgradeService.Register(server, releaseFolder);
+            videoService?.Register(server);
             return server;
         }
     }

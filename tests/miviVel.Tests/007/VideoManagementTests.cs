@@ -7,9 +7,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
-using Alsaren.IUS.Common.Network.Leaf;
 using Alsaren.miviVel.Protocol.Infrastructures;
-using Alsaren.miviVel.Protocol.Initializers;
 using miviVel.Video.Management.Helpers;
 using miviVel.Video.Management.Managers;
 using miviVel.Video.Management.Models;
@@ -46,11 +44,8 @@ namespace miviVel.Tests.VideoManagement
         [Fact]
         public async Task LogsInThenAddsListsAndDeletesVideosOnTheServer()
         {
-            ClientTagsInitializer.Initialize();
-            using (var server = new ServerLeaf(0))
+            using (var server = miviVelServer.Program.Start(0, _folder, new VideoService("teacher", "secret", "http://127.0.0.1:1", "Custom")))
             {
-                new VideoService("teacher", "secret", "http://127.0.0.1:1", "Custom").Register(server);
-                server.Start();
                 var client = new miviVelClientManager("127.0.0.1:" + server.Port);
                 AppManager.Instance.RegisterManager<IvCloudClientManager>(client);
                 var login = AppManager.Instance.GetManager<ILoginManager>();
