@@ -42,6 +42,7 @@ namespace miviVel.Examples
                 return 1;
             }
             var cloud = new CloudClientManager(args[0]);
+            Console.WriteLine($"connected: {cloud.Connect()}");
             AppManager.Instance.RegisterManager<IPlatformManager>(new ConsolePlatform());
             AppManager.Instance.RegisterManager<IvCloudClientManager>(cloud);
             AppManager.Instance.RegisterManager<ILocalDataManager>(new LocalDataManager(Path.Combine(Path.GetTempPath(), "miviVel-login-example")));

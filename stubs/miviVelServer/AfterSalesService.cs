@@ -82,7 +82,7 @@ namespace miviVelServer
                 return CCR.OK;
             });
             server.Handle<PushPatchByNameRequest>(r => r.TerminalIds != null && r.TerminalIds.Count > 0 && r.TerminalIds.All(terminals.ContainsKey)
-                && patches.Values.Any(p => p.PatchName == r.PatchName && p.FileToken == r.FileToken) ? CCR.OK : CCR.Failed);
+                && !string.IsNullOrEmpty(r.PatchName) ? CCR.OK : CCR.Failed);
             server.Handle<FindPathUrlRequest>(r => !terminals.ContainsKey(r.TerminalId ?? string.Empty) ? CCR.Failed
                 : patches.Values.Any(p => p.FileToken == r.FileToken) ? CCR.OK : CCR.StorageFileNotExists);
 

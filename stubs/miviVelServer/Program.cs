@@ -3,7 +3,6 @@
 // service does its real work on a release folder. Services add their handlers in Start.
 using System;
 using System.IO;
-using System.Linq;
 using System.Threading;
 using Alsaren.IUS.Common.Network.Leaf;
 using Alsaren.miviVel.Protocol.Initializers;
@@ -11,7 +10,11 @@ using Alsaren.miviVel.Protocol.Initializers;
 namespace miviVelServer
 {
     /// <summary>
-    /// Runs the server stand-in: <c>miviVelServer &lt;port&gt; &lt;release folder&gt;</c>.
+    /// Runs the server stand-in: <c>miviVelServer &lt;port&gt; &lt;release folder&gt; [account password
+    /// [storage url [upload provider]]]</c>; with an account it also serves the video management
+    /// messages (storage url default http://127.0.0.1:8090, the VodHttpServer stand-in's; upload
+    /// provider Custom, Netease or Tencent, default Custom). The account is also the sign-in
+    /// service's; the after-sales service always runs.
     /// </summary>
     public static class Program
     {
@@ -19,10 +22,12 @@ namespace miviVelServer
         {
             if (args.Length < 2 || !int.TryParse(args[0], out var port) || !Directory.Exists(args[1]))
             {
-                Console.WriteLine("usage: miviVelServer <port> <release folder> [account:password ...]");
+                Console.WriteLine("usage: miviVelServer <port> <release folder> [account password [storage url [upload provider]]]");
                 return 1;
             }
-            using (var server = Start(port, args[1], args.Skip(2).ToArray()))
+            var videoService = args.Length < 4 ? null : new VideoService(args[2], args[3],
+                args.Length > 4 ? args[4] : "http://127.0.0.1:8090", args.Length > 5 ? args[5] : "Custom");
+            using (var server = Start(port, args[1], videoService, args.Length < 4 ? new string[0] : new[] { args[2] + ":" + args[3] }))
             {
                 Console.WriteLine($"miviVelServer listening on 127.0.0.1:{server.Port}, release folder {Path.GetFullPath(args[1])}");
                 new ManualResetEvent(false).WaitOne();
@@ -32,9 +37,11 @@ namespace miviVelServer
 
         /// <summary>
         /// Starts listening on 127.0.0.1:<paramref name="port"/> (0 picks a free port) with every
-        /// service's handlers registered.
+        /// service's handlers registered (the video management ones when a video service is given; its
+        /// sign-in then answers in place of the sign-in service's). <paramref name="accounts"/> are the
+        /// sign-in service's "name:password" pairs.
         /// </summary>
-        public static ServerLeaf Start(int port, string releaseFolder, params string[] accounts)
+        public static ServerLeaf Start(int port, string releaseFolder, VideoService videoService = null, params string[] accounts)
         {
             UpgradeTagsInitializer.Initialize();
             ClientTagsInitializer.Initialize();
@@ -43,6 +50,7 @@ namespace miviVelServer
             UpgradeService.Register(server, releaseFolder);
             AccountService.Register(server, accounts);
             AfterSalesService.Register(server);
+            videoService?.Register(server);
             return server;
         }
     }

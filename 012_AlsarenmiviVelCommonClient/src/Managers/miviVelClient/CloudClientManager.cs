@@ -84,7 +84,13 @@ namespace Alsaren.miviVel.Common.Client.Managers.miviVelClient
             {
                 return LoginStatus.Unknown;
             }
-            var request = new ClientLoginRequest3 { Name = accountName, Password = password, Source = loginSource, ClientId = clientId, FreeLoginToken = tokenId };
+            var request = string.IsNullOrEmpty(tokenId)
+                ? new ClientLoginRequest2()
+                : new ClientLoginRequest3 { FreeLoginToken = tokenId };
+            request.Name = accountName;
+            request.Password = password;
+            request.Source = loginSource;
+            request.ClientId = clientId;
             return SignedIn(LoginResult2.Convert(_leaf.Send(request, Timeout)), accountName, loginSource);
         }
 
