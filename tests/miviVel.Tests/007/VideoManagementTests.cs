@@ -60,6 +60,9 @@ namespace miviVel.Tests.VideoManagement
                 Assert.Equal(LoginStatus.Success, answer.LoginStatus);
                 Assert.True(login.Logined);
                 Assert.Equal("http://127.0.0.1:1", client.UploadInfo.Url);
+                Assert.Equal("Custom", (await client.GetVideoSettingInfoFromServerAsync()).StorageProvider);
+                Assert.True(await client.CreateWonderfulCase("Case", "teacher", "", new List<string>(), "v", TerminalFileType.Video,
+                    BestCasePermissions.Personal, "", "", "40", GenderType.Male, "Liver", ""));
 
                 var id = await client.UploadVideo("", "Liver scan", "", 12, "", "http://127.0.0.1:1/v.mp4", VideoImportance.Default,
                     VideoPermissions.Public, DateTime.Now, DateTime.Now, new List<VideoLinkItemInfo>(), new List<string>(), CurrencyType.RMB, 0);
@@ -89,6 +92,29 @@ namespace miviVel.Tests.VideoManagement
                 // 1,300,000 bytes are three chunks of 512 KB: one before the cancel, two after.
                 Assert.Equal(3, vod.Requests.Count(r => r.EndsWith("/UploadVideo")));
                 Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(Directory.GetFiles(Path.Combine(_folder, "vod")).Single()));
+            }
+        }
+
+        [Fact]
+        public void NeteaseUploadInterruptedAfterAFragmentResumesFromItsRecorder()
+        {
+            using (var vod = new VodServer(FreePort(), Path.Combine(_folder, "vod")))
+            {
+                Config.VideoSettingInfo = new VideoSettingInfo("Netease", vod.Url, "key", "secret");
+                var file = MakeFile("knee.mp4", 2500000);
+                var client = new WYCloudClient(new Credentials("key", "secret"), new ClientConfiguration(30000)) { Id = "t", UploadRecorderDic = _folder };
+                EventHandler<UploadRecorderArgs> linkLost = (s, e) => throw new IOException("link lost");
+                client.ProcessChanged += linkLost;
+                Assert.Throws<IOException>(() => client.UploadVideo("u1", "Knee", file, CancellationToken.None));
+                client.ProcessChanged -= linkLost;
+
+                var done = client.UploadVideo("u2", "Knee", file, CancellationToken.None);
+                // Three 1 MB fragments in all: one before the loss, two after it.
+                Assert.Equal(3, vod.Requests.Count(r => r.StartsWith("POST /nos/")));
+                var stored = Directory.GetFiles(Path.Combine(_folder, "vod", "vod-bucket")).Single();
+                Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(stored));
+                Assert.Equal(vod.Url + "/vod-bucket/" + Path.GetFileName(stored), done.PlayVideoUrl);
+                Assert.NotEmpty(done.Vid);
             }
         }
 
