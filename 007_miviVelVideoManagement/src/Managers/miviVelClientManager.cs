@@ -397,9 +397,9 @@ namespace miviVel.Video.Management.Managers
                             var mode = Leaf.Mode;
                             try
                             {
-                                // Subscribes again even though the Leaf setter already hooked this
-                                // handler. Each extra subscription makes notifications run the
-                                // handler one more time for this leaf.
+                                // The Leaf setter already hooked this handler; unhooking first keeps
+                                // one subscription, so each notification is handled once.
+                                Leaf.MessageArrived -= OnMessageArrived;
                                 Leaf.MessageArrived += OnMessageArrived;
                             }
                             catch (Exception ex)
