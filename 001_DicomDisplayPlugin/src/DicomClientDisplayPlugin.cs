@@ -172,7 +172,7 @@ namespace DicomDisplayPlugin
             CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
             CultureInfo.DefaultThreadCurrentUICulture = CultureInfo.InvariantCulture;
             Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
-            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+            Thread.CurrentThread.CurrentUICulture = CultureInfo.InvariantCulture;
 
             _systemSettingManager.InitializeSetting();
             AppManager.Instance.RegisterManager<IImageProcessorManager>(new ImageProcessorManager());

@@ -8,18 +8,6 @@ namespace DicomDisplayPlugin.ViewModels
     using Managers;
 
     /// <summary>
-    /// Lets a settings page save, revert or commit options of any parameter type together.
-    /// </summary>
-    public interface ISettingOptionViewModel
-    {
-        void SaveValue();
-
-        void SetToSavedValue();
-
-        void UpdateSavedValue();
-    }
-
-    /// <summary>
     /// SettingOptionViewModel base, all setting items will contains a value tite property
     /// </summary>
     /// <seealso cref="Alsaren.IUS.Common.Client.ViewModels.ViewModel" />

@@ -7,6 +7,7 @@ using System.Xml.Serialization;
 using DicomDisplayPlugin.Common.Utilities;
 using DicomDisplayPlugin.Manager;
 using DicomDisplayPlugin.Managers.DicomMeasure;
+using DicomDisplayPlugin.Managers.DicomMeasure.Common;
 using DicomDisplayPlugin.Managers.DicomMeasure.Annotations;
 using DicomDisplayPlugin.Managers.DicomMeasure.Annotations.Features;
 using DicomDisplayPlugin.Managers.DicomMeasure.Annotations.ToolItems;
@@ -87,7 +88,7 @@ namespace DicomDisplayPlugin.ViewModels.DicomMeasure.Areas
             // length into the shared standard line and then asks the user for the pixel spacing.
             // Other tool items need nothing more here.
             if (result && _dicomMeasureManager.CurrentDicomToolItem.Feature != null
-                && _dicomMeasureManager.CurrentDicomToolItem.Status == DicomToolItemStatus.Finished)//当前测距项完成
+                && _dicomMeasureManager.CurrentDicomToolItem.Status == MeasureDrawingStatus.Finished)//当前测距项完成
             {
                 if (_dicomMeasureManager.CurrentDicomToolItem is DicomStandardLineToolItem)//当前为标准线工具
                 {

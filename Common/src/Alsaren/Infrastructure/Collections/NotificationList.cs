@@ -174,6 +174,9 @@ namespace Alsaren.Infrastructure.Collections
         /// <summary>True when an item matches.</summary>
         public bool Exists(Predicate<T> match) => _items.Exists(match);
 
+        /// <summary>Runs <paramref name="action"/> on each item in order.</summary>
+        public void ForEach(Action<T> action) => _items.ForEach(action);
+
         /// <summary>Copies the items into <paramref name="array"/>.</summary>
         public void CopyTo(T[] array, int arrayIndex) => _items.CopyTo(array, arrayIndex);
 

@@ -19,7 +19,7 @@ namespace DicomDisplayPlugin.Managers.DicomMeasure.Annotations.ToolItems
             if (args != null)
             {
                 //绘制开始
-                if (Status == MeasureDrawingStatus.Idle)
+                if (Status == MeasureDrawingStatus.Finished)
                 {
                     switch (args.MouseActionEnum)
                     {

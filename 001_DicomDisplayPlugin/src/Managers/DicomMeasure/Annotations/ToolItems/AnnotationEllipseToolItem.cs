@@ -15,7 +15,7 @@ namespace DicomDisplayPlugin.Managers.DicomMeasure.Annotations.ToolItems
             // A mouse down while empty clears any previous feature and moves to Waiting, then
             // falls through to the Waiting block below in the same call, so one click both arms
             // and starts the ellipse.
-            if (Status == MeasureDrawingStatus.Empty)
+            if (Status == MeasureDrawingStatus.Finished)
             {
                 switch (args.MouseActionEnum)
                 {

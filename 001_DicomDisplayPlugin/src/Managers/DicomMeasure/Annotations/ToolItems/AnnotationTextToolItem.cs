@@ -49,7 +49,7 @@ namespace DicomDisplayPlugin.Managers.DicomMeasure.Annotations.ToolItems
 
             // As with the ellipse, a press in Empty moves to Waiting and is handled again by the
             // Waiting block in the same call.
-            if (Status == MeasureDrawingStatus.Empty)
+            if (Status == MeasureDrawingStatus.Finished)
             {
                 switch (args.MouseActionEnum)
                 {

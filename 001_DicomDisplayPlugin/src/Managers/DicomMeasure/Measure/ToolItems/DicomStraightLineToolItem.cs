@@ -14,7 +14,7 @@ namespace DicomDisplayPlugin.Managers.DicomMeasure.Measure.ToolItems
         {
             if (args != null)
             {
-                if (Status == MeasureDrawingStatus.Ready)
+                if (Status == MeasureDrawingStatus.Finished)
                 {
                     switch (args.MouseActionEnum)
                     {

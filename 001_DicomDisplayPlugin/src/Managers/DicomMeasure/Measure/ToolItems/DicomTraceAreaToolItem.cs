@@ -18,7 +18,7 @@ namespace DicomDisplayPlugin.Managers.DicomMeasure.Measure.ToolItems
             {
                 bool isCount = false;
 
-                if (Status == MeasureDrawingStatus.Ready)
+                if (Status == MeasureDrawingStatus.Finished)
                 {
                     switch (args.MouseActionEnum)
                     {

@@ -30,7 +30,7 @@ namespace DicomDisplayPlugin.Managers.DicomMeasure.Measure.ToolItems
             }
             bool theEnd = false;
             // 绘制开始
-            if (Status == MeasureDrawingStatus.Idle)
+            if (Status == MeasureDrawingStatus.Finished)
             {
                 switch (args.MouseActionEnum)
                 {
