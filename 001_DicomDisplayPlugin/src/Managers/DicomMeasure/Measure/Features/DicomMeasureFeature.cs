@@ -146,13 +146,13 @@ namespace DicomDisplayPlugin.Managers.DicomMeasure.Measure.Features
         #region Others
 
         /// <summary>
-        /// In cm mode the pixel length is scaled by PhysicalDeltaX/10, using the X spacing only. In
-        /// any other unit the pixel length is returned rounded, without spacing.
+        /// The pixel length is scaled by PhysicalDeltaX (millimetres per pixel, X spacing only),
+        /// and by a further 1/10 in cm mode.
         /// </summary>
         protected double GetPhysicalLengthByPixel(double pixelLength)
         {
             StandardLine currentMeasure = _dicomMeasureManager.StandardLine;
-            double unitMeasure = 1;
+            double unitMeasure = currentMeasure.CurrentPixelSpacing.PhysicalDeltaX;
             if (currentMeasure.MearsureUnit == MearsureUnit.cm)
             {
                 unitMeasure = currentMeasure.CurrentPixelSpacing.PhysicalDeltaX / 10;

@@ -1,0 +1,117 @@
+using System.Linq;
+using Alsaren.miviVel.Common.Vid2;
+using Alsaren.miviVel.Common.Vid2.Visuals;
+using DicomDisplayPlugin.Manager;
+using DicomDisplayPlugin.Managers;
+using DicomDisplayPlugin.Managers.DicomMeasure;
+using DicomDisplayPlugin.Managers.DicomMeasure.Common;
+using DicomDisplayPlugin.Managers.DicomMeasure.Measure.Features;
+using DicomDisplayPlugin.Managers.DicomMeasure.Measure.ToolItems;
+using DisplayPlugin.Managers.Interfaces.Data;
+using Xunit;
+
+namespace miviVel.Tests._001
+{
+    public class DicomMeasureTests
+    {
+        private readonly DicomPluginHost _host = DicomPluginHost.Start();
+        private readonly IDicomMeasureManager _manager = AppManager.Instance.GetManager<IDicomMeasureManager>();
+
+        private static byte[] Tags(params (string group, string element, string value)[] tags)
+        {
+            return new VidExtendedData(tags.ToDictionary(t => new VidTag(t.group, t.element), t => (IVidValue)new VidStringValue(t.value))).ToBytes();
+        }
+
+        /// <summary>Calibrates from the exam's pixel spacing tag: 0.2 mm per pixel along X, 0.5 along Y.</summary>
+        private void Calibrate()
+        {
+            _manager.StandardLine.MearsureUnit = MearsureUnit.cm;
+            _manager.StandardLine.SetPixelSpacingFromImageData(new VidExamData { Id = "exam" }, Tags(("0028", "0030", "0.2\\0.5")));
+        }
+
+        /// <summary>Picks the tool and plays mouse downs (d) and moves (m) on it.</summary>
+        private TFeature Draw<TTool, TFeature>(string steps) where TFeature : DicomMeasureFeature
+        {
+            _manager.CurrentDicomToolItem = _manager.DicomMeasureItems.OfType<TTool>().Cast<DicomMeasureToolItem>().First();
+            foreach (var step in steps.Split(' '))
+            {
+                var xy = step.Substring(1).Split(',');
+                var action = step[0] == 'd' ? MouseActionEnum.MouseDown : MouseActionEnum.MouseMove;
+                _manager.MouseActionChanged(new MouseActionArgs(action, new MeasureDicomPoint(double.Parse(xy[0]), double.Parse(xy[1]))));
+            }
+            Assert.Equal(MeasureDrawingStatus.Finished, _manager.CurrentDicomToolItem.Status);
+            return (TFeature)_manager.CurrentDicomToolItem.Feature;
+        }
+
+        [Fact]
+        public void FrameAndItsSpacingTagAreReadBack()
+        {
+            var frame = new AlsarenImage(7, 640, 480, new byte[] { 1, 2, 3 }, new[] { new AlsarenVisual(AlsarenVisualIndicator.Active) });
+            var read = AlsarenImage.FromBytes(frame.ToBytes());
+            Assert.Equal((7, 640, 480), (read.Index, read.Width, read.Height));
+            Assert.Equal(new byte[] { 1, 2, 3 }, read.ImageData);
+            Assert.Equal(AlsarenVisualIndicator.Active, read.Visuals.Single().Indicator);
+
+            Calibrate();
+            Assert.Equal((0.2, 0.5), (_manager.StandardLine.CurrentPixelSpacing.PhysicalDeltaX, _manager.StandardLine.CurrentPixelSpacing.PhysicalDeltaY));
+            Assert.False(_manager.StandardLine.IsNeedSetPixelSpacing);
+        }
+
+        [Fact]
+        public void SpacingFallsBackToPhysicalDeltasInCentimetresAndAsksWhenUnusable()
+        {
+            _manager.StandardLine.SetPixelSpacingFromImageData(new VidExamData { Id = "other" },
+                Tags(("0018", "602C", "0.03"), ("0018", "602E", "0.04"), ("0018", "6024", "3"), ("0018", "6026", "3")));
+            Assert.Equal(0.3, _manager.StandardLine.CurrentPixelSpacing.PhysicalDeltaX, 6);
+            Assert.Equal(0.4, _manager.StandardLine.CurrentPixelSpacing.PhysicalDeltaY, 6);
+
+            // A spacing of 1 mm or more is not taken: the user is asked to calibrate.
+            _manager.StandardLine.SetPixelSpacingFromImageData(new VidExamData { Id = "other" }, Tags(("0028", "0030", "2\\2")));
+            Assert.True(_manager.StandardLine.IsNeedSetPixelSpacing);
+
+            // A calibration saved for the exam wins over its tags.
+            _host.Stored["saved"] = new LocalDicomMeasureInfo("saved", "record", 0.1, 0.1);
+            _manager.StandardLine.SetPixelSpacingFromImageData(new VidExamData { Id = "saved" }, Tags(("0028", "0030", "0.2\\0.5")));
+            Assert.Equal(0.1, _manager.StandardLine.CurrentPixelSpacing.PhysicalDeltaX);
+        }
+
+        [Fact]
+        public void DistanceAngleAreaAndPerimeterUseTheCalibration()
+        {
+            Calibrate();
+            var line = Draw<DicomStraightLineToolItem, DicomStraightLineFeature>("d0,0 m30,40 d30,40");
+            Assert.Equal(1.0, line.PhysicalLength);
+            _manager.StandardLine.MearsureUnit = MearsureUnit.mm;
+            Assert.Equal(10.0, line.PhysicalLength);
+            _manager.StandardLine.MearsureUnit = MearsureUnit.cm;
+
+            var angle = Draw<DicomAngleLineToolItem, DicomAngleLineFeature>("d10,0 m0,0 d0,0 m0,10 d0,10");
+            Assert.Equal(90.0, angle.Angle);
+
+            // A 100 x 100 pixel square is 20 mm x 50 mm.
+            var area = Draw<DicomTraceAreaToolItem, DicomTraceAreaFeature>("d0,0 m100,0 m100,100 m0,100 d0,100");
+            Assert.Equal(10.0, area.ResultValue);
+            var perimeter = Draw<DicomTraceLineToolItem, DicomTraceLineFeature>("d0,0 m100,0 m100,100 m0,100 d0,100");
+            Assert.Equal(14.0, perimeter.ResultValue);
+        }
+
+        [Fact]
+        public void UndoRemovesTheLastMeasurementAndUndoAllClearsThem()
+        {
+            Calibrate();
+            _manager.Undo(true);
+            Draw<DicomStraightLineToolItem, DicomStraightLineFeature>("d0,0 m30,40 d30,40");
+            var second = Draw<DicomStraightLineToolItem, DicomStraightLineFeature>("d0,0 m60,80 d60,80");
+            Assert.Equal(2, _manager.DicomFeaturesManager.DicomMeasureItems.Count);
+
+            _manager.Undo();
+            Assert.DoesNotContain(second, _manager.DicomFeaturesManager.DicomMeasureItems);
+            Assert.Single(_manager.DicomFeaturesManager.DicomMeasureItems);
+
+            _manager.Undo(true);
+            Assert.Empty(_manager.DicomFeaturesManager.DicomMeasureItems);
+            _manager.Undo();
+            Assert.Empty(_manager.DicomFeaturesManager.DicomMeasureItems);
+        }
+    }
+}

@@ -1,0 +1,59 @@
+using System;
+using System.Collections.Generic;
+using System.Linq.Expressions;
+using DicomDisplayPlugin.Manager;
+using DicomDisplayPlugin.Managers;
+using DicomDisplayPlugin.Managers.DicomMeasure;
+using DisplayPlugin.Managers.Interfaces;
+using DisplayPlugin.Managers.Interfaces.Data;
+
+namespace miviVel.Tests._001
+{
+    /// <summary>
+    /// What the host hands the plug-in (its settings and local data store), and the plug-in's
+    /// managers registered in its AppManager the way Initialize registers them.
+    /// </summary>
+    internal class DicomPluginHost : IDisplayPluginSetting, IVidLocalDataManager
+    {
+        private static DicomPluginHost _instance;
+
+        /// <summary>Models the host's store holds, by id.</summary>
+        public readonly Dictionary<string, IVidStorage> Stored = new Dictionary<string, IVidStorage>();
+
+        public static DicomPluginHost Start()
+        {
+            if (_instance == null)
+            {
+                _instance = new DicomPluginHost();
+                AppManager.Instance.RegisterManager<ISystemSettingManager>(new SystemSettingManager(_instance));
+                AppManager.Instance.RegisterManager<IDicomLocalDataManager>(new DicomLocalDataManager(_instance));
+                AppManager.Instance.RegisterManager<IDicomMeasureManager>(new DicomMeasureManager());
+            }
+            return _instance;
+        }
+
+        public bool AutoPlayCine => true;
+        public bool AutoDivideVideo => false;
+        public bool AIDiagnosis => false;
+        public int CineInterval => 10;
+        public VidCinePlayMode CinePlayMode => VidCinePlayMode.Loop;
+        public string Language => "en-US";
+        public VidImageQuality ImageQuelity => VidImageQuality.High;
+        public string LoggerPath => "";
+
+        public string AccountId => "account";
+        public bool IsVelrilorServer { get; set; }
+
+        public void Store<T>(T model) where T : class, IVidStorage => Stored[model.Id] = model;
+        public T Get<T>(string id) where T : class, IVidStorage => id != null && Stored.TryGetValue(id, out var model) ? model as T : null;
+        public void Delete<T>(T model) where T : class, IVidStorage => Stored.Remove(model.Id);
+        public void Delete<T>(string id) where T : class, IVidStorage => Stored.Remove(id);
+        public void StoreMany<T>(IList<T> models) where T : class, IVidStorage => throw new NotSupportedException();
+        public void Delete<T>(Expression<Func<T, bool>> func) where T : class, IVidStorage => throw new NotSupportedException();
+        public IEnumerable<T> GetAll<T>() where T : class, IVidStorage => throw new NotSupportedException();
+        public IEnumerable<T> GetMany<T>(Expression<Func<T, bool>> func) where T : class, IVidStorage => throw new NotSupportedException();
+        public void DeleteMany<T>(IList<string> ids) where T : class, IVidStorage => throw new NotSupportedException();
+        public void DeleteMany<T>(IEnumerable<T> models) where T : class, IVidStorage => throw new NotSupportedException();
+        public void DeleteAll<T>() where T : class, IVidStorage => throw new NotSupportedException();
+    }
+}
