@@ -1,0 +1,9 @@
+namespace Alsaren.miviVel.Report.Models
+{
+    /// <summary>
+    /// A value holding one image.
+    /// </summary>
+    public interface IImageElementValue : IElementValue
+    {
+    }
+}
