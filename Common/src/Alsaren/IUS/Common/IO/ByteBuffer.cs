@@ -1,24 +1,25 @@
 namespace Alsaren.IUS.Common.IO
 {
     /// <summary>
-    /// A block of bytes handed between parts (image data, file data).
+    /// Binary data held in one array.
     /// </summary>
-    public class ByteBuffer
+    public class ByteBuffer : DataBuffer
     {
         private readonly byte[] _bytes;
 
         /// <summary>
-        /// Wraps the given bytes.
+        /// Wraps <paramref name="bytes"/> (not copied).
         /// </summary>
         public ByteBuffer(byte[] bytes)
         {
             _bytes = bytes ?? new byte[0];
         }
 
-        /// <summary>
-        /// The bytes held.
-        /// </summary>
-        public byte[] GetBytes()
+        /// <inheritdoc />
+        public override long Size => _bytes.Length;
+
+        /// <inheritdoc />
+        public override byte[] GetBytes()
         {
             return _bytes;
         }
