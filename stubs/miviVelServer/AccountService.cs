@@ -5,7 +5,9 @@ using System;
 using System.Collections.Concurrent;
 using System.Linq;
 using Alsaren.IUS.Common.Network.Leaf;
+using Alsaren.IUS.Common.Network.Transfer;
 using Alsaren.miviVel.Protocol.Infrastructures;
+using Alsaren.miviVel.Protocol.Messages.Client.Account;
 using Alsaren.miviVel.Protocol.Messages.Client.Login;
 using Alsaren.miviVel.Protocol.Messages.Login;
 using Alsaren.miviVel.Protocol.Messages.RegisterAccount;
@@ -50,6 +52,7 @@ namespace miviVelServer
                 return new ScanLoginResult { Success = account != null, AccountId = account?.Id, AccountName = account?.Name };
             });
             server.Handle<ClientLogoffRequest>(r => new LogoffResult { Status = LogoffStatus.Success });
+            server.Handle<ChangeAccountInfoRequest>(r => byName.Values.Any(a => a.Id == r.AccountData?.AccountId) ? CCR.OK : CCR.Failed);
             server.Handle<SendVerifyCodeRequest>(r => new RegistAccountResult
             {
                 Status = byName.ContainsKey(r.RegistInfo) ? RegistAccountStatus.AccountExists : Sent(r.RegistInfo, RegistAccountStatus.Success),

@@ -12,6 +12,11 @@ namespace Alsaren.miviVel.Common.Client.Managers
         private readonly ConcurrentDictionary<Type, object> _managers = new ConcurrentDictionary<Type, object>();
 
         /// <summary>
+        /// Whether the user agreed to the privacy policy (the shell sets it from the local data at start).
+        /// </summary>
+        public static bool AgreedPrivacyPolicy { get; set; }
+
+        /// <summary>
         /// The one registry of the process.
         /// </summary>
         public static AppManager Instance { get; } = new AppManager();

@@ -13,5 +13,8 @@ namespace Alsaren.miviVel.Common.Client.Common.Interfaces
 
         /// <summary>Runs a modal action (a dialog) on the UI thread.</summary>
         void DoModalAction(Action action);
+
+        /// <summary>Runs the action behind a busy indicator showing the text, then the completion.</summary>
+        void DoModalAction(Action action, string busyText, Action completed);
     }
 }

@@ -14,5 +14,8 @@ namespace Alsaren.miviVel.Common.Client.Common.Interfaces
 
         /// <summary>Where this client signs in from.</summary>
         LoginSource LoginSource { get; }
+
+        /// <summary>Ends the client program.</summary>
+        void ApplicationShutdown();
     }
 }

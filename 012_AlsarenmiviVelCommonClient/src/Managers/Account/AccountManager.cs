@@ -1,13 +1,25 @@
+using System;
+using System.Threading.Tasks;
+using Alsaren.IUS.Common.Network.Leaf;
+using Alsaren.IUS.Common.Network.Transfer;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data;
+using Alsaren.miviVel.Protocol.Messages.Client;
+using Alsaren.miviVel.Protocol.Messages.Client.Account;
 
 namespace Alsaren.miviVel.Common.Client.Managers.Account
 {
     /// <summary>
-    /// The signed-in account's details, read from the server connection's account.
+    /// The signed-in account's details: read from the server connection's account, changed on the
+    /// server.
     /// </summary>
     public class AccountManager : IAccountManager
     {
+        private AccountDetail _detail;
+
+        /// <inheritdoc />
+        public event EventHandler<AccountDetailUpdatedArgs> AccountDetailUpdated;
+
         /// <inheritdoc />
         public bool HasAIDiagnosis { get; set; }
 
@@ -20,8 +32,54 @@ namespace Alsaren.miviVel.Common.Client.Managers.Account
             get
             {
                 var account = AppManager.Instance.GetManager<IvCloudClientManager>()?.Account;
-                return account == null ? null : new AccountDetail { Id = account.AccountId, Name = account.AccountName, DisplayName = account.AccountName };
+                if (account == null)
+                {
+                    return null;
+                }
+                if (_detail?.Id != account.AccountId)
+                {
+                    _detail = new AccountDetail { Id = account.AccountId, Name = account.AccountName, NickName = account.AccountName, DisplayName = account.AccountName };
+                }
+                return _detail;
             }
+        }
+
+        /// <inheritdoc />
+        public Task<bool> ChangeAccountInfoAsync(string nickName, string region, string hospital, string department)
+        {
+            var cloud = AppManager.Instance.GetManager<IvCloudClientManager>();
+            var detail = CurrentAccountDetail;
+            if (detail == null || !cloud.IsConnected)
+            {
+                return Task.FromResult(false);
+            }
+            return Task.Run(() =>
+            {
+                var request = new ChangeAccountInfoRequest
+                {
+                    AccountData = new ClientAccountMessage { AccountId = detail.Id, AccountName = detail.Name, SessionId = cloud.Account.SessionId },
+                    NickName = nickName,
+                    Region = region,
+                    Hospital = hospital,
+                    Department = department,
+                };
+                if (ResultMessage.Convert(cloud.Leaf.Send(request)) != CCR.OK)
+                {
+                    return false;
+                }
+                detail.NickName = nickName;
+                detail.DisplayName = string.IsNullOrWhiteSpace(detail.FullName) ? nickName : detail.FullName;
+                detail.Region = region;
+                detail.Hospital = hospital;
+                detail.Department = department;
+                var args = new AccountDetailUpdatedArgs();
+                args.Items.Add(new AccountDetailItem { AccountItemType = AccountItemType.NickName, Value = nickName });
+                args.Items.Add(new AccountDetailItem { AccountItemType = AccountItemType.Region, Value = region });
+                args.Items.Add(new AccountDetailItem { AccountItemType = AccountItemType.Hospital, Value = hospital });
+                args.Items.Add(new AccountDetailItem { AccountItemType = AccountItemType.Department, Value = department });
+                AccountDetailUpdated?.Invoke(this, args);
+                return true;
+            });
         }
     }
 }

@@ -21,5 +21,11 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
 
         /// <summary>The signed-in account's details.</summary>
         AccountDetail CurrentAccountDetail { get; }
+
+        /// <summary>Raised when items of the account's details changed.</summary>
+        event EventHandler<AccountDetailUpdatedArgs> AccountDetailUpdated;
+
+        /// <summary>Changes the account's details; whether the server took them.</summary>
+        Task<bool> ChangeAccountInfoAsync(string nickName, string region, string hospital, string department);
     }
 }

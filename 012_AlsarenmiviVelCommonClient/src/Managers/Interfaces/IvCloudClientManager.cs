@@ -28,6 +28,9 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
         /// <summary>File transfer to the storage server.</summary>
         IMessageCenter MessageCenter { get; }
 
+        /// <summary>Looks for new client versions.</summary>
+        IUpgrader Upgrader { get; }
+
         /// <summary>Raised when a QR-scan sign-in completes (true) or fails.</summary>
         event EventHandler<bool> ScanLoginState;
 

@@ -54,6 +54,9 @@ namespace Alsaren.miviVel.Common.Client.Managers.miviVelClient
         /// <inheritdoc />
         public IMessageCenter MessageCenter { get; set; }
 
+        /// <inheritdoc />
+        public IUpgrader Upgrader { get; set; }
+
         /// <summary>
         /// Connects to the server (again, when the last connection dropped); whether it is up.
         /// </summary>

@@ -34,7 +34,7 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data
         public string Region { get; set; }
 
         /// <summary>Small avatar.</summary>
-        public string SmallAvatar { get; set; }
+        public byte[] SmallAvatar { get; set; }
 
         /// <summary>Avatar image token.</summary>
         public string AvatarImageToken { get; set; }

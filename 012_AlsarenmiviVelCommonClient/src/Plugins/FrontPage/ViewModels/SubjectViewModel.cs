@@ -6,7 +6,6 @@ using Alsaren.miviVel.Common.Client.Managers;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.FrontPage;
 using Alsaren.miviVel.Protocol.Infrastructures;
-using Alsaren.miviVel.Common.Client.Plugins.FrontPage.Messages;
 using System.Collections.ObjectModel;
 
 namespace Alsaren.miviVel.Common.Client.Plugins.FrontPage.ViewModels

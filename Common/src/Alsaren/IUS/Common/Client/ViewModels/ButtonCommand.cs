@@ -3,8 +3,8 @@ using System;
 namespace Alsaren.IUS.Common.Client.ViewModels
 {
     /// <summary>
-    /// The shared client button command under the name the client parts import: a <see cref="Command"/>
-    /// with its description given in the constructor.
+    /// The client's command with a description, under the name the client parts import (a
+    /// <see cref="Command"/>, so it stands wherever they declare a Command).
     /// </summary>
     public class ButtonCommand : Command
     {

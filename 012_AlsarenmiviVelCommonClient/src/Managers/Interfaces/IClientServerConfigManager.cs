@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data;
+using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.FrontPage;
+
+namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
+{
+    /// <summary>
+    /// The servers the client is configured for.
+    /// </summary>
+    public interface IClientServerConfigManager
+    {
+        /// <summary>Server config.</summary>
+        ClientServerConfig ServerConfig { get; }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+using Alsaren.IUS.Common.Client.ViewModels;
+
+namespace Alsaren.miviVel.Common.Client.ViewModels
+{
+    /// <summary>
+    /// The hint shown while the client works offline.
+    /// </summary>
+    public class OfflineHintViewModel : ViewModel
+    {
+    }
+}
