@@ -2,8 +2,6 @@ using Alsaren.IUS.Common.Client.ViewModels;
 using Alsaren.miviVel.Common.Client.Managers;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data;
-using Alsaren.miviVel.Common.Client.Managers.Parameters;
-using Alsaren.miviVel.Common.Client.Managers.Lorvizo;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

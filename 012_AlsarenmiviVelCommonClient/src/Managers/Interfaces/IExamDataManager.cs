@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data;
+using Alsaren.miviVel.Common.Client.Managers.Lorvizo.Measure;
+
+namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
+{
+    /// <summary>
+    /// Exam data (images and cines) and their downloads.
+    /// </summary>
+    public interface IExamDataManager
+    {
+        /// <summary>Raised as an exam data's download progresses.</summary>
+        event EventHandler<ExamDataDownloadArgs> ExamDataDownloadInfoChanged;
+    }
+}
