@@ -20,20 +20,6 @@ namespace miviVel.Examples
     /// </summary>
     internal static class LoginExample
     {
-        /// <summary>
-        /// The shell's side of the platform: the console has no UI thread, so work runs in place.
-        /// </summary>
-        private class ConsolePlatform : IPlatformManager, IMainDispatcher
-        {
-            public IMainDispatcher MainDispatcher => this;
-
-            public LoginSource LoginSource => LoginSource.PC;
-
-            public void Invoke(Action action) => action();
-
-            public void DoModalAction(Action action) => action();
-        }
-
         public static int Run(string[] args)
         {
             if (args.Length < 3)
@@ -43,7 +29,7 @@ namespace miviVel.Examples
             }
             var cloud = new CloudClientManager(args[0]);
             Console.WriteLine($"connected: {cloud.Connect()}");
-            AppManager.Instance.RegisterManager<IPlatformManager>(new ConsolePlatform());
+            AppManager.Instance.RegisterManager<IPlatformManager>(new PlatformManager());
             AppManager.Instance.RegisterManager<IvCloudClientManager>(cloud);
             AppManager.Instance.RegisterManager<ILocalDataManager>(new LocalDataManager(Path.Combine(Path.GetTempPath(), "miviVel-login-example")));
             AppManager.Instance.RegisterManager<IClientConfigurationManager>(new ClientConfigurationManager());

@@ -18,14 +18,6 @@ namespace miviVel.Tests._012
     [Collection("AppManager")]
     public class AccountAndAfterSalesTests : IDisposable
     {
-        private class Shell : IPlatformManager, IMainDispatcher
-        {
-            public IMainDispatcher MainDispatcher => this;
-            public LoginSource LoginSource => LoginSource.PC;
-            public void Invoke(Action action) => action();
-            public void DoModalAction(Action action) => action();
-        }
-
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "i12-" + Guid.NewGuid().ToString("N"));
         private readonly Alsaren.IUS.Common.Network.Leaf.ServerLeaf _server;
         private readonly CloudClientManager _cloud;
@@ -39,7 +31,7 @@ namespace miviVel.Tests._012
             _cloud = new CloudClientManager("127.0.0.1:" + _server.Port);
             Assert.True(_cloud.Connect());
             _localData = new LocalDataManager(Path.Combine(_folder, "local"));
-            AppManager.Instance.RegisterManager<IPlatformManager>(new Shell());
+            AppManager.Instance.RegisterManager<IPlatformManager>(new PlatformManager());
             AppManager.Instance.RegisterManager<IvCloudClientManager>(_cloud);
             AppManager.Instance.RegisterManager<ILocalDataManager>(_localData);
             AppManager.Instance.RegisterManager<IClientConfigurationManager>(new ClientConfigurationManager());

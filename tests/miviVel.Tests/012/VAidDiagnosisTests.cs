@@ -16,12 +16,8 @@ namespace miviVel.Tests._012
     [Collection("AppManager")]
     public class VAidDiagnosisTests
     {
-        private class Host : IPlatformManager, IMainDispatcher, ISystemManager, INewReportManager
+        private class Host : ISystemManager, INewReportManager
         {
-            public IMainDispatcher MainDispatcher => this;
-            public LoginSource LoginSource => LoginSource.PC;
-            public void Invoke(Action action) => action();
-            public void DoModalAction(Action action) => action();
             public T GetParameter<T>(string name) where T : class, IParameter => null;
             public T GetValue<T>(string name, T defaultValue = default(T)) => name == "AIDiagnosis" ? (T)(object)true : defaultValue;
             public void AddServerItemParameter(IParameter parameter) { }
@@ -33,7 +29,7 @@ namespace miviVel.Tests._012
         public void LesionJsonBecomesGradeSizeAndRatioLines()
         {
             var host = new Host();
-            AppManager.Instance.RegisterManager<IPlatformManager>(host);
+            AppManager.Instance.RegisterManager<IPlatformManager>(new PlatformManager());
             AppManager.Instance.RegisterManager<IAccountManager>(new AccountManager { HasAIDiagnosis = true });
             AppManager.Instance.RegisterManager<ISystemManager>(host);
             AppManager.Instance.RegisterManager<INewReportManager>(host);
