@@ -49,9 +49,8 @@ namespace ReportTemplateDesigner.Managers
             else
             {
                 reportTemplateDocument.Id = template.Id;
-                // Only the local variable is reassigned; the in-memory list keeps the old object
-                // while storage receives the new one.
-                template = reportTemplateDocument;
+                // The list entry is replaced too, so the list and storage hold the same document.
+                _reportTemplates[_reportTemplates.IndexOf(template)] = reportTemplateDocument;
             }
 
             // Storage is written whether the template was added or replaced.
