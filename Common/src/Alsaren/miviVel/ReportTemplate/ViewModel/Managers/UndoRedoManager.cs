@@ -1,0 +1,135 @@
+using System;
+using System.Collections.Generic;
+using Alsaren.miviVel.Report.Interfaces;
+using Alsaren.miviVel.Report.Models;
+using Alsaren.miviVel.ReportTemplate.ViewModel.Enums;
+
+namespace Alsaren.miviVel.ReportTemplate.ViewModel.Managers
+{
+    /// <summary>
+    /// The designer's undo and redo stacks, shared by every view model of the process.
+    /// </summary>
+    public class UndoRedoManager
+    {
+        private readonly Stack<UndoRedoOperation> _undoStack = new Stack<UndoRedoOperation>();
+        private readonly Stack<UndoRedoOperation> _redoStack = new Stack<UndoRedoOperation>();
+
+        /// <summary>
+        /// The one instance.
+        /// </summary>
+        public static UndoRedoManager Instance { get; } = new UndoRedoManager();
+
+        /// <summary>
+        /// While false, AddUndoStack ignores steps (a caller recording one step for many changes
+        /// turns it off meanwhile).
+        /// </summary>
+        public bool CanAddUndoRedo { get; set; } = true;
+
+        /// <summary>
+        /// Whether there is a step to undo.
+        /// </summary>
+        public bool CanUndo => _undoStack.Count > 0;
+
+        /// <summary>
+        /// Whether there is a step to redo.
+        /// </summary>
+        public bool CanRedo => _redoStack.Count > 0;
+
+        /// <summary>
+        /// Raised after a step is recorded, undone or redone, with that step.
+        /// </summary>
+        public event EventHandler<UndoRedoOperation> StackChanged;
+
+        /// <summary>
+        /// Records a step; a new step clears what could be redone.
+        /// </summary>
+        public void AddUndoStack(UndoRedoOperation operation)
+        {
+            if (!CanAddUndoRedo || operation == null)
+            {
+                return;
+            }
+            _undoStack.Push(operation);
+            _redoStack.Clear();
+            StackChanged?.Invoke(this, operation);
+        }
+
+        /// <summary>
+        /// Undoes the last step and returns it, or null when there is none.
+        /// </summary>
+        public UndoRedoOperation Undo()
+        {
+            return Move(_undoStack, _redoStack, true);
+        }
+
+        /// <summary>
+        /// Redoes the last undone step and returns it, or null when there is none.
+        /// </summary>
+        public UndoRedoOperation Redo()
+        {
+            return Move(_redoStack, _undoStack, false);
+        }
+
+        /// <summary>
+        /// Forgets every step (a new template is opened).
+        /// </summary>
+        public void Clear()
+        {
+            _undoStack.Clear();
+            _redoStack.Clear();
+        }
+
+        private UndoRedoOperation Move(Stack<UndoRedoOperation> from, Stack<UndoRedoOperation> to, bool undo)
+        {
+            if (from.Count == 0)
+            {
+                return null;
+            }
+            var operation = from.Pop();
+            var source = undo ? operation.NewValue : operation.OriginalValue;
+            var target = undo ? operation.OriginalValue : operation.NewValue;
+            switch (operation.OperationType)
+            {
+                case OperationType.Update:
+                    operation.RefrenceElement = Restore(operation.RefrenceElement, target[0]);
+                    break;
+                default:
+                    if (target == null)
+                    {
+                        // Removed in reverse order so the recorded indexes stay valid.
+                        for (var i = source.Count - 1; i >= 0; i--)
+                        {
+                            ReportElementContainer.Remove((IElement)source[i].Element);
+                        }
+                    }
+                    else
+                    {
+                        foreach (var item in target)
+                        {
+                            ReportElementContainer.Insert((IElement)item.Element, item.Index, item.Region);
+                        }
+                    }
+                    break;
+            }
+            to.Push(operation);
+            StackChanged?.Invoke(this, operation);
+            return operation;
+        }
+
+        /// <summary>
+        /// Puts a copy of the snapshot in place of the live element and returns the new live one;
+        /// the document itself takes the snapshot's page settings instead.
+        /// </summary>
+        private static IReportElement Restore(IReportElement live, UndoRedoElement snapshot)
+        {
+            if (live is ReportTemplateDocument document)
+            {
+                document.CopyPageSettingsFrom((ReportTemplateDocument)snapshot.Element);
+                return document;
+            }
+            var replacement = ((IElement)snapshot.Element).Clone();
+            ReportElementContainer.Replace((IElement)live, replacement);
+            return replacement;
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using Alsaren.miviVel.Report.Models;
+using Alsaren.miviVel.ReportTemplate.ViewModel.Interfaces;
+
+namespace Alsaren.miviVel.ReportTemplate.ViewModel.ViewModels
+{
+    /// <summary>
+    /// The view model of a date the report fills from its data.
+    /// </summary>
+    public class DateTimeViewModel : TextViewModel, IInputElementViewModel
+    {
+        /// <summary>
+        /// Wraps the date element.
+        /// </summary>
+        public DateTimeViewModel(DateTimeElement element, IElementViewModel parent) : base(element, parent)
+        {
+        }
+
+        /// <summary>
+        /// The .NET format the date is written with.
+        /// </summary>
+        public string DateTimeFormat
+        {
+            get => ((DateTimeElement)Element).DateTimeFormat;
+            set => Change(() => ((DateTimeElement)Element).DateTimeFormat = value);
+        }
+
+        /// <inheritdoc />
+        public bool RequiredSettingFinished()
+        {
+            return Tag != null;
+        }
+    }
+}

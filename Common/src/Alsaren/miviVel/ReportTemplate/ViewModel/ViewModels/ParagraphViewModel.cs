@@ -1,0 +1,55 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using Alsaren.miviVel.Report.Interfaces;
+using Alsaren.miviVel.Report.Models;
+using Alsaren.miviVel.ReportTemplate.ViewModel.Interfaces;
+using Alsaren.miviVel.ReportTemplate.ViewModel.Managers;
+
+namespace Alsaren.miviVel.ReportTemplate.ViewModel.ViewModels
+{
+    /// <summary>
+    /// The view model of a paragraph: its inline elements in order.
+    /// </summary>
+    public class ParagraphViewModel : ReportElementViewModel, IBlockViewModel
+    {
+        /// <summary>
+        /// Wraps the paragraph and its elements.
+        /// </summary>
+        public ParagraphViewModel(Paragraph element, IElementViewModel parent) : base(element, parent)
+        {
+            Elements = new ObservableCollection<IElementViewModel>();
+            foreach (var child in element.Elements)
+            {
+                var viewModel = ElementViewModelFactory.Create(child, this);
+                if (viewModel != null)
+                {
+                    Elements.Add(viewModel);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The paragraph.
+        /// </summary>
+        public Paragraph Paragraph => (Paragraph)Element;
+
+        /// <summary>
+        /// The view models of the inline elements.
+        /// </summary>
+        public ObservableCollection<IElementViewModel> Elements { get; }
+
+        /// <summary>
+        /// Inserts an element at the index (last when past the end) as one undo step.
+        /// </summary>
+        public IElementViewModel InsertElement(IElement element, int index)
+        {
+            index = index < 0 || index > Elements.Count ? Elements.Count : index;
+            Paragraph.InsertElement(element, index);
+            var viewModel = ElementViewModelFactory.Create(element, this);
+            Elements.Insert(index, viewModel);
+            UndoRedoManager.Instance.AddUndoStack(new UndoRedoOperation(null,
+                new List<UndoRedoElement> { new UndoRedoElement(element, element.Index) }));
+            return viewModel;
+        }
+    }
+}
