@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Alsaren.IUS.Common;
+using Alsaren.IUS.Common.Args;
 using Alsaren.IUS.Common.Client;
 using Alsaren.miviVel.Report.Models;
 

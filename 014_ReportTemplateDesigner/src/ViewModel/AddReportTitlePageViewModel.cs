@@ -3,7 +3,6 @@ using System;
 using Alsaren.IUS.Common.Client.Interfaces;
 using Alsaren.IUS.Common.Utilities;
 
-using Alsaren.miviVel.ReportTemplate.Common;
 using Alsaren.miviVel.ReportTemplate.ViewModel.Interfaces;
 using Alsaren.miviVel.ReportTemplate.ViewModel.Utilities;
 
@@ -12,8 +11,7 @@ using Alsaren.miviVel.Report.Interfaces;
 
 using ReportTemplateDesigner.Helpers;
 using ReportTemplateDesigner.Interfaces;
-using Alsaren.miviVel.ReportGenerator.Constants;
-using ReportTemplateDesigner.ViewModel.Undo;
+//TMP using Alsaren.miviVel.ReportGenerator.Constants;
 
 namespace ReportTemplateDesigner.ViewModel
 {

@@ -6,7 +6,6 @@ using System.Windows;
 using Alsaren.miviVel.Report.Interfaces;
 using Alsaren.miviVel.Report.Models;
 using Alsaren.miviVel.ReportTemplate.ViewModel.ViewModels;
-using LogManager = Alsaren.IUS.Common.Utilities.LogManager;
 using ReportTemplateDesigner.Managers;
 using Alsaren.IUS.Common.Utilities;
 using Alsaren.IUS.Common.Client.ViewModels;

@@ -1,4 +1,3 @@
-using ReportTemplateDesigner.Locates;
 using ReportTemplateDesigner.Managers;
 using Alsaren.IUS.Common.Client.ViewModels;
 using Alsaren.miviVel.Report.Models;

@@ -2,13 +2,10 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
-using ReportTemplate.ViewModel.Resources;
-using ReportTemplateDesigner.Locates;
 using ReportTemplateDesigner.Managers;
 using Alsaren.IUS.Common.Client.Interfaces;
 using Alsaren.IUS.Common.Client.ViewModels;
 using Alsaren.miviVel.Report.Models;
-using Alsaren.miviVel.Report.Models.Enums;
 using ReportTemplateDesigner.Interfaces;
 
 namespace ReportTemplateDesigner.ViewModel

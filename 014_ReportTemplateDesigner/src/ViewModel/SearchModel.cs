@@ -1,5 +1,3 @@
-using Alsaren.miviVel.ReportTemplate.ViewModel.Resources.String;
-using ReportTemplateDesigner.Locates;
 
 namespace ReportTemplateDesigner.ViewModel
 {

@@ -1,12 +1,9 @@
 using System.Collections.ObjectModel;
-using ReportTemplate.ViewModel.Resources;
 using Alsaren.IUS.Common.Client.Interfaces;
-using Alsaren.IUS.Common.Client.Utils.Helpers;
 using Alsaren.IUS.Common.Client.ViewModels;
 using Alsaren.miviVel.ReportTemplate.ViewModel.Interfaces;
 using ReportTemplateDesigner.Managers;
 using ReportTemplateDesigner.ViewModel;
-using ReportTemplateDesigner.ViewModel.UndoRedos;
 using System.Linq;
 
 namespace ReportTemplateDesigner.ViewModel

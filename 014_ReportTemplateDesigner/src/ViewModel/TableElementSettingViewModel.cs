@@ -1,12 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
-using ReportGenerator.Interfaces;
-using ReportTemplate.ViewModel.Resources;
+//TMP using ReportGenerator.Interfaces;
 using ReportTemplateDesigner.Interfaces;
-using ReportTemplateDesigner.Locates;
 using ReportTemplateDesigner.Managers;
 using ReportTemplateDesigner.ViewModel;
-using ReportTemplateDesigner.ViewModel.UndoRedos;
 using Alsaren.IUS.Common.Client.ViewModels;
 using Alsaren.miviVel.Report.Enums;
 using Alsaren.miviVel.Report.Interfaces;

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using Alsaren.miviVel.Report.Interfaces;
 using Alsaren.miviVel.Report.Models;
 
@@ -37,19 +38,7 @@ namespace Alsaren.miviVel.ReportTemplate.ViewModel.Managers
             switch (element.Parent)
             {
                 case ReportTemplateDocument document:
-                    var block = (IBlockElement)element;
-                    switch (GetRegion(element))
-                    {
-                        case DocumentRegion.Header:
-                            document.RemoveHeaderBlock(block);
-                            break;
-                        case DocumentRegion.Footer:
-                            document.RemoveFooterBlock(block);
-                            break;
-                        default:
-                            document.RemoveBlock(block);
-                            break;
-                    }
+                    document.RemoveBlock((IBlockElement)element);
                     break;
                 case IReportTemplateBody body:
                     body.RemoveBlock((IBlockElement)element);
@@ -93,15 +82,42 @@ namespace Alsaren.miviVel.ReportTemplate.ViewModel.Managers
         }
 
         /// <summary>
-        /// Puts the replacement where the live element is.
+        /// Copies every field of the source (a copy of the same type) into the target, except its
+        /// parent, and makes the target the parent of the children it takes over.
         /// </summary>
-        public static void Replace(IElement live, IElement replacement)
+        public static void CopyState(IElement source, IElement target)
         {
-            var region = GetRegion(live);
-            var index = live.Index;
-            replacement.Parent = live.Parent;
-            Remove(live);
-            Insert(replacement, index, region);
+            for (var type = target.GetType(); type != null && type != typeof(object); type = type.BaseType)
+            {
+                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!field.Name.Contains("Parent"))
+                    {
+                        field.SetValue(target, field.GetValue(source));
+                    }
+                }
+            }
+            switch (target)
+            {
+                case Paragraph paragraph:
+                    foreach (var element in paragraph.Elements)
+                    {
+                        element.Parent = paragraph;
+                    }
+                    break;
+                case RTGrid grid:
+                    foreach (var cell in grid.Cells.Values)
+                    {
+                        cell.Parent = grid;
+                    }
+                    break;
+                case ICell cell:
+                    foreach (var block in cell.Blocks)
+                    {
+                        block.Parent = cell;
+                    }
+                    break;
+            }
         }
 
         private static int Clamp(int index, int count)

@@ -36,9 +36,14 @@ namespace Alsaren.miviVel.ReportTemplate.ViewModel.Managers
         public bool CanRedo => _redoStack.Count > 0;
 
         /// <summary>
-        /// Raised after a step is recorded, undone or redone, with that step.
+        /// Raised after a step is recorded, with that step.
         /// </summary>
         public event EventHandler<UndoRedoOperation> StackChanged;
+
+        /// <summary>
+        /// Raised after a step is undone or redone, with that step.
+        /// </summary>
+        public event EventHandler<UndoRedoOperation> UndoRedoApplied;
 
         /// <summary>
         /// Records a step; a new step clears what could be redone.
@@ -112,24 +117,32 @@ namespace Alsaren.miviVel.ReportTemplate.ViewModel.Managers
                     break;
             }
             to.Push(operation);
-            StackChanged?.Invoke(this, operation);
+            UndoRedoApplied?.Invoke(this, operation);
             return operation;
         }
 
         /// <summary>
-        /// Puts a copy of the snapshot in place of the live element and returns the new live one;
-        /// the document itself takes the snapshot's page settings instead.
+        /// Gives the live element the snapshot's state and returns it; the document takes the
+        /// snapshot's page settings. The element keeps its identity, so other steps that refer to
+        /// it stay valid.
         /// </summary>
         private static IReportElement Restore(IReportElement live, UndoRedoElement snapshot)
         {
             if (live is ReportTemplateDocument document)
             {
-                document.CopyPageSettingsFrom((ReportTemplateDocument)snapshot.Element);
+                var settings = ((ReportTemplateDocument)snapshot.Element).Clone();
+                document.PageSize = settings.PageSize;
+                document.PagePadding = settings.PagePadding;
+                document.HeaderHeight = settings.HeaderHeight;
+                document.FooterHeight = settings.FooterHeight;
+                document.HeaderDistance = settings.HeaderDistance;
+                document.FooterDistance = settings.FooterDistance;
+                document.RaisePageSizeChanged();
+                document.RaiseHeightChanged();
                 return document;
             }
-            var replacement = ((IElement)snapshot.Element).Clone();
-            ReportElementContainer.Replace((IElement)live, replacement);
-            return replacement;
+            ReportElementContainer.CopyState(((IElement)snapshot.Element).Clone(), (IElement)live);
+            return live;
         }
     }
 }

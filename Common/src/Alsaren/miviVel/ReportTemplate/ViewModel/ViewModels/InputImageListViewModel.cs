@@ -1,3 +1,4 @@
+using System;
 using Alsaren.miviVel.Report.Models;
 using Alsaren.miviVel.ReportTemplate.ViewModel.Interfaces;
 
@@ -23,8 +24,17 @@ namespace Alsaren.miviVel.ReportTemplate.ViewModel.ViewModels
         public int Column
         {
             get => List.Column;
-            set => Change(() => List.Column = value);
+            set
+            {
+                Change(() => List.Column = value);
+                OnColumnChanged?.Invoke(this, EventArgs.Empty);
+            }
         }
+
+        /// <summary>
+        /// Raised after Column changes (the settings panel fits the image size to it).
+        /// </summary>
+        public event EventHandler OnColumnChanged;
 
         /// <summary>
         /// Each image's width in points.

@@ -1,3 +1,4 @@
+using Alsaren.miviVel.Report.Interfaces;
 using Alsaren.miviVel.Report.Models;
 using Alsaren.miviVel.ReportTemplate.ViewModel.Interfaces;
 

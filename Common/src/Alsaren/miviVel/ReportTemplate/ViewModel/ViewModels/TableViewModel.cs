@@ -1,4 +1,5 @@
 using System.Linq;
+using Alsaren.miviVel.Report.Interfaces;
 using Alsaren.miviVel.Report.Models;
 using Alsaren.miviVel.ReportTemplate.ViewModel.Interfaces;
 
@@ -62,6 +63,15 @@ namespace Alsaren.miviVel.ReportTemplate.ViewModel.ViewModels
                 Table.AllowBreakAcrossPages = value;
                 OnPropertyChanged();
             }
+        }
+
+        /// <summary>
+        /// Whether the report leaves the table out when it has no data.
+        /// </summary>
+        public bool AutoHide
+        {
+            get => Table.AutoHide;
+            set => Change(() => Table.AutoHide = value);
         }
 
         /// <summary>
