@@ -17,6 +17,7 @@ namespace miviVel.Examples
             }
             switch (name)
             {
+                case "upgrade": return UpgradeExample.Run(rest);
                 case "rtc": return RtcExample.Run(rest);
                 case "dictate": return DictateExample.Run(rest);
                 default:
