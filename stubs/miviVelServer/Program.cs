@@ -13,7 +13,8 @@ namespace miviVelServer
     /// Runs the server stand-in: <c>miviVelServer &lt;port&gt; &lt;release folder&gt; [account password
     /// [storage url [upload provider]]]</c>; with an account it also serves the video management
     /// messages (storage url default http://127.0.0.1:8090, the VodHttpServer stand-in's; upload
-    /// provider Custom, Netease or Tencent, default Custom).
+    /// provider Custom, Netease or Tencent, default Custom). The account is also the sign-in
+    /// service's; the after-sales service always runs.
     /// </summary>
     public static class Program
     {
@@ -26,7 +27,7 @@ namespace miviVelServer
             }
             var videoService = args.Length < 4 ? null : new VideoService(args[2], args[3],
                 args.Length > 4 ? args[4] : "http://127.0.0.1:8090", args.Length > 5 ? args[5] : "Custom");
-            using (var server = Start(port, args[1], videoService))
+            using (var server = Start(port, args[1], videoService, args.Length < 4 ? new string[0] : new[] { args[2] + ":" + args[3] }))
             {
                 Console.WriteLine($"miviVelServer listening on 127.0.0.1:{server.Port}, release folder {Path.GetFullPath(args[1])}");
                 new ManualResetEvent(false).WaitOne();
@@ -36,15 +37,19 @@ namespace miviVelServer
 
         /// <summary>
         /// Starts listening on 127.0.0.1:<paramref name="port"/> (0 picks a free port) with every
-        /// service's handlers registered (the video management ones when a video service is given).
+        /// service's handlers registered (the video management ones when a video service is given; its
+        /// sign-in then answers in place of the sign-in service's). <paramref name="accounts"/> are the
+        /// sign-in service's "name:password" pairs.
         /// </summary>
-        public static ServerLeaf Start(int port, string releaseFolder, VideoService videoService = null)
+        public static ServerLeaf Start(int port, string releaseFolder, VideoService videoService = null, params string[] accounts)
         {
             UpgradeTagsInitializer.Initialize();
             ClientTagsInitializer.Initialize();
             var server = new ServerLeaf(port);
             server.Start();
             UpgradeService.Register(server, releaseFolder);
+            AccountService.Register(server, accounts);
+            AfterSalesService.Register(server);
             videoService?.Register(server);
             return server;
         }

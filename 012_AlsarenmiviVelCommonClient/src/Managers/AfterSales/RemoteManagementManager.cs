@@ -9,8 +9,6 @@ using Alsaren.miviVel.Common.Client.Managers.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.AfterSales;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.AfterSales.Enum;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.AfterSales.RemoteControl;
-using Alsaren.miviVel.Common.IO;
-using Alsaren.miviVel.Common.Storage.Managers.Interfaces;
 using Alsaren.miviVel.Protocol.Infrastructures;
 using Alsaren.miviVel.Protocol.Messages.Client.AfterSales;
 using System;

@@ -19,7 +19,8 @@ namespace Alsaren.miviVel.Protocol.Initializers
             var types = typeof(ClientTagsInitializer).Assembly.GetTypes()
                 .Where(t => t.IsSubclassOf(typeof(Message)) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null)
                 .Where(t => t.Namespace != null && (t.Namespace.StartsWith("Alsaren.miviVel.Protocol.Messages.Client")
-                    || t.Namespace == "Alsaren.miviVel.Protocol.Messages.Login" || t.Namespace == "Alsaren.miviVel.Protocol.Messages.Storage"))
+                    || t.Namespace == "Alsaren.miviVel.Protocol.Messages.Login" || t.Namespace == "Alsaren.miviVel.Protocol.Messages.Storage"
+                    || t.Namespace == "Alsaren.miviVel.Protocol.Messages.RegisterAccount"))
                 .Concat(new[] { typeof(ResultMessage), typeof(EchoMessage) });
             foreach (var type in types)
             {

@@ -3,12 +3,12 @@ using System.Collections.Generic;
 namespace Alsaren.miviVel.Report.Interfaces
 {
     /// <summary>
-    /// An element offering a multiple-choice selector.
+    /// A choice of several items.
     /// </summary>
     public interface IMultiSelected : IElement
     {
         /// <summary>
-        /// The choices.
+        /// The items to choose from.
         /// </summary>
         List<string> Items { get; set; }
     }

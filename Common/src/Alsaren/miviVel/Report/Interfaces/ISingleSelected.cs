@@ -3,12 +3,12 @@ using System.Collections.Generic;
 namespace Alsaren.miviVel.Report.Interfaces
 {
     /// <summary>
-    /// An element offering a single-choice selector.
+    /// A choice of one item.
     /// </summary>
     public interface ISingleSelected : IElement
     {
         /// <summary>
-        /// The choices.
+        /// The items to choose from.
         /// </summary>
         List<string> Items { get; set; }
     }

@@ -1,20 +1,13 @@
 namespace Alsaren.miviVel.Report.Models
 {
     /// <summary>
-    /// How a picture fills its box.
+    /// How a picture fills its size: not at all, stretched, or kept in proportion.
     /// </summary>
     public enum ImageStretch
     {
-        /// <summary>Kept at its own size.</summary>
         None,
-
-        /// <summary>Stretched to the box, ignoring its proportions.</summary>
         Fill,
-
-        /// <summary>As large as fits, keeping its proportions.</summary>
         Uniform,
-
-        /// <summary>Covering the box, keeping its proportions (cut where it overflows).</summary>
         UniformToFill
     }
 }

@@ -1,13 +1,12 @@
 namespace Alsaren.miviVel.Report.Models
 {
     /// <summary>
-    /// A value a custom calculation's formula refers to, written [Name"Unit;Category"] in the
-    /// formula (for example [Height"cm;PatientInfo"]).
+    /// A value a calculation formula refers to, written [Name"Unit;Category"] in the formula.
     /// </summary>
     public class ReferenceItem
     {
         /// <summary>
-        /// The measurement (ItemId|Output) or patient field referred to.
+        /// The measurement ("ItemId|OutputId") or patient field referred to.
         /// </summary>
         public string Name { get; set; }
 
@@ -17,7 +16,7 @@ namespace Alsaren.miviVel.Report.Models
         public string Unit { get; set; }
 
         /// <summary>
-        /// Where the value comes from: a mode ("2D", "M", "Doppler") or "PatientInfo".
+        /// The imaging mode of the measurement, or "PatientInfo".
         /// </summary>
         public string Category { get; set; }
     }

@@ -40,6 +40,19 @@ namespace Alsaren.IUS.Common.Network.Leaf
         }
 
         /// <summary>
+        /// Connects as the three-argument constructor does, with <paramref name="messageArrived"/>
+        /// (when given) already handling <see cref="MessageArrived"/>.
+        /// </summary>
+        public ClientLeaf(LeafIdContext idContext, LeafMode mode, ITcpCreator tcpCreator, EventHandler<Message> messageArrived)
+            : this(idContext, mode, tcpCreator)
+        {
+            if (messageArrived != null)
+            {
+                MessageArrived += messageArrived;
+            }
+        }
+
+        /// <summary>
         /// Raised for each message the server sends that answers no request.
         /// </summary>
         public event EventHandler<Message> MessageArrived;
