@@ -4,6 +4,7 @@ using System.Windows;
 using Alsaren.IUS.Common.Client.Enums;
 using Alsaren.IUS.Common.Client.Interfaces;
 using Alsaren.IUS.Common.Client.ViewModels;
+using MessageBoxResult = Alsaren.IUS.Common.Client.Enums.MessageBoxResult;
 
 namespace ReportTemplateDesigner
 {

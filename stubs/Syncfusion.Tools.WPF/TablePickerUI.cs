@@ -19,7 +19,7 @@ namespace Syncfusion.Windows.Tools.Controls
             var grid = new UniformGrid { Rows = 8, Columns = 10 };
             for (var i = 0; i < grid.Rows * grid.Columns; i++)
             {
-                var cell = new TablePickerCell(i / grid.Columns, i % grid.Columns);
+                var cell = new TableInfo(i / grid.Columns, i % grid.Columns);
                 var button = new Button { Width = 14, Height = 14 };
                 button.Click += (s, e) =>
                 {
@@ -39,6 +39,6 @@ namespace Syncfusion.Windows.Tools.Controls
         /// <summary>
         /// The cell clicked last, or null.
         /// </summary>
-        public TablePickerCell SelectedCell { get; private set; }
+        public TableInfo SelectedCell { get; private set; }
     }
 }

@@ -3,12 +3,12 @@ using System.Windows.Media;
 
 namespace ReportTemplateDesigner.Helpers
 {
-    public class UIHelper
+    public static class UIHelper
     {
         /// <summary>
         /// 查找祖先元素
         /// </summary>
-        public static T FindVisualParent<T>(DependencyObject child) where T : DependencyObject
+        public static T FindVisualParent<T>(this DependencyObject child) where T : DependencyObject
         {
             var parentObject = VisualTreeHelper.GetParent(child);
 

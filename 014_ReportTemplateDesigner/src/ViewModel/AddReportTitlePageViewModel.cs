@@ -11,7 +11,7 @@ using Alsaren.miviVel.Report.Interfaces;
 
 using ReportTemplateDesigner.Helpers;
 using ReportTemplateDesigner.Interfaces;
-//TMP using Alsaren.miviVel.ReportGenerator.Constants;
+// using Alsaren.miviVel.ReportGenerator.Constants; (part 010 is not in the build yet)
 
 namespace ReportTemplateDesigner.ViewModel
 {

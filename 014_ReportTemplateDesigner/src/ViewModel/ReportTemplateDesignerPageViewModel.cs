@@ -35,6 +35,7 @@ namespace ReportTemplateDesigner.ViewModel
         private TagSettingGroupViewModel _tagSettingGroupViewModel;
         private RTReportTemplateViewModel _selectedTemplate;
         private IElement _copiedElement;
+        private string _copiedText;
         private bool _isPasteEnabled;
         private bool _headerIsInEdit;
         private bool _footerIsInEdit;
@@ -482,7 +483,7 @@ namespace ReportTemplateDesigner.ViewModel
         }
 
         /// <summary>
-        /// Copies the selected element.
+        /// Copies the text selected in the selected text or cell, else the selected element.
         /// </summary>
         public void Copy()
         {
@@ -490,12 +491,14 @@ namespace ReportTemplateDesigner.ViewModel
             {
                 return;
             }
-            _copiedElement = CurrentElement.GetElement().Clone();
+            var selectedText = GetSelectedText();
+            _copiedText = string.IsNullOrEmpty(selectedText) ? null : selectedText;
+            _copiedElement = _copiedText == null ? CurrentElement.GetElement().Clone() : null;
             UpdatePasteEnable();
         }
 
         /// <summary>
-        /// Copies the selected element and deletes it.
+        /// Copies the selected text and removes it, else copies the selected element and deletes it.
         /// </summary>
         public void Cut()
         {
@@ -504,26 +507,38 @@ namespace ReportTemplateDesigner.ViewModel
                 return;
             }
             Copy();
+            if (_copiedText != null)
+            {
+                (CurrentElement as StaticTextViewModel)?.CutSelectedText();
+                (CurrentElement as CellViewModel)?.CutSelectedText();
+                return;
+            }
             CurrentElement.Delete(GetIsHeader());
             CurrentElement = null;
         }
 
         /// <summary>
-        /// Pastes a fresh copy of the copied element (a new id) at the selection.
+        /// Pastes copied text into the selected text or cell, or a fresh copy of the copied element
+        /// (a new id) at the selection.
         /// </summary>
         public void Paste(KeyEventArgs keyEventArgs)
         {
-            if (_copiedElement == null)
+            if (_copiedText != null)
             {
-                return;
+                (CurrentElement as StaticTextViewModel)?.PasteText(_copiedText);
+                (CurrentElement as CellViewModel)?.PasteText(_copiedText);
             }
-            if (_copiedElement is IBlockElement)
+            else if (_copiedElement is IBlockElement)
             {
                 AddBlock(parent => (IBlockElement)CopyForPaste(parent));
             }
-            else
+            else if (_copiedElement != null)
             {
                 AddElement(CopyForPaste);
+            }
+            else
+            {
+                return;
             }
             if (keyEventArgs != null)
             {
@@ -536,7 +551,7 @@ namespace ReportTemplateDesigner.ViewModel
         /// </summary>
         public void UpdatePasteEnable()
         {
-            IsPasteEnabled = _copiedElement != null;
+            IsPasteEnabled = _copiedElement != null || _copiedText != null;
         }
 
         /// <summary>
@@ -566,6 +581,11 @@ namespace ReportTemplateDesigner.ViewModel
             _undoRedoManager.StackChanged -= OnUndoRedoStackChanged;
             _undoRedoManager.UndoRedoApplied -= OnUndoRedoApplied;
             base.DoDispose();
+        }
+
+        private string GetSelectedText()
+        {
+            return (CurrentElement as StaticTextViewModel)?.SelectionText ?? (CurrentElement as CellViewModel)?.SelectionText;
         }
 
         private IElement CopyForPaste(IReportElement parent)
@@ -655,7 +675,7 @@ namespace ReportTemplateDesigner.ViewModel
                     case ParagraphViewModel paragraph:
                         children = paragraph.Elements;
                         break;
-                    case CellsViewModel cells:
+                    case GridViewModel cells:
                         children = cells.Cells.Values;
                         break;
                     case CellViewModel cell:
@@ -704,6 +724,11 @@ namespace ReportTemplateDesigner.ViewModel
             if (operation.OperationType != OperationType.Update)
             {
                 Rebuild();
+            }
+            else if (!operation.IsShown && operation.RefrenceElement is RTGrid grid)
+            {
+                // A table edited through its settings panel (split, merge, insert, delete, sizes).
+                AllViewModels().OfType<GridViewModel>().FirstOrDefault(vm => vm.Grid == grid)?.Refresh();
             }
         }
 

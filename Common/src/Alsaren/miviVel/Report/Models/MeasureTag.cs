@@ -18,7 +18,7 @@ namespace Alsaren.miviVel.Report.Models
         /// Measurement methods the value may come from.
         /// </summary>
         [DataMember]
-        public List<string> AvailableMethods { get; set; } = new List<string>();
+        public string[] AvailableMethods { get; set; } = new string[0];
 
         /// <summary>
         /// Base measurement type.

@@ -13,6 +13,47 @@ namespace Alsaren.miviVel.Report.Models
     public class RTGrid : BlockElement
     {
         /// <summary>
+        /// Set while a merge removes columns: true keeps the view's columns, false removes the
+        /// merged range; null (the designer's edits, which refresh the whole grid) for neither.
+        /// </summary>
+        public bool? IsMergeCell { get; set; }
+
+        /// <summary>
+        /// Set while a single row or column is deleted, for a view that removes just that one.
+        /// </summary>
+        public bool IsDelete { get; set; }
+
+        /// <summary>
+        /// The column being deleted while IsDelete.
+        /// </summary>
+        public int DeleteColumnIndex { get; set; } = -1;
+
+        /// <summary>
+        /// The row being deleted while IsDelete.
+        /// </summary>
+        public int DeleteRowIndex { get; set; } = -1;
+
+        /// <summary>
+        /// The first column a merge removes.
+        /// </summary>
+        public int MergeDeleteStartColumnIndex { get; set; }
+
+        /// <summary>
+        /// The last column a merge removes.
+        /// </summary>
+        public int MergeDeleteEndColumnIndex { get; set; }
+
+        /// <summary>
+        /// Set while a single column is inserted, for a view that makes room for just that one.
+        /// </summary>
+        public bool IsInsertColumn { get; set; }
+
+        /// <summary>
+        /// The width the other columns give up for an inserted column.
+        /// </summary>
+        public double DivideWidth { get; set; }
+
+        /// <summary>
         /// An empty grid with no parent.
         /// </summary>
         public RTGrid()

@@ -10,6 +10,12 @@ namespace Alsaren.miviVel.Report.Models
     public class RTTable : RTGrid
     {
         /// <summary>
+        /// Whether the report leaves the table out when it has no data.
+        /// </summary>
+        [DataMember]
+        public bool AutoHide { get; set; }
+
+        /// <summary>
         /// An empty table with no parent.
         /// </summary>
         public RTTable()

@@ -212,7 +212,7 @@ namespace Alsaren.miviVel.Report.Models
         /// <summary>
         /// A new element of type T held by the given parent (the parent does not list it yet).
         /// </summary>
-        public T CreateElement<T>(IReportElement parent = null) where T : ReportElement, new()
+        public static T CreateElement<T>(IReportElement parent = null) where T : ReportElement, new()
         {
             return new T { Parent = parent };
         }

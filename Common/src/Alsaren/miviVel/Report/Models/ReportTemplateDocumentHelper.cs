@@ -12,7 +12,7 @@ namespace Alsaren.miviVel.Report.Models
         /// <summary>
         /// The elements of the template bound to a measurement.
         /// </summary>
-        public static IEnumerable<IElement> GetTemplateMeasureElements(ReportTemplateDocument document)
+        public static IEnumerable<IElement> GetTemplateMeasureElements(this ReportTemplateDocument document)
         {
             return document.GetAllElements().Where(e => e.MeasureTag != null);
         }

@@ -1,3 +1,5 @@
+using Alsaren.IUS.Common.Log;
+
 namespace Alsaren.IUS.Common.Client.ViewModels
 {
     /// <summary>
@@ -5,5 +7,12 @@ namespace Alsaren.IUS.Common.Client.ViewModels
     /// </summary>
     public abstract class BasePageViewModel : Alsaren.miviVel.Common.Client.Shared.Common.ViewModels.BasePageViewModel
     {
+        /// <summary>
+        /// Logs a message about this page, naming the page.
+        /// </summary>
+        public void LogSomething(string message)
+        {
+            Logger.WriteLineInfo(GetType().Name + ": " + message);
+        }
     }
 }

@@ -15,6 +15,16 @@ namespace Alsaren.miviVel.ReportTemplate.ViewModel.Interfaces
         IElementViewModel Parent { get; set; }
 
         /// <summary>
+        /// The element's id.
+        /// </summary>
+        string Id { get; }
+
+        /// <summary>
+        /// The element's index in its parent.
+        /// </summary>
+        int Index { get; }
+
+        /// <summary>
         /// Whether the element is the selected one.
         /// </summary>
         bool IsSelected { get; set; }

@@ -1,3 +1,6 @@
+using Alsaren.miviVel.Report.Interfaces;
+using Alsaren.miviVel.Report.Models;
+
 namespace Alsaren.miviVel.ReportTemplate.ViewModel.Interfaces
 {
     /// <summary>
@@ -14,6 +17,11 @@ namespace Alsaren.miviVel.ReportTemplate.ViewModel.Interfaces
         /// The font size in points.
         /// </summary>
         double FontSize { get; set; }
+
+        /// <summary>
+        /// The text colour.
+        /// </summary>
+        RTColor FontColor { get; set; }
 
         /// <summary>
         /// Whether the text is bold.

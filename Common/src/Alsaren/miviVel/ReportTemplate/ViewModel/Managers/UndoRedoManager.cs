@@ -76,6 +76,17 @@ namespace Alsaren.miviVel.ReportTemplate.ViewModel.Managers
         }
 
         /// <summary>
+        /// Drops the last recorded step without undoing it (an edit the view took back).
+        /// </summary>
+        public void RemoveLastUndo()
+        {
+            if (_undoStack.Count > 0)
+            {
+                _undoStack.Pop();
+            }
+        }
+
+        /// <summary>
         /// Forgets every step (a new template is opened).
         /// </summary>
         public void Clear()

@@ -43,6 +43,11 @@ namespace Alsaren.miviVel.ReportTemplate.ViewModel.Managers
         public IReportElement RefrenceElement { get; set; }
 
         /// <summary>
+        /// Whether the view model that made the change already shows it (no rebuild needed).
+        /// </summary>
+        public bool IsShown { get; set; }
+
+        /// <summary>
         /// Whether the step was made in the header (true), the footer (false) or the body (null).
         /// </summary>
         public bool? IsHeaderEdit { get; set; }

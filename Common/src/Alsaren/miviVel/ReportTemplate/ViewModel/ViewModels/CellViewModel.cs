@@ -1,3 +1,4 @@
+using System;
 using System.Collections.ObjectModel;
 using Alsaren.miviVel.Report.Interfaces;
 using Alsaren.miviVel.Report.Models;
@@ -135,14 +136,52 @@ namespace Alsaren.miviVel.ReportTemplate.ViewModel.ViewModels
         }
 
         /// <summary>
-        /// Puts the default text into the cell as a paragraph of its own, so it can be formatted.
+        /// The text selected in the view (what cut and copy take).
         /// </summary>
-        public void CreateParagraphForDefaultText()
+        public string SelectionText { get; set; }
+
+        /// <summary>
+        /// Asks the view to remove the selected text (cut).
+        /// </summary>
+        public event EventHandler RemoveSelectedText;
+
+        /// <summary>
+        /// Asks the view to insert text (paste); the text is the sender.
+        /// </summary>
+        public event EventHandler InsertCopyText;
+
+        /// <summary>
+        /// Removes the selected text.
+        /// </summary>
+        public void CutSelectedText()
         {
+            RemoveSelectedText?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Inserts the text at the caret, replacing the selection.
+        /// </summary>
+        public void PasteText(string text)
+        {
+            InsertCopyText?.Invoke(text, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Puts the default text into the cell as a paragraph of its own, so it can be formatted;
+        /// with addUndo, as one undo step on the table.
+        /// </summary>
+        public void CreateParagraphForDefaultText(bool addUndo = false)
+        {
+            var before = addUndo ? UndoTarget.Clone() : null;
             var paragraph = new Paragraph(Cell);
             paragraph.AddElement(new StaticText(paragraph) { Text = DefaultTextValue });
             Cell.AddBlock(paragraph);
             Blocks.Add(new ParagraphViewModel(paragraph, this));
+            DefaultTextValue = null;
+            if (addUndo)
+            {
+                RecordUpdate(before);
+            }
         }
     }
 }

@@ -34,6 +34,12 @@ namespace Alsaren.miviVel.ReportTemplate.ViewModel.ViewModels
         public IElementViewModel Parent { get; set; }
 
         /// <inheritdoc />
+        public string Id => Element.Id;
+
+        /// <inheritdoc />
+        public int Index => Element.Index;
+
+        /// <inheritdoc />
         public bool IsSelected
         {
             get => _isSelected;
@@ -122,12 +128,28 @@ namespace Alsaren.miviVel.ReportTemplate.ViewModel.ViewModels
             var operation = new UndoRedoOperation
             {
                 OriginalValue = Snapshot(target),
-                RefrenceElement = target
+                RefrenceElement = target,
+                IsShown = true
             };
             apply();
             operation.NewValue = Snapshot(target);
             manager.AddUndoStack(operation);
             OnPropertyChanged(propertyName);
+        }
+
+        /// <summary>
+        /// Records one undo step from the given snapshot of UndoTarget to its present state.
+        /// </summary>
+        protected void RecordUpdate(IElement before)
+        {
+            var target = UndoTarget;
+            UndoRedoManager.Instance.AddUndoStack(new UndoRedoOperation
+            {
+                OriginalValue = new List<UndoRedoElement> { new UndoRedoElement(before, target.Index) },
+                NewValue = Snapshot(target),
+                RefrenceElement = target,
+                IsShown = true
+            });
         }
 
         private static List<UndoRedoElement> Snapshot(IElement element)

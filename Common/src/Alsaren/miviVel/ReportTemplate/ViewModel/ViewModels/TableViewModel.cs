@@ -9,7 +9,7 @@ namespace Alsaren.miviVel.ReportTemplate.ViewModel.ViewModels
     /// The view model of a table: its cells, column widths, page breaking and borders. The table
     /// operations here record no undo step; their callers record one for the whole table.
     /// </summary>
-    public class TableViewModel : CellsViewModel
+    public class TableViewModel : GridViewModel
     {
         private bool _isAverageColumnWidth;
 
@@ -63,6 +63,32 @@ namespace Alsaren.miviVel.ReportTemplate.ViewModel.ViewModels
                 Table.AllowBreakAcrossPages = value;
                 OnPropertyChanged();
             }
+        }
+
+        /// <summary>
+        /// The cell last clicked.
+        /// </summary>
+        public CellViewModel CurrentCell { get; set; }
+
+        /// <summary>
+        /// The table's margin in points (its left margin indents it).
+        /// </summary>
+        public RTThickness TableMargin
+        {
+            get => ((ReportElement)Element).Margin;
+            set
+            {
+                ((ReportElement)Element).Margin = value;
+                OnPropertyChanged();
+            }
+        }
+
+        /// <summary>
+        /// Clears the table's margin (before it is aligned anew).
+        /// </summary>
+        public void Resetmargin()
+        {
+            TableMargin = new RTThickness();
         }
 
         /// <summary>

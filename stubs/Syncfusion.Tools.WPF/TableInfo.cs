@@ -1,15 +1,15 @@
-// Stand-in for the cell type of Syncfusion's TablePickerUI (WPF tools).
+// Stand-in for Syncfusion's TableInfo (WPF tools): the cell a TablePickerUI picked.
 namespace Syncfusion.Windows.Tools.Controls
 {
     /// <summary>
     /// A picked cell, zero-based.
     /// </summary>
-    public class TablePickerCell
+    public class TableInfo
     {
         /// <summary>
         /// Creates the cell.
         /// </summary>
-        public TablePickerCell(int row, int column)
+        public TableInfo(int row, int column)
         {
             Row = row;
             Column = column;
