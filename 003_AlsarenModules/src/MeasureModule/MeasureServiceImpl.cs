@@ -35,6 +35,8 @@ using Alsaren.Modules.RenderModule;
 using Alsaren.Modules.RenderModule.CustomEventArgs;
 using Alsaren.Modules.SequenceModule;
 using Alsaren.Services.SystemServices;
+using Alsaren.Mode.Interfaces.ProbeAndApplications;
+using Alsaren.Mode.Interfaces;
 
 namespace Alsaren.Modules.MeasureModule
 {

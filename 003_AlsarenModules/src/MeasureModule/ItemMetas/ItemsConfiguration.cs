@@ -12,6 +12,8 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
     {
         private partial class ItemsConfiguration
         {
+            /// <summary>The attribute holding an item's code in the report database.</summary>
+            private const string DbCodeKey = "DbCode";
 
             /// <summary>
             /// Builds one Item section. Only non-empty optional strings and set nullable enums
@@ -34,8 +36,25 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
                 bool efwProcess = false, RepetitionType? repetitionType = null, 
                 Dictionary<string, string> calcArgs = null,
                 Dictionary<string, string> outputsBriefDesc=null,
-                Dictionary<string, string> outputsDesc = null)
+                Dictionary<string, string> outputsDesc = null,
+                string dbCode = null,
+                Dictionary<string, Unit> unit = null,
+                string briefAnnotation = null,
+                Dictionary<string, string> deriveFrom = null,
+                bool isNeedReCalc = false,
+                Dictionary<string, Unit> outputUnit = null,
+                Dictionary<string, string> dbCodeConv = null,
+                Dictionary<string, string> extendWorkingItems = null)
             {
+                // Other names the callers in MeasureAppMetas.4-.6 use for the same settings:
+                // units by output, the brief annotation, output descriptions and short output
+                // labels. dbCode (the item's code in the report database) is kept as an
+                // attribute; isNeedReCalc is not read by any part.
+                outPutsUnit = outPutsUnit ?? unit ?? outputUnit;
+                breifAnnotation = breifAnnotation ?? briefAnnotation;
+                outputsDesc = outputsDesc ?? deriveFrom;
+                outputsBriefDesc = outputsBriefDesc ?? dbCodeConv ?? extendWorkingItems;
+
                 var itemAttrs = new Dictionary<string, string>
                 {
                     {MeasureParam.BaseTypeKey, baseType.ToString()}
@@ -75,6 +94,11 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
                 {
                     itemAttrs.Add(MeasureParam.RepetitionKey,
                         MeasureParamConverters.ConvertToString(repetitionType.Value));
+                }
+
+                if (!string.IsNullOrEmpty(dbCode))
+                {
+                    itemAttrs.Add(DbCodeKey, dbCode);
                 }
 
                 var itemSection = new MeasureMetaSection(id, MeasureSectionType.Item, itemAttrs);
@@ -233,8 +257,10 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
                 string outputs = null,
                 Dictionary<string, Unit> outPutsUnit = null,
                 string coefficient = null,
-                string briefAnnotation = null)
+                string briefAnnotation = null,
+                string briefAnno = null)
             {
+                briefAnnotation = briefAnnotation ?? briefAnno;
                 // Arguments are positional and follow CreateItem's parameter order. The nulls fill
                 // description and imtType, so reordering CreateItem's parameters would silently
                 // shift them.
@@ -258,10 +284,10 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
             private MeasureMetaSection CreateMultiMethodItem(string id, BaseType baseType,
                 string availableMethods = null, string refOutputItem = null, string prefix = null,
                 string category = null, string outputs = null, string breifAnnotation = null, 
-                string workingMethod = null, Dictionary<string, Unit> outPutsUnit = null)
+                string workingMethod = null, Dictionary<string, Unit> outPutsUnit = null, string dbCode = null)
             {
                 var itemSection = CreateItem(id, baseType, refOutputItem, prefix,
-                    category, outputs, null, null, outPutsUnit, null, breifAnnotation);
+                    category, outputs, null, null, outPutsUnit, null, breifAnnotation, dbCode: dbCode);
 
                 if (!string.IsNullOrEmpty(availableMethods))
                 {
@@ -302,7 +328,7 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
                 string category = null,
                 string outputs = null,
                 string description = null,
-                string breifAnnotation = null, bool efwProcessor = false)
+                string breifAnnotation = null, bool efwProcessor = false, string dbCode = null)
             {
                 var itemAttrs = new Dictionary<string, string>
                 {
@@ -327,6 +353,11 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
                 if (!string.IsNullOrEmpty(breifAnnotation))
                 {
                     itemAttrs.Add(MeasureParam.BriefAnnotationKey, breifAnnotation);
+                }
+
+                if (!string.IsNullOrEmpty(dbCode))
+                {
+                    itemAttrs.Add(DbCodeKey, dbCode);
                 }
 
                 var itemSection = new MeasureMetaSection(id, MeasureSectionType.Item, itemAttrs);

@@ -192,10 +192,15 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
             /// </summary>
             private MeasureMetaSection CreateTwoLocation(string id, BaseType baseType, BaseType childBaseType,
                 string l1Desc = null,
-                string l2Desc = null, string refOutputItem=null, string prefix = null, string category = null, string outputs = null, Dictionary<string, string> calcArgs = null, string briefAnno = null)
+                string l2Desc = null, string refOutputItem=null, string prefix = null, string category = null, string outputs = null, Dictionary<string, string> calcArgs = null, string briefAnno = null,
+                Dictionary<string, string> paramValues = null, Dictionary<string, Unit> unitOverrides = null, string displayNameOverride = null)
             {
+                // The callers in MeasureAppMetas.6 name the calculator arguments paramValues and
+                // the shown label displayNameOverride.
+                calcArgs = calcArgs ?? paramValues;
+                briefAnno = briefAnno ?? displayNameOverride;
                 var item = CreateItem(id, baseType, refOutputItem, prefix, category, outputs, briefAnnotation: briefAnno,
-                    calcArgs: calcArgs);
+                    calcArgs: calcArgs, outPutsUnit: unitOverrides);
                 var child = CreateItem(TwoLocation.Location1Key, childBaseType, description: l1Desc);
                 item.Add(child);
                 child = CreateItem(TwoLocation.Location2Key, childBaseType, description: l2Desc);

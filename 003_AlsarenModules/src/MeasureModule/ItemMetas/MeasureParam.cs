@@ -90,12 +90,12 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas {
         }
 
         /// <summary>
-        /// Without checkPriority the value always wins. With it, a value from a lower priority than
+        /// Without isPriorityMode the value always wins. With it, a value from a lower priority than
         /// the current one is only recorded in the per-priority table and leaves Value,
         /// DefaultValue and Priority as they are.
         /// </summary>
-        internal void UpdateDefaultValue(string value, DefinitionPriorityEnum priority, bool checkPriority = false) {
-            if (!checkPriority || !Priority.IsHigherPriority(priority)) {
+        internal void UpdateDefaultValue(string value, DefinitionPriorityEnum priority, bool isPriorityMode = false) {
+            if (!isPriorityMode || !Priority.IsHigherPriority(priority)) {
                 Value = value;
                 DefaultValue = value;
 

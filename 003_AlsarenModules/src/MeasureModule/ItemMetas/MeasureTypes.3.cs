@@ -4,6 +4,7 @@ using System.Globalization;
 using Alsaren.Infrastructure.Enums;
 using Alsaren.Models.AdditionalFeatures.AutoMeasure;
 using Alsaren.Modules.MeasureModule.Primitives.LvStudy;
+using static Alsaren.Modules.MeasureModule.Primitives.ImtNt.AutoIMT;
 using LvStudyPrimitive = Alsaren.Modules.MeasureModule.Primitives.LvStudy.LvStudy;
 using LvStudyByLineGroupPrimitive = Alsaren.Modules.MeasureModule.Primitives.LvStudy.LvStudyByLineGroup;
 using StrainRatioPrimitive = Alsaren.Modules.MeasureModule.Primitives.StrainRatio;

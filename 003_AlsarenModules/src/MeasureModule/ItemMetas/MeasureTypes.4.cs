@@ -48,7 +48,7 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
             return CreateItemMetaSectionFull(baseType, null, null, true, null, argumentDict, sectionMetas);
         }
 
-        private static MeasureMetaSection CreateDistanceSectionWithProcessors(string id, string description, params string[] processors)
+        private static MeasureMetaSection CreateDistanceSectionWithProcessors(string id, string description, params string[] valueProcessorTypes)
         {
             var distanceSectionMeta = CreateItemMetaSection(Distance, id, description, true);
 
@@ -63,7 +63,7 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
 
             var sectionArguments = new List<KeyValuePair<string, string>>()
             {
-                CreateAvailableArg(MeasureParam.ProcessorsKey, processors)
+                CreateAvailableArg(MeasureParam.ProcessorsKey, valueProcessorTypes)
             };
             // The processor list is written into the calculator section before the processor child
             // sections are attached, so the allowed names and the attached processors match.

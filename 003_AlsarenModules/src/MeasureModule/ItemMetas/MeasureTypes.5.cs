@@ -6,6 +6,49 @@ using Alsaren.Models.Base.Modes;
 using Alsaren.Modules.MeasureModule.Calculators;
 using Alsaren.Modules.MeasureModule.Primitives.LvStudy;
 using Alsaren.Modules.MeasureModule.Items;
+using static Alsaren.Modules.MeasureModule.Primitives.VasPlaques;
+using static Alsaren.Modules.MeasureModule.Primitives.TwoStraightLine;
+using static Alsaren.Modules.MeasureModule.Primitives.TwoManualTrace;
+using static Alsaren.Modules.MeasureModule.Primitives.TwoLocation;
+using static Alsaren.Modules.MeasureModule.Primitives.StrainRatio;
+using static Alsaren.Modules.MeasureModule.Primitives.StraightLine;
+using static Alsaren.Modules.MeasureModule.Primitives.SV;
+using static Alsaren.Modules.MeasureModule.Primitives.Rect;
+using static Alsaren.Modules.MeasureModule.Primitives.Ray;
+using static Alsaren.Modules.MeasureModule.Primitives.PSAD;
+using static Alsaren.Modules.MeasureModule.Primitives.Polyline;
+using static Alsaren.Modules.MeasureModule.Primitives.Pisa;
+using static Alsaren.Modules.MeasureModule.Primitives.MultiMethod.Gs;
+using static Alsaren.Modules.MeasureModule.Primitives.MultiMethod.Ef;
+using static Alsaren.Modules.MeasureModule.Primitives.ManualTrace;
+using static Alsaren.Modules.MeasureModule.Primitives.Location;
+using static Alsaren.Modules.MeasureModule.Primitives.LvStudy.SimpsonPath;
+using static Alsaren.Modules.MeasureModule.Primitives.LvStudy.LvStudySingleSimpson;
+using static Alsaren.Modules.MeasureModule.Primitives.LvStudy.LvStudySinglePlane;
+using static Alsaren.Modules.MeasureModule.Primitives.LvStudy.LvStudySimpson;
+using static Alsaren.Modules.MeasureModule.Primitives.LvStudy.LvStudySimple;
+using static Alsaren.Modules.MeasureModule.Primitives.LvStudy.LvStudyMultiAreaDistacne;
+using static Alsaren.Modules.MeasureModule.Primitives.LvStudy.LvStudyLineSegmentsGroup;
+using static Alsaren.Modules.MeasureModule.Primitives.LWHStraightLine;
+using static Alsaren.Modules.MeasureModule.Primitives.ImtNt.AutoNT;
+using static Alsaren.Modules.MeasureModule.Primitives.ImtNt.AutoIMT;
+using static Alsaren.Modules.MeasureModule.Primitives.HipTwoRay;
+using static Alsaren.Modules.MeasureModule.Primitives.HipOneRay;
+using static Alsaren.Modules.MeasureModule.Primitives.HeartRate;
+using static Alsaren.Modules.MeasureModule.Primitives.FlowVolume;
+using static Alsaren.Modules.MeasureModule.Primitives.FlowAreaByVTI;
+using static Alsaren.Modules.MeasureModule.Primitives.Ellipse;
+using static Alsaren.Modules.MeasureModule.Primitives.DopplerTraceBase;
+using static Alsaren.Modules.MeasureModule.Primitives.DepthToBaseLine;
+using static Alsaren.Modules.MeasureModule.Primitives.Circle;
+using static Alsaren.Modules.MeasureModule.Primitives.CFVelocityProfile.FlowVelocityProfileLine;
+using static Alsaren.Modules.MeasureModule.Primitives.CFVelocityProfile.FlowVelocityLocation;
+using static Alsaren.Modules.MeasureModule.Primitives.CardiacAxis;
+using static Alsaren.Modules.MeasureModule.Primitives.Bnd;
+using static Alsaren.Modules.MeasureModule.Primitives.AutoOB.AutoBladder;
+using static Alsaren.Modules.MeasureModule.Primitives.AreaStraightLine;
+using static Alsaren.Modules.MeasureModule.Primitives.Angle;
+using static Alsaren.Modules.MeasureModule.Primitives.Afi;
 
 namespace Alsaren.Modules.MeasureModule.ItemMetas
 {
@@ -49,7 +92,7 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
         /// Initialized as a field, so by C# rules it is set before the static constructor body
         /// runs; CreateBaseType calls below can therefore already rely on the default units.
         /// </summary>
-        private static List<Unit> _units = InitializeDefaultUnits();
+        private static Dictionary<string, Unit> _units = InitializeDefaultUnits();
         /// <summary>
         /// Static constructor for the registry: each property below is assigned exactly once, in
         /// this order, and UpdateOptionalBaseTypes runs only after every type has been created, so

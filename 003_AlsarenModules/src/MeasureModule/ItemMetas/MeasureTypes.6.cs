@@ -314,7 +314,7 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
             return new KeyValuePair<string, string>(argumentId, value);
         }
 
-        private static KeyValuePair<string, string> CreatePlaceHoldArg(bool isPlacehold)
+        private static KeyValuePair<string, string> CreatePlaceHoldArg(bool isPlacehold = true)
         {
             // Uses the invariant culture so the stored text is always "True" or "False", whatever
             // the system locale.
@@ -392,14 +392,58 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
             return CreateItemMetaSectionFull(baseType, itemId, itemArguments, !isChildItem, calArguments, outputsArguments, supportedMethods);
         }
 
+        /// <summary>
+        /// The form the callers in MeasureTypes.2-.4 use: children are the supported methods,
+        /// workingMethodKey the default method. isPrimary and initializeAngleKeys change nothing:
+        /// whether a calculator section is made follows from itemId alone, and no angle key is
+        /// read back.
+        /// </summary>
+        private static MeasureMetaSection CreateItemMetaSection(
+            BaseType baseType,
+            string itemId = null,
+            string description = null,
+            bool isChildItem = false,
+            List<MeasureMetaSection> supportedMethods = null,
+            string defaultMethod = null,
+            bool enableByDefault = false,
+            bool isPrimary = false,
+            List<MeasureMetaSection> children = null,
+            string workingMethodKey = null,
+            string[] initializeAngleKeys = null,
+            List<MeasureMetaSection> childSectionMetas = null)
+        {
+            var section = CreateItemMetaSection(baseType, itemId, description, isChildItem,
+                supportedMethods ?? children ?? childSectionMetas, defaultMethod ?? workingMethodKey, new string[0]);
+            if (enableByDefault)
+            {
+                section.Attributes[MeasureParam.IsEnabledKey] = true.ToString(CultureInfo.InvariantCulture);
+            }
+            return section;
+        }
+
         private static MeasureMetaSection CreateItemMetaSectionFull(BaseType baseType,
             string itemId = null,
             List<KeyValuePair<string, string>> itemArguments = null,
             bool initializeCalculator = true,
             List<KeyValuePair<string, string>> calculatorArguments = null,
             Dictionary<string, List<KeyValuePair<string, string>>> outputsArguments = null,
-            List<MeasureMetaSection> childItemSections = null)
+            List<MeasureMetaSection> childItemSections = null,
+            bool enableByDefault = false,
+            Dictionary<string, List<KeyValuePair<string, string>>> placehold = null,
+            List<MeasureMetaSection> children = null)
         {
+            // The callers in MeasureTypes.2-.4 name the output arguments "placehold" and the
+            // child sections "children", and mark items enabled by default.
+            outputsArguments = outputsArguments ?? placehold;
+            childItemSections = childItemSections ?? children;
+            if (enableByDefault)
+            {
+                itemArguments = new List<KeyValuePair<string, string>>(itemArguments ?? new List<KeyValuePair<string, string>>())
+                {
+                    new KeyValuePair<string, string>(MeasureParam.IsEnabledKey, true.ToString(CultureInfo.InvariantCulture))
+                };
+            }
+
             // The incoming flag is overwritten here: only a section that falls back to the base
             // type id gets a default calculator section. A section with an explicit itemId gets
             // only the calculator arguments that were passed in.

@@ -6,12 +6,14 @@ using Alsaren.Infrastructure.Collections;
 using Alsaren.Infrastructure.Enums;
 using Alsaren.Modules.MeasureModule.Primitives;
 using Alsaren.Models.Adorners.DopplerTraces;
-using Alsaren.Utilities.Helpers;
 
 namespace Alsaren.Modules.MeasureModule.ItemMetas
 {
 	public static partial class MeasureTypes
 	{
+		// The base types are built by the static constructor in MeasureTypes.5.cs (declared in
+		// MeasureTypes.BaseTypes.cs); these initializers call a constructor that exists nowhere.
+#if MEASURETYPES_FIRST_COPY_FIELDS
 		public static readonly BaseType Depth = new BaseType
 			(
 			"Depth",
@@ -1325,6 +1327,7 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
 		private static readonly NamedList<BaseType> _baseTypes;
 		private static readonly NamedList<BaseType> _disabledBaseTypes;
 		private static readonly Dictionary<string, Unit> _units;
+#endif
 		
 		/// <summary>
 		/// The area-perimeter methods, with Trace as the default. The order of the list is the

@@ -10,6 +10,7 @@ using Alsaren.Infrastructure.Collections;
 using Alsaren.Infrastructure.Enums;
 using Alsaren.Modules.MeasureModule.Results;
 using Alsaren.Modules.MeasurementModule.Infrastructure.OBTables;
+using Alsaren.Mode.Interfaces;
 
 namespace Alsaren.Modules.MeasureModule.OBGraphs
 {

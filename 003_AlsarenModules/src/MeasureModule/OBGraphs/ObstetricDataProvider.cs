@@ -18,6 +18,7 @@ using Alsaren.Models.Base.Persistence;
 using Alsaren.Models.Base.ProbeAndApplications;
 using Alsaren.Models.Base.ParamMetas;
 using Alsaren.Services.SystemServices;
+using Alsaren.Mode.Interfaces;
 
 namespace Alsaren.Modules.MeasureModule.OBGraphs
 {

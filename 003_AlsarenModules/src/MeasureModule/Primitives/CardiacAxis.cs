@@ -7,6 +7,7 @@ using Alsaren.Modules.MeasureModule.ItemMetas;
 using Alsaren.Modules.MeasureModule.Items;
 using Alsaren.Modules.MeasureModule.Results;
 using Alsaren.Modules.RenderModule;
+using Alsaren.Mode.Interfaces;
 
 namespace Alsaren.Modules.MeasureModule.Primitives
 {

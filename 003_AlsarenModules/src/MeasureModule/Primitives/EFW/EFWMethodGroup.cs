@@ -88,7 +88,7 @@ namespace Alsaren.Modules.MeasureModule.Primitives.EFW {
         /// NaN is passed through unrounded; e.g. with two result digits 1234.565 becomes 1234.57,
         /// midpoints rounding away from zero.
         /// </summary>
-        protected FloatValue CreateWeightValue(float value, Unit unit) {
+        protected FloatValue CreateWeightValue(float value, Unit unit = Unit.Gram) {
             if (!float.IsNaN(value)) {
                 value = (float)Math.Round(value, ServiceManager.Instance.GetService<IMeasureService>().Settings.ResultDigits, MidpointRounding.AwayFromZero);
             }   

@@ -10,6 +10,7 @@ using Alsaren.Modules.MeasureModule.ItemMetas;
 using Alsaren.Modules.MeasureModule.Items;
 using Alsaren.Modules.MeasureModule.Results;
 using Alsaren.Modules.RenderModule;
+using static Alsaren.Modules.MeasureModule.Primitives.Angle;
 
 namespace Alsaren.Modules.MeasureModule.Primitives.MultiMethod {
     /// <summary>

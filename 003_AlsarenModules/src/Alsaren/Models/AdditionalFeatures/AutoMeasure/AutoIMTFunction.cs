@@ -15,6 +15,7 @@ using Alsaren.Modules.MeasureModule.Results;
 using System.Globalization;
 using System.Diagnostics;
 using System.Timers;
+using static Alsaren.Modules.MeasureModule.Primitives.ImtNt.AutoIMT;
 
 namespace Alsaren.Models.AdditionalFeatures.AutoMeasure
 {

@@ -8,6 +8,7 @@ using Alsaren.Models.SpecificImpl.PhysicalCoordinates;
 using Alsaren.Modules.MeasureModule.Results;
 using Alsaren.Modules.MeasureModule.Formulas;
 using Alsaren.Infrastructure.Enums;
+using static Alsaren.Modules.MeasureModule.Primitives.ImtNt.AutoIMT;
 
 namespace Alsaren.Models.AdditionalFeatures.AutoMeasure
 {

@@ -5,6 +5,7 @@ using Alsaren.Models.Base.VisualAreas;
 using Alsaren.Models.SpecificImpl.PhysicalCoordinates;
 using Alsaren.Modules.MeasureModule.Results;
 using Alsaren.Modules.MeasureModule.Formulas;
+using static Alsaren.Modules.MeasureModule.Primitives.ImtNt.AutoIMT;
 
 namespace Alsaren.Models.AdditionalFeatures.AutoMeasure
 {

@@ -1,0 +1,9 @@
+namespace Alsaren.Infrastructure.UtilityService
+{
+    /// <summary>
+    /// The scanner program's host.
+    /// </summary>
+    public interface IHostManager
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Alsaren.Models.Base.Visuals
+{
+    /// <summary>
+    /// The live image.
+    /// </summary>
+    public interface ILiveVisual : IVisual
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Alsaren.Models.Base.Visuals
+{
+    /// <summary>
+    /// A visual that runs the scanner's image processing.
+    /// </summary>
+    public interface IProcessManager
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Alsaren.Models.Base.Visuals
+{
+    /// <summary>
+    /// A replayed Doppler image.
+    /// </summary>
+    public interface IVrdVisual : IVisual
+    {
+    }
+}

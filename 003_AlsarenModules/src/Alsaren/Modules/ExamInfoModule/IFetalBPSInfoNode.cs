@@ -1,0 +1,9 @@
+namespace Alsaren.Modules.ExamInfoModule
+{
+    /// <summary>
+    /// The biophysical profile of one fetus.
+    /// </summary>
+    public interface IFetalBPSInfoNode
+    {
+    }
+}
