@@ -20,7 +20,7 @@ namespace Alsaren.Modules.BodyPatternModule
             private set;
         }
 
-        public ScreenBodyPattern(IVisual visual, FrameworkElement mainMonitorBodyPatternControl)
+        public ScreenBodyPattern(IVisual visual, FrameworkElement mainMonitorBodyPatternControl = null)
         {
             if (visual == null)
             {

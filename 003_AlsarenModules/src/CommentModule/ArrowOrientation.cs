@@ -9,6 +9,7 @@ namespace Alsaren.Modules.CommentModule
         Down,
         Left,
         Up,
-        Right
+        Right,
+        LeftTop
     }
 }

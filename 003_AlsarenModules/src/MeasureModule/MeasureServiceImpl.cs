@@ -3220,7 +3220,7 @@ namespace Alsaren.Modules.MeasureModule
                                 {
                                     // Loaded features are appended in stored order, and their
                                     // geometry is replayed on the visual area found by their guid.
-                                    _sequences.AddLast(new MeasuredFeatureNode(fetusNode.FetusIndex, folderNode.Name, measuredFeature));
+                                    _sequences.AddLast(new MeasuredFeatureNode(fetusNode.FetusIndex, folderNode.Name, measuredFeature as MeasuredFeature));
                                     SynchMeasureFeatureAdorners(measuredFeature, adornerTree);
                                 }
                             }

@@ -334,7 +334,7 @@ namespace Alsaren.Modules.MeasureModule
         /// The same unit on both sides returns the value unchanged, even for units with no table
         /// entry.
         /// </summary>
-        public static bool TryConvertUnit(float value, Unit srcUnit, Unit destUnit, out float result)
+        public static bool TryConvertUnit(this float value, Unit srcUnit, Unit destUnit, out float result)
         {
             if (srcUnit == destUnit)
             {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Alsaren.Infrastructure.Enums;
+using Alsaren.Infrastructure.Extensions;
 using Alsaren.Modules.MeasureModule.Formulas;
 using Alsaren.Modules.MeasureModule.Primitives;
 
@@ -207,8 +208,8 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
             // sagittal image.
             var childSectionMetas = new List<MeasureMetaSection>()
             {
-                CreateItemMetaSection(Rect, AutoOB.AutoBladder.Image1Key, "Transverse", isPrimary:true), 
-                CreateItemMetaSection(Rect, AutoOB.AutoBladder.Image2Key, "Sagittal", isPrimary:true) 
+                CreateItemMetaSection(Rect, Primitives.AutoOB.AutoBladder.Image1Key, "Transverse", isPrimary:true), 
+                CreateItemMetaSection(Rect, Primitives.AutoOB.AutoBladder.Image2Key, "Sagittal", isPrimary:true) 
             };
             return CreateItemMetaSectionFull(baseType, null, null, true, null, null, childSectionMetas);
         }

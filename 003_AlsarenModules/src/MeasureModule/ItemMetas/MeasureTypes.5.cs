@@ -7,6 +7,8 @@ using Alsaren.Modules.MeasureModule.Calculators;
 using Alsaren.Modules.MeasureModule.Primitives.LvStudy;
 using Alsaren.Modules.MeasureModule.Items;
 using static Alsaren.Modules.MeasureModule.Primitives.VasPlaques;
+using static Alsaren.Modules.MeasureModule.Primitives.VasPlaques.VasPlaqueLines;
+using static Alsaren.Modules.MeasureModule.Primitives.VasPlaques.VasPlaqueSplitter;
 using static Alsaren.Modules.MeasureModule.Primitives.TwoStraightLine;
 using static Alsaren.Modules.MeasureModule.Primitives.TwoManualTrace;
 using static Alsaren.Modules.MeasureModule.Primitives.TwoLocation;

@@ -394,7 +394,7 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
 
         /// <summary>
         /// The form the callers in MeasureTypes.2-.4 use: children are the supported methods,
-        /// workingMethodKey the default method. isPrimary and initializeAngleKeys change nothing:
+        /// workingMethodKey (or selectedChildId) the default method. isPrimary and initializeAngleKeys change nothing:
         /// whether a calculator section is made follows from itemId alone, and no angle key is
         /// read back.
         /// </summary>
@@ -410,10 +410,11 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
             List<MeasureMetaSection> children = null,
             string workingMethodKey = null,
             string[] initializeAngleKeys = null,
-            List<MeasureMetaSection> childSectionMetas = null)
+            List<MeasureMetaSection> childSectionMetas = null,
+            string selectedChildId = null)
         {
             var section = CreateItemMetaSection(baseType, itemId, description, isChildItem,
-                supportedMethods ?? children ?? childSectionMetas, defaultMethod ?? workingMethodKey, new string[0]);
+                supportedMethods ?? children ?? childSectionMetas, defaultMethod ?? workingMethodKey ?? selectedChildId, new string[0]);
             if (enableByDefault)
             {
                 section.Attributes[MeasureParam.IsEnabledKey] = true.ToString(CultureInfo.InvariantCulture);
@@ -430,11 +431,13 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
             List<MeasureMetaSection> childItemSections = null,
             bool enableByDefault = false,
             Dictionary<string, List<KeyValuePair<string, string>>> placehold = null,
-            List<MeasureMetaSection> children = null)
+            List<MeasureMetaSection> children = null,
+            List<KeyValuePair<string, string>> args = null)
         {
-            // The callers in MeasureTypes.2-.4 name the output arguments "placehold" and the
-            // child sections "children", and mark items enabled by default.
+            // The callers in MeasureTypes.2-.4 name the output arguments "placehold", the item
+            // arguments "args" and the child sections "children", and mark items enabled by default.
             outputsArguments = outputsArguments ?? placehold;
+            itemArguments = itemArguments ?? args;
             childItemSections = childItemSections ?? children;
             if (enableByDefault)
             {
@@ -456,7 +459,7 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
             // the first child.
             if (baseType.IsMultiMethod && childItemSections != null && childItemSections.Count > 0)
             {
-                var args = new List<KeyValuePair<string, string>>();
+                var methodArgs = new List<KeyValuePair<string, string>>();
 
                 string availableMethods = string.Empty;
                 string workingMethod = string.Empty;
@@ -470,13 +473,13 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
                 }
 
                 availableMethods = availableMethods.TrimEnd(';');
-                args.Add(new KeyValuePair<string, string>(MeasureParam.AvailableMethodsKey, availableMethods));
+                methodArgs.Add(new KeyValuePair<string, string>(MeasureParam.AvailableMethodsKey, availableMethods));
                 if (!string.IsNullOrEmpty(workingMethod))
                 {
-                    args.Add(new KeyValuePair<string, string>(MeasureParam.WorkingMethodKey, workingMethod));
+                    methodArgs.Add(new KeyValuePair<string, string>(MeasureParam.WorkingMethodKey, workingMethod));
                 }
 
-                UpdateMetaSectionArgs(section, args);
+                UpdateMetaSectionArgs(section, methodArgs);
             }
             UpdateMetaSectionArgs(section, itemArguments);
 

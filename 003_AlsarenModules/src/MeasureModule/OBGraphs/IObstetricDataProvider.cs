@@ -13,7 +13,8 @@ namespace Alsaren.Modules.MeasureModule.OBGraphs
     {
         Success,
         Failed,
-        OutOfTableRange
+        OutOfTableRange,
+        Normal
     }
 
     /// <summary>

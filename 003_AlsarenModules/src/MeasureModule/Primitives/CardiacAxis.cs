@@ -76,9 +76,10 @@ namespace Alsaren.Modules.MeasureModule.Primitives
         {
             if (args != null)
             {
-                switch (State)
+                // ItemStates are shared instances, not constants, so they are compared in turn.
+                var state = State;
+                if (state == ItemStates.Finished)
                 {
-                    case ItemStates.Finished:
                         switch (args.Action)
                         {
                             case PointAction.TouchMove:
@@ -94,9 +95,11 @@ namespace Alsaren.Modules.MeasureModule.Primitives
                                 _cardiacAxisStep = CardiacAxisStep.None;
                                 break;
                         }
-                        goto case ItemStates.Waiting;
+                    state = ItemStates.Waiting;
+                }
 
-                    case ItemStates.Waiting:
+                if (state == ItemStates.Waiting)
+                {
                         switch (args.Action)
                         {
                             case PointAction.TouchMove:
@@ -127,9 +130,10 @@ namespace Alsaren.Modules.MeasureModule.Primitives
                             case PointAction.MouseMove:
                                 return false;
                         }
-                        break;
+                }
 
-                    case ItemStates.Running:
+                else if (state == ItemStates.Running)
+                {
                         // Input from another image area is ignored while measuring.
                         if (GeoFeature.HostArea != args.VisualArea)
                         {
@@ -183,11 +187,11 @@ namespace Alsaren.Modules.MeasureModule.Primitives
                             case PointAction.MouseMove:
                                 return false;
                         }
-                        break;
+                }
 
-                    default:
+                else
+                {
                         System.Diagnostics.Debug.Assert(false);
-                        break;
                 }
 
                 return true;

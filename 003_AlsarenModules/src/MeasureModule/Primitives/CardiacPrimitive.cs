@@ -31,7 +31,7 @@ namespace Alsaren.Modules.MeasureModule.Primitives
         public SemiManualTrace VTITrace { get; private set; }
 
         protected FlowAreaByVTI(ItemMeta meta, IMeasureItem parent = null)
-            : base(meta, isRulerItem: false, parent: parent)
+            : base(meta, initialChildren: false, parent: parent)
         {
             OTDiam = (meta.ChildItems[ItemOTDiamKey].CreateItem(this) as StraightLine);
             OTTrace = (meta.ChildItems[ItemOTTraceKey].CreateItem(this) as SemiManualTrace);
@@ -152,7 +152,7 @@ namespace Alsaren.Modules.MeasureModule.Primitives
 
          //对外开放的构造函数
         protected Pisa(ItemMeta meta, IMeasureItem parent = null)
-            : base(meta, isRulerItem: false, parent: parent)
+            : base(meta, initialChildren: false, parent: parent)
         {
             Radius = (meta.ChildItems[RadiusKey].CreateItem(this) as StraightLine);
             VTITrace = (meta.ChildItems[VTIKey].CreateItem(this) as SemiManualTrace);

@@ -221,7 +221,7 @@ namespace Alsaren.Modules.MeasureModule.Primitives
                     double result = double.NaN;
                     if (RefItem.State == ItemStates.Finished)
                     {
-                        var elastoFunction = RefItem.GeoFeature.HostArea.OriginalVisual.SupportedFunctions.TryGetItem(N.EI) as IElastoImageCalculate;
+                        var elastoFunction = RefItem.GeoFeature.HostArea.OriginalVisual.SupportedFunctions.TryGetItem("EI") as IElastoImageCalculate;
                         if (elastoFunction != null)
                         {
                             // The circle is passed to the elasto function as its two diameter

@@ -150,7 +150,7 @@ namespace Alsaren.Modules.MeasureModule.Primitives
                         double startX = Math.Min(feature.StartPoint.X, feature.EndPoint.X);
                         double endX = Math.Max(feature.StartPoint.X, feature.EndPoint.X);
 
-                        INamedList<FloatValue> values = this.AutoMeasureProvider.CalculateDopplerTrace(feature, startX, endX);
+                        INamedList<FloatValue> values = AutoMeasureProvider.CalculateDopplerTrace(feature, startX, endX);
                         // The raw provider values are stored on the feature before the null or
                         // empty check. An empty result therefore still replaces the previous
                         // auto-measure values.

@@ -17,6 +17,7 @@ using Alsaren.Modules.RenderModule;
 using Alsaren.Infrastructure.Collections;
 using Alsaren.Models.Base.VisualAreas;
 using Alsaren.Modules.MeasureModule.Calculators;
+using Alsaren.Infrastructure.Extensions;
 
 namespace Alsaren.Modules.MeasureModule.Primitives
 {

@@ -16,6 +16,7 @@ using Alsaren.Modules.MeasureModule.Primitives.MultiMethod;
 using System.Windows;
 using Alsaren.Modules.ClipboardModule;
 using Alsaren.Modules.MeasureModule.Calculators;
+using Alsaren.Infrastructure.Extensions;
 
 namespace Alsaren.Modules.MeasureModule.Primitives
 {

@@ -12,6 +12,7 @@ using Alsaren.Modules.MeasureModule.Calculators;
 using System.Windows;
 using Alsaren.Modules.RenderModule;
 using Alsaren.Models.Base.Modes;
+using Alsaren.Infrastructure.Extensions;
 
 namespace Alsaren.Modules.MeasureModule.Primitives
 {

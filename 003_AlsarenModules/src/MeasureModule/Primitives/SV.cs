@@ -87,7 +87,7 @@ namespace Alsaren.Modules.MeasureModule.Primitives
                 // The diameter is converted to centimetres into vti before any formula runs; a
                 // missing trace, missing diameter or failed conversion leaves only a NaN primary
                 // output.
-                if (diam == null || tafeat == null || (!diam.Length.TryConvertUnit(diam.XUnit, Unit.CentiMeter, out vti)))
+                if (diam == null || tafeat == null || (!((float)diam.Length).TryConvertUnit(diam.XUnit, Unit.CentiMeter, out vti)))
                 {
                     RefItem.Feature.UpdateValue(PrimaryOutput, float.NaN, Unit.MeterPerSecond);  // use m/s for now.
                     return;

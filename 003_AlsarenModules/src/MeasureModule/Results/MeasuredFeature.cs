@@ -418,6 +418,22 @@ namespace Alsaren.Modules.MeasureModule.Results
         #endregion
 
         /// <summary>
+        /// The value in the output's own unit (none when the output has no unit).
+        /// </summary>
+        internal void UpdateValue(OutputItem outputItem, float value)
+        {
+            UpdateValue(outputItem, value, outputItem.Unit ?? Unit.None);
+        }
+
+        /// <summary>
+        /// Leaves the output without a value (NaN).
+        /// </summary>
+        internal void UpdateValue(OutputItem outputItem)
+        {
+            UpdateValue(outputItem, float.NaN);
+        }
+
+        /// <summary>
         /// Updates the FloatValue keyed by the output's name in place, or replaces that entry with
         /// a new FloatValue when it is missing or holds another value type.
         /// </summary>

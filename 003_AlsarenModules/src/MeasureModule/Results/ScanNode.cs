@@ -246,10 +246,10 @@ namespace Alsaren.Modules.MeasureModule.Results
                     // application attributes saved in the XML are ignored.
                     if (exampleContext.ScanInfo != null)
                     {
-                        var result = new ScanNode(ScanNodeContext.GenerateScanNodeId(exampleContext.ExamInfo, exampleContext.ScanInfo),
+                        var scanResult = new ScanNode(ScanNodeContext.GenerateScanNodeId(exampleContext.ExamInfo, exampleContext.ScanInfo),
                             exampleContext.ExamInfo, exampleContext.ScanInfo.ApplicationInfo);
-                        result.Initailize(xmlElement, null);
-                        return result;
+                        scanResult.Initailize(xmlElement, null);
+                        return scanResult;
                     }
 
                     var originalId = SerializeHelper.ParseAttributeValue(xmlScanInfo, "ApplicationOriginalId", (string)null);
@@ -319,7 +319,7 @@ namespace Alsaren.Modules.MeasureModule.Results
                     var folderNode = fetusNode.TryGetItem(folderName_);
                     if (folderNode == null)
                     {
-                        folderNode = new FolderNode(applicationId, applicationName, modeName, folderName, sortable: true);
+                        folderNode = new FolderNode(applicationId, applicationName, modeName, folderName);
                         fetusNode.Add(folderNode);
                     }
 

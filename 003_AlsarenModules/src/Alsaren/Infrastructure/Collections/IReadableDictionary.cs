@@ -3,9 +3,9 @@ using System.Collections.Generic;
 namespace Alsaren.Infrastructure.Collections
 {
     /// <summary>
-    /// A dictionary that callers may read but not change; enumerating it gives its values.
+    /// A dictionary that callers may read but not change; enumerating it gives its key/value pairs in order.
     /// </summary>
-    public interface IReadableDictionary<TKey, T> : IEnumerable<T>
+    public interface IReadableDictionary<TKey, T> : IEnumerable<KeyValuePair<TKey, T>>
     {
         /// <summary>Number of entries.</summary>
         int Count { get; }

@@ -23,8 +23,14 @@ namespace Alsaren.Infrastructure.Collections
         {
         }
 
-        /// <summary>A list holding <paramref name="items"/>.</summary>
-        public NamedList(IEnumerable<T> items, CollectionChangedEventHandler<T> handler = null)
+        /// <summary>A list holding <paramref name="items"/> (none for null).</summary>
+        public NamedList(IEnumerable<T> items)
+            : this(items, null)
+        {
+        }
+
+        /// <summary>A list holding <paramref name="items"/>, whose later changes go to <paramref name="handler"/>.</summary>
+        public NamedList(IEnumerable<T> items, CollectionChangedEventHandler<T> handler)
             : base(handler)
         {
             if (items != null)
@@ -107,14 +113,26 @@ namespace Alsaren.Infrastructure.Collections
         {
         }
 
+        /// <summary>An empty list with room for <paramref name="capacity"/> items.</summary>
+        public NamedList(int capacity)
+            : base(null, capacity)
+        {
+        }
+
         /// <summary>An empty list whose changes go to <paramref name="handler"/>.</summary>
         public NamedList(CollectionChangedEventHandler<T> handler, int capacity = 4)
             : base(handler, capacity)
         {
         }
 
-        /// <summary>A list holding <paramref name="items"/>.</summary>
-        public NamedList(IEnumerable<T> items, CollectionChangedEventHandler<T> handler = null)
+        /// <summary>A list holding <paramref name="items"/> (none for null).</summary>
+        public NamedList(IEnumerable<T> items)
+            : base(items, null)
+        {
+        }
+
+        /// <summary>A list holding <paramref name="items"/>, whose later changes go to <paramref name="handler"/>.</summary>
+        public NamedList(IEnumerable<T> items, CollectionChangedEventHandler<T> handler)
             : base(items, handler)
         {
         }

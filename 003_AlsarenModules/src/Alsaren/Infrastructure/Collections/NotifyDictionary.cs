@@ -109,8 +109,8 @@ namespace Alsaren.Infrastructure.Collections
             return value;
         }
 
-        /// <summary>Enumerates the values.</summary>
-        public IEnumerator<T> GetEnumerator() => Values.GetEnumerator();
+        /// <summary>Enumerates the key/value pairs in key order.</summary>
+        public IEnumerator<KeyValuePair<TKey, T>> GetEnumerator() => _keys.Select(k => new KeyValuePair<TKey, T>(k, _items[k])).ToList().GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 

@@ -11,7 +11,10 @@ namespace Alsaren.Infrastructure.UtilityService
         void Startup(string title, string message, Action action, int progress, params WizardButton[] buttons);
 
         /// <summary>Shows more progress.</summary>
-        void UpdateProgress(string message, int progressPercentage);
+        void UpdateProgress(string message, int progressPercentage = -1);
+
+        /// <summary>Shows more progress without a message.</summary>
+        void UpdateProgress(int progressPercentage);
 
         /// <summary>Marks the dialog as closing until the returned object is disposed.</summary>
         IDisposable ClosingWizard();

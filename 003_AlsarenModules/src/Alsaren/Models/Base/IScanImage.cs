@@ -23,6 +23,9 @@ namespace Alsaren.Models.Base
         /// <summary>True when the images replayed on screen belong to more than one patient.</summary>
         bool AreReplayImagesFromMultiPatients();
 
+        /// <summary>True while adorners are being dragged (removed and added again).</summary>
+        bool MovingAdorners { get; }
+
         /// <summary>The image shown in each screen region.</summary>
         IReadOnlyDictionary<ReferenceAreaEnum, IVisual> CurrentVisuals { get; }
 

@@ -11,13 +11,13 @@ namespace Alsaren.Modules.ExamInfoModule
         public ScanInfo(ExamInfo exam, ApplicationInfo application)
         {
             Exam = exam;
-            Application = application;
+            ApplicationInfo = application;
         }
 
         /// <summary>The exam.</summary>
         public ExamInfo Exam { get; private set; }
 
         /// <summary>The application used.</summary>
-        public ApplicationInfo Application { get; private set; }
+        public ApplicationInfo ApplicationInfo { get; private set; }
     }
 }

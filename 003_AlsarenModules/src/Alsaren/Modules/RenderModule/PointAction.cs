@@ -68,6 +68,12 @@ namespace Alsaren.Modules.RenderModule
         /// <summary>MouseLeftBtnDown</summary>
         MouseLeftBtnDown,
 
+        /// <summary>Mouse_Move</summary>
+        Mouse_Move,
+
+        /// <summary>Mouse_LeftUp</summary>
+        Mouse_LeftUp,
+
         /// <summary>MouseMove</summary>
         MouseMove,
 

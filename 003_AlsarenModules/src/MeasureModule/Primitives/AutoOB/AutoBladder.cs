@@ -35,8 +35,8 @@ namespace Alsaren.Modules.MeasureModule.Primitives.AutoOB
         {
             // Both children are marked as image selectors before they are created, so the flag is
             // in their meta when CreateItem builds them.
-            meta.ChildItems[Image1Key].Args.Add(new MeasureParam("IsImageSelector", "true", Infrastructure.Enums.DefinitionPriorityEnum.Root));
-            meta.ChildItems[Image2Key].Args.Add(new MeasureParam("IsImageSelector", "true", Infrastructure.Enums.DefinitionPriorityEnum.Root));
+            meta.ChildItems[Image1Key].Args.Add(new MeasureParam("IsImageSelector", "true", DefinitionPriorityEnum.Root));
+            meta.ChildItems[Image2Key].Args.Add(new MeasureParam("IsImageSelector", "true", DefinitionPriorityEnum.Root));
 
             Image1 = meta.ChildItems[Image1Key].CreateItem(this) as Rect;
             Image2 = meta.ChildItems[Image2Key].CreateItem(this) as Rect;

@@ -37,7 +37,7 @@ namespace Alsaren.Modules.MeasureModule.Primitives.LvStudy
         }
         protected override bool OnInitialize(PolyLineFeature measuredFeature)
         {
-            this.CaliperExtension.UnlockCaliper();
+            CaliperExtension.UnlockCaliper();
             return base.OnInitialize(measuredFeature);
         }
 
@@ -66,7 +66,7 @@ namespace Alsaren.Modules.MeasureModule.Primitives.LvStudy
                 if (args.Action == PointAction.FirstPoint && State == ItemStates.Waiting)
                 {
                     // 测量测某项，Measure按键开始闪烁，启动单双卡尺
-                    this.CaliperExtension.LockCaliper(false, true);
+                    CaliperExtension.LockCaliper(false, true);
                 }
 
                 // The base call runs after the X override, so the stored point already has the
@@ -90,7 +90,7 @@ namespace Alsaren.Modules.MeasureModule.Primitives.LvStudy
                 if (State == ItemStates.Finished)
                 {
                     // 进入测量、编辑状态后，F1键启动单双卡尺
-                    this.CaliperExtension.UnlockCaliper();
+                    CaliperExtension.UnlockCaliper();
                 }
 
                 return result;
@@ -104,7 +104,7 @@ namespace Alsaren.Modules.MeasureModule.Primitives.LvStudy
             base.OnDeActivate();
             // Unlocking after the base deactivation leaves the caliper free once the item is no
             // longer active.
-            this.CaliperExtension.UnlockCaliper();
+            CaliperExtension.UnlockCaliper();
         }
 
         protected override void OnUnExecuteOneStep()
@@ -115,7 +115,7 @@ namespace Alsaren.Modules.MeasureModule.Primitives.LvStudy
             // finished state.
             if (State == ItemStates.Waiting)
             {
-                this.CaliperExtension.UnlockCaliper();
+                CaliperExtension.UnlockCaliper();
             }
         }
 

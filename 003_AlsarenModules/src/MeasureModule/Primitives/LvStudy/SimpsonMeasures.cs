@@ -78,7 +78,7 @@ namespace Alsaren.Modules.MeasureModule.Primitives.LvStudy
                         }
                         this.FirstPoint = args;
                         this.GeoFeature.HostArea = args.VisualArea;
-                        this.CaliperExtension.HideCaliper();
+                        CaliperExtension.HideCaliper();
                         break;
                     case PointAction.MouseWheel:
                         return false;
@@ -117,7 +117,7 @@ namespace Alsaren.Modules.MeasureModule.Primitives.LvStudy
                         {
                             this.GeoFeature.AdjustEndPoint(args.LogicPoint);
                             this.LvSimpsonStep = LvSimpsonStep.Done;
-                            this.CaliperExtension.ShowCaliper();
+                            CaliperExtension.ShowCaliper();
                         }
                         else
                         {
@@ -170,7 +170,7 @@ namespace Alsaren.Modules.MeasureModule.Primitives.LvStudy
                 this.GeoFeature.DetachGeometry();
                 this.GeoFeature = null;
                 this.State = (this.Root.SelectedItem == this) ? ItemStates.Waiting : ItemStates.Idle;
-                this.CaliperExtension.ShowCaliper();
+                CaliperExtension.ShowCaliper();
                 this.LvSimpsonStep = LvSimpsonStep.None;
             }
             else if (this.State == ItemStates.Running)
@@ -183,7 +183,7 @@ namespace Alsaren.Modules.MeasureModule.Primitives.LvStudy
                     this.GeoFeature.DetachGeometry();
                     this.GeoFeature = null;
                     this.State = (this.Root.SelectedItem == this) ? ItemStates.Waiting : ItemStates.Idle;
-                    this.CaliperExtension.ShowCaliper();
+                    CaliperExtension.ShowCaliper();
                     return;
                 }
                 //remove the last 10 points

@@ -7,6 +7,7 @@ namespace Alsaren.Modules.MeasurementModule.Infrastructure.OBTables
     {
         SD,
         Mean,
-        Percentage
+        Percentage,
+        NormalDistribution
     }
 }

@@ -39,8 +39,14 @@ namespace Alsaren.Infrastructure.Collections
             }
         }
 
+        /// <summary>A list holding <paramref name="items"/> (none for null).</summary>
+        public NotificationList(IEnumerable<T> items)
+            : this(items, null)
+        {
+        }
+
         /// <summary>A list holding <paramref name="items"/>, whose later changes go to <paramref name="handler"/>.</summary>
-        public NotificationList(IEnumerable<T> items, CollectionChangedEventHandler<T> handler = null)
+        public NotificationList(IEnumerable<T> items, CollectionChangedEventHandler<T> handler)
             : this(handler, 4)
         {
             if (items != null)

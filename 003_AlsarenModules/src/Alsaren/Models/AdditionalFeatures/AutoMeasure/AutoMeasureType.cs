@@ -4,7 +4,8 @@ namespace Alsaren.Models.AdditionalFeatures.AutoMeasure
 	{
 		Trace,
 		Ellipse,
-		StraightLine
+		StraightLine,
+		Lines
 	}
 
 	/// <summary>
@@ -14,6 +15,7 @@ namespace Alsaren.Models.AdditionalFeatures.AutoMeasure
 	{
 		Post = 1,
 		Ant = 2,
-		Both = 3
+		Both = 3,
+		Invalid = 0
 	}
 }

@@ -8,7 +8,7 @@ namespace Alsaren.Models.Base.Functions
     public class CardiacCycle
     {
         /// <summary>Makes the cycle.</summary>
-        public CardiacCycle(int index, Point systoleStart, Point peakSystolic, Point minimumAbsoluteVelocity, Point diastoleEnd)
+        public CardiacCycle(Point systoleStart, Point diastoleEnd, Point peakSystolic, Point minimumAbsoluteVelocity, int index)
         {
             Index = index;
             SystoleStart = systoleStart;

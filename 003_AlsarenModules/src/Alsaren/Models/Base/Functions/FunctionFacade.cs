@@ -7,22 +7,23 @@ using Alsaren.Models.Base.Visuals;
 namespace Alsaren.Models.Base.Functions
 {
     /// <summary>
-    /// Follows the active image and gives the function of type <typeparamref name="T"/> it supports, raising <see cref="FunctionChanged"/> when that changes.
+    /// Follows the active image and gives its function of a given name and type <typeparamref name="T"/> it supports, calling back when that changes.
     /// </summary>
     public class FunctionFacade<T> where T : class
     {
         private IScanImage _scanImage;
-        /// <summary>Raised when <see cref="Function"/> changed.</summary>
-        public event EventHandler<FunctionChangedArgs<T>> FunctionChanged;
+        /// <summary>Called when <see cref="Function"/> changed.</summary>
+        private readonly Action<FunctionChangedArgs<T>> _functionChanged;
 
-        /// <summary>Makes the facade; pass <paramref name="handler"/> to hear of changes.</summary>
-        public FunctionFacade(EventHandler<FunctionChangedArgs<T>> handler = null)
+        /// <summary>Makes the facade of the function named <paramref name="functionName"/>; pass <paramref name="handler"/> to hear of changes.</summary>
+        public FunctionFacade(string functionName, Action<FunctionChangedArgs<T>> handler = null)
         {
-            if (handler != null)
-            {
-                FunctionChanged += handler;
-            }
+            FunctionName = functionName;
+            _functionChanged = handler;
         }
+
+        /// <summary>The name the function is registered under.</summary>
+        public string FunctionName { get; private set; }
 
         /// <summary>The active image's function, or null.</summary>
         public T Function { get; private set; }
@@ -51,7 +52,7 @@ namespace Alsaren.Models.Base.Functions
         private void OnActiveVisualChanged(object sender, EventArgs e)
         {
             var functions = _scanImage?.ActiveVisual?.SupportedFunctions;
-            Update(functions == null ? null : functions.OfType<T>().FirstOrDefault());
+            Update(functions == null ? null : functions.TryGetItem(FunctionName) as T);
         }
         private void Update(T function)
         {
@@ -59,7 +60,7 @@ namespace Alsaren.Models.Base.Functions
             if (!ReferenceEquals(old, function))
             {
                 Function = function;
-                FunctionChanged?.Invoke(this, new FunctionChangedArgs<T>(old, function));
+                _functionChanged?.Invoke(new FunctionChangedArgs<T>(old, function));
             }
         }
     }

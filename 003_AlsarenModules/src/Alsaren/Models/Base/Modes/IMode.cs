@@ -17,7 +17,7 @@ namespace Alsaren.Models.Base.Modes
         ModeMeta Meta { get; }
 
         /// <summary>True while the mode is the active one.</summary>
-        bool Active { get; }
+        bool Active { get; set; }
 
         /// <summary>The image the mode belongs to.</summary>
         IVisual Visual { get; }

@@ -22,14 +22,20 @@ namespace Alsaren.Models.Base.Persistence
         /// <summary>The attribute that holds the version of saved results.</summary>
         public const string VersionKey = "Version";
 
+        /// <summary>The first format of saved results (features named by "Name").</summary>
+        public static readonly Version Version1 = new Version(1, 0, 0, 0);
+
+        /// <summary>The second format of saved results (features named by "Creator").</summary>
+        public static readonly Version Version2 = new Version(2, 0, 0, 0);
+
         /// <summary>The version written with saved results.</summary>
-        public static readonly Version CurrentVersion = new Version(1, 0, 0, 0);
+        public static readonly Version CurrentVersion = Version2;
 
         private static readonly Dictionary<string, Type> _typesByName = new Dictionary<string, Type>();
         private static readonly HashSet<Assembly> _scanned = new HashSet<Assembly>();
 
         /// <summary>An attribute holding <paramref name="value"/> as invariant text.</summary>
-        public static XmlAttribute CreateAttribute(XmlDocument xmlDoc, string name, object value)
+        public static XmlAttribute CreateAttribute(this XmlDocument xmlDoc, string name, object value)
         {
             var attribute = xmlDoc.CreateAttribute(name);
             attribute.Value = ToText(value);

@@ -24,7 +24,7 @@ namespace Alsaren.Models.Base.ViewPorts
         IPhysicalCoordinate Physical { get; }
 
         /// <summary>The outline of the image within the area.</summary>
-        object ImageBoundary { get; }
+        ImageBoundary ImageBoundary { get; }
 
         /// <summary>The area's rectangle in logical coordinates.</summary>
         Rect Region { get; }

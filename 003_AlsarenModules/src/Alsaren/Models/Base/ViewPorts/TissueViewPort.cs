@@ -24,7 +24,7 @@ namespace Alsaren.Models.Base.ViewPorts
         public IPhysicalCoordinate Physical { get; protected set; }
 
         /// <summary>The outline of the image within the area.</summary>
-        public object ImageBoundary { get; protected set; }
+        public ImageBoundary ImageBoundary { get; protected set; }
 
         /// <summary>The area's rectangle in logical coordinates.</summary>
         public Rect Region { get; protected set; }

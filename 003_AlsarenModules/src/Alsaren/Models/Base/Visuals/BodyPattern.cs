@@ -5,8 +5,16 @@ namespace Alsaren.Models.Base.Visuals
     /// <summary>
     /// A body mark shown on an image: its picture, name and category, and where its probe mark sits.
     /// </summary>
-    public class BodyPattern
+    public class BodyPattern : IAdorner, IAdornerEntry
     {
+        /// <summary>Makes a body mark.</summary>
+        public BodyPattern(string imagePath, string name, string category)
+        {
+            ImagePath = imagePath;
+            Name = name;
+            Category = category;
+        }
+
         /// <summary>The location that means "no customised location".</summary>
         public static readonly Point InvalidLocation = new Point(double.NaN, double.NaN);
 

@@ -1,3 +1,5 @@
+using Alsaren.DataManager.Infrastructure;
+
 namespace Alsaren.Models.Base.Visuals
 {
     /// <summary>
@@ -5,5 +7,7 @@ namespace Alsaren.Models.Base.Visuals
     /// </summary>
     public interface IProcessManager
     {
+        /// <summary>Runs the scanner's calculation <paramref name="calculator"/> on <paramref name="placement"/>; null when it found nothing.</summary>
+        object ComputeParameter(RecordParams calculator, double[] placement);
     }
 }

@@ -23,7 +23,7 @@ namespace Alsaren.Models.Base.Visuals
         BodyPattern BodyPattern { get; set; }
 
         /// <summary>The main tissue area.</summary>
-        IVisualArea PrimaryTissueArea { get; }
+        TissueArea PrimaryTissueArea { get; }
 
         /// <summary>The tissue (B) mode.</summary>
         IMode Tissue { get; }
@@ -74,7 +74,7 @@ namespace Alsaren.Models.Base.Visuals
         event EventHandler<CollectionChangedArgs<IVisualArea>> VisualAreasChanged;
 
         /// <summary>True while the image is the active one.</summary>
-        bool Active { get; }
+        bool Active { get; set; }
 
         /// <summary>The image's state.</summary>
         VisualStates State { get; }

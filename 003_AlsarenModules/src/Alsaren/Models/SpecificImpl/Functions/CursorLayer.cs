@@ -1,7 +1,7 @@
 namespace Alsaren.Models.SpecificImpl.Functions
 {
     /// <summary>
-    /// TODO
+    /// A layer of the render host that follows the cursor; a subclass moves its own marks with it.
     /// </summary>
     public class CursorLayer
     {
