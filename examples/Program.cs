@@ -17,8 +17,10 @@ namespace miviVel.Examples
             }
             switch (name)
             {
+                case "upgrade": return UpgradeExample.Run(rest);
                 case "rtc": return RtcExample.Run(rest);
                 case "dictate": return DictateExample.Run(rest);
+                case "login": return LoginExample.Run(rest);
                 default:
                     Console.WriteLine("usage: miviVel.Examples <example> [arguments]");
                     return 1;

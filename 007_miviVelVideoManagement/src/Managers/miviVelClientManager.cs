@@ -375,6 +375,7 @@ namespace miviVel.Video.Management.Managers
                         // that second reply is missing, UploadInfo keeps its earlier value.
                         if (loginStatus == LoginStatus.Succeed)
                         {
+                            _sessionId = sessionId;
                             // 获取上传链接
                             var request2 = new GetStorageInfomationRequest();
                             var result2 = GetStorageInfomationResult.Convert(ClientLeafExtension.Send(Leaf, request2, 10000));
@@ -396,9 +397,9 @@ namespace miviVel.Video.Management.Managers
                             var mode = Leaf.Mode;
                             try
                             {
-                                // Subscribes again even though the Leaf setter already hooked this
-                                // handler. Each extra subscription makes notifications run the
-                                // handler one more time for this leaf.
+                                // The Leaf setter already hooked this handler; unhooking first keeps
+                                // one subscription, so each notification is handled once.
+                                Leaf.MessageArrived -= OnMessageArrived;
                                 Leaf.MessageArrived += OnMessageArrived;
                             }
                             catch (Exception ex)

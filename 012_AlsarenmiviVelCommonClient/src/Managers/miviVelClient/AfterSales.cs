@@ -18,7 +18,6 @@ using Alsaren.miviVel.Protocol.Messages.Client.AfterSales;
 using Alsaren.miviVel.Protocol.Messages.Client.Chat;
 using Alsaren.miviVel.Protocol.Messages.Client.Storage;
 using System.Collections.Generic;
-using Alsaren.IUS.Common.Utility;
 
 namespace Alsaren.miviVel.Common.Client.Managers.miviVelClient
 {
