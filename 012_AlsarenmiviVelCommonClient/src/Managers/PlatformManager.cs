@@ -25,6 +25,12 @@ namespace Alsaren.miviVel.Common.Client.Managers
         public LoginSource LoginSource { get; }
 
         /// <inheritdoc />
+        public string AccountIdFolder { get; set; }
+
+        /// <inheritdoc />
+        public IInteligentAudioManager InteligentAudioManager { get; set; }
+
+        /// <inheritdoc />
         public void ApplicationShutdown()
         {
             Environment.Exit(0);

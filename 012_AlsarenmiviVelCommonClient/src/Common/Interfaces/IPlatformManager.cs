@@ -17,5 +17,11 @@ namespace Alsaren.miviVel.Common.Client.Common.Interfaces
 
         /// <summary>Ends the client program.</summary>
         void ApplicationShutdown();
+
+        /// <summary>The signed-in account's local data folder.</summary>
+        string AccountIdFolder { get; }
+
+        /// <summary>Dictation by voice.</summary>
+        IInteligentAudioManager InteligentAudioManager { get; }
     }
 }

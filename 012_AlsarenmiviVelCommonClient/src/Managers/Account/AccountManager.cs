@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using Alsaren.IUS.Common.Network.Leaf;
 using Alsaren.IUS.Common.Network.Transfer;
@@ -25,6 +26,9 @@ namespace Alsaren.miviVel.Common.Client.Managers.Account
 
         /// <inheritdoc />
         public bool IsVisitor { get; set; }
+
+        /// <inheritdoc />
+        public List<TerminalInfo> Terminals { get; } = new List<TerminalInfo>();
 
         /// <inheritdoc />
         public AccountDetail CurrentAccountDetail

@@ -22,6 +22,9 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
         /// <summary>The signed-in account's details.</summary>
         AccountDetail CurrentAccountDetail { get; }
 
+        /// <summary>The account's terminals.</summary>
+        List<TerminalInfo> Terminals { get; }
+
         /// <summary>Raised when items of the account's details changed.</summary>
         event EventHandler<AccountDetailUpdatedArgs> AccountDetailUpdated;
 

@@ -31,6 +31,9 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
         /// <summary>Looks for new client versions.</summary>
         IUpgrader Upgrader { get; }
 
+        /// <summary>The Lorvizo (AI workstation) service.</summary>
+        ILorvizoClient Lorvizo { get; }
+
         /// <summary>Raised when a QR-scan sign-in completes (true) or fails.</summary>
         event EventHandler<bool> ScanLoginState;
 

@@ -57,6 +57,9 @@ namespace Alsaren.miviVel.Common.Client.Managers.miviVelClient
         /// <inheritdoc />
         public IUpgrader Upgrader { get; set; }
 
+        /// <inheritdoc />
+        public ILorvizoClient Lorvizo { get; set; }
+
         /// <summary>
         /// Connects to the server (again, when the last connection dropped); whether it is up.
         /// </summary>

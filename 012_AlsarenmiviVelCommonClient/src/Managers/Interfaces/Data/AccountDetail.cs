@@ -38,5 +38,14 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data
 
         /// <summary>Avatar image token.</summary>
         public string AvatarImageToken { get; set; }
+
+        /// <summary>The features the account may use.</summary>
+        public List<FeatureInfo> Features { get; set; } = new List<FeatureInfo>();
+
+        /// <summary>The account's role in remote consultations.</summary>
+        public ConsultationRoleType ConsultationRoleType { get; set; }
+
+        /// <summary>The account's hospital.</summary>
+        public OrganizationInfo HospitalInfo { get; set; }
     }
 }

@@ -8,7 +8,6 @@ using Alsaren.IUS.Common.Utilities;
 using Alsaren.miviVel.Common.Client.Managers;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.RemoteConsultation;
-using Alsaren.miviVel.Common.Client.Managers.Interfaces.EventArgs;
 using Alsaren.miviVel.Common.Client.Plugins.RemoteDiagnosis.Interfaces;
 using Alsaren.miviVel.Protocol.Infrastructures;
 

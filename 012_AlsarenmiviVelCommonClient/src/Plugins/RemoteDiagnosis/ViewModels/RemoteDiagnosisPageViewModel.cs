@@ -15,11 +15,9 @@ using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.RemoteConsultation;
 using Alsaren.miviVel.Common.Client.Plugins.RemoteDiagnosis.Interfaces;
 using Alsaren.miviVel.Common.Client.ViewModels;
-using Alsaren.miviVel.Common.Client.Utils;
 using Alsaren.miviVel.Protocol.Infrastructures;
 using System.ComponentModel.Design;
 using System.Collections.ObjectModel;
-using Alsaren.miviVel.Common.Client.Plugins.Login.Interfaces;
 
 namespace Alsaren.miviVel.Common.Client.Plugins.RemoteDiagnosis.ViewModels
 {
@@ -612,7 +610,7 @@ namespace Alsaren.miviVel.Common.Client.Plugins.RemoteDiagnosis.ViewModels
                     messageboxResult = _uiManager.ShowMessageBox("Warning", $"LeavingCurrentPageEndconsultation",
                         MessageBoxButtonEnum.OKCancel);
                 });
-                if (messageboxResult == MessageBoxResult.Yes)
+                if (messageboxResult == MessageBoxResult.OK)
                 {
                     _remoteDiagnosisManager.RaiseConsultationFinished();
                     return true;

@@ -1,0 +1,18 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Alsaren.IUS.Common.Args;
+using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data;
+using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.RemoteConsultation;
+
+namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
+{
+    /// <summary>
+    /// Reports of consultations.
+    /// </summary>
+    public interface IConsultationReportManager
+    {
+        /// <summary>Loads a consultation's reports.</summary>
+        Task GetReortInfosAsync(string consultationRecordId);
+    }
+}

@@ -1,0 +1,24 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Alsaren.IUS.Common.Args;
+using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data;
+using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.RemoteConsultation;
+
+namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
+{
+    /// <summary>
+    /// The exams of the account.
+    /// </summary>
+    public interface IExamRecordManager
+    {
+        /// <summary>Whether the exam shown came from remote diagnosis.</summary>
+        bool IfFromRemoteDiagnosis { get; set; }
+
+        /// <summary>Whether the exam shown came from a chat.</summary>
+        bool IfFromChat { get; set; }
+
+        /// <summary>The exam shown.</summary>
+        ExamRecord SelectedExamRecord { get; set; }
+    }
+}

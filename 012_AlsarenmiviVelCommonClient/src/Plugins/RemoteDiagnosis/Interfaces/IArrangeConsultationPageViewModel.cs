@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+using Alsaren.IUS.Common.Client.Interfaces;
+
+namespace Alsaren.miviVel.Common.Client.Plugins.RemoteDiagnosis.Interfaces
+{
+    /// <summary>
+    /// The page arranging a consultation.
+    /// </summary>
+    public interface IArrangeConsultationPageViewModel : IPageViewModel
+    {
+    }
+}

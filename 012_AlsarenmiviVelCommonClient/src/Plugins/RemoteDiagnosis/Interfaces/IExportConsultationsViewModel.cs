@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+using Alsaren.IUS.Common.Client.Interfaces;
+
+namespace Alsaren.miviVel.Common.Client.Plugins.RemoteDiagnosis.Interfaces
+{
+    /// <summary>
+    /// The page exporting the consultation statistics.
+    /// </summary>
+    public interface IExportConsultationsViewModel : IPageViewModel
+    {
+    }
+}
