@@ -20,6 +20,7 @@ namespace miviVel.Examples
                 case "upgrade": return UpgradeExample.Run(rest);
                 case "rtc": return RtcExample.Run(rest);
                 case "dictate": return DictateExample.Run(rest);
+                case "report": return ReportExample.Run(rest);
                 default:
                     Console.WriteLine("usage: miviVel.Examples <example> [arguments]");
                     return 1;

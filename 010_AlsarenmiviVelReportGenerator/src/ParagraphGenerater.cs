@@ -347,7 +347,7 @@ namespace Alsaren.miviVel.ReportGenerator
                 // With the PageNumber style, the output reads current page, a slash, then total
                 // pages, for example "3/7". Any other style shows only the current page.
                 SetCharacterFormat(wordparagraph.AppendField("PG", FieldType.FieldPage), pageNumberElement);
-                if (pageNumberElement.PageNumberStyle == PageNumberStyle.PageNumber)
+                if (pageNumberElement.PageNumberStyle == Alsaren.miviVel.Report.Enums.PageNumberStyle.PageNumber)
                 {
                     SetCharacterFormat(wordparagraph.AppendText("/"), pageNumberElement);
                     SetCharacterFormat(wordparagraph.AppendField("NP", FieldType.FieldNumPages), pageNumberElement);

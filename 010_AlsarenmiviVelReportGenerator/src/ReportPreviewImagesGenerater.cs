@@ -26,9 +26,7 @@ namespace Alsaren.miviVel.ReportGenerator
                     using (var stream = new MemoryStream())
                     {
                         image.Save(stream, ImageFormat.Jpeg);
-                        // GetBuffer returns the whole internal buffer, so the bytes may run past
-                        // the JPEG's length.
-                        info.ImageBuffer = new ByteBuffer(stream.GetBuffer());
+                        info.ImageBuffer = new ByteBuffer(stream.ToArray());
                     }
 
                     previewImages.Add(info);

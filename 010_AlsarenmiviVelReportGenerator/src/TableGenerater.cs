@@ -377,9 +377,7 @@ namespace Alsaren.miviVel.ReportGenerator
                             using (MemoryStream destMem = new MemoryStream())
                             {
                                 btmp.Save(destMem, System.Drawing.Imaging.ImageFormat.Jpeg);
-                                // GetBuffer returns the stream's whole internal buffer, which can
-                                // be longer than the JPEG data written to it.
-                                destinyByteArray = destMem.GetBuffer();
+                                destinyByteArray = destMem.ToArray();
                             }
                         }
                     }
@@ -701,16 +699,16 @@ namespace Alsaren.miviVel.ReportGenerator
                     border.BorderType = BorderStyle.DashSmallGap;
                     break;
                 case RTBorderStyle.DoubleLine:
-                    border.BorderType = BorderStyle.Dot;
+                    border.BorderType = BorderStyle.Double;
                     break;
                 case RTBorderStyle.Dot:
-                    border.BorderType = BorderStyle.DotDash;
+                    border.BorderType = BorderStyle.Dot;
                     break;
                 case RTBorderStyle.DotDash:
-                    border.BorderType = BorderStyle.DotDotDash;
+                    border.BorderType = BorderStyle.DotDash;
                     break;
                 case RTBorderStyle.Dash:
-                    border.BorderType = BorderStyle.Double;
+                    border.BorderType = BorderStyle.DashLargeGap;
                     break;
                 case RTBorderStyle.None:
                     border.BorderType = BorderStyle.None;

@@ -1,0 +1,11 @@
+// Stand-in for Syncfusion DocIO (paid; never the real package): only what the report generator
+// calls. The document is kept as a tree of entities and written as .docx through DocumentFormat.OpenXml.
+namespace Syncfusion.DocIO.DLS
+{
+    /// <summary>
+    /// The header or footer of a section.
+    /// </summary>
+    public class HeaderFooter : WTextBody
+    {
+    }
+}

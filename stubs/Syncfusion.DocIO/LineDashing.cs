@@ -1,0 +1,17 @@
+// Stand-in for Syncfusion DocIO (paid; never the real package): only what the report generator
+// calls. The document is kept as a tree of entities and written as .docx through DocumentFormat.OpenXml.
+namespace Syncfusion.DocIO.DLS
+{
+    /// <summary>
+    /// Dash style of a shape's line.
+    /// </summary>
+    public enum LineDashing
+    {
+        Solid,
+        Dash,
+        Dot,
+        LargeDash,
+        LargeDashDot,
+        LargeDashDotDot
+    }
+}

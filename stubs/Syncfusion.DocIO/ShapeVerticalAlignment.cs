@@ -1,0 +1,15 @@
+// Stand-in for Syncfusion DocIO (paid; never the real package): only what the report generator
+// calls. The document is kept as a tree of entities and written as .docx through DocumentFormat.OpenXml.
+namespace Syncfusion.DocIO
+{
+    /// <summary>
+    /// Vertical alignment of a picture.
+    /// </summary>
+    public enum ShapeVerticalAlignment
+    {
+        None,
+        Top,
+        Center,
+        Bottom
+    }
+}

@@ -1,0 +1,20 @@
+// Stand-in for Syncfusion DocIO (paid; never the real package): only what the report generator
+// calls. The document is kept as a tree of entities and written as .docx through DocumentFormat.OpenXml.
+namespace Syncfusion.DocIO.DLS
+{
+    /// <summary>
+    /// A request for a substitute font.
+    /// </summary>
+    public class SubstituteFontEventArgs
+    {
+        /// <summary>
+        /// The missing font.
+        /// </summary>
+        public string OriginalFontName { get; internal set; }
+
+        /// <summary>
+        /// The font to use instead.
+        /// </summary>
+        public string AlternateFontName { get; set; }
+    }
+}

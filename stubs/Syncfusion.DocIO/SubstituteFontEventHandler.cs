@@ -1,0 +1,9 @@
+// Stand-in for Syncfusion DocIO (paid; never the real package): only what the report generator
+// calls. The document is kept as a tree of entities and written as .docx through DocumentFormat.OpenXml.
+namespace Syncfusion.DocIO.DLS
+{
+    /// <summary>
+    /// Handles a request for a substitute font.
+    /// </summary>
+    public delegate void SubstituteFontEventHandler(object sender, SubstituteFontEventArgs args);
+}

@@ -1,0 +1,67 @@
+using System.IO;
+using System.Linq;
+using Alsaren.miviVel.Report.Interfaces;
+using Alsaren.miviVel.Report.Models;
+using Alsaren.miviVel.ReportGenerator;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Wordprocessing;
+using Xunit;
+
+namespace miviVel.Tests.Report
+{
+    public class ReportWordDocumentManagerTests
+    {
+        private static ReportInfo CreateReport()
+        {
+            var reportInfo = new ReportInfo { Template = ReportTestTemplate.Create() };
+            reportInfo.ElementValues[ElementTag.PatientName] = new TextElementValue("Li Lei");
+            return reportInfo;
+        }
+
+        private static WordprocessingDocument Open(IReportWordDocument document)
+        {
+            var stream = new MemoryStream();
+            document.Save(stream);
+            stream.Position = 0;
+            return WordprocessingDocument.Open(stream, false);
+        }
+
+        [Fact]
+        public void ReportFromTemplateHasTitleMergedBorderedCellAndPageField()
+        {
+            using (var docx = Open(ReportWordDocumentManager.GetGenerateWordDocument(CreateReport())))
+            {
+                var body = docx.MainDocumentPart.Document.Body;
+                Assert.Contains("Ultrasound Report", body.InnerText);
+                Assert.Contains("Li Lei", body.InnerText);
+                var merged = body.Descendants<TableCell>().Single(c => c.TableCellProperties.GridSpan != null);
+                Assert.Equal(2, merged.TableCellProperties.GridSpan.Val.Value);
+                Assert.Contains("Li Lei", merged.InnerText);
+                Assert.Equal(BorderValues.Dotted, merged.TableCellProperties.TableCellBorders.BottomBorder.Val.Value);
+                var footer = docx.MainDocumentPart.FooterParts.Single().Footer;
+                Assert.Contains(footer.Descendants<FieldCode>(), f => f.Text.Trim() == "PAGE");
+                Assert.Contains(footer.Descendants<FieldCode>(), f => f.Text.Trim() == "NUMPAGES");
+            }
+        }
+
+        [Fact]
+        public void AdaptedReportTakesTheGivenPageSize()
+        {
+            var document = ReportWordDocumentManager.GetGenerateWordDocumentAdaptPageSetting(CreateReport(), RTPageSize.B5, new RTThickness(30));
+            using (var docx = Open(document))
+            {
+                var size = docx.MainDocumentPart.Document.Body.Elements<SectionProperties>().Single().GetFirstChild<PageSize>();
+                Assert.Equal((uint)System.Math.Round(RTPageSize.B5.Width * 20), size.Width.Value);
+                Assert.Equal((uint)System.Math.Round(RTPageSize.B5.Height * 20), size.Height.Value);
+            }
+        }
+
+        [Fact]
+        public void PreviewGivesOneJpegPerPage()
+        {
+            var image = new ReportPreviewImagesGenerater().GenerateReportPreviewImages(CreateReport()).Single().ImageBuffer.GetBytes();
+            Assert.Equal(new byte[] { 0xFF, 0xD8 }, image.Take(2));
+            Assert.Equal(new byte[] { 0xFF, 0xD9 }, image.Skip(image.Length - 2));
+        }
+    }
+}
