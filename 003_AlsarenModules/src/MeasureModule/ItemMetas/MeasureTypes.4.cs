@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Alsaren.Infrastructure.Enums;
+using Alsaren.Infrastructure.Extensions;
 using Alsaren.Modules.MeasureModule.Formulas;
 using Alsaren.Modules.MeasureModule.Primitives;
 
@@ -48,7 +49,7 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
             return CreateItemMetaSectionFull(baseType, null, null, true, null, argumentDict, sectionMetas);
         }
 
-        private static MeasureMetaSection CreateDistanceSectionWithProcessors(string id, string description, params string[] processors)
+        private static MeasureMetaSection CreateDistanceSectionWithProcessors(string id, string description, params string[] valueProcessorTypes)
         {
             var distanceSectionMeta = CreateItemMetaSection(Distance, id, description, true);
 
@@ -63,7 +64,7 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
 
             var sectionArguments = new List<KeyValuePair<string, string>>()
             {
-                CreateAvailableArg(MeasureParam.ProcessorsKey, processors)
+                CreateAvailableArg(MeasureParam.ProcessorsKey, valueProcessorTypes)
             };
             // The processor list is written into the calculator section before the processor child
             // sections are attached, so the allowed names and the attached processors match.
@@ -207,8 +208,8 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
             // sagittal image.
             var childSectionMetas = new List<MeasureMetaSection>()
             {
-                CreateItemMetaSection(Rect, AutoOB.AutoBladder.Image1Key, "Transverse", isPrimary:true), 
-                CreateItemMetaSection(Rect, AutoOB.AutoBladder.Image2Key, "Sagittal", isPrimary:true) 
+                CreateItemMetaSection(Rect, Primitives.AutoOB.AutoBladder.Image1Key, "Transverse", isPrimary:true), 
+                CreateItemMetaSection(Rect, Primitives.AutoOB.AutoBladder.Image2Key, "Sagittal", isPrimary:true) 
             };
             return CreateItemMetaSectionFull(baseType, null, null, true, null, null, childSectionMetas);
         }
