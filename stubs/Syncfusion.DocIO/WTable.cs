@@ -39,7 +39,8 @@ namespace Syncfusion.DocIO.DLS
 
         /// <summary>
         /// Makes the table rows by columns of empty cells, each column an equal share of the
-        /// width of what holds the table (a cell, or the section's page less its margins).
+        /// width of what holds the table (a cell, or the section's page less its margins). A cell
+        /// left empty gets an empty paragraph when the document is written.
         /// </summary>
         public void ResetCells(int rowsCount, int columnsCount)
         {
@@ -51,9 +52,7 @@ namespace Syncfusion.DocIO.DLS
                 Rows.Add(row);
                 for (var j = 0; j < columnsCount; j++)
                 {
-                    var cell = new WTableCell { Width = width };
-                    cell.AddParagraph();
-                    row.Cells.Add(cell);
+                    row.Cells.Add(new WTableCell { Width = width });
                 }
             }
         }
