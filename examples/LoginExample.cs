@@ -39,9 +39,9 @@ namespace miviVel.Examples
             var remoteManagement = new RemoteManagementManager();
             AppManager.Instance.RegisterManager<IRemoteManagementManager>(remoteManagement);
 
-            loginManager.Login += (s, e) => Console.WriteLine($"login: {e.Status}");
+            loginManager.Login += (s, e) => Console.WriteLine($"login: {e.LoginStatus}");
             loginManager.AccountLogin(Process.GetCurrentProcess().Id, args[1], args[2], LoginSource.PC);
-            if (loginManager.LoginArgs?.Status != LoginStatus.Success)
+            if (loginManager.LoginArgs?.LoginStatus != LoginStatus.Success)
             {
                 cloud.Dispose();
                 return 2;

@@ -52,6 +52,8 @@ namespace miviVelServer
                 return new ScanLoginResult { Success = account != null, AccountId = account?.Id, AccountName = account?.Name };
             });
             server.Handle<ClientLogoffRequest>(r => new LogoffResult { Status = LogoffStatus.Success });
+            server.Handle<GetUserLoginAuthTypeRequest>(r => new GetUserLoginAuthTypeResult { NeedVerifyCode = false, Phone = string.Empty });
+            server.Handle<GetTowFactorVerifyCodeRequest>(r => byName.ContainsKey(r.AccountName ?? string.Empty) ? Sent(r.AccountName, CCR.OK) : CCR.Failed);
             server.Handle<ChangeAccountInfoRequest>(r => byName.Values.Any(a => a.Id == r.AccountData?.AccountId) ? CCR.OK : CCR.Failed);
             server.Handle<SendVerifyCodeRequest>(r => new RegistAccountResult
             {

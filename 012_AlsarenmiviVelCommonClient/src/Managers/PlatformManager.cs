@@ -28,6 +28,9 @@ namespace Alsaren.miviVel.Common.Client.Managers
         public string AccountIdFolder { get; set; }
 
         /// <inheritdoc />
+        public bool IsCarotidOem { get; set; }
+
+        /// <inheritdoc />
         public IInteligentAudioManager InteligentAudioManager { get; set; }
 
         /// <inheritdoc />

@@ -50,11 +50,11 @@ namespace miviVel.Tests._012
         public void LoginWrongPasswordAndLogOff()
         {
             _login.AccountLogin(7, "doctor", "wrong", LoginSource.PC);
-            Assert.Equal(LoginStatus.AccountNamePasswordNotCorrect, _login.LoginArgs.Status);
+            Assert.Equal(LoginStatus.AccountNamePasswordNotCorrect, _login.LoginArgs.LoginStatus);
             Assert.Null(_cloud.Account);
 
             _login.AccountLogin(7, "doctor", "secret", LoginSource.PC);
-            Assert.Equal(LoginStatus.Success, _login.LoginArgs.Status);
+            Assert.Equal(LoginStatus.Success, _login.LoginArgs.LoginStatus);
             var profile = Assert.Single(_localData.AccountProfileConfig.AccountProfileItem.Profiles);
             Assert.Equal(_cloud.Account.AccountId, profile.AccountId);
             Assert.Equal("doctor", profile.AccountName);
@@ -82,9 +82,9 @@ namespace miviVel.Tests._012
             Assert.Equal(RecoverPasswordStatus.Success, register.RecoverPassword("13800000000", miviVelServer.AccountService.VerifyCode, "second").Result);
 
             _login.AccountLogin(7, "nurse", "first", LoginSource.PC);
-            Assert.Equal(LoginStatus.AccountNamePasswordNotCorrect, _login.LoginArgs.Status);
+            Assert.Equal(LoginStatus.AccountNamePasswordNotCorrect, _login.LoginArgs.LoginStatus);
             _login.AccountLogin(7, "nurse", "second", LoginSource.PC);
-            Assert.Equal(LoginStatus.Success, _login.LoginArgs.Status);
+            Assert.Equal(LoginStatus.Success, _login.LoginArgs.LoginStatus);
         }
 
         [Fact]

@@ -18,6 +18,9 @@ namespace Alsaren.miviVel.Common.Client.Common.Interfaces
         /// <summary>Ends the client program.</summary>
         void ApplicationShutdown();
 
+        /// <summary>Whether this is the carotid OEM edition.</summary>
+        bool IsCarotidOem { get; }
+
         /// <summary>The signed-in account's local data folder.</summary>
         string AccountIdFolder { get; }
 

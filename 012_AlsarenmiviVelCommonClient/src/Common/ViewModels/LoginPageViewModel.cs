@@ -6,8 +6,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Alsaren.IUS.Common;
 using Alsaren.IUS.Common.Client;
-using Alsaren.IUS.Common.Client.Client;
-using Alsaren.IUS.Common.Client.Converters;
 using Alsaren.IUS.Common.Client.Enums;
 using Alsaren.IUS.Common.Client.Interfaces;
 using Alsaren.IUS.Common.Client.ViewModels;
@@ -19,7 +17,6 @@ using Alsaren.miviVel.Common.Client.Common;
 using Alsaren.miviVel.Common.Client.Common.Interfaces;
 using Alsaren.miviVel.Common.Client.Common.ViewModels.RecoverPassword;
 using Alsaren.miviVel.Common.Client.Common.ViewModels.RegisterAccount;
-using Alsaren.miviVel.Common.Client.Common.Views;
 using Alsaren.miviVel.Common.Client.Managers;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data;
@@ -32,6 +29,7 @@ using Alsaren.miviVel.Common.Client.Plugins.FrontPage.ViewModels;
 using Alsaren.miviVel.Common.Client.Plugins.System.Interfaces;
 using Alsaren.miviVel.Common.Client.Plugins.System.ViewModels;
 using Alsaren.miviVel.Protocol.Infrastructures;
+using ModalPageResult = Alsaren.miviVel.Common.Client.Shared.Common.ViewModels.ModalPageResult;
 
 namespace Alsaren.miviVel.Common.Client.Common.ViewModels
 {
@@ -119,7 +117,7 @@ namespace Alsaren.miviVel.Common.Client.Common.ViewModels
                         var accoutId = SelectedAccount == null ? value : SelectedAccount.AccountId;
                         _clientConfigurationManager.InvokeCurrentAccountLock(accoutId, value);
                     }
-                    RaisePropertyChanged(() => AccountName);
+                    OnPropertyChanged(() => AccountName);
                 }
                 if (value != null && _platformManager.LoginSource == LoginSource.APP)
                 {
@@ -152,7 +150,7 @@ namespace Alsaren.miviVel.Common.Client.Common.ViewModels
                     _timer.Start();
                     _timer.Elapsed += _elapsedEventHandler;
                 }
-                RaisePropertyChanged(() => Locked);
+                OnPropertyChanged(() => Locked);
             }
         }
 
@@ -170,7 +168,7 @@ namespace Alsaren.miviVel.Common.Client.Common.ViewModels
                 _accountPasswordWrongTimesDic[accoutId] = 0;
             }
 
-            RaisePropertyChanged(() => RemainingLockedTime);
+            OnPropertyChanged(() => RemainingLockedTime);
         }
 
         public string RemainingLockedTime
@@ -204,7 +202,7 @@ namespace Alsaren.miviVel.Common.Client.Common.ViewModels
                 if (_password != value)
                 {
                     _password = value;
-                    RaisePropertyChanged(() => Password);
+                    OnPropertyChanged(() => Password);
                 }
             }
         }
@@ -217,7 +215,7 @@ namespace Alsaren.miviVel.Common.Client.Common.ViewModels
                 if (_verificationCode != value)
                 {
                     _verificationCode = value;
-                    RaisePropertyChanged(() => VerificationCode);
+                    OnPropertyChanged(() => VerificationCode);
                 }
             }
         }
@@ -233,7 +231,7 @@ namespace Alsaren.miviVel.Common.Client.Common.ViewModels
                 {
                     _isShowVerificationCode = value;
                     IsShowVerificationCodeChanged?.Invoke(value);
-                    RaisePropertyChanged(() => IsShowVerificationCode);
+                    OnPropertyChanged(() => IsShowVerificationCode);
                 }
             }
         }
@@ -252,7 +250,7 @@ namespace Alsaren.miviVel.Common.Client.Common.ViewModels
                         IsAutoLogin = false;
                     }
 
-                    RaisePropertyChanged(() => IsRemeberPassword);
+                    OnPropertyChanged(() => IsRemeberPassword);
                 }
             }
         }
@@ -271,7 +269,7 @@ namespace Alsaren.miviVel.Common.Client.Common.ViewModels
                         IsRemeberPassword = true;
                     }
 
-                    RaisePropertyChanged(() => IsAutoLogin);
+                    OnPropertyChanged(() => IsAutoLogin);
                 }
             }
         }
@@ -284,7 +282,7 @@ namespace Alsaren.miviVel.Common.Client.Common.ViewModels
                 if (_isPasswordVisible != value)
                 {
                     _isPasswordVisible = value;
-                    RaisePropertyChanged(() => IsPasswordVisible);
+                    OnPropertyChanged(() => IsPasswordVisible);
                 }
             }
         }
@@ -297,7 +295,7 @@ namespace Alsaren.miviVel.Common.Client.Common.ViewModels
                 if (_isAgreePrivacyPolicyChecked != value)
                 {
                     _isAgreePrivacyPolicyChecked = value;
-                    RaisePropertyChanged(() => IsAgreePrivacyPolicyChecked);
+                    OnPropertyChanged(() => IsAgreePrivacyPolicyChecked);
                 }
             }
         }
@@ -342,7 +340,7 @@ namespace Alsaren.miviVel.Common.Client.Common.ViewModels
                     }
 
                     _loginProccessStatus = value;
-                    RaisePropertyChanged(() => Status);
+                    OnPropertyChanged(() => Status);
                 }
             }
         }
@@ -368,7 +366,7 @@ namespace Alsaren.miviVel.Common.Client.Common.ViewModels
                         }
 
                         _remainingTime = 0;
-                        RaisePropertyChanged(() => RemainingLockedTime);
+                        OnPropertyChanged(() => RemainingLockedTime);
                         Status = LoginProccessStatus.Idle;
 
                         if (_selectedAccount != null)
@@ -382,7 +380,7 @@ namespace Alsaren.miviVel.Common.Client.Common.ViewModels
                         Password = _selectedAccount?.AccountPassord;
                     }
 
-                    RaisePropertyChanged(() => SelectedAccount);
+                    OnPropertyChanged(() => SelectedAccount);
                 }
             }
         }
@@ -1071,7 +1069,7 @@ namespace Alsaren.miviVel.Common.Client.Common.ViewModels
                        }
 
                        _loginManager.AccountLogin(processId, AccountName, Password, _platformManager.LoginSource,
-                           IsRemeberPassword, IsAutoLogin, offLine: false, tokenId: tokenId, verificationCode: VerificationCode, usingVerificationCode: IsShowVerificationCode);
+                           IsRemeberPassword, IsAutoLogin, isOffine: false, tokenId: tokenId, authType: IsShowVerificationCode, verifyCode: VerificationCode);
                    });
             }
             catch (ConnectionTimeoutException cte)

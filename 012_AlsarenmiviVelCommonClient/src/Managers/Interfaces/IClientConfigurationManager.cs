@@ -27,5 +27,14 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
 
         /// <summary>Whether the account signs in with its first password.</summary>
         bool IsFirstLogin { get; set; }
+
+        /// <summary>Raised with the seconds left when the account got locked.</summary>
+        event EventHandler<string> AccountLockChanged;
+
+        /// <summary>Reads the saved account locks.</summary>
+        void LoadAccountLockInfo();
+
+        /// <summary>Locks the account (after too many wrong passwords) or tells how long its lock lasts.</summary>
+        void InvokeCurrentAccountLock(string accountId, string accountName, bool isLock = false);
     }
 }

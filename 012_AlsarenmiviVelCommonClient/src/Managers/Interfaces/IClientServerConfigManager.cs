@@ -12,5 +12,8 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
     {
         /// <summary>Server config.</summary>
         ClientServerConfig ServerConfig { get; }
+
+        /// <summary>The server the client uses (host:port).</summary>
+        string ServerAddress { get; }
     }
 }

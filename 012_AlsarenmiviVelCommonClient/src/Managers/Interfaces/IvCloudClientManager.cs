@@ -37,6 +37,18 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
         /// <summary>Raised when a QR-scan sign-in completes (true) or fails.</summary>
         event EventHandler<bool> ScanLoginState;
 
+        /// <summary>Raised when the account has to sign in again (the connection came back).</summary>
+        event EventHandler AccountRelogin;
+
+        /// <summary>Raised when the connection's leaf was replaced.</summary>
+        event Action LeafChanged;
+
+        /// <summary>How the account signs in.</summary>
+        LoginAuthInfo GetUserLoginAuthType(string accountName);
+
+        /// <summary>Asks for a sign-in verification code to be sent to the account's phone.</summary>
+        bool GetTowFactorVerifyCode(string accountName);
+
         /// <summary>Signs in with account and password.</summary>
         LoginStatus Login(string accountName, string password, LoginSource loginSource, string clientId, bool isOffline = false, string tokenId = "", bool authType = false, string verifyCode = "");
 

@@ -1,10 +1,6 @@
 using System;
-using System.Collections.Generic;
-using System.Threading.Tasks;
-using Alsaren.miviVel.Protocol.Infrastructures;
-using Alsaren.miviVel.Protocol.Messages.RegisterAccount;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data;
-using Alsaren.IUS.Common.Network.Leaf;
+using Alsaren.miviVel.Protocol.Infrastructures;
 
 namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
 {
@@ -13,13 +9,52 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
     /// </summary>
     public class LoginArgs : EventArgs
     {
-        /// <summary>Creates the outcome.</summary>
-        public LoginArgs(bool isOffline, LoginStatus status) { IsOffline = isOffline; Status = status; }
+        /// <summary>
+        /// Creates the outcome.
+        /// </summary>
+        public LoginArgs(bool isOffLine, LoginStatus loginStatus)
+        {
+            IsOffLine = isOffLine;
+            LoginStatus = loginStatus;
+        }
 
         /// <summary>Whether it was an offline sign-in.</summary>
-        public bool IsOffline { get; }
+        public bool IsOffLine { get; }
 
         /// <summary>The sign-in's status.</summary>
-        public LoginStatus Status { get; }
+        public LoginStatus LoginStatus { get; }
+
+        /// <summary>
+        /// What the status means to the login page.
+        /// </summary>
+        public LoginResult LoginResult
+        {
+            get
+            {
+                switch (LoginStatus)
+                {
+                    case LoginStatus.Success:
+                    case LoginStatus.OffLineSuccessful:
+                        return LoginResult.Success;
+                    case LoginStatus.AccountNameNotExist:
+                    case LoginStatus.AccountNameIsIncorrect:
+                        return LoginResult.WrongAccount;
+                    case LoginStatus.AccountNamePasswordNotCorrect:
+                    case LoginStatus.PasswordIsIncorrect:
+                    case LoginStatus.PasswordOrAccountError:
+                        return LoginResult.WrongPassword;
+                    case LoginStatus.DoNotLoginAgain:
+                        return LoginResult.DuplicateLogin;
+                    case LoginStatus.AccountSuspended:
+                    case LoginStatus.AccountHasNoFeatures:
+                    case LoginStatus.InsufficientPermissions:
+                        return LoginResult.ApplyInfoNotConfirm;
+                    case LoginStatus.LoginTimeout:
+                        return LoginResult.ConnectionTmeout;
+                    default:
+                        return LoginResult.Unknown;
+                }
+            }
+        }
     }
 }

@@ -40,6 +40,12 @@ namespace Alsaren.miviVel.Common.Client.Managers.miviVelClient
         public event EventHandler<bool> ScanLoginState;
 
         /// <inheritdoc />
+        public event EventHandler AccountRelogin;
+
+        /// <inheritdoc />
+        public event Action LeafChanged;
+
+        /// <inheritdoc />
         public bool IsConnected => _leaf != null && _leaf.Online;
 
         /// <inheritdoc />
@@ -67,8 +73,14 @@ namespace Alsaren.miviVel.Common.Client.Managers.miviVelClient
         {
             if (!IsConnected)
             {
+                var dropped = _leaf != null;
                 _leaf?.Close();
                 _leaf = new ClientLeaf(new LeafIdContext(), LeafMode.Single, new TcpCreator(_serverAddress));
+                LeafChanged?.Invoke();
+                if (dropped && Account != null && IsConnected)
+                {
+                    AccountRelogin?.Invoke(this, EventArgs.Empty);
+                }
             }
             return IsConnected;
         }
@@ -84,7 +96,7 @@ namespace Alsaren.miviVel.Common.Client.Managers.miviVelClient
                 {
                     return LoginStatus.OffLineProfilesIsNull;
                 }
-                return profile.Password == password ? LoginStatus.OffLineSuccessful : LoginStatus.PasswordIsIncorrect;
+                return profile.AccountPassord == password ? LoginStatus.OffLineSuccessful : LoginStatus.PasswordIsIncorrect;
             }
             if (!Connect())
             {
@@ -98,6 +110,28 @@ namespace Alsaren.miviVel.Common.Client.Managers.miviVelClient
             request.Source = loginSource;
             request.ClientId = clientId;
             return SignedIn(LoginResult2.Convert(_leaf.Send(request, Timeout)), accountName, loginSource);
+        }
+
+        /// <inheritdoc />
+        public LoginAuthInfo GetUserLoginAuthType(string accountName)
+        {
+            var info = new LoginAuthInfo { AuthType = LoginAuthType.Password, Phone = string.Empty };
+            if (Connect())
+            {
+                var result = GetUserLoginAuthTypeResult.Convert(_leaf.Send(new GetUserLoginAuthTypeRequest { AccountName = accountName }, Timeout));
+                if (result != null)
+                {
+                    info.AuthType = result.NeedVerifyCode ? LoginAuthType.VerifyCode : LoginAuthType.Password;
+                    info.Phone = result.Phone;
+                }
+            }
+            return info;
+        }
+
+        /// <inheritdoc />
+        public bool GetTowFactorVerifyCode(string accountName)
+        {
+            return Connect() && ResultMessage.Convert(_leaf.Send(new GetTowFactorVerifyCodeRequest { AccountName = accountName }, Timeout)) == CCR.OK;
         }
 
         /// <inheritdoc />

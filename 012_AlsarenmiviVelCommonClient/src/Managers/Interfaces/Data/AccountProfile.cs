@@ -15,11 +15,11 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data
         /// <summary>Account name.</summary>
         public string AccountName { get; set; }
 
-        /// <summary>Password.</summary>
-        public string Password { get; set; }
+        /// <summary>The saved password (empty unless remembered).</summary>
+        public string AccountPassord { get; set; }
 
-        /// <summary>Remember password.</summary>
-        public bool RememberPassword { get; set; }
+        /// <summary>Is remember password.</summary>
+        public bool IsRememberPassword { get; set; }
 
         /// <summary>Auto login.</summary>
         public bool AutoLogin { get; set; }
@@ -36,7 +36,7 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data
         /// <summary>Number of login failures.</summary>
         public int NumberOfLoginFailures { get; set; }
 
-        /// <summary>Last login time.</summary>
-        public DateTime LastLoginTime { get; set; }
+        /// <summary>Login time.</summary>
+        public DateTime LoginTime { get; set; }
     }
 }

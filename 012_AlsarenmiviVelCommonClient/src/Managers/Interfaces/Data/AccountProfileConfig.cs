@@ -28,12 +28,12 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data
             }
             profile.ProcessId = processId;
             profile.AccountName = accountName;
-            profile.Password = rememberPassword ? password : string.Empty;
-            profile.RememberPassword = rememberPassword;
+            profile.AccountPassord = rememberPassword ? password : string.Empty;
+            profile.IsRememberPassword = rememberPassword;
             profile.AutoLogin = autoLogin;
             profile.ClientId = clientId;
             profile.IsPasswordExpirated = isPasswordExpirated;
-            profile.LastLoginTime = DateTime.Now;
+            profile.LoginTime = DateTime.Now;
             AccountProfileItem.ClientId = clientId;
         }
 

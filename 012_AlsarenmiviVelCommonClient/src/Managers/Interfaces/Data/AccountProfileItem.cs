@@ -16,6 +16,6 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data
         public List<AccountProfile> Profiles { get; set; } = new List<AccountProfile>();
 
         /// <summary>The profile signed in last.</summary>
-        public AccountProfile ProfileOfLastLogin => Profiles.OrderByDescending(p => p.LastLoginTime).FirstOrDefault();
+        public AccountProfile ProfileOfLastLogin => Profiles.OrderByDescending(p => p.LoginTime).FirstOrDefault();
     }
 }

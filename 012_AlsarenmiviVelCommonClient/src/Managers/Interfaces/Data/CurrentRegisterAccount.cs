@@ -12,8 +12,8 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data
         /// <summary>The phone number or mail address registered with.</summary>
         public string RegistInfo { get; set; }
 
-        /// <summary>User name.</summary>
-        public string UserName { get; set; }
+        /// <summary>Account name.</summary>
+        public string AccountName { get; set; }
 
         /// <summary>Password.</summary>
         public string Password { get; set; }

@@ -14,7 +14,7 @@ namespace Alsaren.miviVel.Common.Client.Plugins.FrontPage.ViewModels
         public string Icon { get; set; }
         public string Name { get; set; }
 
-        public System.Drawing.Color FillColor { get; set; }
+        public global::System.Drawing.Color FillColor { get; set; }
 
         public ICommand ShowCommand { get; set; }
 

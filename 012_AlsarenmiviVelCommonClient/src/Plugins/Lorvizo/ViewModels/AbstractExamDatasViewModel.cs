@@ -32,7 +32,7 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Lorvizo.ViewModels
         protected IPlatformManager PlatformManager { get; }
         protected IUIManager UiManager { get; }
 
-        public System.Collections.ObjectModel.ObservableCollection<ExamDataGroupViewModel> Groups { get; }
+        public global::System.Collections.ObjectModel.ObservableCollection<ExamDataGroupViewModel> Groups { get; }
         public ICommand DoubleClickImageCommand { get; }      
 
         public bool IsImageDisplay { get; protected set; }
@@ -59,7 +59,7 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Lorvizo.ViewModels
         /// </summary>
         protected AbstractExamDatasViewModel() : base("LoadingExamDatas")
         {
-            Groups = new System.Collections.ObjectModel.ObservableCollection<ExamDataGroupViewModel>();
+            Groups = new global::System.Collections.ObjectModel.ObservableCollection<ExamDataGroupViewModel>();
             UiManager = AppManager.Instance.GetManager<IUIManager>();
             PlatformManager = AppManager.Instance.GetManager<IPlatformManager>();
             ExamDataManager = AppManager.Instance.GetManager<IExamDataManager>();

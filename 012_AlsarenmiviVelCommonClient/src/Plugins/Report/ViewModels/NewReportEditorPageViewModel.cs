@@ -1296,8 +1296,8 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Report.ViewModels
 
         private void OnSelectTermCompleted(object sender, TermSelectedArgs e)
         {
-            var description = new System.Text.StringBuilder();
-            var summary = new System.Text.StringBuilder();
+            var description = new global::System.Text.StringBuilder();
+            var summary = new global::System.Text.StringBuilder();
             foreach (var item in e.Descriptions)
             {
                 // Each picked term goes on its own line. The trailing break is trimmed, and new

@@ -1,3 +1,4 @@
+using Alsaren.IUS.Common;
 using System;
 using System.Collections.Concurrent;
 using System.Threading.Tasks;
@@ -51,6 +52,11 @@ namespace Alsaren.IUS.Common.Network.Leaf
                 MessageArrived += messageArrived;
             }
         }
+
+        /// <summary>
+        /// The leaf's own id.
+        /// </summary>
+        public FasterUId Id { get; } = FasterUId.NewId();
 
         /// <summary>
         /// Raised for each message the server sends that answers no request.

@@ -15,5 +15,9 @@ namespace Alsaren.miviVel.Common.Client.Shared.Common.ViewModels
         Login = 2,
 
         Submit = 3,
+
+        Cancel = 4,
+
+        Skip = 5,
     }
 }
