@@ -48,3 +48,71 @@ namespace DisplayPlugin.Plugin.Extensions
 namespace Alsaren.IUS.Common.Setting.ConfigModel.Interface
 {
 }
+
+namespace DisplayPlugin.Common.ImageStorager
+{
+}
+
+namespace DisplayPlugin.Common.Interfaces
+{
+}
+
+namespace DisplayPlugin.Common.ViewModels
+{
+}
+
+namespace DisplayPlugin.DataItemInterface.Data.GestureInfos
+{
+}
+
+namespace DisplayPlugin.InformationOverlay.Controls
+{
+}
+
+namespace DisplayPlugin.InformationOverlay.ViewModels
+{
+}
+
+namespace DisplayPlugin.Layout
+{
+}
+
+namespace DisplayPlugin.Manager
+{
+}
+
+namespace DisplayPlugin.ViewModels
+{
+}
+
+namespace Alsaren.IUS.Common.Config
+{
+}
+
+namespace Alsaren.IUS.Common.Discs
+{
+}
+
+namespace Alsaren.IUS.Common.Firebase
+{
+}
+
+namespace Alsaren.IUS.Common.Observer
+{
+}
+
+namespace Alsaren.IUS.Common.UI
+{
+}
+
+namespace Alsaren.miviVel.Common.Client.ViewModels
+{
+}
+
+namespace Alsaren.miviVel.Common.Client.Plugins.DisplayPlugin.ViewModel
+{
+}
+
+namespace Alsaren.miviVel.Displayers.Common
+{
+}

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq.Expressions;
+using DicomDisplayPlugin.Common.Utilities;
 using DicomDisplayPlugin.Manager;
 using DicomDisplayPlugin.Managers;
 using DicomDisplayPlugin.Managers.DicomMeasure;
@@ -25,11 +27,26 @@ namespace miviVel.Tests._001
             if (_instance == null)
             {
                 _instance = new DicomPluginHost();
-                AppManager.Instance.RegisterManager<ISystemSettingManager>(new SystemSettingManager(_instance));
+                var settings = NewSettingManager();
+                File.Delete(Path.Combine(settings.SettingFolder, "UserCommonSetting.conf"));
+                AppManager.Instance.RegisterManager<ISystemSettingManager>(settings);
                 AppManager.Instance.RegisterManager<IDicomLocalDataManager>(new DicomLocalDataManager(_instance));
+                settings.InitializeSetting();
                 AppManager.Instance.RegisterManager<IDicomMeasureManager>(new DicomMeasureManager());
             }
             return _instance;
+        }
+
+        /// <summary>A setting manager joined to its files as Initialize joins it.</summary>
+        public static SystemSettingManager NewSettingManager()
+        {
+            var settingFileHelper = new SettingFileHelper();
+            return new SystemSettingManager(_instance)
+            {
+                SettingFolder = settingFileHelper.SettingFileFolder,
+                SettingHelper = settingFileHelper,
+                UserCommonSettingHelper = new UserCommonSettingFileHelper(),
+            };
         }
 
         public bool AutoPlayCine => true;

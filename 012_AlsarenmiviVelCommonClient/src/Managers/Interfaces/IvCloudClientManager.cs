@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using Alsaren.miviVel.Protocol.Infrastructures;
 using Alsaren.miviVel.Protocol.Messages.RegisterAccount;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data;
+using Alsaren.miviVel.Common.Client.Managers.Lorvizo;
 
 namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
 {
@@ -20,6 +21,9 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
 
         /// <summary>Raised when a QR-scan sign-in completes (true) or fails.</summary>
         event EventHandler<bool> ScanLoginState;
+
+        /// <summary>The exam (Lorvizo) services.</summary>
+        ILorvizoManager Lorvizo { get; }
 
         /// <summary>Signs in with account and password.</summary>
         LoginStatus Login(string accountName, string password, LoginSource loginSource, string clientId, bool isOffline = false, string tokenId = "", bool authType = false, string verifyCode = "");

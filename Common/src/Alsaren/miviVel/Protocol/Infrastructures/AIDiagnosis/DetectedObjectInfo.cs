@@ -14,6 +14,9 @@ namespace Alsaren.miviVel.Protocol.Infrastructures.AIDiagnosis
         /// <summary>The object's box in image pixels.</summary>
         public MivivelRectangle BondingBox { get; set; }
 
+        /// <summary>The object's contour in image pixels.</summary>
+        public List<MivivelPoint> Contor { get; set; }
+
         /// <summary>Descriptions.</summary>
         public List<DetectedObjectDescription> Descriptions { get; set; } = new List<DetectedObjectDescription>();
     }
