@@ -35,6 +35,8 @@ using Alsaren.Modules.RenderModule;
 using Alsaren.Modules.RenderModule.CustomEventArgs;
 using Alsaren.Modules.SequenceModule;
 using Alsaren.Services.SystemServices;
+using Alsaren.Mode.Interfaces.ProbeAndApplications;
+using Alsaren.Mode.Interfaces;
 
 namespace Alsaren.Modules.MeasureModule
 {
@@ -3218,7 +3220,7 @@ namespace Alsaren.Modules.MeasureModule
                                 {
                                     // Loaded features are appended in stored order, and their
                                     // geometry is replayed on the visual area found by their guid.
-                                    _sequences.AddLast(new MeasuredFeatureNode(fetusNode.FetusIndex, folderNode.Name, measuredFeature));
+                                    _sequences.AddLast(new MeasuredFeatureNode(fetusNode.FetusIndex, folderNode.Name, measuredFeature as MeasuredFeature));
                                     SynchMeasureFeatureAdorners(measuredFeature, adornerTree);
                                 }
                             }

@@ -4,6 +4,7 @@ using Alsaren.IUS.Common.Setting.ConfigModel.Parameters;
 using Alsaren.IUS.Common.Utilities;
 using Alsaren.miviVel.Common.Client.Common.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers;
+using Alsaren.miviVel.Common.Client.Managers.Account;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
 using Alsaren.miviVel.Common.Client.Plugins.Lorvizo.ViewModels;
 using Alsaren.miviVel.Protocol.Infrastructures;
@@ -12,16 +13,11 @@ using Xunit;
 
 namespace miviVel.Tests._012
 {
+    [Collection("AppManager")]
     public class VAidDiagnosisTests
     {
-        private class Host : IPlatformManager, IMainDispatcher, IAccountManager, ISystemManager, INewReportManager
+        private class Host : ISystemManager, INewReportManager
         {
-            public IMainDispatcher MainDispatcher => this;
-            public LoginSource LoginSource => LoginSource.PC;
-            public void Invoke(Action action) => action();
-            public void DoModalAction(Action action) => action();
-            public bool HasAIDiagnosis => true;
-            public bool IsVisitor { get; set; }
             public T GetParameter<T>(string name) where T : class, IParameter => null;
             public T GetValue<T>(string name, T defaultValue = default(T)) => name == "AIDiagnosis" ? (T)(object)true : defaultValue;
             public void AddServerItemParameter(IParameter parameter) { }
@@ -33,8 +29,8 @@ namespace miviVel.Tests._012
         public void LesionJsonBecomesGradeSizeAndRatioLines()
         {
             var host = new Host();
-            AppManager.Instance.RegisterManager<IPlatformManager>(host);
-            AppManager.Instance.RegisterManager<IAccountManager>(host);
+            AppManager.Instance.RegisterManager<IPlatformManager>(new PlatformManager());
+            AppManager.Instance.RegisterManager<IAccountManager>(new AccountManager { HasAIDiagnosis = true });
             AppManager.Instance.RegisterManager<ISystemManager>(host);
             AppManager.Instance.RegisterManager<INewReportManager>(host);
             TranslateHelper.AddLanguageResource("English", "{\"Level\":\"Level {0}\"}");

@@ -1,3 +1,5 @@
+using System.Threading;
+using System.Threading.Tasks;
 using System;
 using System.IO;
 using System.Net;
@@ -28,6 +30,33 @@ namespace Alsaren.miviVel.Common.Storage.Download
                 input.CopyTo(output);
             }
             return new FileBuffer(path);
+        }
+
+        /// <summary>
+        /// Downloads the file the token (its address) names to <paramref name="filePath"/>,
+        /// reporting the part done (0 to 1) when the size is known.
+        /// </summary>
+        public static async Task GetFileAsync(string token, string filePath, Action<double> progress = null, CancellationTokenSource cancelTokenSource = null)
+        {
+            var cancellation = cancelTokenSource?.Token ?? CancellationToken.None;
+            var request = WebRequest.Create(token);
+            using (var response = await request.GetResponseAsync().ConfigureAwait(false))
+            using (var input = response.GetResponseStream())
+            using (var output = File.Create(filePath))
+            {
+                var buffer = new byte[81920];
+                long done = 0;
+                int read;
+                while ((read = await input.ReadAsync(buffer, 0, buffer.Length, cancellation).ConfigureAwait(false)) > 0)
+                {
+                    await output.WriteAsync(buffer, 0, read, cancellation).ConfigureAwait(false);
+                    done += read;
+                    if (response.ContentLength > 0)
+                    {
+                        progress?.Invoke((double)done / response.ContentLength);
+                    }
+                }
+            }
         }
     }
 }
