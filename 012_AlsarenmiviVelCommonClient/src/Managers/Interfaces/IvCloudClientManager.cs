@@ -5,7 +5,6 @@ using Alsaren.miviVel.Protocol.Infrastructures;
 using Alsaren.miviVel.Protocol.Messages.RegisterAccount;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data;
 using Alsaren.IUS.Common.Network.Leaf;
-using Alsaren.miviVel.Common.Client.Managers.Lorvizo;
 
 namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
 {
@@ -32,11 +31,11 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
         /// <summary>Looks for new client versions.</summary>
         IUpgrader Upgrader { get; }
 
+        /// <summary>The Lorvizo (AI workstation) service.</summary>
+        ILorvizoClient Lorvizo { get; }
+
         /// <summary>Raised when a QR-scan sign-in completes (true) or fails.</summary>
         event EventHandler<bool> ScanLoginState;
-
-        /// <summary>The exam (Lorvizo) services.</summary>
-        ILorvizoManager Lorvizo { get; }
 
         /// <summary>Signs in with account and password.</summary>
         LoginStatus Login(string accountName, string password, LoginSource loginSource, string clientId, bool isOffline = false, string tokenId = "", bool authType = false, string verifyCode = "");

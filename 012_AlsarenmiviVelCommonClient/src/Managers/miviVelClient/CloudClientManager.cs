@@ -7,7 +7,6 @@ using Alsaren.IUS.Common.Network.Tcp;
 using Alsaren.IUS.Common.Network.Transfer;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data;
-using Alsaren.miviVel.Common.Client.Managers.Lorvizo;
 using Alsaren.miviVel.Protocol.Infrastructures;
 using Alsaren.miviVel.Protocol.Initializers;
 using Alsaren.miviVel.Protocol.Messages.Client;
@@ -59,7 +58,7 @@ namespace Alsaren.miviVel.Common.Client.Managers.miviVelClient
         public IUpgrader Upgrader { get; set; }
 
         /// <inheritdoc />
-        public ILorvizoManager Lorvizo { get; set; }
+        public ILorvizoClient Lorvizo { get; set; }
 
         /// <summary>
         /// Connects to the server (again, when the last connection dropped); whether it is up.
