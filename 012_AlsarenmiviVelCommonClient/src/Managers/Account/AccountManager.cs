@@ -5,6 +5,7 @@ using Alsaren.IUS.Common.Network.Leaf;
 using Alsaren.IUS.Common.Network.Transfer;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data;
+using Alsaren.miviVel.Common.Storage.Download;
 using Alsaren.miviVel.Protocol.Messages.Client;
 using Alsaren.miviVel.Protocol.Messages.Client.Account;
 
@@ -46,6 +47,22 @@ namespace Alsaren.miviVel.Common.Client.Managers.Account
                 }
                 return _detail;
             }
+        }
+
+        /// <inheritdoc />
+        public Task<byte[]> GetAccountAvatarAsync(string avatarImageToken)
+        {
+            return Task.Run(() =>
+            {
+                try
+                {
+                    return DownloadHelper.GetFile(avatarImageToken, null, null, null).GetBytes();
+                }
+                catch (Exception ex) when (ex is System.Net.WebException || ex is UriFormatException || ex is ArgumentException)
+                {
+                    return null;
+                }
+            });
         }
 
         /// <inheritdoc />

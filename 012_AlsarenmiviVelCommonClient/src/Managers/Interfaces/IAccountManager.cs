@@ -25,6 +25,9 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
         /// <summary>The account's terminals.</summary>
         List<TerminalInfo> Terminals { get; }
 
+        /// <summary>The full-size avatar stored under the token; null when it cannot be had.</summary>
+        Task<byte[]> GetAccountAvatarAsync(string avatarImageToken);
+
         /// <summary>Raised when items of the account's details changed.</summary>
         event EventHandler<AccountDetailUpdatedArgs> AccountDetailUpdated;
 
