@@ -1,6 +1,5 @@
 using ReportTemplateDesigner.Enums;
 using ReportTemplateDesigner.Helpers;
-using ReportTemplateDesigner.Service;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -14,7 +13,6 @@ using Alsaren.IUS.Common.Log;
 using Alsaren.IUS.Common.Utilities;
 using Alsaren.miviVel.Report.Interfaces;
 using Alsaren.miviVel.Report.Models;
-using Alsaren.miviVel.ReportTemplate.ViewModel.ViewModels.Interface;
 using Alsaren.miviVel.ReportTemplate.ViewModel.ViewModels;
 
 namespace ReportTemplateDesigner.Extensions

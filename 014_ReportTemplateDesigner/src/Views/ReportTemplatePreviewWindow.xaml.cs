@@ -2,13 +2,15 @@
 
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Drawing;
 using System.Security.AccessControl;
 using Syncfusion.Windows.PdfViewer;
 using ReportTemplateDesigner.Helpers;
 using Alsaren.miviVel.Report.Interfaces;
 using Alsaren.miviVel.Report.Models;
-using Alsaren.miviVel.Report.Services;
+using Alsaren.miviVel.ReportGenerator;
 using Alsaren.IUS.Common.Utilities;
 using ReportTemplateDesigner.ViewModel;
 using System.Windows;
@@ -19,7 +21,6 @@ using ReportInfo = Alsaren.miviVel.Report.Models.ReportInfo;
 using ReportTemplateDocument = Alsaren.miviVel.Report.Models.ReportTemplateDocument;
 using System.Drawing.Imaging;
 using Alsaren.miviVel.ReportTemplate.ViewModel;
-using Alsaren.miviVel.ReportTemplate.ViewModel.Print;
 
 #endregion
 
@@ -95,6 +96,20 @@ namespace ReportTemplateDesigner.Views
         }
 
         /// <summary>
+        /// Generates the report of the template with sample data (010) and shows its pages.
+        /// </summary>
+        private void LoadReport()
+        {
+            if (!(ViewModel is ReportTemplatePreviewPageViewModel viewModel))
+            {
+                return;
+            }
+            var reportInfo = GenerateReportInfo(viewModel.ReportTemplateDocument);
+            var pages = new ReportPreviewImagesGenerater().GenerateReportPreviewImages(reportInfo);
+            PdfViewer.Load(pages.Select(page => new MemoryStream(page.ImageBuffer.GetBytes())));
+        }
+
+        /// <summary>
         /// 生成ReportInfo
         /// 主要是为了加载模拟数据
         /// </summary>
@@ -154,9 +169,7 @@ namespace ReportTemplateDesigner.Views
                     {
                         var image1ElementValue = new BufferImageValue(LoadImageHelper.StreamToBytes(imageStream1));
                         var image2ElementValue = new BufferImageValue(LoadImageHelper.StreamToBytes(imageStream2));
-                        // This reads imageStream2 again after the line above has already read from
-                        // it.
-                        var image3ElementValue = new BufferImageValue(LoadImageHelper.StreamToBytes(imageStream2));
+                        var image3ElementValue = new BufferImageValue(LoadImageHelper.StreamToBytes(imageStream3));
                         var image4ElementValue = new BufferImageValue(LoadImageHelper.StreamToBytes(imageStream3));
                         // image3 and image4 go first, so with more columns the added images follow
                         // them in the order image1, then image2.
