@@ -59,7 +59,7 @@ namespace ReportTemplateDesigner
                         if (reportTemplateType == "vStation")
                         {
                             path = Path.Combine(args[3], "vStationReportTemplates");
-                            reportTemplateStorage.SetUserDefinedFolder(path, processId);
+                            reportTemplateStorage.SetUserDefinedFolder(path, Path.Combine(args[3], "ReportTemplates"));
                             // Any type other than "vStation" is treated as the cloud host, so an
                             // unknown type watches the "miviVel.Windows" process and uses the
                             // default template folder.
@@ -68,7 +68,7 @@ namespace ReportTemplateDesigner
                         else
                         {
                             path = Path.Combine(args[3], "DefaultReportTemplate");
-                            reportTemplateStorage.SetUserDefinedFolder(path, processId);
+                            reportTemplateStorage.SetUserDefinedFolder(path, Path.Combine(args[3], "ReportTemplates"));
                             IsShutDownWindows("miviVel.Windows");
                         }
                     }

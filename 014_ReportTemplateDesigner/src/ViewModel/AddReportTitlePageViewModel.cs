@@ -11,7 +11,6 @@ using Alsaren.miviVel.Report.Interfaces;
 
 using ReportTemplateDesigner.Helpers;
 using ReportTemplateDesigner.Interfaces;
-// using Alsaren.miviVel.ReportGenerator.Constants; (part 010 is not in the build yet)
 
 namespace ReportTemplateDesigner.ViewModel
 {

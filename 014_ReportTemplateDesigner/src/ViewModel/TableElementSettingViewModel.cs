@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-// using ReportGenerator.Interfaces; (part 010 is not in the build yet)
 using ReportTemplateDesigner.Interfaces;
 using ReportTemplateDesigner.Managers;
 using ReportTemplateDesigner.ViewModel;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Alsaren.IUS.Common.Client.Enums;
+using Alsaren.IUS.Common.Utilities;
 
 namespace Alsaren.IUS.Common.Client.ViewModels
 {
@@ -14,8 +15,8 @@ namespace Alsaren.IUS.Common.Client.ViewModels
         public MessageBoxViewModel(string title, string message, MessageBoxButtonEnum messageBoxButtonEnum,
             string negativeText = "", string positiveText = "")
         {
-            Title = title;
-            Message = message;
+            Title = TranslateHelper.Translate(title);
+            Message = TranslateHelper.Translate(message);
             var commands = new List<ButtonCommand>();
             switch (messageBoxButtonEnum)
             {
@@ -35,12 +36,12 @@ namespace Alsaren.IUS.Common.Client.ViewModels
         }
 
         /// <summary>
-        /// The box's title (a translation key).
+        /// The box's title, translated.
         /// </summary>
         public string Title { get; }
 
         /// <summary>
-        /// The message (a translation key).
+        /// The message, translated.
         /// </summary>
         public string Message { get; }
 
@@ -60,7 +61,7 @@ namespace Alsaren.IUS.Common.Client.ViewModels
             {
                 Result = result;
                 OnExecuteSubmitCommand(o);
-            }, string.IsNullOrEmpty(text) ? defaultText : text);
+            }, TranslateHelper.Translate(string.IsNullOrEmpty(text) ? defaultText : text));
         }
     }
 }
