@@ -45,6 +45,22 @@ namespace miviVel.Tests.Report
         }
 
         [Fact]
+        public void RowHoldingOnlyAHiddenTableIsDropped()
+        {
+            var reportInfo = CreateReport();
+            var table = (RTTable)reportInfo.Template.Blocks[1];
+            var nested = new RTTable { Tag = new ElementTag("Fetus2", "Fetus2", false, ElementTagType.GeneralContent) };
+            nested.SetCells(1, 1);
+            table.GetCell(1, 0).AddBlock(nested);
+            table.GetCell(1, 1).AddBlock(new RTTable { Tag = nested.Tag });
+
+            using (var docx = Open(ReportWordDocumentManager.GetGenerateWordDocument(reportInfo)))
+            {
+                Assert.Single(docx.MainDocumentPart.Document.Body.Elements<Table>().Single().Elements<TableRow>());
+            }
+        }
+
+        [Fact]
         public void AdaptedReportTakesTheGivenPageSize()
         {
             var document = ReportWordDocumentManager.GetGenerateWordDocumentAdaptPageSetting(CreateReport(), RTPageSize.B5, new RTThickness(30));

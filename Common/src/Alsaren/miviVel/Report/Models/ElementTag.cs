@@ -408,14 +408,6 @@ namespace Alsaren.miviVel.Report.Models
         public ElementTagType ElementTagType { get; set; }
 
         /// <summary>
-        /// The built-in tag with the given name, or null.
-        /// </summary>
-        public static ElementTag GetDefaultTag(string name)
-        {
-            return DefaultTags.FirstOrDefault(t => t.Name == name);
-        }
-
-        /// <summary>
         /// Equal when the ids are.
         /// </summary>
         public bool Equals(ElementTag other)
