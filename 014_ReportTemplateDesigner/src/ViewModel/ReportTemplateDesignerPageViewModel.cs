@@ -71,6 +71,7 @@ namespace ReportTemplateDesigner.ViewModel
                 new InsertTablePageViewModel(this)), "InsertTable");
             PreviewCommand = new ButtonCommand(o => ShowDialog<IReportTemplatePreviewPageViewModel>(
                 new ReportTemplatePreviewPageViewModel(TemplateDocument.Clone())), "Preview");
+            AddAtlasCommand = new ButtonCommand(o => AddAtlas(), "Atlas");
             SaveCommand = new ButtonCommand(o => SaveReportTemplate(), "Save");
             UndoCommand = new ButtonCommand(o => Undo(), "Undo");
             RedoCommand = new ButtonCommand(o => Redo(), "Redo");
@@ -279,6 +280,9 @@ namespace ReportTemplateDesigner.ViewModel
         /// <summary>Opens the insert table dialog.</summary>
         public ButtonCommand InsertTableCommand { get; }
 
+        /// <summary>Inserts an atlas of the report's images.</summary>
+        public ButtonCommand AddAtlasCommand { get; }
+
         /// <summary>Opens the preview.</summary>
         public ButtonCommand PreviewCommand { get; }
 
@@ -418,6 +422,19 @@ namespace ReportTemplateDesigner.ViewModel
                 var width = Math.Floor(TemplateDocument.GetPageClientWidth() / columns);
                 table.ColumnDefinitions.ForEach(c => c.Width = width);
                 return table;
+            });
+        }
+
+        /// <summary>
+        /// Inserts an atlas (pages of the report's images, 2 x 2 a page) after the selected block.
+        /// </summary>
+        public void AddAtlas()
+        {
+            AddBlock(parent =>
+            {
+                var atlas = ReportTemplateDocument.CreateElement<AtlasElement>(parent);
+                atlas.Tag = ElementTag.ReportImages;
+                return atlas;
             });
         }
 
