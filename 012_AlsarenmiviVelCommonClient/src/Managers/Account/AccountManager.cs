@@ -29,6 +29,9 @@ namespace Alsaren.miviVel.Common.Client.Managers.Account
         public bool IsVisitor { get; set; }
 
         /// <inheritdoc />
+        public bool ifHasQCPermission { get; set; }
+
+        /// <inheritdoc />
         public List<TerminalInfo> Terminals { get; } = new List<TerminalInfo>();
 
         /// <inheritdoc />

@@ -16,6 +16,9 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
         /// <summary>Whether the account may use AI diagnosis.</summary>
         bool HasAIDiagnosis { get; }
 
+        /// <summary>Whether the account may do quality control.</summary>
+        bool ifHasQCPermission { get; }
+
         /// <summary>Whether a visitor is signed in.</summary>
         bool IsVisitor { get; set; }
 

@@ -14,13 +14,13 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
         /// <summary>Raised as an exam data's download progresses.</summary>
         event EventHandler<ExamDataDownloadArgs> ExamDataDownloadInfoChanged;
 
-        /// <summary>The exams listed.</summary>
-        IEnumerable<ExamData> ExamDatas { get; }
+        /// <summary>Raised when quality control scores were submitted.</summary>
+        event EventHandler OnSubmitQCHandler;
 
-        /// <summary>Reloads the selected exams' data.</summary>
-        Task GetSelectedExamDatasAsync(bool showBusy);
+        /// <summary>The average quality control score of the exam.</summary>
+        double averageScore { get; }
 
-        /// <summary>Tells the exam list that a quality-control score was submitted.</summary>
-        Task ExamDataManager_OnSubmitQCHandler(object sender, EventArgs e);
+        /// <summary>Whether the average score shows.</summary>
+        bool IfShowAverageScore { get; }
     }
 }

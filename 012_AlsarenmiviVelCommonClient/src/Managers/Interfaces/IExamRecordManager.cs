@@ -20,5 +20,17 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
 
         /// <summary>The exam shown.</summary>
         ExamRecord SelectedExamRecord { get; set; }
+
+        /// <summary>The exam opened from a chat.</summary>
+        string ExamRecordIdOfChat { get; set; }
+
+        /// <summary>Whether the quality control command shows its score text.</summary>
+        bool OnChangeQCScoreCommandDiscription { get; set; }
+
+        /// <summary>The same, for the DICOM display plug-in.</summary>
+        bool ThirdDicomOnChangeQCScoreCommandDiscription { get; set; }
+
+        /// <summary>Whether the multi-image display closes.</summary>
+        bool IfCloseMultiDisplayPanelViewModel { get; set; }
     }
 }

@@ -13,5 +13,7 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
     /// </summary>
     public interface INewReportManager
     {
+        /// <summary>The exam's reports on the server.</summary>
+        Task<IEnumerable<Alsaren.miviVel.Report.Models.ReportInfo>> GetServerReports(string examRecordId);
     }
 }

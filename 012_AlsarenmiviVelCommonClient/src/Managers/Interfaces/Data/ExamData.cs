@@ -25,5 +25,11 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data
 
         /// <summary>Download state.</summary>
         public DownloadState DownloadState { get; set; }
+
+        /// <summary>The file kind.</summary>
+        public VidType DataType { get; set; }
+
+        /// <summary>Whether it is the scanner's own image format.</summary>
+        public bool IsAlsarenImage { get; set; }
     }
 }

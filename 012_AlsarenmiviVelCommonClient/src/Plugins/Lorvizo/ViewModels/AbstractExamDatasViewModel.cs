@@ -13,7 +13,6 @@ using Alsaren.miviVel.Common.Client.Plugins.Lorvizo.ViewModels;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Page;
-using Alsaren.miviVel.Common.Client.Plugins.Chat.ChatDisplayImage;
 using Alsaren.miviVel.Protocol.Infrastructures;
 
 namespace Alsaren.miviVel.Common.Client.Plugins.Lorvizo.ViewModels

@@ -2,34 +2,25 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Alsaren.IUS.Common.Client.ViewModels;
-using Alsaren.IUS.Common.IO.Serializing;
 using Alsaren.IUS.Common.Log;
 using Alsaren.IUS.Common.Setting;
 using Alsaren.miviVel.Common.Client.Managers;
-using Alsaren.miviVel.Common.Client.Managers.Events;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Page;
-using Alsaren.miviVel.Common.Client.Models.Displays;
 using Alsaren.miviVel.Common.Client.Plugins.Report.ViewModels;
 using Alsaren.miviVel.Common.Client.Plugins.Lorvizo.Interfaces;
-using Alsaren.miviVel.Common.Storage.Dicom;
 using Alsaren.miviVel.Protocol.Infrastructures.AIDiagnosis;
 using Alsaren.miviVel.Report;
 using Alsaren.miviVel.Report.Interfaces;
 using Newtonsoft.Json;
-using Alsaren.miviVel.Protocol.Communications;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using Alsaren.IUS.Common.Client.Enums;
 using Alsaren.IUS.Common.Network;
-using Alsaren.miviVel.Common.Storage.Enums;
-using vDisplayPlugin;
 using Alsaren.IUS.Common.Utilities;
 using System.Collections.Concurrent;
-using Alsaren.miviVel.Common.Client.Managers.Service;
 using Alsaren.miviVel.Common.Client.Common.Interfaces;
 using Alsaren.miviVel.Common.Client.Plugins;
-using Alsaren.miviVel.Common.Client.Common.Helpers;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data;
 using Alsaren.miviVel.Report.Models;
 
@@ -143,7 +134,7 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Lorvizo.ViewModels
             // permission and the page was not opened from chat; the box is shown last, so it is
             // skipped whenever an earlier condition fails.
             if (currentFeature != null && !_examRecordMananer.IfFromChat && _accountManager.ifHasQCPermission &&
-                _uiManager.ShowMessageBox(TranslateHelper.Translate("Prompt"), TranslateHelper.Translate("ReportQC"), MessageBoxButtonEnum.MessageBoxButton_YesNo)
+                _uiManager.ShowMessageBox(TranslateHelper.Translate("Prompt"), TranslateHelper.Translate("ReportQC"), MessageBoxButtonEnum.YesNo)
                 == MessageBoxResult.Yes)
             {
                 try

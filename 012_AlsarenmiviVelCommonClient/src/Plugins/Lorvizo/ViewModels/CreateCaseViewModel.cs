@@ -4,7 +4,6 @@ using Alsaren.miviVel.Common.Client.Managers.Lorvizo.Measure;
 using System.Collections.ObjectModel;
 using Alsaren.IUS.Common.Client.Enums;
 using Alsaren.IUS.Common.Utilities;
-using Alsaren.miviVel.Common.Client.Lorvizo.Workpage.Review;
 using Alsaren.miviVel.Common.Client.Managers;
 using System;
 using System.Linq;

@@ -1,6 +1,5 @@
 using System;
 using Alsaren.IUS.Common.Client.ViewModels;
-using Alsaren.miviVel.Common.Client.Lorvizo.Workpage.Review;
 using Alsaren.miviVel.Common.Client.Managers.Lorvizo.Measure;
 using System.Collections.ObjectModel;
 using System.Windows.Input;

@@ -1,7 +1,6 @@
 using Alsaren.IUS.Common.Client.ViewModels;
 using Alsaren.miviVel.Common.Client.Managers;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
-using Alsaren.miviVel.Common.Client.Lorvizo.Workpage.Review;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 

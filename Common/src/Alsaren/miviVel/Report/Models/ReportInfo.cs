@@ -50,6 +50,16 @@ namespace Alsaren.miviVel.Report.Models
         public Dictionary<string, Dictionary<MeasureTag, IElementValue>> MeasureElementValues { get; set; }
 
         /// <summary>
+        /// The quality control state of the report (0 when it has not been checked).
+        /// </summary>
+        public int QualifiedState { get; set; }
+
+        /// <summary>
+        /// The organs the report's AI diagnosis covers (0 when none).
+        /// </summary>
+        public EnumOrgansMirror EnumOrgansMirror { get; set; }
+
+        /// <summary>
         /// A copy with its own template copy and its own value maps (the values are shared).
         /// </summary>
         public ReportInfo Clone()
@@ -57,6 +67,8 @@ namespace Alsaren.miviVel.Report.Models
             return new ReportInfo
             {
                 Id = Id,
+                QualifiedState = QualifiedState,
+                EnumOrgansMirror = EnumOrgansMirror,
                 Template = Template?.Clone(),
                 CustomTagList = new List<string>(CustomTagList),
                 ElementValues = new Dictionary<ElementTag, IElementValue>(ElementValues),

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Alsaren.IUS.Common.Client.ViewModels;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data;
 
-namespace Alsaren.miviVel.Common.Client.Lorvizo.Workpage.Review
+namespace Alsaren.miviVel.Common.Client.Plugins.Lorvizo.ViewModels
 {
     /// <summary>
     /// One image or cine of an exam in the review list.
