@@ -1,7 +1,8 @@
 namespace Alsaren.miviVel.Report.Interfaces
 {
     /// <summary>
-    /// Vertical placement of an element in its parent; Middle and Buttom are the other spellings the callers use for Center and Bottom.
+    /// Vertical placement of an element in its parent; Middle and Buttom are the other spellings
+    /// the callers use for Center and Bottom.
     /// </summary>
     public enum VerticalLayout
     {

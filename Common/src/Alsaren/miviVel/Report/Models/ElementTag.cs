@@ -15,282 +15,282 @@ namespace Alsaren.miviVel.Report.Models
         /// <summary>
         /// The built-in tag AIIndexFlag.
         /// </summary>
-        public static readonly ElementTag AIIndexFlag = new ElementTag("AIIndexFlag", "AIIndexFlag", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag AIIndexFlag = Default("AIIndexFlag");
 
         /// <summary>
         /// The built-in tag BSA.
         /// </summary>
-        public static readonly ElementTag BSA = new ElementTag("BSA", "BSA", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag BSA = Default("BSA");
 
         /// <summary>
         /// The built-in tag Breed.
         /// </summary>
-        public static readonly ElementTag Breed = new ElementTag("Breed", "Breed", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag Breed = Default("Breed");
 
         /// <summary>
         /// The built-in tag Conclusion.
         /// </summary>
-        public static readonly ElementTag Conclusion = new ElementTag("Conclusion", "Conclusion", true, ElementTagType.DiagnosticEntryContent);
+        public static readonly ElementTag Conclusion = Default("Conclusion", ElementTagType.DiagnosticEntryContent);
 
         /// <summary>
         /// The built-in tag CreateUserFirstName.
         /// </summary>
-        public static readonly ElementTag CreateUserFirstName = new ElementTag("CreateUserFirstName", "CreateUserFirstName", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag CreateUserFirstName = Default("CreateUserFirstName");
 
         /// <summary>
         /// The built-in tag CreateUserId.
         /// </summary>
-        public static readonly ElementTag CreateUserId = new ElementTag("CreateUserId", "CreateUserId", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag CreateUserId = Default("CreateUserId");
 
         /// <summary>
         /// The built-in tag CreateUserLastName.
         /// </summary>
-        public static readonly ElementTag CreateUserLastName = new ElementTag("CreateUserLastName", "CreateUserLastName", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag CreateUserLastName = Default("CreateUserLastName");
 
         /// <summary>
         /// The built-in tag CreateUserName.
         /// </summary>
-        public static readonly ElementTag CreateUserName = new ElementTag("CreateUserName", "CreateUserName", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag CreateUserName = Default("CreateUserName");
 
         /// <summary>
         /// The built-in tag CreateUserNickName.
         /// </summary>
-        public static readonly ElementTag CreateUserNickName = new ElementTag("CreateUserNickName", "CreateUserNickName", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag CreateUserNickName = Default("CreateUserNickName");
 
         /// <summary>
         /// The built-in tag DescriptionOfRemoteConsultationPatients.
         /// </summary>
-        public static readonly ElementTag DescriptionOfRemoteConsultationPatients = new ElementTag("DescriptionOfRemoteConsultationPatients", "DescriptionOfRemoteConsultationPatients", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag DescriptionOfRemoteConsultationPatients = Default("DescriptionOfRemoteConsultationPatients");
 
         /// <summary>
         /// The built-in tag DigitalSignature.
         /// </summary>
-        public static readonly ElementTag DigitalSignature = new ElementTag("DigitalSignature", "DigitalSignature", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag DigitalSignature = Default("DigitalSignature");
 
         /// <summary>
         /// The built-in tag DiseaseName.
         /// </summary>
-        public static readonly ElementTag DiseaseName = new ElementTag("DiseaseName", "DiseaseName", true, ElementTagType.DiagnosticEntryContent);
+        public static readonly ElementTag DiseaseName = Default("DiseaseName", ElementTagType.DiagnosticEntryContent);
 
         /// <summary>
         /// The built-in tag GestationalAgeOriginDescription.
         /// </summary>
-        public static readonly ElementTag GestationalAgeOriginDescription = new ElementTag("GestationalAgeOriginDescription", "GestationalAgeOriginDescription", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag GestationalAgeOriginDescription = Default("GestationalAgeOriginDescription");
 
         /// <summary>
         /// The built-in tag GestationalAgeOriginValue.
         /// </summary>
-        public static readonly ElementTag GestationalAgeOriginValue = new ElementTag("GestationalAgeOriginValue", "GestationalAgeOriginValue", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag GestationalAgeOriginValue = Default("GestationalAgeOriginValue");
 
         /// <summary>
         /// The built-in tag HR.
         /// </summary>
-        public static readonly ElementTag HR = new ElementTag("HR", "HR", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag HR = Default("HR");
 
         /// <summary>
         /// The built-in tag HospitalAddress.
         /// </summary>
-        public static readonly ElementTag HospitalAddress = new ElementTag("HospitalAddress", "HospitalAddress", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag HospitalAddress = Default("HospitalAddress");
 
         /// <summary>
         /// The built-in tag HospitalDepartment.
         /// </summary>
-        public static readonly ElementTag HospitalDepartment = new ElementTag("HospitalDepartment", "HospitalDepartment", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag HospitalDepartment = Default("HospitalDepartment");
 
         /// <summary>
         /// The built-in tag HospitalName.
         /// </summary>
-        public static readonly ElementTag HospitalName = new ElementTag("HospitalName", "HospitalName", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag HospitalName = Default("HospitalName");
 
         /// <summary>
         /// The built-in tag InspectionPhysician.
         /// </summary>
-        public static readonly ElementTag InspectionPhysician = new ElementTag("InspectionPhysician", "InspectionPhysician", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag InspectionPhysician = Default("InspectionPhysician");
 
         /// <summary>
         /// The built-in tag Operator.
         /// </summary>
-        public static readonly ElementTag Operator = new ElementTag("Operator", "Operator", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag Operator = Default("Operator");
 
         /// <summary>
         /// The built-in tag Owner.
         /// </summary>
-        public static readonly ElementTag Owner = new ElementTag("Owner", "Owner", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag Owner = Default("Owner");
 
         /// <summary>
         /// The built-in tag PPSACoefficient.
         /// </summary>
-        public static readonly ElementTag PPSACoefficient = new ElementTag("PPSACoefficient", "PPSACoefficient", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag PPSACoefficient = Default("PPSACoefficient");
 
         /// <summary>
         /// The built-in tag PSA.
         /// </summary>
-        public static readonly ElementTag PSA = new ElementTag("PSA", "PSA", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag PSA = Default("PSA");
 
         /// <summary>
         /// The built-in tag PatientAge.
         /// </summary>
-        public static readonly ElementTag PatientAge = new ElementTag("PatientAge", "PatientAge", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag PatientAge = Default("PatientAge");
 
         /// <summary>
         /// The built-in tag PatientApplicationDepartment.
         /// </summary>
-        public static readonly ElementTag PatientApplicationDepartment = new ElementTag("PatientApplicationDepartment", "PatientApplicationDepartment", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag PatientApplicationDepartment = Default("PatientApplicationDepartment");
 
         /// <summary>
         /// The built-in tag PatientBirthday.
         /// </summary>
-        public static readonly ElementTag PatientBirthday = new ElementTag("PatientBirthday", "PatientBirthday", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag PatientBirthday = Default("PatientBirthday");
 
         /// <summary>
         /// The built-in tag PatientCheckNumber.
         /// </summary>
-        public static readonly ElementTag PatientCheckNumber = new ElementTag("PatientCheckNumber", "PatientCheckNumber", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag PatientCheckNumber = Default("PatientCheckNumber");
 
         /// <summary>
         /// The built-in tag PatientDeviceNumber.
         /// </summary>
-        public static readonly ElementTag PatientDeviceNumber = new ElementTag("PatientDeviceNumber", "PatientDeviceNumber", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag PatientDeviceNumber = Default("PatientDeviceNumber");
 
         /// <summary>
         /// The built-in tag PatientEDD.
         /// </summary>
-        public static readonly ElementTag PatientEDD = new ElementTag("PatientEDD", "PatientEDD", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag PatientEDD = Default("PatientEDD");
 
         /// <summary>
         /// The built-in tag PatientExamDate.
         /// </summary>
-        public static readonly ElementTag PatientExamDate = new ElementTag("PatientExamDate", "PatientExamDate", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag PatientExamDate = Default("PatientExamDate");
 
         /// <summary>
         /// The built-in tag PatientExaminationWay.
         /// </summary>
-        public static readonly ElementTag PatientExaminationWay = new ElementTag("PatientExaminationWay", "PatientExaminationWay", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag PatientExaminationWay = Default("PatientExaminationWay");
 
         /// <summary>
         /// The built-in tag PatientGA.
         /// </summary>
-        public static readonly ElementTag PatientGA = new ElementTag("PatientGA", "PatientGA", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag PatientGA = Default("PatientGA");
 
         /// <summary>
         /// The built-in tag PatientGender.
         /// </summary>
-        public static readonly ElementTag PatientGender = new ElementTag("PatientGender", "PatientGender", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag PatientGender = Default("PatientGender");
 
         /// <summary>
         /// The built-in tag PatientHeight.
         /// </summary>
-        public static readonly ElementTag PatientHeight = new ElementTag("PatientHeight", "PatientHeight", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag PatientHeight = Default("PatientHeight");
 
         /// <summary>
         /// The built-in tag PatientId.
         /// </summary>
-        public static readonly ElementTag PatientId = new ElementTag("PatientId", "PatientId", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag PatientId = Default("PatientId");
 
         /// <summary>
         /// The built-in tag PatientInspectionItems.
         /// </summary>
-        public static readonly ElementTag PatientInspectionItems = new ElementTag("PatientInspectionItems", "PatientInspectionItems", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag PatientInspectionItems = Default("PatientInspectionItems");
 
         /// <summary>
         /// The built-in tag PatientInspectionSite.
         /// </summary>
-        public static readonly ElementTag PatientInspectionSite = new ElementTag("PatientInspectionSite", "PatientInspectionSite", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag PatientInspectionSite = Default("PatientInspectionSite");
 
         /// <summary>
         /// The built-in tag PatientLMP.
         /// </summary>
-        public static readonly ElementTag PatientLMP = new ElementTag("PatientLMP", "PatientLMP", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag PatientLMP = Default("PatientLMP");
 
         /// <summary>
         /// The built-in tag PatientName.
         /// </summary>
-        public static readonly ElementTag PatientName = new ElementTag("PatientName", "PatientName", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag PatientName = Default("PatientName");
 
         /// <summary>
         /// The built-in tag PatientOutpatientNumber.
         /// </summary>
-        public static readonly ElementTag PatientOutpatientNumber = new ElementTag("PatientOutpatientNumber", "PatientOutpatientNumber", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag PatientOutpatientNumber = Default("PatientOutpatientNumber");
 
         /// <summary>
         /// The built-in tag PatientPerfPhysician.
         /// </summary>
-        public static readonly ElementTag PatientPerfPhysician = new ElementTag("PatientPerfPhysician", "PatientPerfPhysician", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag PatientPerfPhysician = Default("PatientPerfPhysician");
 
         /// <summary>
         /// The built-in tag PatientPhoneNumber.
         /// </summary>
-        public static readonly ElementTag PatientPhoneNumber = new ElementTag("PatientPhoneNumber", "PatientPhoneNumber", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag PatientPhoneNumber = Default("PatientPhoneNumber");
 
         /// <summary>
         /// The built-in tag PatientTable.
         /// </summary>
-        public static readonly ElementTag PatientTable = new ElementTag("PatientTable", "PatientTable", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag PatientTable = Default("PatientTable");
 
         /// <summary>
         /// The built-in tag PatientUltrasonicNumber.
         /// </summary>
-        public static readonly ElementTag PatientUltrasonicNumber = new ElementTag("PatientUltrasonicNumber", "PatientUltrasonicNumber", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag PatientUltrasonicNumber = Default("PatientUltrasonicNumber");
 
         /// <summary>
         /// The built-in tag PatientWeight.
         /// </summary>
-        public static readonly ElementTag PatientWeight = new ElementTag("PatientWeight", "PatientWeight", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag PatientWeight = Default("PatientWeight");
 
         /// <summary>
         /// The built-in tag PerformingPhysician.
         /// </summary>
-        public static readonly ElementTag PerformingPhysician = new ElementTag("PerformingPhysician", "PerformingPhysician", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag PerformingPhysician = Default("PerformingPhysician");
 
         /// <summary>
         /// The built-in tag ReferringPhysician.
         /// </summary>
-        public static readonly ElementTag ReferringPhysician = new ElementTag("ReferringPhysician", "ReferringPhysician", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag ReferringPhysician = Default("ReferringPhysician");
 
         /// <summary>
         /// The built-in tag ReportDescription.
         /// </summary>
-        public static readonly ElementTag ReportDescription = new ElementTag("ReportDescription", "ReportDescription", true, ElementTagType.DiagnosticEntryContent);
+        public static readonly ElementTag ReportDescription = Default("ReportDescription", ElementTagType.DiagnosticEntryContent);
 
         /// <summary>
         /// The built-in tag ReportImages.
         /// </summary>
-        public static readonly ElementTag ReportImages = new ElementTag("ReportImages", "ReportImages", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag ReportImages = Default("ReportImages");
 
         /// <summary>
         /// The built-in tag ReportPhysician.
         /// </summary>
-        public static readonly ElementTag ReportPhysician = new ElementTag("ReportPhysician", "ReportPhysician", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag ReportPhysician = Default("ReportPhysician");
 
         /// <summary>
         /// The built-in tag ReportSummary.
         /// </summary>
-        public static readonly ElementTag ReportSummary = new ElementTag("ReportSummary", "ReportSummary", true, ElementTagType.DiagnosticEntryContent);
+        public static readonly ElementTag ReportSummary = Default("ReportSummary", ElementTagType.DiagnosticEntryContent);
 
         /// <summary>
         /// The built-in tag ReportTime.
         /// </summary>
-        public static readonly ElementTag ReportTime = new ElementTag("ReportTime", "ReportTime", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag ReportTime = Default("ReportTime");
 
         /// <summary>
         /// The built-in tag ReportType.
         /// </summary>
-        public static readonly ElementTag ReportType = new ElementTag("ReportType", "ReportType", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag ReportType = Default("ReportType");
 
         /// <summary>
         /// The built-in tag ScanPhysician.
         /// </summary>
-        public static readonly ElementTag ScanPhysician = new ElementTag("ScanPhysician", "ScanPhysician", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag ScanPhysician = Default("ScanPhysician");
 
         /// <summary>
         /// The built-in tag Species.
         /// </summary>
-        public static readonly ElementTag Species = new ElementTag("Species", "Species", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag Species = Default("Species");
 
         /// <summary>
         /// The built-in tag UpdateTime.
         /// </summary>
-        public static readonly ElementTag UpdateTime = new ElementTag("UpdateTime", "UpdateTime", true, ElementTagType.GeneralContent);
+        public static readonly ElementTag UpdateTime = Default("UpdateTime");
 
         /// <summary>
         /// Every built-in tag.
@@ -406,6 +406,11 @@ namespace Alsaren.miviVel.Report.Models
         /// </summary>
         [DataMember]
         public ElementTagType ElementTagType { get; set; }
+
+        private static ElementTag Default(string name, ElementTagType type = ElementTagType.GeneralContent)
+        {
+            return new ElementTag(name, name, true, type);
+        }
 
         /// <summary>
         /// Equal when the ids are.

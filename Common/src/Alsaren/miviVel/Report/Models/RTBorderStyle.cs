@@ -1,7 +1,8 @@
 namespace Alsaren.miviVel.Report.Models
 {
     /// <summary>
-    /// Line style of a cell border or a line element; none and solid are other spellings of None and SingleLine.
+    /// Line style of a cell border or a line element; none and solid are other spellings of None
+    /// and SingleLine.
     /// </summary>
     public enum RTBorderStyle
     {

@@ -208,7 +208,7 @@ namespace Alsaren.miviVel.Report.Models
         /// Moves cells at or past index along rows (or columns) by count, and widens the cells
         /// spanning across index.
         /// </summary>
-        internal void InsertLines(bool rows, int index, int count)
+        private void InsertLines(bool rows, int index, int count)
         {
             foreach (var key in Cells.Keys)
             {

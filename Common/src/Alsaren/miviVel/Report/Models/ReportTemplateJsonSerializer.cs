@@ -11,7 +11,8 @@ namespace Alsaren.miviVel.Report.Models
 {
     /// <summary>
     /// Writes templates as indented JSON. Elements held under an interface carry their class in
-    /// "$type" by short name ("Paragraph", "RTTable" ...), enums by name; table cells are written as a list of
+    /// "$type" by short name ("Paragraph", "RTTable" ...), enums by name; table cells are written
+    /// as a list of
     /// Key (position) and Value (cell) pairs.
     /// </summary>
     public class ReportTemplateJsonSerializer : IReportTemplateSerializer
