@@ -1,12 +1,18 @@
 using System.Linq;
 using Alsaren.miviVel.Common.Vid2;
 using Alsaren.miviVel.Common.Vid2.Visuals;
+using DicomDisplayPlugin.Common.Interfaces;
 using DicomDisplayPlugin.Manager;
 using DicomDisplayPlugin.Managers;
 using DicomDisplayPlugin.Managers.DicomMeasure;
+using DicomDisplayPlugin.Managers.DicomMeasure.Annotations.Features;
+using DicomDisplayPlugin.Managers.DicomMeasure.Annotations.ToolItems;
 using DicomDisplayPlugin.Managers.DicomMeasure.Common;
+using DicomDisplayPlugin.Managers.DicomMeasure.Features;
 using DicomDisplayPlugin.Managers.DicomMeasure.Measure.Features;
 using DicomDisplayPlugin.Managers.DicomMeasure.Measure.ToolItems;
+using DicomDisplayPlugin.ViewModels.DicomMeasure.Results;
+using DisplayPlugin.Managers.Channel;
 using DisplayPlugin.Managers.Interfaces.Data;
 using Xunit;
 
@@ -30,17 +36,23 @@ namespace miviVel.Tests._001
         }
 
         /// <summary>Picks the tool and plays mouse downs (d) and moves (m) on it.</summary>
-        private TFeature Draw<TTool, TFeature>(string steps) where TFeature : DicomMeasureFeature
+        private IDicomItemFeature Play(IDicomToolItem tool, string steps)
         {
-            _manager.CurrentDicomToolItem = _manager.DicomMeasureItems.OfType<TTool>().Cast<DicomMeasureToolItem>().First();
+            _manager.CurrentDicomToolItem = tool;
             foreach (var step in steps.Split(' '))
             {
                 var xy = step.Substring(1).Split(',');
                 var action = step[0] == 'd' ? MouseActionEnum.MouseDown : MouseActionEnum.MouseMove;
                 _manager.MouseActionChanged(new MouseActionArgs(action, new MeasureDicomPoint(double.Parse(xy[0]), double.Parse(xy[1]))));
             }
+            return tool.Feature;
+        }
+
+        private TFeature Draw<TTool, TFeature>(string steps) where TFeature : DicomMeasureFeature
+        {
+            var feature = (TFeature)Play(_manager.DicomMeasureItems.OfType<TTool>().Cast<IDicomToolItem>().First(), steps);
             Assert.Equal(MeasureDrawingStatus.Finished, _manager.CurrentDicomToolItem.Status);
-            return (TFeature)_manager.CurrentDicomToolItem.Feature;
+            return feature;
         }
 
         [Fact]
@@ -112,6 +124,45 @@ namespace miviVel.Tests._001
             Assert.Empty(_manager.DicomFeaturesManager.DicomMeasureItems);
             _manager.Undo();
             Assert.Empty(_manager.DicomFeaturesManager.DicomMeasureItems);
+        }
+
+        [Fact]
+        public void StandardLineCalibratesAndIsSavedForTheExam()
+        {
+            _host.Exam = new VidExamData { Id = "calibrated", ExamRecordId = "record" };
+            AppManager.Instance.RegisterManager<IVidChannelManager>(new VidChannelManager(_host));
+            AppManager.Instance.GetManager<IVidChannelManager>().CurrentDisplayChannel = new VidDisplayChannel(_host);
+            Calibrate();
+
+            // The area view model hands the drawn line's length to the standard line, then the dialog saves 4 cm.
+            var line = (DicomStandardLineFeature)Play(new DicomStandardLineToolItem(), "d0,0 m200,0 d200,0");
+            _manager.StandardLine.SetPixelLength(line.PixelLength);
+            var dialog = new MeasureDicomSettingViewModel { LineValue = "4", SelectedLineUnit = "cm" };
+            dialog.SaveCommand.Execute(null);
+
+            Assert.Equal(0.2, _manager.StandardLine.CurrentPixelSpacing.PhysicalDeltaX);
+            var saved = (LocalDicomMeasureInfo)_host.Stored["calibrated"];
+            Assert.Equal(("record", 0.2, 0.2), (saved.ExamRecordId, saved.PhysicalDeltaX, saved.PhysicalDeltaY));
+            Assert.IsType<DicomStraightLineToolItem>(_manager.CurrentDicomToolItem);
+        }
+
+        [Fact]
+        public void AnnotationsAreDrawnErasedAndUndone()
+        {
+            _manager.Undo(true);
+            var arrow = Play(_manager.AnnotationToollItems.OfType<AnnotationArrowToolItem>().First(), "d0,0 m10,10 d10,10");
+            var text = (AnnotationTextItemFeature)Play(_manager.AnnotationToollItems.OfType<AnnotationTextToolItem>().First(), "d5,5");
+            Assert.Equal(new[] { arrow, text }, _manager.DicomFeaturesManager.DicomMeasureItems);
+
+            // A note left empty is dropped when its editing ends.
+            text.Text = " ";
+            text.IsEditing = false;
+            Assert.Equal(new[] { arrow }, _manager.DicomFeaturesManager.DicomMeasureItems);
+
+            _manager.DicomFeaturesManager.RemoveDicomItemFeature(arrow);
+            Assert.Empty(_manager.DicomFeaturesManager.DicomMeasureItems);
+            _manager.Undo();
+            Assert.Equal(arrow.Id, _manager.DicomFeaturesManager.DicomMeasureItems.Single().Id);
         }
     }
 }

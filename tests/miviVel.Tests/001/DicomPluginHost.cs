@@ -2,10 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq.Expressions;
+using System.Threading.Tasks;
 using DicomDisplayPlugin.Common.Utilities;
 using DicomDisplayPlugin.Manager;
 using DicomDisplayPlugin.Managers;
 using DicomDisplayPlugin.Managers.DicomMeasure;
+using DisplayPlugin.Common.Managers.Interfaces;
 using DisplayPlugin.Managers.Interfaces;
 using DisplayPlugin.Managers.Interfaces.Data;
 
@@ -15,7 +17,7 @@ namespace miviVel.Tests._001
     /// What the host hands the plug-in (its settings and local data store), and the plug-in's
     /// managers registered in its AppManager the way Initialize registers them.
     /// </summary>
-    internal class DicomPluginHost : IDisplayPluginSetting, IVidLocalDataManager
+    internal class DicomPluginHost : IDisplayPluginSetting, IVidLocalDataManager, IVidProxyChannelManager, IVidDisplayChannel
     {
         private static DicomPluginHost _instance;
 
@@ -57,6 +59,23 @@ namespace miviVel.Tests._001
         public string Language => "en-US";
         public VidImageQuality ImageQuelity => VidImageQuality.High;
         public string LoggerPath => "";
+
+        /// <summary>The exam the host's channel shows.</summary>
+        public VidExamData Exam { get; set; }
+
+        public event EventHandler<bool> IsLoagingStateChanged;
+        public event EventHandler<int> ImageAchieved;
+        public Action<string, bool> Share => (token, isMovie) => { };
+        public Task ClearDisplayCacheAsync() => Task.CompletedTask;
+        public Task CloseCurrentDisplayChannelAsync() => Task.CompletedTask;
+        public VidExamData ExamData => Exam;
+        public byte[] ExtendedData => null;
+        public int ImageCount => 0;
+        public double FrameRate => 0;
+        public byte[] GetImageData(int index) => null;
+        public void DownloadImageData(int index, bool force) { }
+        public void DownloadImageDatas(List<int> indices) { }
+        public void Dispose() { }
 
         public string AccountId => "account";
         public bool IsVelrilorServer { get; set; }
