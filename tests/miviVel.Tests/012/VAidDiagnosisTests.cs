@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Alsaren.IUS.Common.Setting.ConfigModel.Parameters;
 using Alsaren.IUS.Common.Utilities;
 using Alsaren.miviVel.Common.Client.Common.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers;
@@ -16,23 +15,12 @@ namespace miviVel.Tests._012
     [Collection("AppManager")]
     public class VAidDiagnosisTests
     {
-        private class Host : ISystemManager, INewReportManager
-        {
-            public T GetParameter<T>(string name) where T : class, IParameter => null;
-            public T GetValue<T>(string name, T defaultValue = default(T)) => name == "AIDiagnosis" ? (T)(object)true : defaultValue;
-            public void AddServerItemParameter(IParameter parameter) { }
-            public void SaveUserSetting() { }
-            public string DoCmd(string command) => string.Empty;
-        }
-
         [Fact]
         public void LesionJsonBecomesGradeSizeAndRatioLines()
         {
-            var host = new Host();
             AppManager.Instance.RegisterManager<IPlatformManager>(new PlatformManager());
             AppManager.Instance.RegisterManager<IAccountManager>(new AccountManager { HasAIDiagnosis = true });
-            AppManager.Instance.RegisterManager<ISystemManager>(host);
-            AppManager.Instance.RegisterManager<INewReportManager>(host);
+            AppManager.Instance.RegisterManager<ISystemManager>(new SystemManager("[Display]\nAIDiagnosis=Bool:true"));
             TranslateHelper.AddLanguageResource("English", "{\"Level\":\"Level {0}\"}");
             var panel = VAidDiagnosisViewModel.GetInstance();
 

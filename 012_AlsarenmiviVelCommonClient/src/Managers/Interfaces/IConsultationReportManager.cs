@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using Alsaren.IUS.Common.Args;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.RemoteConsultation;
+using Alsaren.miviVel.Protocol.Messages.Client.Lorvizo.TerminalDatas;
 
 namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
 {

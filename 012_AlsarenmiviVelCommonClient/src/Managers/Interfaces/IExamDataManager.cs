@@ -14,6 +14,15 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
         /// <summary>Raised as an exam data's download progresses.</summary>
         event EventHandler<ExamDataDownloadArgs> ExamDataDownloadInfoChanged;
 
+        /// <summary>The exams listed.</summary>
+        IEnumerable<ExamData> ExamDatas { get; }
+
+        /// <summary>Reloads the selected exams' data.</summary>
+        Task GetSelectedExamDatasAsync(bool showBusy);
+
+        /// <summary>Tells the exam list that a quality-control score was submitted.</summary>
+        Task ExamDataManager_OnSubmitQCHandler(object sender, EventArgs e);
+
         /// <summary>Raised when quality control scores were submitted.</summary>
         event EventHandler OnSubmitQCHandler;
 

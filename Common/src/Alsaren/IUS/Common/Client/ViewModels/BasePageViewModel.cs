@@ -1,3 +1,5 @@
+using Alsaren.IUS.Common.Log;
+
 namespace Alsaren.IUS.Common.Client.ViewModels
 {
     /// <summary>
@@ -10,6 +12,14 @@ namespace Alsaren.IUS.Common.Client.ViewModels
         /// Raised when the close command runs, before the page closes.
         /// </summary>
         public event System.EventHandler OnExcuteCloseHandler;
+
+        /// <summary>
+        /// Logs a message about this page, naming the page.
+        /// </summary>
+        public void LogSomething(string message)
+        {
+            Logger.WriteLineInfo(GetType().Name + ": " + message);
+        }
 
         /// <summary>
         /// Raises <see cref="OnExcuteCloseHandler"/>, then closes.
