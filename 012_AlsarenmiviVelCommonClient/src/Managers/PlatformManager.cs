@@ -31,6 +31,15 @@ namespace Alsaren.miviVel.Common.Client.Managers
         public bool IsCarotidOem { get; set; }
 
         /// <inheritdoc />
+        public IDeviceManager DeviceManager { get; set; }
+
+        /// <inheritdoc />
+        public IMediaHelper MediaHelper { get; set; }
+
+        /// <inheritdoc />
+        public OSType OSType { get; set; } = OSType.PC;
+
+        /// <inheritdoc />
         public IInteligentAudioManager InteligentAudioManager { get; set; }
 
         /// <inheritdoc />

@@ -26,5 +26,14 @@ namespace Alsaren.miviVel.Common.Client.Common.Interfaces
 
         /// <summary>Dictation by voice.</summary>
         IInteligentAudioManager InteligentAudioManager { get; }
+
+        /// <summary>The cameras and microphones.</summary>
+        IDeviceManager DeviceManager { get; }
+
+        /// <summary>The client's sounds.</summary>
+        IMediaHelper MediaHelper { get; }
+
+        /// <summary>The system the client runs on.</summary>
+        OSType OSType { get; }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Alsaren.miviVel.Protocol.Messages.Client.LiveTalking;
 
 namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data
 {
@@ -34,5 +35,8 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data
 
         /// <summary>Terminal live protocol.</summary>
         public string TerminalLiveProtocol { get; set; }
+
+        /// <summary>The state of the terminal's live view.</summary>
+        public LiveStates State { get; set; }
     }
 }

@@ -1,13 +1,10 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Alsaren.IUS.Common.Client.EventArguments;
 using Alsaren.IUS.Common.Client.ViewModels;
-using Alsaren.IUS.Common.Events;
 using Alsaren.IUS.Common.Log;
 using Alsaren.IUS.Common.Utilities;
 using Alsaren.miviVel.Common.Client.Common.Interfaces;
-using Alsaren.miviVel.Common.Client.Common.Plays;
 using Alsaren.miviVel.Common.Client.Common.Utilities;
 using Alsaren.miviVel.Common.Client.Managers;
 using Alsaren.miviVel.Common.Client.Managers.Community;
@@ -15,13 +12,10 @@ using Alsaren.miviVel.Common.Client.Managers.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.Community;
 using Alsaren.miviVel.Common.Client.Plugins.Community.Interfaces;
-using Alsaren.miviVel.Common.Client.Plugins.Community.Views;
 using Alsaren.miviVel.Common.Client.Plugins.Lorvizo.Interfaces;
 using Alsaren.miviVel.Push.Configuration;
-using Alsaren.miviVel.Protocol.Enumerations;
 using Alsaren.miviVel.Protocol.Infrastructures;
 using Alsaren.miviVel.Protocol.Messages.Client.LiveTalking;
-using Alsaren.miviVel.Protocol.Messages.Live;
 using Alsaren.IUS.Common.Setting.ConfigModel.Parameters;
 
 namespace Alsaren.miviVel.Common.Client.Plugins.Community.ViewModels
@@ -523,7 +517,7 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Community.ViewModels
                 {
                     var sendInteractiveBoardData = new SendInteractiveBoardData()
                     {
-                        UserIds = member.Select(x => x.Id).ToList(),
+                        UserIds = member.Select(x => x.MemberId).ToList(),
                         ChatSubscriberId = ChatSubscriberId,
                         JsonData = e
                     };

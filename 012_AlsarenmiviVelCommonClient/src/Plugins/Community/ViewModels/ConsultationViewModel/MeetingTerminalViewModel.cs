@@ -3,8 +3,6 @@ using System.ComponentModel;
 using System.Linq;
 using Alsaren.IUS.Common.Log;
 using Alsaren.IUS.Common.Client.ViewModels;
-using Alsaren.IUS.Common.Client.Views;
-using Alsaren.miviVel.Common.Client.FileViews;
 using Alsaren.miviVel.Common.Client.Managers;
 using Alsaren.miviVel.Common.Client.Managers.Community;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
@@ -15,13 +13,9 @@ using Alsaren.miviVel.Common.Client.Plugins.Lorvizo.ViewModels;
 using Alsaren.miviVel.Common.Client.Common.Interfaces;
 using Alsaren.miviVel.Push.Configuration;
 using Alsaren.miviVel.Protocol.Messages.Client.LiveTalking;
-using Alsaren.miviVel.Protocol.Messages.Live;
 using Alsaren.miviVel.Protocol.Infrastructures;
-using Alsaren.miviVel.Common.Storage.Interfaces;
 using System;
 using System.Windows;
-using Alsaren.miviVel.Common.Medical;
-using Alsaren.miviVel.Common.Client.Plugins.Community.ViewModels.ViewModel;
 
 namespace Alsaren.miviVel.Common.Client.Plugins.Community.ViewModels.ConsultationViewModel {
   /// <summary>

@@ -1,8 +1,6 @@
 using System;
 using Alsaren.IUS.Common.Log;
 using Alsaren.IUS.Common.Client.ViewModels;
-using Alsaren.IUS.Common.Client.Views;
-using Alsaren.miviVel.Common.Client.FileViews;
 using Alsaren.miviVel.Common.Client.Managers;
 using Alsaren.miviVel.Common.Client.Managers.Community;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
@@ -14,8 +12,6 @@ using Alsaren.miviVel.Common.Client.Common.Interfaces;
 using Alsaren.miviVel.Protocol.Infrastructures;
 using Alsaren.miviVel.Protocol.Messages.Client.LiveTalking;
 using System.Windows;
-using Alsaren.miviVel.Common.Medical;
-using Alsaren.miviVel.Common.Client.Plugins.Community.ViewModels.ViewModel;
 
 namespace Alsaren.miviVel.Common.Client.Plugins.Community.ViewModels.ConsultationViewModel {
   public class RecipientMemberViewModel : ChatTalkingMemberViewModel {

@@ -1,0 +1,31 @@
+using System;
+using System.Collections.Generic;
+using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data;
+using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.Community;
+using Alsaren.miviVel.Common.Client.Managers.Interfaces;
+using Alsaren.miviVel.Protocol.Messages.Client.LiveTalking;
+using Alsaren.miviVel.Push.Configuration;
+
+namespace Alsaren.miviVel.Common.Client.Managers.Community
+{
+    /// <summary>
+    /// A side of a meeting (initiator or recipient) and the notifications it gets.
+    /// </summary>
+    public abstract class MeetingParticipant
+    {
+        /// <summary>Raised when a member rejected.</summary>
+        public abstract event EventHandler<RejectMeetingNotification> RejectMeetingNotificationArrived;
+
+        /// <summary>Raised when members joined or left.</summary>
+        public abstract event EventHandler<MeetingMemberNotification> MeetingMemberNotificationArrived;
+
+        /// <summary>Raised when a member stopped answering.</summary>
+        public abstract event EventHandler<ChatMemberHeartbeatStatusNotification> ChatMemberHeartbeatStatusNotificationArrived;
+
+        /// <summary>Raised with a member's id and the reason when the member left.</summary>
+        public abstract event Action<string, int> RemoteUserLeaveRoomArrived;
+
+        /// <summary>Raised when invited members did not answer.</summary>
+        public abstract event EventHandler<ChatPendingMemberTimeoutNotification> ChatPendingMemberTimeoutNotificationArrived;
+    }
+}

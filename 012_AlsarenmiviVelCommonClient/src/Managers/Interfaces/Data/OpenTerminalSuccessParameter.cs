@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+
+namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data
+{
+    /// <summary>
+    /// A terminal's live view opened.
+    /// </summary>
+    public class OpenTerminalSuccessParameter : EventArgs
+    {
+        /// <summary>Terminal info.</summary>
+        public TerminalInfo TerminalInfo { get; set; }
+    }
+}
