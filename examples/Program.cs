@@ -21,6 +21,7 @@ namespace miviVel.Examples
                 case "rtc": return RtcExample.Run(rest);
                 case "dictate": return DictateExample.Run(rest);
                 case "login": return LoginExample.Run(rest);
+                case "measure": return MeasureExample.Run(rest);
                 default:
                     Console.WriteLine("usage: miviVel.Examples <example> [arguments]");
                     return 1;

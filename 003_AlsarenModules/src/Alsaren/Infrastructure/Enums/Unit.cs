@@ -124,6 +124,9 @@ namespace Alsaren.Infrastructure.Enums
         /// <summary>Same as WeekDay.</summary>
         WeekPlusDay = WeekDay,
 
+        /// <summary>Same as WeekDay.</summary>
+        week_day = WeekDay,
+
         /// <summary>MONTH</summary>
         MONTH = 19,
 

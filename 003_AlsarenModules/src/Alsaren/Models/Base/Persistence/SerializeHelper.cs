@@ -99,10 +99,12 @@ namespace Alsaren.Models.Base.Persistence
             var root = document.CreateElement("Data");
             root.Attributes.Append(CreateAttribute(document, VersionKey, version));
             document.AppendChild(root);
-            using (var writer = root.CreateNavigator().AppendChild())
+            var content = new XmlDocument();
+            using (var writer = content.CreateNavigator().AppendChild())
             {
                 new XmlSerializer(typeof(T)).Serialize(writer, obj);
             }
+            root.AppendChild(document.ImportNode(content.DocumentElement, true));
             document.Save(filePath);
         }
 
@@ -255,12 +257,24 @@ namespace Alsaren.Models.Base.Persistence
                     {
                         types = e.Types.Where(t => t != null).ToArray();
                     }
-                    foreach (var candidate in types.Where(t => typeof(ISerializableData).IsAssignableFrom(t) && FindStatic(t, "ToObject", typeof(object), typeof(XmlElement)) != null))
+                    foreach (var candidate in types)
                     {
-                        var tag = ReadTypeName(candidate);
-                        if (tag != null && !_typesByName.ContainsKey(tag))
+                        try
                         {
-                            _typesByName.Add(tag, candidate);
+                            if (!typeof(ISerializableData).IsAssignableFrom(candidate) || FindStatic(candidate, "ToObject", typeof(object), typeof(XmlElement)) == null)
+                            {
+                                continue;
+                            }
+                            var tag = ReadTypeName(candidate);
+                            if (tag != null && !_typesByName.ContainsKey(tag))
+                            {
+                                _typesByName.Add(tag, candidate);
+                            }
+                        }
+                        catch (Exception)
+                        {
+                            // A type whose members need an assembly that is not here (WPF under
+                            // Mono) cannot be read back anyway.
                         }
                     }
                 }

@@ -1,0 +1,122 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using Alsaren.Infrastructure.Enums;
+using Alsaren.Models.Base.Persistence;
+using Alsaren.Models.Base.ProbeAndApplications;
+using Alsaren.Modules.MeasureModule.ItemMetas;
+using Alsaren.Modules.MeasureModule.OBGraphs;
+using Alsaren.Modules.MeasureModule.Results;
+using ScannerHost;
+using Xunit;
+
+namespace miviVel.Tests.Modules
+{
+    /// <summary>
+    /// Starts 003's services once over the stand-in scanner with the shipped configuration and
+    /// OB tables (the output folder's etc\, beside a program folder bin\).
+    /// </summary>
+    public class ScannerFixture
+    {
+        public ScannerFixture()
+        {
+            UserDir = Path.Combine(Path.GetTempPath(), "measure-tests-" + Guid.NewGuid().ToString("N"));
+            Program = new ScannerProgram(Path.Combine(Path.GetDirectoryName(typeof(ScannerFixture).Assembly.Location), "bin"), UserDir, new[]
+            {
+                new ApplicationCategory("OB", new[] { new ApplicationInfo("OB", "OB", "OB") }),
+            });
+        }
+
+        public string UserDir { get; }
+
+        public ScannerProgram Program { get; }
+    }
+
+    public class MeasureServicesTests : IClassFixture<ScannerFixture>
+    {
+        private readonly ScannerFixture _scanner;
+
+        public MeasureServicesTests(ScannerFixture scanner)
+        {
+            _scanner = scanner;
+        }
+
+        private static FloatValue Cm(string name, float value) => new FloatValue(name) { Value = value, Unit = Unit.cm, Description = name };
+
+        [Fact]
+        public void ConfigurationLoadsTheApplicationItemsAndKeepsLicensedTypesOff()
+        {
+            var app = _scanner.Program.Measure.Applications.Single();
+            var items = app.Tisse.DefaultFolder.WorkingItems.Select(i => i.Name).ToList();
+            // The OB application's folder lists the items of the shipped OB\Items.xml first.
+            Assert.Equal(new[] { "BPD", "HC", "AC", "FL" }, items.Take(4));
+            // Auto IMT is licensed and no shipped setting enables it.
+            Assert.Null(MeasureTypes.TryParseBaseType("AutoIMT"));
+            Assert.NotNull(MeasureTypes.TryParseBaseType("AutoIMT", true));
+        }
+
+        [Fact]
+        public void GestationalAgeFromBpdInterpolatesTheHadlockTable()
+        {
+            // Rows 8.0 cm -> 32.1 wk and 9.0 cm -> 36.5 wk; 8.5 cm lies halfway: 34.3 wk.
+            var index = new FetalGrowthIndex(OBTableCategory.GA, Cm("BPD", 8.5f), "BPD", "Hadlock", "Hadlock", new DateTime(2026, 1, 1), null);
+            Assert.Equal(GrowthIndexValueStatus.Success, index.GrowthAge.Status);
+            Assert.Equal(34.3 * 7, index.GrowthAge.Days, 0);
+            Assert.Equal(new DateTime(2026, 1, 1).AddDays(280 - index.GrowthAge.Days).Date, index.EstimateDueDate.Value.Date);
+            var outside = new FetalGrowthIndex(OBTableCategory.GA, Cm("BPD", 12f), "BPD", "Hadlock", "Hadlock", DateTime.Today, null);
+            Assert.NotEqual(GrowthIndexValueStatus.Success, outside.GrowthAge.Status);
+        }
+
+        [Fact]
+        public void EfwByHadlockAndItsGrowthPercentile()
+        {
+            var group = _scanner.Program.Measure.ObstetricDataProvider.EFW.MethodGroup;
+            Assert.Equal("Hadlock", group.AuthorName);
+            var method = group.CandidateMethods.Single(m => m.Id == "EfwByHadlock1");
+            // Hadlock (AC, HC): log10 EFW = 1.182 + 0.0273 HC + 0.07057 AC - 0.00063 AC^2 - 0.0002184 HC AC.
+            var weight = group.EstimateFetalWeight(method, new[] { Cm("AC", 28), Cm("HC", 29) });
+            Assert.Equal(1898.45, weight.Value, 1);
+            var percentile = new GrowthPercentile(OBTableCategory.EFW, "Hadlock", new FloatValue("EFW") { Value = 1953, Unit = Unit.g }, "EFW");
+            percentile.Update(32 * 7);
+            Assert.Equal(0.5, percentile.Percentage, 2);
+        }
+
+        [Fact]
+        public void ResultsSurviveSavingAndLoading()
+        {
+            var bpd = Cm("BPD", 8.5f);
+            bpd.FetalGrowthIndex = new FetalGrowthIndex(OBTableCategory.GA, bpd, "BPD", "Hadlock", "Hadlock", new DateTime(2026, 1, 1), null);
+            var document = new XmlDocument();
+            document.AppendChild(SerializeHelper.Serialize(bpd, document));
+            var text = document.OuterXml;
+
+            var loaded = new XmlDocument();
+            loaded.LoadXml(text);
+            var back = (FloatValue)SerializeHelper.DeSerialize(null, loaded.DocumentElement);
+            Assert.Equal("BPD", back.Name);
+            Assert.Equal(8.5f, back.Value);
+            Assert.Equal(Unit.cm, back.Unit);
+            Assert.Equal(bpd.FetalGrowthIndex.GrowthAge.Days, back.FetalGrowthIndex.GrowthAge.Days, 1);
+        }
+
+        [Fact]
+        public void CsvTableWithAMissingMeanIsRejected()
+        {
+            var csv = Path.Combine(_scanner.UserDir, "bad.csv");
+            Directory.CreateDirectory(_scanner.UserDir);
+            File.WriteAllLines(csv, new[]
+            {
+                "User table",
+                "GA,HCT,Bad,10%~90%,Percentage,WEEK,WEEK",
+                "Index,HCT,Min,Mean,Max,SD",
+                "1,30,18,20,22,1",
+                "2,34,22,,26,1",
+            });
+            string error;
+            Assert.False(new CsvFileParser().ParserFile(csv, out error));
+            Assert.Equal("FillCSVFileByRules", error);
+            Assert.False(Directory.Exists(Path.Combine(_scanner.UserDir, "OBTables", "GA", "HCT")));
+        }
+    }
+}
