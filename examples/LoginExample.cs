@@ -20,20 +20,6 @@ namespace miviVel.Examples
     /// </summary>
     internal static class LoginExample
     {
-        /// <summary>
-        /// The shell's side of the platform: the console has no UI thread, so work runs in place.
-        /// </summary>
-        private class ConsolePlatform : IPlatformManager, IMainDispatcher
-        {
-            public IMainDispatcher MainDispatcher => this;
-
-            public LoginSource LoginSource => LoginSource.PC;
-
-            public void Invoke(Action action) => action();
-
-            public void DoModalAction(Action action) => action();
-        }
-
         public static int Run(string[] args)
         {
             if (args.Length < 3)
@@ -43,7 +29,7 @@ namespace miviVel.Examples
             }
             var cloud = new CloudClientManager(args[0]);
             Console.WriteLine($"connected: {cloud.Connect()}");
-            AppManager.Instance.RegisterManager<IPlatformManager>(new ConsolePlatform());
+            AppManager.Instance.RegisterManager<IPlatformManager>(new PlatformManager());
             AppManager.Instance.RegisterManager<IvCloudClientManager>(cloud);
             AppManager.Instance.RegisterManager<ILocalDataManager>(new LocalDataManager(Path.Combine(Path.GetTempPath(), "miviVel-login-example")));
             AppManager.Instance.RegisterManager<IClientConfigurationManager>(new ClientConfigurationManager());
@@ -53,9 +39,9 @@ namespace miviVel.Examples
             var remoteManagement = new RemoteManagementManager();
             AppManager.Instance.RegisterManager<IRemoteManagementManager>(remoteManagement);
 
-            loginManager.Login += (s, e) => Console.WriteLine($"login: {e.Status}");
+            loginManager.Login += (s, e) => Console.WriteLine($"login: {e.LoginStatus}");
             loginManager.AccountLogin(Process.GetCurrentProcess().Id, args[1], args[2], LoginSource.PC);
-            if (loginManager.LoginArgs?.Status != LoginStatus.Success)
+            if (loginManager.LoginArgs?.LoginStatus != LoginStatus.Success)
             {
                 cloud.Dispose();
                 return 2;

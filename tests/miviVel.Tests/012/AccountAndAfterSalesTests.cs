@@ -18,14 +18,6 @@ namespace miviVel.Tests._012
     [Collection("AppManager")]
     public class AccountAndAfterSalesTests : IDisposable
     {
-        private class Shell : IPlatformManager, IMainDispatcher
-        {
-            public IMainDispatcher MainDispatcher => this;
-            public LoginSource LoginSource => LoginSource.PC;
-            public void Invoke(Action action) => action();
-            public void DoModalAction(Action action) => action();
-        }
-
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "i12-" + Guid.NewGuid().ToString("N"));
         private readonly Alsaren.IUS.Common.Network.Leaf.ServerLeaf _server;
         private readonly CloudClientManager _cloud;
@@ -39,7 +31,7 @@ namespace miviVel.Tests._012
             _cloud = new CloudClientManager("127.0.0.1:" + _server.Port);
             Assert.True(_cloud.Connect());
             _localData = new LocalDataManager(Path.Combine(_folder, "local"));
-            AppManager.Instance.RegisterManager<IPlatformManager>(new Shell());
+            AppManager.Instance.RegisterManager<IPlatformManager>(new PlatformManager());
             AppManager.Instance.RegisterManager<IvCloudClientManager>(_cloud);
             AppManager.Instance.RegisterManager<ILocalDataManager>(_localData);
             AppManager.Instance.RegisterManager<IClientConfigurationManager>(new ClientConfigurationManager());
@@ -58,11 +50,11 @@ namespace miviVel.Tests._012
         public void LoginWrongPasswordAndLogOff()
         {
             _login.AccountLogin(7, "doctor", "wrong", LoginSource.PC);
-            Assert.Equal(LoginStatus.AccountNamePasswordNotCorrect, _login.LoginArgs.Status);
+            Assert.Equal(LoginStatus.AccountNamePasswordNotCorrect, _login.LoginArgs.LoginStatus);
             Assert.Null(_cloud.Account);
 
             _login.AccountLogin(7, "doctor", "secret", LoginSource.PC);
-            Assert.Equal(LoginStatus.Success, _login.LoginArgs.Status);
+            Assert.Equal(LoginStatus.Success, _login.LoginArgs.LoginStatus);
             var profile = Assert.Single(_localData.AccountProfileConfig.AccountProfileItem.Profiles);
             Assert.Equal(_cloud.Account.AccountId, profile.AccountId);
             Assert.Equal("doctor", profile.AccountName);
@@ -90,9 +82,9 @@ namespace miviVel.Tests._012
             Assert.Equal(RecoverPasswordStatus.Success, register.RecoverPassword("13800000000", miviVelServer.AccountService.VerifyCode, "second").Result);
 
             _login.AccountLogin(7, "nurse", "first", LoginSource.PC);
-            Assert.Equal(LoginStatus.AccountNamePasswordNotCorrect, _login.LoginArgs.Status);
+            Assert.Equal(LoginStatus.AccountNamePasswordNotCorrect, _login.LoginArgs.LoginStatus);
             _login.AccountLogin(7, "nurse", "second", LoginSource.PC);
-            Assert.Equal(LoginStatus.Success, _login.LoginArgs.Status);
+            Assert.Equal(LoginStatus.Success, _login.LoginArgs.LoginStatus);
         }
 
         [Fact]

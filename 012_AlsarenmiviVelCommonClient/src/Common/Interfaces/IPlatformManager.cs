@@ -14,5 +14,17 @@ namespace Alsaren.miviVel.Common.Client.Common.Interfaces
 
         /// <summary>Where this client signs in from.</summary>
         LoginSource LoginSource { get; }
+
+        /// <summary>Ends the client program.</summary>
+        void ApplicationShutdown();
+
+        /// <summary>Whether this is the carotid OEM edition.</summary>
+        bool IsCarotidOem { get; }
+
+        /// <summary>The signed-in account's local data folder.</summary>
+        string AccountIdFolder { get; }
+
+        /// <summary>Dictation by voice.</summary>
+        IInteligentAudioManager InteligentAudioManager { get; }
     }
 }

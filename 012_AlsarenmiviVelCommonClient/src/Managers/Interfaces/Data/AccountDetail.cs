@@ -34,9 +34,18 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data
         public string Region { get; set; }
 
         /// <summary>Small avatar.</summary>
-        public string SmallAvatar { get; set; }
+        public byte[] SmallAvatar { get; set; }
 
         /// <summary>Avatar image token.</summary>
         public string AvatarImageToken { get; set; }
+
+        /// <summary>The features the account may use.</summary>
+        public List<FeatureInfo> Features { get; set; } = new List<FeatureInfo>();
+
+        /// <summary>The account's role in remote consultations.</summary>
+        public ConsultationRoleType ConsultationRoleType { get; set; }
+
+        /// <summary>The account's hospital.</summary>
+        public OrganizationInfo HospitalInfo { get; set; }
     }
 }
