@@ -245,7 +245,10 @@ namespace Alsaren.Models.Base.Persistence
                 {
                     return type;
                 }
-                foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies().Where(a => !_scanned.Contains(a)).ToList())
+                // Only this assembly and those built against it can hold such types.
+                var home = typeof(ISerializableData).Assembly;
+                foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies()
+                    .Where(a => !_scanned.Contains(a) && (a == home || a.GetReferencedAssemblies().Any(n => n.Name == home.GetName().Name))).ToList())
                 {
                     _scanned.Add(assembly);
                     Type[] types;
