@@ -16,6 +16,9 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
         /// <summary>Whether the account may use AI diagnosis.</summary>
         bool HasAIDiagnosis { get; }
 
+        /// <summary>Whether the account may do quality control.</summary>
+        bool ifHasQCPermission { get; }
+
         /// <summary>Whether a visitor is signed in.</summary>
         bool IsVisitor { get; set; }
 
@@ -24,6 +27,9 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
 
         /// <summary>The account's terminals.</summary>
         List<TerminalInfo> Terminals { get; }
+
+        /// <summary>The full-size avatar stored under the token; null when it cannot be had.</summary>
+        Task<byte[]> GetAccountAvatarAsync(string avatarImageToken);
 
         /// <summary>Raised when items of the account's details changed.</summary>
         event EventHandler<AccountDetailUpdatedArgs> AccountDetailUpdated;
