@@ -22,6 +22,7 @@ namespace miviVel.Examples
                 case "dictate": return DictateExample.Run(rest);
                 case "report": return ReportExample.Run(rest);
                 case "login": return LoginExample.Run(rest);
+                case "measure": return MeasureExample.Run(rest);
                 default:
                     Console.WriteLine("usage: miviVel.Examples <example> [arguments]");
                     return 1;
