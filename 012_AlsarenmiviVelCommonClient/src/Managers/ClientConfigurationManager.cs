@@ -37,6 +37,12 @@ namespace Alsaren.miviVel.Common.Client.Managers
         public bool IsFirstLogin { get; set; }
 
         /// <inheritdoc />
+        public bool IsSingleLogin { get; set; }
+
+        /// <inheritdoc />
+        public int SingleMode { get; set; }
+
+        /// <inheritdoc />
         public void LoadAccountLockInfo()
         {
             _locks = AppManager.Instance.GetManager<ILocalDataManager>()?.Get<AccountLockInfo>() ?? new AccountLockInfo();

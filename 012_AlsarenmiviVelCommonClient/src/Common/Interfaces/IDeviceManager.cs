@@ -13,5 +13,11 @@ namespace Alsaren.miviVel.Common.Client.Common.Interfaces
 
         /// <summary>Turns noise suppression on.</summary>
         void EliminateNoise();
+
+        /// <summary>Whether the speaker is muted.</summary>
+        bool GetSpeakMuteState();
+
+        /// <summary>Whether the microphone is muted.</summary>
+        bool GetMicMuteState();
     }
 }

@@ -31,5 +31,11 @@ namespace Alsaren.miviVel.Common.Client.Managers.Community
 
         /// <summary>The terminal whose live view is on; null when none is.</summary>
         public abstract TerminalInfo GetCurrentLivingTerminalInfo();
+
+        /// <summary>Mutes (or unmutes) a member's sound.</summary>
+        public abstract void Mute(string subscriberId, bool mute);
+
+        /// <summary>Switches to the next camera.</summary>
+        public abstract void SwitchCamera();
     }
 }

@@ -27,5 +27,8 @@ namespace Alsaren.miviVel.Common.Client.Managers.Community
 
         /// <summary>Raised when invited members did not answer.</summary>
         public abstract event EventHandler<ChatPendingMemberTimeoutNotification> ChatPendingMemberTimeoutNotificationArrived;
+
+        /// <summary>Raised when the other side hung up.</summary>
+        public abstract event EventHandler<HangupNotification> HangupNotificationArrived;
     }
 }

@@ -16,5 +16,11 @@ namespace Alsaren.miviVel.Common.Client.Managers.Community
 
         /// <summary>Raised when the meeting started.</summary>
         public abstract event EventHandler<ConsultationInfo> StartMeetingNotificationArrived;
+
+        /// <summary>Raised when this side accepted the meeting.</summary>
+        public abstract event EventHandler<ConsultationInfo> RecipientAcceptedMeetingArrived;
+
+        /// <summary>The meeting this side is in; null when none.</summary>
+        public abstract ConsultationInfo GetCurrentMeetingInfo();
     }
 }

@@ -36,5 +36,11 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
 
         /// <summary>Locks the account (after too many wrong passwords) or tells how long its lock lasts.</summary>
         void InvokeCurrentAccountLock(string accountId, string accountName, bool isLock = false);
+
+        /// <summary>Whether the client runs in single-login (demo) mode.</summary>
+        bool IsSingleLogin { get; }
+
+        /// <summary>The single-login mode (a SingleModes value).</summary>
+        int SingleMode { get; }
     }
 }

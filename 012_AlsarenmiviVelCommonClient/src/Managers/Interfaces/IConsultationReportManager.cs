@@ -15,5 +15,8 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
     {
         /// <summary>Loads a consultation's reports.</summary>
         Task GetReortInfosAsync(string consultationRecordId);
+
+        /// <summary>The consultation's reports.</summary>
+        List<Alsaren.miviVel.Report.Models.ReportInfo> ConsultationReportInfos { get; }
     }
 }

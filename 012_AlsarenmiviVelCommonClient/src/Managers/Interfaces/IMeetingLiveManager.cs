@@ -16,7 +16,7 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
     public interface IMeetingLiveManager
     {
         /// <summary>Whether a meeting is running.</summary>
-        bool IsMeeting { get; }
+        bool IsMeeting { get; set; }
 
         /// <summary>The running consultation meeting.</summary>
         ConsultationInfo ConsultationInfo { get; }
@@ -35,5 +35,17 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
 
         /// <summary>Opens the terminal's live view again.</summary>
         LiveStates RetryOpenTerminal(TerminalInfo terminalInfo, bool isManuallyRetry = false);
+
+        /// <summary>Raised when the terminal's live view closed.</summary>
+        event Action TerminalClosed;
+
+        /// <summary>Raised when the terminal's live screen layout changed.</summary>
+        event EventHandler<TerminalScreenState> TerminalLiveScreenStateChanged;
+
+        /// <summary>Leaves the meeting (ending it for all when asked).</summary>
+        void ExitMeeting(bool endForAll, string memberName = "", string terminalId = "");
+
+        /// <summary>The state of the running live talk.</summary>
+        LiveStates GetCurrentLiveStatus();
     }
 }

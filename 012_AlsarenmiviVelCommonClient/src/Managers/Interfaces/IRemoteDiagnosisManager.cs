@@ -90,5 +90,11 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
 
         /// <summary>Ends the running consultation.</summary>
         void RaiseConsultationFinished();
+
+        /// <summary>How many screens the client has.</summary>
+        int GetScreenCount();
+
+        /// <summary>Whether the account is the consultation's expert.</summary>
+        bool IsExpert { get; }
     }
 }

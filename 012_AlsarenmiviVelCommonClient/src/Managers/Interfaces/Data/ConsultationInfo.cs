@@ -15,5 +15,14 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data
 
         /// <summary>The terminal scanning the patient.</summary>
         public TerminalInfo TerminalInfo { get; set; }
+
+        /// <summary>How the meeting talks.</summary>
+        public LiveTalkingMode LiveTalkingMode { get; set; }
+
+        /// <summary>The meeting's chat table.</summary>
+        public LocalChatTable ChatTable { get; set; }
+
+        /// <summary>This client's role in the meeting.</summary>
+        public MeetingRoleType ChatRole { get; set; }
     }
 }

@@ -28,5 +28,11 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data
 
         /// <summary>Formal report editor.</summary>
         FormalReportEditor,
+
+        /// <summary>Offline diagnosis.</summary>
+        OfflineDiagnosis,
+
+        /// <summary>Super expert.</summary>
+        SuperExpert,
     }
 }

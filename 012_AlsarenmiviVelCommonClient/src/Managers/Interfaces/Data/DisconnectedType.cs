@@ -21,5 +21,8 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data
 
         /// <summary>Hangup.</summary>
         Hangup,
+
+        /// <summary>Hangup by other.</summary>
+        HangupByOther,
     }
 }

@@ -10,5 +10,8 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data
     {
         /// <summary>Terminal info.</summary>
         public TerminalInfo TerminalInfo { get; set; }
+
+        /// <summary>Whether the view opened again after a refresh.</summary>
+        public bool IsFromRefresh { get; set; }
     }
 }

@@ -44,5 +44,14 @@ namespace Alsaren.miviVel.Protocol.Messages.Client.LiveTalking
 
         /// <summary>Unknown error.</summary>
         UnknownError,
+
+        /// <summary>Live start.</summary>
+        LiveStart,
+
+        /// <summary>In meeting.</summary>
+        InMeeting,
+
+        /// <summary>Chat start.</summary>
+        ChatStart,
     }
 }

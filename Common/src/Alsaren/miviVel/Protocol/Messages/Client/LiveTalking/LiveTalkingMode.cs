@@ -20,5 +20,8 @@ namespace Alsaren.miviVel.Protocol.Messages.Client.LiveTalking
 
         /// <summary>Meeting speak.</summary>
         MeetingSpeak,
+
+        /// <summary>Speech.</summary>
+        Speech,
     }
 }

@@ -23,5 +23,11 @@ namespace Alsaren.miviVel.Protocol.Messages.Client.LiveTalking
 
         /// <summary>Terminal.</summary>
         Terminal,
+
+        /// <summary>Forward.</summary>
+        Forward,
+
+        /// <summary>Observer.</summary>
+        Observer,
     }
 }
