@@ -12,7 +12,7 @@ namespace DicomDisplayPlugin.Managers.DicomMeasure.Annotations.ToolItems
                 return false;
             }
 
-            // A mouse down while empty clears any previous feature and moves to Waiting, then
+            // A mouse down while finished clears any previous feature and moves to Waiting, then
             // falls through to the Waiting block below in the same call, so one click both arms
             // and starts the ellipse.
             if (Status == MeasureDrawingStatus.Finished)

@@ -47,7 +47,7 @@ namespace DicomDisplayPlugin.Managers.DicomMeasure.Annotations.ToolItems
                 }
             }
 
-            // As with the ellipse, a press in Empty moves to Waiting and is handled again by the
+            // As with the ellipse, a press in Finished moves to Waiting and is handled again by the
             // Waiting block in the same call.
             if (Status == MeasureDrawingStatus.Finished)
             {

@@ -13,7 +13,7 @@ namespace DicomDisplayPlugin.Managers.DicomMeasure.Measure.ToolItems
         }
 
         /// <summary>
-        /// Ready → Waiting → Running → Finished. A MouseDown in Ready falls straight through to
+        /// Finished → Waiting → Running → Finished. A MouseDown in Finished falls straight through to
         /// Waiting in the same call, which creates the feature with both points at the click. Each
         /// further click adds a point and returns false. The click made when the count equals
         /// MaxPointsCount finishes the tool without adding a point.

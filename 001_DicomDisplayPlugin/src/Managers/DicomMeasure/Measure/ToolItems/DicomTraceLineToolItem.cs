@@ -18,7 +18,7 @@ namespace DicomDisplayPlugin.Managers.DicomMeasure.Measure.ToolItems
         private MeasureDicomPoint _firstPoint;
 
         /// <summary>
-        /// Drives the trace through Idle, Waiting, Running and Finished, one mouse event per call.
+        /// Drives the trace from Finished through Waiting and Running to Finished, one mouse event per call.
         /// Returns false for a null argument and for moves or releases before the first press, so
         /// the caller can treat those events as unhandled.
         /// </summary>
