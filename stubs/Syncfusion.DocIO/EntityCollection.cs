@@ -29,11 +29,6 @@ namespace Syncfusion.DocIO.DLS
         public Entity FirstItem => _items.Count > 0 ? _items[0] : null;
 
         /// <summary>
-        /// The last child, or null.
-        /// </summary>
-        public Entity LastItem => _items.Count > 0 ? _items[_items.Count - 1] : null;
-
-        /// <summary>
         /// The child at an index.
         /// </summary>
         public Entity this[int index] => _items[index];

@@ -8,11 +8,6 @@ namespace Syncfusion.DocIO.DLS
     public class SubstituteFontEventArgs
     {
         /// <summary>
-        /// The missing font.
-        /// </summary>
-        public string OriginalFontName { get; internal set; }
-
-        /// <summary>
         /// The font to use instead.
         /// </summary>
         public string AlternateFontName { get; set; }

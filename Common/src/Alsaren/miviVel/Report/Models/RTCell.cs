@@ -85,14 +85,6 @@ namespace Alsaren.miviVel.Report.Models
             ReportTemplateBody.Reindex(_blocks);
         }
 
-        /// <summary>
-        /// Removes every block.
-        /// </summary>
-        public void ClearBlocks()
-        {
-            _blocks.Clear();
-        }
-
         private void SetDefaults()
         {
             Background = new RTColor(0, 255, 255, 255);

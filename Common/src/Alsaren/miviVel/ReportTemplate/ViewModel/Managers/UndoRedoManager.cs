@@ -26,16 +26,6 @@ namespace Alsaren.miviVel.ReportTemplate.ViewModel.Managers
         public bool CanAddUndoRedo { get; set; } = true;
 
         /// <summary>
-        /// Whether there is a step to undo.
-        /// </summary>
-        public bool CanUndo => _undoStack.Count > 0;
-
-        /// <summary>
-        /// Whether there is a step to redo.
-        /// </summary>
-        public bool CanRedo => _redoStack.Count > 0;
-
-        /// <summary>
         /// Raised after a step is recorded, with that step.
         /// </summary>
         public event EventHandler<UndoRedoOperation> StackChanged;
