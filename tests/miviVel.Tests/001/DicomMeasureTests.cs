@@ -1,6 +1,5 @@
 using System.Linq;
 using Alsaren.miviVel.Common.Vid2;
-using Alsaren.miviVel.Common.Vid2.Visuals;
 using DicomDisplayPlugin.Common.Interfaces;
 using DicomDisplayPlugin.Manager;
 using DicomDisplayPlugin.Managers;
@@ -53,20 +52,6 @@ namespace miviVel.Tests._001
             var feature = (TFeature)Play(_manager.DicomMeasureItems.OfType<TTool>().Cast<IDicomToolItem>().First(), steps);
             Assert.Equal(MeasureDrawingStatus.Finished, _manager.CurrentDicomToolItem.Status);
             return feature;
-        }
-
-        [Fact]
-        public void FrameAndItsSpacingTagAreReadBack()
-        {
-            var frame = new AlsarenImage(7, 640, 480, new byte[] { 1, 2, 3 }, new[] { new AlsarenVisual(AlsarenVisualIndicator.Active) });
-            var read = AlsarenImage.FromBytes(frame.ToBytes());
-            Assert.Equal((7, 640, 480), (read.Index, read.Width, read.Height));
-            Assert.Equal(new byte[] { 1, 2, 3 }, read.ImageData);
-            Assert.Equal(AlsarenVisualIndicator.Active, read.Visuals.Single().Indicator);
-
-            Calibrate();
-            Assert.Equal((0.2, 0.5), (_manager.StandardLine.CurrentPixelSpacing.PhysicalDeltaX, _manager.StandardLine.CurrentPixelSpacing.PhysicalDeltaY));
-            Assert.False(_manager.StandardLine.IsNeedSetPixelSpacing);
         }
 
         [Fact]

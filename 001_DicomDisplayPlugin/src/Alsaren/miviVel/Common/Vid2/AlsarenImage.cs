@@ -62,29 +62,5 @@ namespace Alsaren.miviVel.Common.Vid2
                 return new AlsarenImage(index, width, height, imageData, visuals);
             }
         }
-
-        /// <summary>
-        /// Writes the frame in the layout <see cref="FromBytes"/> reads.
-        /// </summary>
-        public byte[] ToBytes()
-        {
-            using (var stream = new MemoryStream())
-            {
-                using (var writer = new BinaryWriter(stream))
-                {
-                    writer.Write(Index);
-                    writer.Write(Width);
-                    writer.Write(Height);
-                    writer.Write(Visuals.Count);
-                    foreach (var visual in Visuals)
-                    {
-                        writer.Write((byte)visual.Indicator);
-                    }
-                    writer.Write(ImageData.Length);
-                    writer.Write(ImageData);
-                }
-                return stream.ToArray();
-            }
-        }
     }
 }
