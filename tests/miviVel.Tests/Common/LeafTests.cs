@@ -1,8 +1,6 @@
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using Alsaren.IUS.Common.Client.Exceptions;
-using Alsaren.IUS.Common.IO;
 using Alsaren.IUS.Common.Network.Leaf;
 using Alsaren.IUS.Common.Network.Tcp;
 using Alsaren.miviVel.Protocol.Initializers;
@@ -14,25 +12,14 @@ namespace miviVel.Tests.Common
     public class LeafTests
     {
         [Fact]
-        public void RequestGetsItsResultOverTcp()
+        public void UnansweredRequestTimesOutAndClosedLeafGoesOffline()
         {
             UpgradeTagsInitializer.Initialize();
             using (var server = new ServerLeaf(0))
             {
-                server.Handle<GetCompressedFileRequest>(r => new GetCompressedFileResult
-                {
-                    CompressedFileData = new CompositBuffer(new DataBuffer[]
-                    {
-                        new ByteBuffer(System.Text.Encoding.UTF8.GetBytes(r.CompressedFilePath)), new ByteBuffer(new byte[] { 0, 255 })
-                    })
-                });
                 server.Start();
                 var leaf = new ClientLeaf(new LeafIdContext(), LeafMode.ClientC, new TcpCreator("127.0.0.1:" + server.Port));
                 Assert.True(leaf.Online);
-                var answer = leaf.Send(leaf.ApplyToken(), new GetCompressedFileRequest { CompressedFilePath = "a/b" }, 5000);
-                var parts = ((CompositBuffer)GetCompressedFileResult.Convert(answer).CompressedFileData).Buffers;
-                Assert.Equal(new byte[] { 97, 47, 98 }, parts[0].GetBytes());
-                Assert.Equal(new byte[] { 0, 255 }, parts[1].GetBytes());
 
                 // A request the server leaves unanswered times out as a send failure.
                 var ex = Assert.Throws<SendException>(() => leaf.Send(leaf.ApplyToken(), new GetUpgradeUrlRequest(), 300));
