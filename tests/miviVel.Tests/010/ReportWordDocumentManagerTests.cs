@@ -73,6 +73,26 @@ namespace miviVel.Tests.Report
         }
 
         [Fact]
+        public void AtlasImagesPastOnePageGoOnInANewSection()
+        {
+            var reportInfo = CreateReport();
+            reportInfo.Template.AddBlock(new AtlasElement { Tag = ElementTag.ReportImages, Row = 2, Column = 2 });
+            var png = new MemoryStream();
+            new System.Drawing.Bitmap(4, 3).Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            reportInfo.ElementValues[ElementTag.ReportImages] = new ImageListElementValue(
+                Enumerable.Range(0, 5).Select(i => (IImageElementValue)new BufferImageValue(png.ToArray())));
+
+            using (var docx = Open(ReportWordDocumentManager.GetGenerateWordDocument(reportInfo)))
+            {
+                var body = docx.MainDocumentPart.Document.Body;
+                Assert.Equal(2, body.Descendants<SectionProperties>().Count());
+                var lastPage = body.Elements().SkipWhile(e => !e.Descendants<SectionProperties>().Any()).Skip(1);
+                Assert.Equal(5, body.Descendants<Drawing>().Count());
+                Assert.Single(lastPage.SelectMany(e => e.Descendants<Drawing>()));
+            }
+        }
+
+        [Fact]
         public void PreviewGivesOneJpegPerPage()
         {
             var image = new ReportPreviewImagesGenerater().GenerateReportPreviewImages(CreateReport()).Single().ImageBuffer.GetBytes();
