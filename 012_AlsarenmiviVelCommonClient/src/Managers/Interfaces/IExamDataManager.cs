@@ -22,5 +22,14 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
 
         /// <summary>Tells the exam list that a quality-control score was submitted.</summary>
         Task ExamDataManager_OnSubmitQCHandler(object sender, EventArgs e);
+
+        /// <summary>Raised when quality control scores were submitted.</summary>
+        event EventHandler OnSubmitQCHandler;
+
+        /// <summary>The average quality control score of the exam.</summary>
+        double averageScore { get; }
+
+        /// <summary>Whether the average score shows.</summary>
+        bool IfShowAverageScore { get; }
     }
 }
