@@ -53,6 +53,12 @@ namespace Alsaren.miviVel.Common.Client.Managers.Account
         }
 
         /// <inheritdoc />
+        public Task RefreshTerminalsAsync(string keyword)
+        {
+            return Task.CompletedTask;
+        }
+
+        /// <inheritdoc />
         public Task<byte[]> GetAccountAvatarAsync(string avatarImageToken)
         {
             return Task.Run(() =>

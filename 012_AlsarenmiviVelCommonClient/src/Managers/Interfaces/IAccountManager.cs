@@ -36,5 +36,8 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
 
         /// <summary>Changes the account's details; whether the server took them.</summary>
         Task<bool> ChangeAccountInfoAsync(string nickName, string region, string hospital, string department);
+
+        /// <summary>Reads the account's terminals again.</summary>
+        Task RefreshTerminalsAsync(string keyword);
     }
 }

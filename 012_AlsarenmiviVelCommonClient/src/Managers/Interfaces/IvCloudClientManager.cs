@@ -78,5 +78,8 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
 
         /// <summary>Sets a new password for an account whose password expired.</summary>
         RecoverPasswordStatus RecoverPassword(string registInfo, string password);
+
+        /// <summary>Raised when the server replaced this connection (the account signed in elsewhere).</summary>
+        event EventHandler ConnectionReplacing;
     }
 }

@@ -46,6 +46,9 @@ namespace Alsaren.miviVel.Common.Client.Managers.miviVelClient
         public event Action LeafChanged;
 
         /// <inheritdoc />
+        public event EventHandler ConnectionReplacing;
+
+        /// <inheritdoc />
         public bool IsConnected => _leaf != null && _leaf.Online;
 
         /// <inheritdoc />
@@ -75,7 +78,7 @@ namespace Alsaren.miviVel.Common.Client.Managers.miviVelClient
             {
                 var dropped = _leaf != null;
                 _leaf?.Close();
-                _leaf = new ClientLeaf(new LeafIdContext(), LeafMode.Single, new TcpCreator(_serverAddress));
+                _leaf = new ClientLeaf(new LeafIdContext(), LeafMode.Single, new TcpCreator(_serverAddress), OnMessageArrived);
                 LeafChanged?.Invoke();
                 if (dropped && Account != null && IsConnected)
                 {
@@ -211,6 +214,14 @@ namespace Alsaren.miviVel.Common.Client.Managers.miviVelClient
         {
             _afterSales.Dispose();
             _leaf?.Close();
+        }
+
+        private void OnMessageArrived(object sender, Message message)
+        {
+            if (message is ConnectionReplacedNotification)
+            {
+                ConnectionReplacing?.Invoke(this, EventArgs.Empty);
+            }
         }
 
         private LoginStatus SignedIn(LoginResult2 result, string accountName, LoginSource loginSource)

@@ -15,7 +15,6 @@ using System.Linq;
 using Alsaren.miviVel.Common.Client.Managers;
 using System.Threading.Tasks;
 using Alsaren.miviVel.Protocol.Infrastructures.Training;
-using static Alsaren.miviVel.Common.Client.Plugins.Training.Resource.AlsarenEduTrainingResource;
 
 namespace Alsaren.miviVel.Common.Client.Plugins.Training.ViewModels
 {
@@ -546,7 +545,7 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Training.ViewModels
 
     public class TerminalOptionViewModel : BaseLivePreviewOptionViewModel
     {
-        public TerminalOptionViewModel(Setting.ConfigModel.Parameters.StringParameter parameter, IVideoPreviewer terminalLivePreviewer, bool isSmallClass = false) : base(parameter, terminalLivePreviewer, isSmallClass)
+        public TerminalOptionViewModel(IUS.Common.Setting.ConfigModel.Parameters.StringParameter parameter, IVideoPreviewer terminalLivePreviewer, bool isSmallClass = false) : base(parameter, terminalLivePreviewer, isSmallClass)
         {
             Description = "ChangeTerminalDescription";
         }
@@ -605,7 +604,7 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Training.ViewModels
 
     public class TerminalPreviewViewModel : BaseLivePreviewOptionViewModel
     {
-        public TerminalPreviewViewModel(Setting.ConfigModel.Parameters.StringParameter parameter, IVideoPreviewer terminalLivePreviewer) : base(parameter, terminalLivePreviewer, false)
+        public TerminalPreviewViewModel(IUS.Common.Setting.ConfigModel.Parameters.StringParameter parameter, IVideoPreviewer terminalLivePreviewer) : base(parameter, terminalLivePreviewer, false)
         {
             Description = "ChangeTerminalDescription";
         }
