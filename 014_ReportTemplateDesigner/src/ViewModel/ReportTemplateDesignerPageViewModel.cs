@@ -72,9 +72,6 @@ namespace ReportTemplateDesigner.ViewModel
             PreviewCommand = new ButtonCommand(o => ShowDialog<IReportTemplatePreviewPageViewModel>(
                 new ReportTemplatePreviewPageViewModel(TemplateDocument.Clone())), "Preview");
             AddAtlasCommand = new ButtonCommand(o => AddAtlas(), "Atlas");
-            SaveCommand = new ButtonCommand(o => SaveReportTemplate(), "Save");
-            UndoCommand = new ButtonCommand(o => Undo(), "Undo");
-            RedoCommand = new ButtonCommand(o => Redo(), "Redo");
             CustomizeCalculationCommand = new ButtonCommand(o => _uiManager.ShowPage<CustomizeCalculationWindowViewModel>(
                 new CustomizeCalculationWindowViewModel(TemplateDocument)), "CustomizeCalculation");
             CustomizeTranslationCommand = new ButtonCommand(o => _uiManager.ShowPage<CustomizeTranslationViewModel>(
@@ -285,15 +282,6 @@ namespace ReportTemplateDesigner.ViewModel
 
         /// <summary>Opens the preview.</summary>
         public ButtonCommand PreviewCommand { get; }
-
-        /// <summary>Saves the template.</summary>
-        public ButtonCommand SaveCommand { get; }
-
-        /// <summary>Undoes the last step.</summary>
-        public ButtonCommand UndoCommand { get; }
-
-        /// <summary>Redoes the last undone step.</summary>
-        public ButtonCommand RedoCommand { get; }
 
         /// <summary>Opens the custom calculations window.</summary>
         public ButtonCommand CustomizeCalculationCommand { get; }
