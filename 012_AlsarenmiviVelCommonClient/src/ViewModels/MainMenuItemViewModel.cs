@@ -16,7 +16,10 @@ namespace Alsaren.miviVel.Common.Client.ViewModels
         public ButtonCommand ClickMenuItemCommand { get; }
 
         /// <summary>Creates the item.</summary>
-        protected MainMenuItemViewModel() { ClickMenuItemCommand = new ButtonCommand(OnClickMenuItem); }
+        protected MainMenuItemViewModel()
+        {
+            ClickMenuItemCommand = new ButtonCommand(OnClickMenuItem);
+        }
 
         /// <summary>Opens the item's page.</summary>
         protected abstract void OnClickMenuItem(object o);

@@ -12,7 +12,10 @@ namespace Alsaren.miviVel.Common.Client.Common.ViewModels
     public class AutomaticLoginVerificationViewModel : ModalPageViewModel, IAutomaticLoginVerificationViewModel
     {
         /// <summary>Creates the page for the phone the code went to.</summary>
-        public AutomaticLoginVerificationViewModel(string phone) { Phone = phone; }
+        public AutomaticLoginVerificationViewModel(string phone)
+        {
+            Phone = phone;
+        }
 
         /// <summary>The phone the code went to.</summary>
         public string Phone { get; }

@@ -10,7 +10,11 @@ namespace Alsaren.miviVel.Common.Client.Common.ViewModels
     public abstract class ItemDetailBaseViewModel : ViewModel
     {
         /// <summary>Creates the row for its key.</summary>
-        protected ItemDetailBaseViewModel(string key) { Key = key; NavigateCommand = new ButtonCommand(OnNavigateCommandExecute, key); }
+        protected ItemDetailBaseViewModel(string key)
+        {
+            Key = key;
+            NavigateCommand = new ButtonCommand(OnNavigateCommandExecute, key);
+        }
 
         /// <summary>The row's key (also its text's translation key).</summary>
         public string Key { get; }

@@ -10,7 +10,10 @@ namespace Alsaren.miviVel.Common.Client.Common.ViewModels
     public class TabItemViewModel : ViewModel
     {
         /// <summary>Creates the tab with its header (a translation key).</summary>
-        public TabItemViewModel(string header) { Description = header; }
+        public TabItemViewModel(string header)
+        {
+            Description = header;
+        }
 
         /// <summary>Whether the tab is loading.</summary>
         public bool IsBusy { get; set; }

@@ -14,7 +14,11 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
     public class LogOffArgs : EventArgs
     {
         /// <summary>Creates the outcome.</summary>
-        public LogOffArgs(LogoffStatus status, bool needChangeServer) { Status = status; NeedChangeServer = needChangeServer; }
+        public LogOffArgs(LogoffStatus status, bool needChangeServer)
+        {
+            Status = status;
+            NeedChangeServer = needChangeServer;
+        }
 
         /// <summary>The sign-off's status.</summary>
         public LogoffStatus Status { get; }

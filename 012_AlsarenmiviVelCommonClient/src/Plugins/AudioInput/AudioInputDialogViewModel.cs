@@ -12,7 +12,13 @@ namespace Alsaren.miviVel.Common.Client.Plugins.AudioInput
     public class AudioInputDialogViewModel : ModalPageViewModel, IAudioInputDialogViewModel
     {
         /// <summary>Creates the dialog over the current text.</summary>
-        public AudioInputDialogViewModel(string title, string text, AudioToTextMode mode, Action<string> textChanged) { Description = title; Text = text; Mode = mode; _textChanged = textChanged; }
+        public AudioInputDialogViewModel(string title, string text, AudioToTextMode mode, Action<string> textChanged)
+        {
+            Description = title;
+            Text = text;
+            Mode = mode;
+            _textChanged = textChanged;
+        }
 
         /// <summary>_text changed.</summary>
         private readonly Action<string> _textChanged;
@@ -24,6 +30,10 @@ namespace Alsaren.miviVel.Common.Client.Plugins.AudioInput
         public AudioToTextMode Mode { get; }
 
         /// <summary>Sets the text and hands it back.</summary>
-        public void SetText(string text) { Text = text; _textChanged?.Invoke(text); }
+        public void SetText(string text)
+        {
+            Text = text;
+            _textChanged?.Invoke(text);
+        }
     }
 }

@@ -9,7 +9,12 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data
     public class ExamDataDownloadArgs : EventArgs
     {
         /// <summary>Creates the arguments.</summary>
-        public ExamDataDownloadArgs(ExamData examData, double progress, string patientName) { ExamData = examData; Progress = progress; PatientName = patientName; }
+        public ExamDataDownloadArgs(ExamData examData, double progress, string patientName)
+        {
+            ExamData = examData;
+            Progress = progress;
+            PatientName = patientName;
+        }
 
         /// <summary>Exam data.</summary>
         public ExamData ExamData { get; }

@@ -11,7 +11,11 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Account.ViewModels
     public class AlterAvatarPageViewMode : BasePageViewModel, IAlterAvatarPageViewModel
     {
         /// <summary>Creates the page for the current avatar.</summary>
-        public AlterAvatarPageViewMode(string avatarImageToken, byte[] smallAvatar) { AvatarImageToken = avatarImageToken; SmallAvatar = smallAvatar; }
+        public AlterAvatarPageViewMode(string avatarImageToken, byte[] smallAvatar)
+        {
+            AvatarImageToken = avatarImageToken;
+            SmallAvatar = smallAvatar;
+        }
 
         /// <summary>The stored full-size avatar.</summary>
         public string AvatarImageToken { get; }

@@ -11,7 +11,10 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Community.ViewModels
     public class AddGroupMemberPageViewModel : ModalPageViewModel, IAddGroupMemberPageViewModel
     {
         /// <summary>Creates the page for the group.</summary>
-        public AddGroupMemberPageViewModel(string groupId) { GroupId = groupId; }
+        public AddGroupMemberPageViewModel(string groupId)
+        {
+            GroupId = groupId;
+        }
 
         /// <summary>Group id.</summary>
         public string GroupId { get; }

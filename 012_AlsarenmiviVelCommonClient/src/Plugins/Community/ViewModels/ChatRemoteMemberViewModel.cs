@@ -13,6 +13,10 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Community.ViewModels
     public abstract class ChatRemoteMemberViewModel : ChatTalkingMemberViewModel
     {
         /// <summary>Creates the place for the role.</summary>
-        protected ChatRemoteMemberViewModel(MeetingRoleType roleType, string listenerId) { CurrentRoleType = roleType; Init(listenerId); }
+        protected ChatRemoteMemberViewModel(MeetingRoleType roleType, string listenerId)
+        {
+            CurrentRoleType = roleType;
+            Init(listenerId);
+        }
     }
 }

@@ -13,6 +13,10 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Community.ViewModels
     public class ChatTableAppointmentPageViewModel : ModalPageViewModel, IChatTableAppointmentViewModel
     {
         /// <summary>Closes the page (retreating from the consultation when asked).</summary>
-        public Task CloseAsync(bool isTryRetreat) { OnClosedRequest(); return Task.CompletedTask; }
+        public Task CloseAsync(bool isTryRetreat)
+        {
+            OnClosedRequest();
+            return Task.CompletedTask;
+        }
     }
 }

@@ -14,7 +14,16 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Community.ViewModels
     public class ChooseFriendsViewModel : ModalPageViewModel, IChooseFriendsViewModel
     {
         /// <summary>Creates the page.</summary>
-        public ChooseFriendsViewModel(LocalChatTable chatTable, LiveTalkingMode mode, FeatureSource featureSource, TerminalInfo terminalInfo, string title, bool isMeeting, MeetingRoleType roleType) { ChatTable = chatTable; Mode = mode; FeatureSource = featureSource; TerminalInfo = terminalInfo; Description = title; IsMeeting = isMeeting; RoleType = roleType; }
+        public ChooseFriendsViewModel(LocalChatTable chatTable, LiveTalkingMode mode, FeatureSource featureSource, TerminalInfo terminalInfo, string title, bool isMeeting, MeetingRoleType roleType)
+        {
+            ChatTable = chatTable;
+            Mode = mode;
+            FeatureSource = featureSource;
+            TerminalInfo = terminalInfo;
+            Description = title;
+            IsMeeting = isMeeting;
+            RoleType = roleType;
+        }
 
         /// <summary>Chat table.</summary>
         public LocalChatTable ChatTable { get; }
@@ -38,6 +47,10 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Community.ViewModels
         public event Action<UserAddressViewModel> StartCall;
 
         /// <summary>Calls the contact and closes.</summary>
-        public void Call(UserAddressViewModel contact) { StartCall?.Invoke(contact); OnClosedRequest(); }
+        public void Call(UserAddressViewModel contact)
+        {
+            StartCall?.Invoke(contact);
+            OnClosedRequest();
+        }
     }
 }

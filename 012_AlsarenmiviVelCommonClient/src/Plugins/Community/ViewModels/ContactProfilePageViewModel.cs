@@ -11,7 +11,13 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Community.ViewModels
     public class ContactProfilePageViewModel : ModalPageViewModel, IContactProfilePageViewModel
     {
         /// <summary>Creates the profile page.</summary>
-        public ContactProfilePageViewModel(string memberId, string memberName, byte[] avatar) { MemberId = memberId; MemberName = memberName; Avatar = avatar; Description = memberName; }
+        public ContactProfilePageViewModel(string memberId, string memberName, byte[] avatar)
+        {
+            MemberId = memberId;
+            MemberName = memberName;
+            Avatar = avatar;
+            Description = memberName;
+        }
 
         /// <summary>Member id.</summary>
         public string MemberId { get; }

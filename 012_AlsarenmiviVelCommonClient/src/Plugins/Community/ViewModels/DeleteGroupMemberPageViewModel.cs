@@ -11,7 +11,10 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Community.ViewModels
     public class DeleteGroupMemberPageViewModel : ModalPageViewModel, IDeleteGroupMemberPageViewModel
     {
         /// <summary>Creates the page for the group.</summary>
-        public DeleteGroupMemberPageViewModel(string groupId) { GroupId = groupId; }
+        public DeleteGroupMemberPageViewModel(string groupId)
+        {
+            GroupId = groupId;
+        }
 
         /// <summary>Group id.</summary>
         public string GroupId { get; }

@@ -14,7 +14,15 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Community.ViewModels
     public class GroupListCellViewModel : ViewModel
     {
         /// <summary>Creates the cell for the group; the actions mark the page busy while it works.</summary>
-        public GroupListCellViewModel(LocalGroupAddress group, Action beginAction, Action endAction) { Id = group.Id; Name = group.Name; Description = group.Name; _beginAction = beginAction; _endAction = endAction; DeleteCommand = new ButtonCommand(OnDelete, "Delete"); }
+        public GroupListCellViewModel(LocalGroupAddress group, Action beginAction, Action endAction)
+        {
+            Id = group.Id;
+            Name = group.Name;
+            Description = group.Name;
+            _beginAction = beginAction;
+            _endAction = endAction;
+            DeleteCommand = new ButtonCommand(OnDelete, "Delete");
+        }
 
         /// <summary>_begin action.</summary>
         private readonly Action _beginAction;
@@ -38,6 +46,19 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Community.ViewModels
         public event EventHandler<bool> HandleDeleteGroup;
 
         /// <summary>Deletes the group.</summary>
-        private async void OnDelete(object o) { _beginAction?.Invoke(); HandleDeleteGroup?.Invoke(this, true); try { await AppManager.Instance.GetManager<IGroupManager>().DeleteGroupAsync(Id); } finally { HandleDeleteGroup?.Invoke(this, false); _endAction?.Invoke(); } }
+        private async void OnDelete(object o)
+        {
+            _beginAction?.Invoke();
+            HandleDeleteGroup?.Invoke(this, true);
+            try
+            {
+                await AppManager.Instance.GetManager<IGroupManager>().DeleteGroupAsync(Id);
+            }
+            finally
+            {
+                HandleDeleteGroup?.Invoke(this, false);
+                _endAction?.Invoke();
+            }
+        }
     }
 }

@@ -14,7 +14,16 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Community.ViewModels
     public class MeetingInitiatorPageViewModel : ModalPageViewModel, IMeetingInitiatorPageViewModel
     {
         /// <summary>Creates the page.</summary>
-        public MeetingInitiatorPageViewModel(LocalChatTable chatTable, LiveTalkingMode mode, FeatureSource featureSource, List<string> memberIds, string title, TerminalInfo terminalInfo, bool isAppointment) { ChatTable = chatTable; Mode = mode; FeatureSource = featureSource; MemberIds = memberIds; Description = title; TerminalInfo = terminalInfo; IsAppointment = isAppointment; }
+        public MeetingInitiatorPageViewModel(LocalChatTable chatTable, LiveTalkingMode mode, FeatureSource featureSource, List<string> memberIds, string title, TerminalInfo terminalInfo, bool isAppointment)
+        {
+            ChatTable = chatTable;
+            Mode = mode;
+            FeatureSource = featureSource;
+            MemberIds = memberIds;
+            Description = title;
+            TerminalInfo = terminalInfo;
+            IsAppointment = isAppointment;
+        }
 
         /// <summary>Chat table.</summary>
         public LocalChatTable ChatTable { get; }

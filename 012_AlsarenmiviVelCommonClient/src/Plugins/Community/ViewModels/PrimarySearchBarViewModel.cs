@@ -14,13 +14,27 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Community.ViewModels
     public class PrimarySearchBarViewModel : ViewModel
     {
         /// <summary>Creates the bar over the page's filter.</summary>
-        public PrimarySearchBarViewModel(Action search) { SearchCommand = new ButtonCommand(o => search?.Invoke(), "Search"); }
+        public PrimarySearchBarViewModel(Action search)
+        {
+            SearchCommand = new ButtonCommand(o => search?.Invoke(), "Search");
+        }
 
         /// <summary>_search bar text.</summary>
         private string _searchBarText;
 
         /// <summary>The text searched for.</summary>
-        public string SearchBarText { get => _searchBarText; set { if (_searchBarText != value) { _searchBarText = value; OnPropertyChanged(() => SearchBarText); } } }
+        public string SearchBarText
+        {
+            get => _searchBarText;
+            set
+            {
+                if (_searchBarText != value)
+                {
+                    _searchBarText = value;
+                    OnPropertyChanged(() => SearchBarText);
+                }
+            }
+        }
 
         /// <summary>Searches.</summary>
         public ButtonCommand SearchCommand { get; }

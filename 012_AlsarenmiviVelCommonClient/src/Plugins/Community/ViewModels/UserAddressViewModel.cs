@@ -14,7 +14,12 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Community.ViewModels
     public class UserAddressViewModel : ViewModel
     {
         /// <summary>Creates the contact.</summary>
-        public UserAddressViewModel(string id, string name) { Id = id; Name = name; Description = name; }
+        public UserAddressViewModel(string id, string name)
+        {
+            Id = id;
+            Name = name;
+            Description = name;
+        }
 
         /// <summary>Id.</summary>
         public string Id { get; }

@@ -11,7 +11,10 @@ namespace Alsaren.miviVel.Common.Client.Plugins.FrontPage.ViewModels
     public class ExamPlayVideoViewModel : BasePageViewModel, IExamPlayVideoViewModel
     {
         /// <summary>Creates the page for the video file.</summary>
-        public ExamPlayVideoViewModel(string videoPath) { VideoPath = videoPath; }
+        public ExamPlayVideoViewModel(string videoPath)
+        {
+            VideoPath = videoPath;
+        }
 
         /// <summary>The video file.</summary>
         public string VideoPath { get; }

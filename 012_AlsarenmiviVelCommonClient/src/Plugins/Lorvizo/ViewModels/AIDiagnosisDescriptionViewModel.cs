@@ -10,7 +10,12 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Lorvizo.ViewModels
     public class AIDiagnosisDescriptionViewModel : ViewModel
     {
         /// <summary>Creates the finding's line.</summary>
-        public AIDiagnosisDescriptionViewModel(int index, string description, bool isPermeationObjected) { Index = index; Description = description; IsPermeationObjected = isPermeationObjected; }
+        public AIDiagnosisDescriptionViewModel(int index, string description, bool isPermeationObjected)
+        {
+            Index = index;
+            Description = description;
+            IsPermeationObjected = isPermeationObjected;
+        }
 
         /// <summary>The finding's number on the image.</summary>
         public int Index { get; }

@@ -16,7 +16,12 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Lorvizo.ViewModels
     public abstract class DeletedViewModel : ViewModel
     {
         /// <summary>Creates the item; the actions mark the list busy.</summary>
-        protected DeletedViewModel(Action beginAction, Action endAction) { BeginAction = beginAction; EndAction = endAction; DeleteCommand = new ButtonCommand(OnDelete, "Delete"); }
+        protected DeletedViewModel(Action beginAction, Action endAction)
+        {
+            BeginAction = beginAction;
+            EndAction = endAction;
+            DeleteCommand = new ButtonCommand(OnDelete, "Delete");
+        }
 
         /// <summary>Begin action.</summary>
         protected Action BeginAction { get; }

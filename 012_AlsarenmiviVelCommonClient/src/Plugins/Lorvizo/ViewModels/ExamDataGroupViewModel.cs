@@ -16,7 +16,11 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Lorvizo.ViewModels
     public class ExamDataGroupViewModel : ViewModel
     {
         /// <summary>Creates the group; the action opens an exam data's display page.</summary>
-        public ExamDataGroupViewModel(bool isImageDisplay, Action<ExamData> showDisplayPage) { IsImageDisplay = isImageDisplay; _showDisplayPage = showDisplayPage; }
+        public ExamDataGroupViewModel(bool isImageDisplay, Action<ExamData> showDisplayPage)
+        {
+            IsImageDisplay = isImageDisplay;
+            _showDisplayPage = showDisplayPage;
+        }
 
         /// <summary>_show display page.</summary>
         private readonly Action<ExamData> _showDisplayPage;
@@ -31,7 +35,13 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Lorvizo.ViewModels
         public ObservableCollection<ExamDataChildGroupViewModel> ChildGroups { get; } = new ObservableCollection<ExamDataChildGroupViewModel>();
 
         /// <summary>Adds an exam data not in the group yet.</summary>
-        public void AddExamData(ExamDataViewModel examData) { if (ExamDatas.All(x => x.Id != examData.Id)) { ExamDatas.Add(examData); } }
+        public void AddExamData(ExamDataViewModel examData)
+        {
+            if (ExamDatas.All(x => x.Id != examData.Id))
+            {
+                ExamDatas.Add(examData);
+            }
+        }
 
         /// <summary>Opens the exam data's display page.</summary>
         public void Show(ExamData examData) => _showDisplayPage?.Invoke(examData);

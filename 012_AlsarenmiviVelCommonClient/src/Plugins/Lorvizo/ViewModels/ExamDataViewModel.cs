@@ -11,7 +11,12 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Lorvizo.ViewModels
     public class ExamDataViewModel : ViewModel
     {
         /// <summary>Creates the item for the exam data.</summary>
-        public ExamDataViewModel(ExamData model, bool hostIsLorvizo) { Model = model; HostIsLorvizo = hostIsLorvizo; Description = model?.Application; }
+        public ExamDataViewModel(ExamData model, bool hostIsLorvizo)
+        {
+            Model = model;
+            HostIsLorvizo = hostIsLorvizo;
+            Description = model?.Application;
+        }
 
         /// <summary>The exam data.</summary>
         public ExamData Model { get; }
@@ -29,6 +34,10 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Lorvizo.ViewModels
         public bool IsSelected { get; private set; }
 
         /// <summary>Selects the item.</summary>
-        public void SetSelected() { IsSelected = true; OnPropertyChanged(() => IsSelected); }
+        public void SetSelected()
+        {
+            IsSelected = true;
+            OnPropertyChanged(() => IsSelected);
+        }
     }
 }

@@ -16,7 +16,10 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Lorvizo.ViewModels
     public class ExamDatasViewModel : AbstractExamDatasViewModel
     {
         /// <summary>Creates the list for the display page opened from the source list.</summary>
-        public ExamDatasViewModel(AbstractExamDatasViewModel source) { Source = source; }
+        public ExamDatasViewModel(AbstractExamDatasViewModel source)
+        {
+            Source = source;
+        }
 
         /// <summary>The list the display page was opened from.</summary>
         public AbstractExamDatasViewModel Source { get; }
@@ -28,9 +31,16 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Lorvizo.ViewModels
         public void InitializeDatas(List<ExamData> examDatas) => AddItems(examDatas);
 
         /// <summary>Selects the exam data shown.</summary>
-        public void SetSelectedExamData(ExamData examData) { SelectedExamData = examData; OnPropertyChanged(() => SelectedExamData); }
+        public void SetSelectedExamData(ExamData examData)
+        {
+            SelectedExamData = examData;
+            OnPropertyChanged(() => SelectedExamData);
+        }
 
         /// <summary>Follows the grouping setting.</summary>
-        protected override void OnIsGroupbyApplicationValueChanged(object sender, EventArgs eventArgs) { IsGrouping = IssGroupbyApplication?.Value ?? false; }
+        protected override void OnIsGroupbyApplicationValueChanged(object sender, EventArgs eventArgs)
+        {
+            IsGrouping = IssGroupbyApplication?.Value ?? false;
+        }
     }
 }

@@ -16,7 +16,10 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Lorvizo.ViewModels
     public class ImageGradePageViewModel : ModalPageViewModel, IImageGradePageViewModel
     {
         /// <summary>Creates the page for the image.</summary>
-        public ImageGradePageViewModel(ExamData examData) { ExamData = examData; }
+        public ImageGradePageViewModel(ExamData examData)
+        {
+            ExamData = examData;
+        }
 
         /// <summary>Exam data.</summary>
         public ExamData ExamData { get; }

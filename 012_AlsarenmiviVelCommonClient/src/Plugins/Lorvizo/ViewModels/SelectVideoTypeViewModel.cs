@@ -15,6 +15,10 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Lorvizo.ViewModels
         public event EventHandler<CasetypeOption> OnSelectVieoType;
 
         /// <summary>Picks a kind and closes.</summary>
-        public void Select(CasetypeOption option) { OnSelectVieoType?.Invoke(this, option); OnClosedRequest(); }
+        public void Select(CasetypeOption option)
+        {
+            OnSelectVieoType?.Invoke(this, option);
+            OnClosedRequest();
+        }
     }
 }

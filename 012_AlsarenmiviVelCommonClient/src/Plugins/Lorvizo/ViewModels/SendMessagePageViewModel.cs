@@ -16,7 +16,11 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Lorvizo.ViewModels
     public class SendMessagePageViewModel : ModalPageViewModel, ISendMessagePageViewModel
     {
         /// <summary>Creates the page for what is shared.</summary>
-        public SendMessagePageViewModel(ShareType shareType, string id) { ShareType = shareType; Id = id; }
+        public SendMessagePageViewModel(ShareType shareType, string id)
+        {
+            ShareType = shareType;
+            Id = id;
+        }
 
         /// <summary>Share type.</summary>
         public ShareType ShareType { get; }

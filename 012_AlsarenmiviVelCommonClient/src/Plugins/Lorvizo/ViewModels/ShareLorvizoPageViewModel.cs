@@ -16,7 +16,11 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Lorvizo.ViewModels
     public class ShareLorvizoPageViewModel : ViewModel
     {
         /// <summary>Creates the share.</summary>
-        public ShareLorvizoPageViewModel(ShareType shareType, string id) { ShareType = shareType; Id = id; }
+        public ShareLorvizoPageViewModel(ShareType shareType, string id)
+        {
+            ShareType = shareType;
+            Id = id;
+        }
 
         /// <summary>Share type.</summary>
         public ShareType ShareType { get; }
@@ -28,6 +32,11 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Lorvizo.ViewModels
         public bool IsPopupOpen { get; private set; }
 
         /// <summary>Shows the share popup.</summary>
-        public Task ShowSharePopupAsync() { IsPopupOpen = true; OnPropertyChanged(() => IsPopupOpen); return Task.CompletedTask; }
+        public Task ShowSharePopupAsync()
+        {
+            IsPopupOpen = true;
+            OnPropertyChanged(() => IsPopupOpen);
+            return Task.CompletedTask;
+        }
     }
 }

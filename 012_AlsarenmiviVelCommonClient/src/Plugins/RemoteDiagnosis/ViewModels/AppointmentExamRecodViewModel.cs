@@ -14,7 +14,11 @@ namespace Alsaren.miviVel.Common.Client.Plugins.RemoteDiagnosis.ViewModels
     public class AppointmentExamRecodViewModel : ViewModel
     {
         /// <summary>Creates the row for the consultation.</summary>
-        public AppointmentExamRecodViewModel(ConsultationRecord record) { StartConsultationCommand = new ButtonCommand(o => { }, "StartConsultation") { IsVisible = false }; Update(record); }
+        public AppointmentExamRecodViewModel(ConsultationRecord record)
+        {
+            StartConsultationCommand = new ButtonCommand(o => { }, "StartConsultation") { IsVisible = false };
+            Update(record);
+        }
 
         /// <summary>The consultation.</summary>
         public ConsultationRecord ConsultationRecord { get; private set; }
@@ -29,7 +33,13 @@ namespace Alsaren.miviVel.Common.Client.Plugins.RemoteDiagnosis.ViewModels
         public ButtonCommand StartConsultationCommand { get; }
 
         /// <summary>Shows the consultation's new state.</summary>
-        public void Update(ConsultationRecord record) { ConsultationRecord = record; Description = record?.PatientName; StartConsultationCommand.IsVisible = record != null && record.State != ConsultationState.Complete; OnPropertyChanged(() => ConsultationRecord); }
+        public void Update(ConsultationRecord record)
+        {
+            ConsultationRecord = record;
+            Description = record?.PatientName;
+            StartConsultationCommand.IsVisible = record != null && record.State != ConsultationState.Complete;
+            OnPropertyChanged(() => ConsultationRecord);
+        }
 
         /// <summary>Leaves the consultation's live chat.</summary>
         public void ClearChatLiveSubscripitons() { }

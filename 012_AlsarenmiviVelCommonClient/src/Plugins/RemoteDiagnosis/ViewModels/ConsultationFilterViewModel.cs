@@ -14,7 +14,10 @@ namespace Alsaren.miviVel.Common.Client.Plugins.RemoteDiagnosis.ViewModels
     public class ConsultationFilterViewModel : ViewModel
     {
         /// <summary>Creates the view of the filter.</summary>
-        public ConsultationFilterViewModel(AppointmentFilter filter) { Filter = filter; }
+        public ConsultationFilterViewModel(AppointmentFilter filter)
+        {
+            Filter = filter;
+        }
 
         /// <summary>The filter.</summary>
         public AppointmentFilter Filter { get; }

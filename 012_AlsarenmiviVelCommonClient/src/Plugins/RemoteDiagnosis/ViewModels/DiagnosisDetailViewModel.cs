@@ -14,7 +14,12 @@ namespace Alsaren.miviVel.Common.Client.Plugins.RemoteDiagnosis.ViewModels
     public class DiagnosisDetailViewModel : ViewModel
     {
         /// <summary>Creates the detail.</summary>
-        public DiagnosisDetailViewModel(bool isRemoteDiagnosis) { IsRemoteDiagnosis = isRemoteDiagnosis; LocalDiagnosisImagesViewModel = new LocalDiagnosisVideosViewModel(); TabItems = new ObservableCollection<TabItemViewModel> { LocalDiagnosisImagesViewModel }; }
+        public DiagnosisDetailViewModel(bool isRemoteDiagnosis)
+        {
+            IsRemoteDiagnosis = isRemoteDiagnosis;
+            LocalDiagnosisImagesViewModel = new LocalDiagnosisVideosViewModel();
+            TabItems = new ObservableCollection<TabItemViewModel> { LocalDiagnosisImagesViewModel };
+        }
 
         /// <summary>Is remote diagnosis.</summary>
         public bool IsRemoteDiagnosis { get; }

@@ -14,7 +14,12 @@ namespace Alsaren.miviVel.Common.Client.Plugins.RemoteDiagnosis.ViewModels
     public class ExpertInfoViewModel : ViewModel
     {
         /// <summary>Creates the choice.</summary>
-        public ExpertInfoViewModel(string expertId, string expertName) { ExpertId = expertId; ExpertName = expertName; Description = expertName; }
+        public ExpertInfoViewModel(string expertId, string expertName)
+        {
+            ExpertId = expertId;
+            ExpertName = expertName;
+            Description = expertName;
+        }
 
         /// <summary>Expert id.</summary>
         public string ExpertId { get; }

@@ -14,7 +14,10 @@ namespace Alsaren.miviVel.Common.Client.Plugins.RemoteDiagnosis.ViewModels
     public class ExportConsultationRecordViewModel : ModalPageViewModel, IExportConsultationRecordViewModel
     {
         /// <summary>Creates the export; whether the consultations' data is all downloaded.</summary>
-        public ExportConsultationRecordViewModel(bool dataReady) { DataReady = dataReady; }
+        public ExportConsultationRecordViewModel(bool dataReady)
+        {
+            DataReady = dataReady;
+        }
 
         /// <summary>Data ready.</summary>
         public bool DataReady { get; }

@@ -14,7 +14,12 @@ namespace Alsaren.miviVel.Common.Client.Plugins.RemoteDiagnosis.ViewModels
     public class HospitalInfoViewModel : ViewModel
     {
         /// <summary>Creates the choice.</summary>
-        public HospitalInfoViewModel(string hospitalId, string hopspitalName) { HospitalId = hospitalId; HopspitalName = hopspitalName; Description = hopspitalName; }
+        public HospitalInfoViewModel(string hospitalId, string hopspitalName)
+        {
+            HospitalId = hospitalId;
+            HopspitalName = hopspitalName;
+            Description = hopspitalName;
+        }
 
         /// <summary>Hospital id.</summary>
         public string HospitalId { get; }

@@ -14,7 +14,13 @@ namespace Alsaren.miviVel.Common.Client.Plugins.RemoteDiagnosis.ViewModels
     public class TerminalInfoViewModel : ViewModel
     {
         /// <summary>Creates the choice.</summary>
-        public TerminalInfoViewModel(string id, string terminalName, string terminalModel) { Id = id; TerminalName = terminalName; TerminalModel = terminalModel; Description = terminalName; }
+        public TerminalInfoViewModel(string id, string terminalName, string terminalModel)
+        {
+            Id = id;
+            TerminalName = terminalName;
+            TerminalModel = terminalModel;
+            Description = terminalName;
+        }
 
         /// <summary>Id.</summary>
         public string Id { get; }

@@ -13,7 +13,12 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Report.ViewModels
     public class ConsultationReportEditorPageViewModel : ModalPageViewModel, IConsultationReportEditorPageViewModel
     {
         /// <summary>Creates the editor for the consultation's report (a new one when null).</summary>
-        public ConsultationReportEditorPageViewModel(ConsultationRecord record, ReportInfo report, bool isEditable) { Record = record; Report = report; IsEditable = isEditable; }
+        public ConsultationReportEditorPageViewModel(ConsultationRecord record, ReportInfo report, bool isEditable)
+        {
+            Record = record;
+            Report = report;
+            IsEditable = isEditable;
+        }
 
         /// <summary>Record.</summary>
         public ConsultationRecord Record { get; }

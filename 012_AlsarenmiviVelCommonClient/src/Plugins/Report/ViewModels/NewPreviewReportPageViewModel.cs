@@ -13,7 +13,11 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Report.ViewModels
     public class NewPreviewReportPageViewModel : ModalPageViewModel, INewPreviewReportPageViewModel
     {
         /// <summary>Creates the preview of the report.</summary>
-        public NewPreviewReportPageViewModel(ReportInfo report, ExamRecord examRecord) { Report = report; ExamRecord = examRecord; }
+        public NewPreviewReportPageViewModel(ReportInfo report, ExamRecord examRecord)
+        {
+            Report = report;
+            ExamRecord = examRecord;
+        }
 
         /// <summary>Report.</summary>
         public ReportInfo Report { get; }

@@ -11,7 +11,10 @@ namespace Alsaren.miviVel.Common.Client.Plugins.System.ViewModels
     public class ServerSettingPageViewModel : ModalPageViewModel, IServerSettingPageViewModel
     {
         /// <summary>Creates the page; whether an account is signed in.</summary>
-        public ServerSettingPageViewModel(bool isSignedIn) { IsSignedIn = isSignedIn; }
+        public ServerSettingPageViewModel(bool isSignedIn)
+        {
+            IsSignedIn = isSignedIn;
+        }
 
         /// <summary>Whether an account is signed in (changing the server signs it off).</summary>
         public bool IsSignedIn { get; }

@@ -17,6 +17,10 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Training.ViewModels
         public bool IsLinkMode { get; private set; }
 
         /// <summary>Switches the background into (or out of) the guest link layout.</summary>
-        public void SetBackBroundImage(bool linkMode) { IsLinkMode = linkMode; OnPropertyChanged(() => IsLinkMode); }
+        public void SetBackBroundImage(bool linkMode)
+        {
+            IsLinkMode = linkMode;
+            OnPropertyChanged(() => IsLinkMode);
+        }
     }
 }

@@ -14,7 +14,13 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Training.ViewModels
     public abstract class BaseLivePreviewOptionViewModel : ViewModel
     {
         /// <summary>Creates the option over its setting and previewer.</summary>
-        protected BaseLivePreviewOptionViewModel(StringParameter parameter, IVideoPreviewer videoPreviewer, bool isSmallClass) { Parameter = parameter; _videoPreviewer = videoPreviewer; IsSmallClass = isSmallClass; ChangeCommand = new ButtonCommand(o => EnablePreview(), "Change"); }
+        protected BaseLivePreviewOptionViewModel(StringParameter parameter, IVideoPreviewer videoPreviewer, bool isSmallClass)
+        {
+            Parameter = parameter;
+            _videoPreviewer = videoPreviewer;
+            IsSmallClass = isSmallClass;
+            ChangeCommand = new ButtonCommand(o => EnablePreview(), "Change");
+        }
 
         /// <summary>_video previewer.</summary>
         protected readonly IVideoPreviewer _videoPreviewer;
@@ -32,6 +38,9 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Training.ViewModels
         public ButtonCommand ChangeCommand { get; }
 
         /// <summary>Starts the preview.</summary>
-        public virtual void EnablePreview() { _videoPreviewer.IsActive = true; }
+        public virtual void EnablePreview()
+        {
+            _videoPreviewer.IsActive = true;
+        }
     }
 }

@@ -17,6 +17,10 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Training.ViewModels
         public bool IsLinkMode { get; private set; }
 
         /// <summary>Switches the camera region into (or out of) the guest link layout.</summary>
-        public void SetCameraRegion(bool linkMode) { IsLinkMode = linkMode; OnPropertyChanged(() => IsLinkMode); }
+        public void SetCameraRegion(bool linkMode)
+        {
+            IsLinkMode = linkMode;
+            OnPropertyChanged(() => IsLinkMode);
+        }
     }
 }

@@ -11,7 +11,11 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Training.ViewModels
     public class LiveViewModel : ViewModel
     {
         /// <summary>Creates the view of the session.</summary>
-        public LiveViewModel(LiveBase live) { Live = live; Description = live?.Name; }
+        public LiveViewModel(LiveBase live)
+        {
+            Live = live;
+            Description = live?.Name;
+        }
 
         /// <summary>The session.</summary>
         public LiveBase Live { get; }

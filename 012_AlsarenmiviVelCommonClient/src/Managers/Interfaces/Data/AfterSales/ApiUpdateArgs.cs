@@ -13,7 +13,12 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.AfterSales
     public class ApiUpdateArgs : EventArgs
     {
         /// <summary>Creates the arguments.</summary>
-        public ApiUpdateArgs(string terminalId, string content, bool failed) { TerminalId = terminalId; Content = content; Failed = failed; }
+        public ApiUpdateArgs(string terminalId, string content, bool failed)
+        {
+            TerminalId = terminalId;
+            Content = content;
+            Failed = failed;
+        }
 
         /// <summary>Terminal id.</summary>
         public string TerminalId { get; }

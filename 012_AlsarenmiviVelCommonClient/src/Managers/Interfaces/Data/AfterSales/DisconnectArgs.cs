@@ -13,7 +13,11 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.AfterSales
     public class DisconnectArgs : EventArgs
     {
         /// <summary>Creates the arguments.</summary>
-        public DisconnectArgs(string terminalId, DisconnectType type) { TerminalId = terminalId; Type = type; }
+        public DisconnectArgs(string terminalId, DisconnectType type)
+        {
+            TerminalId = terminalId;
+            Type = type;
+        }
 
         /// <summary>Terminal id.</summary>
         public string TerminalId { get; }

@@ -16,7 +16,19 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.AfterSales
         public PatchInfo() { }
 
         /// <summary>Creates a listed patch.</summary>
-        public PatchInfo(string id, string patchName, string minVersion, string maxVersion, string description, DateTime createTime, long size, string fileToken, bool isSonopost, string sonopostVerson) { Id = id; PatchName = patchName; MinVersion = minVersion; MaxVersion = maxVersion; Description = description; CreateTime = createTime; Size = size; FileToken = fileToken; IsSonopost = isSonopost; SonopostVerson = sonopostVerson; }
+        public PatchInfo(string id, string patchName, string minVersion, string maxVersion, string description, DateTime createTime, long size, string fileToken, bool isSonopost, string sonopostVerson)
+        {
+            Id = id;
+            PatchName = patchName;
+            MinVersion = minVersion;
+            MaxVersion = maxVersion;
+            Description = description;
+            CreateTime = createTime;
+            Size = size;
+            FileToken = fileToken;
+            IsSonopost = isSonopost;
+            SonopostVerson = sonopostVerson;
+        }
 
         /// <summary>Id.</summary>
         public string Id { get; set; }

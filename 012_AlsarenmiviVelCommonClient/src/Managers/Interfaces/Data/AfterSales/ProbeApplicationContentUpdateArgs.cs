@@ -13,7 +13,12 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.AfterSales
     public class ProbeApplicationContentUpdateArgs : EventArgs
     {
         /// <summary>Creates the arguments.</summary>
-        public ProbeApplicationContentUpdateArgs(string terminalId, string content, bool failed) { TerminalId = terminalId; Content = content; Failed = failed; }
+        public ProbeApplicationContentUpdateArgs(string terminalId, string content, bool failed)
+        {
+            TerminalId = terminalId;
+            Content = content;
+            Failed = failed;
+        }
 
         /// <summary>Terminal id.</summary>
         public string TerminalId { get; }

@@ -13,7 +13,15 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.AfterSales
     public class ProcessChangedArgs : EventArgs
     {
         /// <summary>Creates the arguments.</summary>
-        public ProcessChangedArgs(string terminalId, TaskType taskType, System.Threading.Tasks.TaskStatus taskStatus, DetailType detail, int percent, string fileToken) { TerminalId = terminalId; TaskType = taskType; TaskStatus = taskStatus; Detail = detail; Percent = percent; FileToken = fileToken; }
+        public ProcessChangedArgs(string terminalId, TaskType taskType, System.Threading.Tasks.TaskStatus taskStatus, DetailType detail, int percent, string fileToken)
+        {
+            TerminalId = terminalId;
+            TaskType = taskType;
+            TaskStatus = taskStatus;
+            Detail = detail;
+            Percent = percent;
+            FileToken = fileToken;
+        }
 
         /// <summary>Terminal id.</summary>
         public string TerminalId { get; }

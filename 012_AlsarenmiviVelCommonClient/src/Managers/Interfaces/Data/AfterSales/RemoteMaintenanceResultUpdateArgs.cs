@@ -13,7 +13,13 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.AfterSales
     public class RemoteMaintenanceResultUpdateArgs : EventArgs
     {
         /// <summary>Creates the arguments.</summary>
-        public RemoteMaintenanceResultUpdateArgs(string terminalId, string content, bool failed, string actionType) { TerminalId = terminalId; Content = content; Failed = failed; ActionType = actionType; }
+        public RemoteMaintenanceResultUpdateArgs(string terminalId, string content, bool failed, string actionType)
+        {
+            TerminalId = terminalId;
+            Content = content;
+            Failed = failed;
+            ActionType = actionType;
+        }
 
         /// <summary>Terminal id.</summary>
         public string TerminalId { get; }

@@ -13,7 +13,21 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.AfterSales
     public class TerminalDetail
     {
         /// <summary>Creates the terminal's details.</summary>
-        public TerminalDetail(string id, string name, string description, TerminalState status, string organizationDescription, string appVersion, string model, string osVersion, bool isSonopost, TerminalRemark remarkInfo, string serialNumber, string sonopostVerson) { Id = id; Name = name; Description = description; Status = status; OrganizationDescription = organizationDescription; AppVersion = appVersion; Model = model; OsVersion = osVersion; IsSonopost = isSonopost; RemarkInfo = remarkInfo; SerialNumber = serialNumber; SonopostVerson = sonopostVerson; }
+        public TerminalDetail(string id, string name, string description, TerminalState status, string organizationDescription, string appVersion, string model, string osVersion, bool isSonopost, TerminalRemark remarkInfo, string serialNumber, string sonopostVerson)
+        {
+            Id = id;
+            Name = name;
+            Description = description;
+            Status = status;
+            OrganizationDescription = organizationDescription;
+            AppVersion = appVersion;
+            Model = model;
+            OsVersion = osVersion;
+            IsSonopost = isSonopost;
+            RemarkInfo = remarkInfo;
+            SerialNumber = serialNumber;
+            SonopostVerson = sonopostVerson;
+        }
 
         /// <summary>Id.</summary>
         public string Id { get; set; }

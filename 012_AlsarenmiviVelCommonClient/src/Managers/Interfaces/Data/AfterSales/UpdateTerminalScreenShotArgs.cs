@@ -13,7 +13,12 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.AfterSales
     public class UpdateTerminalScreenShotArgs : EventArgs
     {
         /// <summary>Creates the arguments.</summary>
-        public UpdateTerminalScreenShotArgs(string terminalId, byte[] fileData, bool failed) { TerminalId = terminalId; FileData = fileData; Failed = failed; }
+        public UpdateTerminalScreenShotArgs(string terminalId, byte[] fileData, bool failed)
+        {
+            TerminalId = terminalId;
+            FileData = fileData;
+            Failed = failed;
+        }
 
         /// <summary>Terminal id.</summary>
         public string TerminalId { get; }

@@ -13,7 +13,11 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.AfterSales
     public class UploadPrinterDriveResultInfo
     {
         /// <summary>Creates the outcome.</summary>
-        public UploadPrinterDriveResultInfo(UploadPrinterDriveResult result, PrinterDrive printerDrive) { Result = result; PrinterDrive = printerDrive; }
+        public UploadPrinterDriveResultInfo(UploadPrinterDriveResult result, PrinterDrive printerDrive)
+        {
+            Result = result;
+            PrinterDrive = printerDrive;
+        }
 
         /// <summary>Result.</summary>
         public UploadPrinterDriveResult Result { get; }

@@ -11,6 +11,10 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.RemoteConsultat
     public class ConsultationRecordCompare : IComparer<ConsultationRecord>
     {
         /// <summary>-1 when x comes first.</summary>
-        public int Compare(ConsultationRecord x, ConsultationRecord y) { var byTime = (y?.AppointmentTime ?? DateTime.MinValue).CompareTo(x?.AppointmentTime ?? DateTime.MinValue); return byTime != 0 ? Math.Sign(byTime) : Math.Sign(string.CompareOrdinal(x?.Id, y?.Id)); }
+        public int Compare(ConsultationRecord x, ConsultationRecord y)
+        {
+            var byTime = (y?.AppointmentTime ?? DateTime.MinValue).CompareTo(x?.AppointmentTime ?? DateTime.MinValue);
+            return byTime != 0 ? Math.Sign(byTime) : Math.Sign(string.CompareOrdinal(x?.Id, y?.Id));
+        }
     }
 }

@@ -12,7 +12,15 @@ namespace Alsaren.IUS.Common.Client
         private bool _disposed;
 
         /// <summary>Releases the manager's resources once.</summary>
-        public void Dispose() { if (_disposed) { return; } _disposed = true; OnDisposeManagedResource(); }
+        public void Dispose()
+        {
+            if (_disposed)
+            {
+                return;
+            }
+            _disposed = true;
+            OnDisposeManagedResource();
+        }
 
         /// <summary>Override to release managed resources; call the base.</summary>
         protected virtual void OnDisposeManagedResource() { }

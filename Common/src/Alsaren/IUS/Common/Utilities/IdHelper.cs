@@ -9,6 +9,9 @@ namespace Alsaren.IUS.Common.Utilities
     public static class IdHelper
     {
         /// <summary>A new unique id (a 32-digit hex string).</summary>
-        public static T Generate<T>() { return (T)(object)Guid.NewGuid().ToString("N"); }
+        public static T Generate<T>()
+        {
+            return (T)(object)Guid.NewGuid().ToString("N");
+        }
     }
 }

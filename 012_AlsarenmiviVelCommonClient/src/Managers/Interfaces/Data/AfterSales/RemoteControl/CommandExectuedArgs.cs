@@ -10,7 +10,11 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.AfterSales.Remo
     public class CommandExectuedArgs : EventArgs
     {
         /// <summary>Creates the arguments.</summary>
-        public CommandExectuedArgs(string terminalId, string command) { TerminalId = terminalId; Command = command; }
+        public CommandExectuedArgs(string terminalId, string command)
+        {
+            TerminalId = terminalId;
+            Command = command;
+        }
 
         /// <summary>Terminal id.</summary>
         public string TerminalId { get; }

@@ -10,7 +10,12 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.AfterSales.Remo
     public class ProbeApplicationSettingUpdateArgs : EventArgs
     {
         /// <summary>Creates the arguments.</summary>
-        public ProbeApplicationSettingUpdateArgs(string terminalId, ProbeApplicationSettingInfo probeApplicationSetting, bool failed) { TerminalId = terminalId; ProbeApplicationSetting = probeApplicationSetting; Failed = failed; }
+        public ProbeApplicationSettingUpdateArgs(string terminalId, ProbeApplicationSettingInfo probeApplicationSetting, bool failed)
+        {
+            TerminalId = terminalId;
+            ProbeApplicationSetting = probeApplicationSetting;
+            Failed = failed;
+        }
 
         /// <summary>Terminal id.</summary>
         public string TerminalId { get; }

@@ -10,7 +10,12 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.AfterSales.Remo
     public class ProbeApplicationUpdateArgs : EventArgs
     {
         /// <summary>Creates the arguments.</summary>
-        public ProbeApplicationUpdateArgs(string terminalId, ProbeApplicationInfo probeApplication, bool failed) { TerminalId = terminalId; ProbeApplication = probeApplication; Failed = failed; }
+        public ProbeApplicationUpdateArgs(string terminalId, ProbeApplicationInfo probeApplication, bool failed)
+        {
+            TerminalId = terminalId;
+            ProbeApplication = probeApplication;
+            Failed = failed;
+        }
 
         /// <summary>Terminal id.</summary>
         public string TerminalId { get; }
