@@ -6,12 +6,6 @@ namespace COSXML
     /// </summary>
     public class CosXmlConfig
     {
-        /// <summary>The account's app id.</summary>
-        public string Appid { get; private set; }
-
-        /// <summary>The bucket's region.</summary>
-        public string Region { get; private set; }
-
         /// <summary>
         /// Builds a <see cref="CosXmlConfig"/>.
         /// </summary>
@@ -19,17 +13,15 @@ namespace COSXML
         {
             private readonly CosXmlConfig _config = new CosXmlConfig();
 
-            /// <summary>Sets the app id.</summary>
+            /// <summary>The app id (not acted on by the stand-in).</summary>
             public Builder SetAppid(string appid)
             {
-                _config.Appid = appid;
                 return this;
             }
 
-            /// <summary>Sets the region.</summary>
+            /// <summary>The region (not acted on by the stand-in).</summary>
             public Builder SetRegion(string region)
             {
-                _config.Region = region;
                 return this;
             }
 

@@ -2,23 +2,15 @@
 namespace COSXML.Auth
 {
     /// <summary>
-    /// A temporary key with its session token.
+    /// A temporary key with its session token (not checked by the stand-in's local storage).
     /// </summary>
     public class DefaultSessionQCloudCredentialProvider
     {
-        /// <summary>The key id.</summary>
-        public string SecretId { get; }
-
-        /// <summary>When the key expires, in Unix seconds.</summary>
-        public long KeyTime { get; }
-
         /// <summary>
-        /// Holds the key.
+        /// Takes the key.
         /// </summary>
         public DefaultSessionQCloudCredentialProvider(string secretId, string secretKey, long keyTime, string token)
         {
-            SecretId = secretId;
-            KeyTime = keyTime;
         }
     }
 }

@@ -33,14 +33,6 @@ namespace DotnetRtmpServer.Net
             new Thread(AcceptLoop) { IsBackground = true }.Start();
         }
 
-        /// <summary>
-        /// Stops listening.
-        /// </summary>
-        public void Stop()
-        {
-            _listener?.Stop();
-        }
-
         private void AcceptLoop()
         {
             try

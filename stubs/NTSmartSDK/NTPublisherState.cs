@@ -5,7 +5,7 @@ namespace NT
 {
     /// <summary>
     /// What the stand-in publisher keeps for one open handle: its URL, whether it is publishing or
-    /// previewing, its layers by index and how many pictures were posted to each.
+    /// previewing, and its layers by index.
     /// </summary>
     public class NTPublisherState
     {
@@ -29,14 +29,5 @@ namespace NT
         /// region.
         /// </summary>
         public Dictionary<int, NT_PB_LayerBaseConfig> Layers { get; } = new Dictionary<int, NT_PB_LayerBaseConfig>();
-
-        /// <summary>
-        /// Pictures posted to each layer index.
-        /// </summary>
-        public Dictionary<int, int> PostedImages { get; } = new Dictionary<int, int>();
-
-        internal NT_PB_SDKEventCallBack EventCallBack { get; set; }
-
-        internal NT_PB_SDKVideoPreviewImageCallBack PreviewCallBack { get; set; }
     }
 }

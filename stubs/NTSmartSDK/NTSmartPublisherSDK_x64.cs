@@ -87,12 +87,9 @@ namespace NT
         }
 
         /// <summary>
-        /// Sets or clears the event callback.
+        /// Sets or clears the event callback; the stand-in raises no events.
         /// </summary>
-        public static uint NT_PB_SetEventCallBack(IntPtr handle, IntPtr call_back_data, NT_PB_SDKEventCallBack call_back)
-        {
-            return With(handle, p => p.EventCallBack = call_back);
-        }
+        public static uint NT_PB_SetEventCallBack(IntPtr handle, IntPtr call_back_data, NT_PB_SDKEventCallBack call_back) => With(handle, null);
 
         /// <summary>
         /// Counts the audio input devices.
@@ -240,11 +237,7 @@ namespace NT
             {
                 return Failed;
             }
-            return WithLayer(handle, index, (p, layer) =>
-            {
-                p.PostedImages.TryGetValue(index, out var count);
-                p.PostedImages[index] = count + 1;
-            });
+            return WithLayer(handle, index, (p, layer) => { });
         }
 
         /// <summary>
@@ -264,12 +257,9 @@ namespace NT
         }
 
         /// <summary>
-        /// Sets or clears the callback that receives the mixed preview.
+        /// Sets or clears the callback that receives the mixed preview; the stand-in renders none.
         /// </summary>
-        public static uint NT_PB_SetVideoPreviewImageCallBack(IntPtr handle, int image_format, IntPtr call_back_data, NT_PB_SDKVideoPreviewImageCallBack call_back)
-        {
-            return With(handle, p => p.PreviewCallBack = call_back);
-        }
+        public static uint NT_PB_SetVideoPreviewImageCallBack(IntPtr handle, int image_format, IntPtr call_back_data, NT_PB_SDKVideoPreviewImageCallBack call_back) => With(handle, null);
 
         /// <summary>
         /// Starts the preview.

@@ -15,11 +15,6 @@ namespace SharpDX.DirectSound
         public Guid DriverGuid { get; set; }
 
         /// <summary>
-        /// The name shown to users.
-        /// </summary>
-        public string Description { get; set; }
-
-        /// <summary>
         /// The driver module name, which callers match devices by.
         /// </summary>
         public string ModuleName { get; set; }

@@ -25,7 +25,6 @@ namespace SharpDX.DirectSound
                 new DeviceInformation
                 {
                     DriverGuid = new Guid("5d1a6c1e-4b7f-4c1e-9a51-70636d66696c"),
-                    Description = "PCM file capture",
                     ModuleName = PcmFileModuleName,
                 },
             };

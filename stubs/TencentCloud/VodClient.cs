@@ -78,7 +78,7 @@ namespace TencentCloud.Vod.V20180717
         /// <summary>
         /// The folder holding the stored objects and the open sessions.
         /// </summary>
-        public static string StorageFolder =>
+        private static string StorageFolder =>
             Environment.GetEnvironmentVariable("MIVIVEL_CLOUD_FOLDER")
             ?? Path.Combine(Path.GetTempPath(), "mivivel-cloud");
     }
