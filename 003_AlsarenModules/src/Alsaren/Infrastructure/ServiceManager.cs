@@ -23,8 +23,15 @@ namespace Alsaren.Infrastructure
         public static string UserDefinedPath { get; set; } =
             Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Alsaren", "UserDefined");
 
-        /// <summary>The dispatcher of the thread that started the program.</summary>
-        public static Dispatcher MainDispatcher { get; set; } = Dispatcher.CurrentDispatcher;
+        private static Dispatcher _mainDispatcher;
+
+        /// <summary>The dispatcher of the program's main thread (the program sets it at start-up;
+        /// otherwise the dispatcher of the first thread that asks).</summary>
+        public static Dispatcher MainDispatcher
+        {
+            get { return _mainDispatcher ?? (_mainDispatcher = Dispatcher.CurrentDispatcher); }
+            set { _mainDispatcher = value; }
+        }
 
         /// <summary>Registers <paramref name="service"/> under <typeparamref name="T"/>, replacing any other.</summary>
         public void RegisterService<T>(T service)
