@@ -6,6 +6,7 @@ using System.Xml;
 using Alsaren.Infrastructure.Enums;
 using Alsaren.Models.Base.Persistence;
 using Alsaren.Models.Base.ProbeAndApplications;
+using Alsaren.Modules.MeasureModule;
 using Alsaren.Modules.MeasureModule.OBGraphs;
 using Alsaren.Modules.MeasureModule.Results;
 using ScannerHost;
@@ -67,7 +68,7 @@ namespace miviVel.Examples
             var growth = new GrowthPercentile(OBTableCategory.EFW, "Hadlock", weight, "EFW");
             growth.Update(gaDays);
             Console.WriteLine("EFW ({0}, {1}): {2:0} {3}, growth percentile {4:0.#} ({5}) at {6} days",
-                group.AuthorName, method, weight.Value, weight.Unit, growth.Percentage * 100, growth.Status, gaDays);
+                group.AuthorName, method, weight.Value, weight.Unit.GetDescription(), growth.Percentage * 100, growth.Status, gaDays);
 
             var document = new XmlDocument();
             var root = document.CreateElement("Results");
@@ -83,7 +84,7 @@ namespace miviVel.Examples
             foreach (XmlElement element in loaded.DocumentElement.ChildNodes)
             {
                 var value = (FloatValue)SerializeHelper.DeSerialize(null, element);
-                Console.WriteLine("read back {0} = {1} {2}", value.Name, value.Value, value.Unit);
+                Console.WriteLine("read back {0} = {1} {2}", value.Name, value.Value, value.Unit.GetDescription());
             }
 
             var csv = Path.Combine(userDir, "hct.csv");

@@ -75,6 +75,11 @@ namespace ScannerHost
                 Add(new BoolParameter(new BoolMeta(name)));
             }
             Add(new FloatParameter(new ParameterMeta("DecimalPlaces"), new float[] { 0, 1, 2, 3 }) { Value = 2 });
+            // The GA table each OB item is looked up in (the shipped OBTables\GA\<item>\Hadlock.xml).
+            foreach (var item in new[] { "BPD", "HC", "AC", "FL" })
+            {
+                Add(new StringParameter(new StringMeta(item, "GATableForSpecificItem")) { Value = "Hadlock" });
+            }
         }
 
         /// <summary>The settings.</summary>

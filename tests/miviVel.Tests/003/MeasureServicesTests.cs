@@ -1,13 +1,16 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Windows;
 using System.Xml;
 using Alsaren.Infrastructure.Enums;
 using Alsaren.Models.Base.Persistence;
 using Alsaren.Models.Base.ProbeAndApplications;
 using Alsaren.Modules.MeasureModule.ItemMetas;
+using Alsaren.Modules.MeasureModule.Items;
 using Alsaren.Modules.MeasureModule.OBGraphs;
 using Alsaren.Modules.MeasureModule.Results;
+using Alsaren.Modules.RenderModule;
 using ScannerHost;
 using Xunit;
 
@@ -31,6 +34,29 @@ namespace miviVel.Tests.Modules
         public string UserDir { get; }
 
         public ScannerProgram Program { get; }
+
+        /// <summary>
+        /// Measures the OB application's item <paramref name="name"/> (by <paramref name="method"/>
+        /// when it has several) as the measure service does: the item is reset, then each point
+        /// (x, y pairs) reaches it as a click.
+        /// </summary>
+        public IMeasuredFeature Measure(string name, string method, Unit xUnit, Unit yUnit, params double[] points)
+        {
+            var top = (TopItem)Program.Measure.WorkingApplication.Modes.SelectMany(m => m.AvailableFolders)
+                .SelectMany(f => f.AvailableItems).First(i => i.Name == name);
+            var methods = top.AssociatedItem as IMultiMethodItem;
+            if (method != null)
+            {
+                methods.WorkingMethod = methods.AvailableMethods[method];
+            }
+            top.Initialize(null);
+            for (var i = 0; i < points.Length; i += 2)
+            {
+                var point = new Point(points[i], points[i + 1]);
+                Assert.True(top.Execute(new PointInfo(null, PointAction.New, point, point, System.Windows.Rect.Empty, xUnit, yUnit)));
+            }
+            return ((IMeasureItem)top).Feature;
+        }
     }
 
     public class MeasureServicesTests : IClassFixture<ScannerFixture>
@@ -59,13 +85,18 @@ namespace miviVel.Tests.Modules
         [Fact]
         public void GestationalAgeFromBpdInterpolatesTheHadlockTable()
         {
-            // Rows 8.0 cm -> 32.1 wk and 9.0 cm -> 36.5 wk; 8.5 cm lies halfway: 34.3 wk.
-            var index = new FetalGrowthIndex(OBTableCategory.GA, Cm("BPD", 8.5f), "BPD", "Hadlock", "Hadlock", new DateTime(2026, 1, 1), null);
-            Assert.Equal(GrowthIndexValueStatus.Success, index.GrowthAge.Status);
-            Assert.Equal(34.3 * 7, index.GrowthAge.Days, 0);
-            Assert.Equal(new DateTime(2026, 1, 1).AddDays(280 - index.GrowthAge.Days).Date, index.EstimateDueDate.Value.Date);
-            var outside = new FetalGrowthIndex(OBTableCategory.GA, Cm("BPD", 12f), "BPD", "Hadlock", "Hadlock", DateTime.Today, null);
-            Assert.NotEqual(GrowthIndexValueStatus.Success, outside.GrowthAge.Status);
+            // The BPD line's GAEDD processor looks the item's table (Hadlock) up in the OB data:
+            // rows 8.0 cm -> 32.1 wk and 9.0 cm -> 36.5 wk; 8.5 cm lies halfway: 34.3 wk.
+            var feature = _scanner.Measure("BPD", null, Unit.cm, Unit.cm, 0, 0, 0, 8.5);
+            var bpd = (FloatValue)feature.Values["Distance"];
+            var ga = (FloatValue)feature.Values["GA"];
+            Assert.Equal(8.5f, bpd.Value);
+            Assert.Equal(34.3 * 7, ga.Value, 0);
+            Assert.Equal(Unit.GestationalAge_Days, ga.Unit);
+            var examDate = _scanner.Program.Measure.GetScanNode().ExamDate;
+            Assert.Equal(examDate.AddDays(280 - bpd.FetalGrowthIndex.GrowthAge.Days).Date, bpd.FetalGrowthIndex.EstimateDueDate.Value.Date);
+            var outside = _scanner.Measure("BPD", null, Unit.cm, Unit.cm, 0, 0, 0, 12);
+            Assert.True(float.IsNaN(((FloatValue)outside.Values["GA"]).Value));
         }
 
         [Fact]

@@ -526,7 +526,7 @@ namespace Alsaren.Modules.MeasureModule.Primitives
                         }
                     }
 
-                    RefItem.Feature.UpdateValue(PrimaryOutput, valueMode, Unit.None);
+                    RefItem.Feature.UpdateValue(PrimaryOutput, valueMode, Unit.Percentage);
                 }
             }
 
