@@ -1,0 +1,26 @@
+using System;
+using System.Collections.Generic;
+using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data;
+using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.Community;
+using Alsaren.miviVel.Common.Client.Managers.Interfaces;
+using Alsaren.miviVel.Protocol.Messages.Client.LiveTalking;
+using Alsaren.miviVel.Push.Configuration;
+
+namespace Alsaren.miviVel.Common.Client.Managers.Community
+{
+    /// <summary>
+    /// The side invited to the meeting.
+    /// </summary>
+    public abstract class MeetingRecipient : MeetingParticipant
+    {
+
+        /// <summary>Raised when the meeting started.</summary>
+        public abstract event EventHandler<ConsultationInfo> StartMeetingNotificationArrived;
+
+        /// <summary>Raised when this side accepted the meeting.</summary>
+        public abstract event EventHandler<ConsultationInfo> RecipientAcceptedMeetingArrived;
+
+        /// <summary>The meeting this side is in; null when none.</summary>
+        public abstract ConsultationInfo GetCurrentMeetingInfo();
+    }
+}
