@@ -13,16 +13,14 @@ namespace Recorder
     public class AudioRecorder
     {
         private const int PieceMilliseconds = 40;
-        private readonly InputDevice _device;
         private volatile bool _stopped;
         private Thread _thread;
 
         /// <summary>
-        /// Opens a recorder on the given device.
+        /// Opens a recorder on the given device (the stand-in has one: the PCM file).
         /// </summary>
         public AudioRecorder(InputDevice device)
         {
-            _device = device;
         }
 
         /// <summary>

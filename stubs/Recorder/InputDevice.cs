@@ -14,12 +14,6 @@ namespace Recorder
         /// </summary>
         public InputDevice(Guid driverGuid)
         {
-            DriverGuid = driverGuid;
         }
-
-        /// <summary>
-        /// The device's driver Guid.
-        /// </summary>
-        public Guid DriverGuid { get; }
     }
 }

@@ -6,9 +6,6 @@ namespace TencentCloud.Vod.V20180717.Models
     /// </summary>
     public class CommitUploadResponse
     {
-        /// <summary>The media's id.</summary>
-        public string FileId { get; set; }
-
         /// <summary>The media's address.</summary>
         public string MediaUrl { get; set; }
     }

@@ -70,7 +70,6 @@ namespace TencentCloud.Vod.V20180717
             File.Delete(session);
             return new CommitUploadResponse
             {
-                FileId = request.VodSessionKey,
                 MediaUrl = "http://" + Bucket + ".vod2.myqcloud.com" + path
             };
         }
