@@ -7,7 +7,6 @@ namespace Syncfusion.DocIO.DLS
     /// </summary>
     public enum ImageType
     {
-        Bitmap,
         Metafile
     }
 }

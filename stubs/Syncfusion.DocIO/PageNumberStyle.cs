@@ -7,10 +7,6 @@ namespace Syncfusion.DocIO.DLS
     /// </summary>
     public enum PageNumberStyle
     {
-        Arabic,
-        RomanUpper,
-        RomanLower,
-        LetterUpper,
-        LetterLower
+        Arabic
     }
 }
