@@ -6,7 +6,7 @@ namespace Alsaren.IUS.Common.Client
     /// <summary>
     /// Base of the client's managers: disposing releases managed resources once.
     /// </summary>
-    public abstract class ClientManager : IDisposable
+    public abstract class ClientManager : IClientManager
     {
         /// <summary>_disposed.</summary>
         private bool _disposed;
