@@ -1,5 +1,5 @@
 // Stand-in for the NT (Daniu) smart publisher/player SDK, a native library no registry serves.
-// It keeps handles, layers and settings and accepts pictures; it encodes and sends nothing.
+// It keeps handles, layers and URLs, checks settings and accepts pictures; it encodes and sends nothing.
 // Its client-key registration is a licence check and always refuses.
 using System;
 using System.Collections.Concurrent;
