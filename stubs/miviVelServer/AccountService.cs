@@ -9,6 +9,7 @@ using Alsaren.IUS.Common.Network.Transfer;
 using Alsaren.miviVel.Protocol.Infrastructures;
 using Alsaren.miviVel.Protocol.Messages.Client.Account;
 using Alsaren.miviVel.Protocol.Messages.Client.Login;
+using Alsaren.miviVel.Protocol.Messages.Client.Storage;
 using Alsaren.miviVel.Protocol.Messages.Login;
 using Alsaren.miviVel.Protocol.Messages.RegisterAccount;
 
@@ -53,6 +54,10 @@ namespace miviVelServer
             });
             server.Handle<ClientLogoffRequest>(r => new LogoffResult { Status = LogoffStatus.Success });
             server.Handle<GetUserLoginAuthTypeRequest>(r => new GetUserLoginAuthTypeResult { NeedVerifyCode = false, Phone = string.Empty });
+            server.Handle<GetAuthorizationRequest>(r => new GetAuthorizationResult
+            {
+                Authorization = byName.Values.Any(a => a.Id == r.AccountData?.AccountId) ? "Bearer " + r.AccountData.AccountId : string.Empty,
+            });
             server.Handle<GetTowFactorVerifyCodeRequest>(r => byName.ContainsKey(r.AccountName ?? string.Empty) ? Sent(r.AccountName, CCR.OK) : CCR.Failed);
             server.Handle<ChangeAccountInfoRequest>(r => byName.Values.Any(a => a.Id == r.AccountData?.AccountId) ? CCR.OK : CCR.Failed);
             server.Handle<SendVerifyCodeRequest>(r => new RegistAccountResult

@@ -6,6 +6,7 @@ using Alsaren.miviVel.Common.Client.Managers;
 using Alsaren.miviVel.Common.Client.Managers.Account;
 using Alsaren.miviVel.Common.Client.Managers.AfterSales;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
+using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.AfterSales;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.AfterSales.Enum;
 using Alsaren.miviVel.Common.Client.Managers.Local;
 using Alsaren.miviVel.Common.Client.Managers.miviVelClient;
@@ -110,6 +111,40 @@ namespace miviVel.Tests._012
             Assert.Equal(RmTerminalStatus.Success, remote.SendPushPatchRequest(new[] { "T-0001", "T-0003" }, "token-1", "patch-1").Result);
             Assert.Equal(RmTerminalStatus.UnknownError, remote.SendPushPatchRequest(new[] { "T-9999" }, "token-1", "patch-1").Result);
             Assert.Equal(CheckPatchResult.FileNotExist, remote.CheckPatchAsync("T-0001", "token-1").Result);
+        }
+
+        [Fact]
+        public void PatchLibraryUploadsListsAndRefusesADuplicatedName()
+        {
+            using (var storage = new VodHttpServer.VodServer(FreePort(), Path.Combine(_folder, "storage")))
+            {
+                _cloud.MessageCenter = new MessageCenter(storage.Url, _cloud.GetStorageAuthorization);
+                _login.AccountLogin(7, "doctor", "secret", LoginSource.PC);
+                var file = Path.Combine(_folder, "fix.zip");
+                File.WriteAllBytes(file, new byte[] { 1, 2, 3, 4 });
+                var patch = new PatchInfo { PatchName = "fix-1", MinVersion = "1.0", MaxVersion = "3.5.0", Description = "fix", FilePath = file, Size = 4 };
+
+                Assert.Equal(UploadPatchResult.Successful, _cloud.AfterSales.UploadPatch(patch));
+                Assert.Equal(UploadPatchResult.DuplicatedName, _cloud.AfterSales.UploadPatch(patch));
+                var listed = Assert.Single(_cloud.AfterSales.GetPatches("fix").Result);
+                Assert.Equal(new byte[] { 1, 2, 3, 4 }, File.ReadAllBytes(storage.PathOf(Path.Combine("storage", Path.GetFileName(listed.FileToken)))));
+
+                var remote = new RemoteManagementManager();
+                Assert.Equal(CheckPatchResult.OK, remote.CheckPatchAsync("T-0001", listed.FileToken).Result);
+                // Terminal T-0001 runs 3.4.5, older than the patch's 3.5.0; T-0002 runs 2.0.1 too.
+                Assert.Equal("fix-1", Assert.Single(remote.GetPatchesAsync(remote.GetTerminalsAsync(1).Result).Result).PatchName);
+                Assert.True(_cloud.AfterSales.RemovePatches(listed.Id).Result);
+                Assert.Empty(_cloud.AfterSales.GetPatches(string.Empty).Result);
+            }
+        }
+
+        private static int FreePort()
+        {
+            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            var port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
         }
     }
 }

@@ -11,6 +11,7 @@ using Alsaren.miviVel.Protocol.Infrastructures;
 using Alsaren.miviVel.Protocol.Initializers;
 using Alsaren.miviVel.Protocol.Messages.Client;
 using Alsaren.miviVel.Protocol.Messages.Client.Login;
+using Alsaren.miviVel.Protocol.Messages.Client.Storage;
 using Alsaren.miviVel.Protocol.Messages.Login;
 using Alsaren.miviVel.Protocol.Messages.RegisterAccount;
 
@@ -129,6 +130,23 @@ namespace Alsaren.miviVel.Common.Client.Managers.miviVelClient
                 }
             }
             return info;
+        }
+
+        /// <summary>
+        /// The authorization the server gives for storing a file; empty when it gives none.
+        /// </summary>
+        public string GetStorageAuthorization(string fileName)
+        {
+            if (!IsConnected || Account == null)
+            {
+                return string.Empty;
+            }
+            var request = new GetAuthorizationRequest
+            {
+                FileName = fileName,
+                AccountData = new ClientAccountMessage { AccountId = Account.AccountId, AccountName = Account.AccountName, SessionId = Account.SessionId },
+            };
+            return GetAuthorizationResult.Convert(_leaf.Send(request, Timeout))?.Authorization ?? string.Empty;
         }
 
         /// <inheritdoc />
