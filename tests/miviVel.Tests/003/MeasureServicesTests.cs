@@ -108,9 +108,10 @@ namespace miviVel.Tests.Modules
             // Hadlock (AC, HC): log10 EFW = 1.182 + 0.0273 HC + 0.07057 AC - 0.00063 AC^2 - 0.0002184 HC AC.
             var weight = group.EstimateFetalWeight(method, new[] { Cm("AC", 28), Cm("HC", 29) });
             Assert.Equal(1898.45, weight.Value, 1);
-            var percentile = new GrowthPercentile(OBTableCategory.EFW, "Hadlock", new FloatValue("EFW") { Value = 1953, Unit = Unit.g }, "EFW");
+            // At 32 weeks the table's 10th percentile is 1635 g (mean 1953 g, SD 12.7% of it).
+            var percentile = new GrowthPercentile(OBTableCategory.EFW, "Hadlock", new FloatValue("EFW") { Value = 1635, Unit = Unit.g }, "EFW");
             percentile.Update(32 * 7);
-            Assert.Equal(0.5, percentile.Percentage, 2);
+            Assert.Equal(0.1, percentile.Percentage, 2);
         }
 
         [Fact]

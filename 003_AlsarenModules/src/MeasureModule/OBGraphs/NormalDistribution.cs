@@ -11,7 +11,7 @@ namespace Alsaren.Modules.MeasureModule.OBGraphs
         /// The share of a normal distribution with mean <paramref name="mean"/> and standard
         /// deviation <paramref name="sd"/> that lies below <paramref name="x"/>.
         /// </summary>
-        public static double CDF(double x, double sd, double mean)
+        public static double CDF(double mean, double sd, double x)
         {
             return 0.5 * (1 + Erf((x - mean) / (sd * Math.Sqrt(2))));
         }
