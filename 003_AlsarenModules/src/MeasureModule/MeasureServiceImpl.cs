@@ -12,6 +12,8 @@ using Alsaren.Infrastructure.CustomEventArgs;
 using Alsaren.Infrastructure.Enums;
 using Alsaren.Infrastructure.Interfaces;
 using Alsaren.Infrastructure.Utilities;
+using Alsaren.Mode.Interfaces;
+using Alsaren.Mode.Interfaces.ProbeAndApplications;
 using Alsaren.Models.Base;
 using Alsaren.Models.Base.Modes;
 using Alsaren.Models.Base.Parameters;
@@ -35,8 +37,6 @@ using Alsaren.Modules.RenderModule;
 using Alsaren.Modules.RenderModule.CustomEventArgs;
 using Alsaren.Modules.SequenceModule;
 using Alsaren.Services.SystemServices;
-using Alsaren.Mode.Interfaces.ProbeAndApplications;
-using Alsaren.Mode.Interfaces;
 
 namespace Alsaren.Modules.MeasureModule
 {

@@ -4,9 +4,9 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas {
     using System.Globalization;
     using Alsaren.Infrastructure.Enums;
     using Alsaren.Modules.MeasureModule.Primitives;
-    using static Alsaren.Modules.MeasureModule.Primitives.ImtNt.AutoNT;
-    using static Alsaren.Modules.MeasureModule.Primitives.StraightLine;
     using static Alsaren.Modules.MeasureModule.Primitives.ImtNt.AutoIMT;
+    using static Alsaren.Modules.MeasureModule.Primitives.StraightLine;
+    using static Alsaren.Modules.MeasureModule.Primitives.ImtNt.AutoNT;
 
     public static partial class MeasureTypes {
         #region Pre-Defined simple Measure Types

@@ -8,9 +8,9 @@ using System.Xml;
 using Alsaren.Infrastructure;
 using Alsaren.Infrastructure.Collections;
 using Alsaren.Infrastructure.Enums;
+using Alsaren.Mode.Interfaces;
 using Alsaren.Modules.MeasureModule.Results;
 using Alsaren.Modules.MeasurementModule.Infrastructure.OBTables;
-using Alsaren.Mode.Interfaces;
 
 namespace Alsaren.Modules.MeasureModule.OBGraphs
 {

@@ -17,8 +17,8 @@ using Alsaren.Models.Base.Parameters;
 using Alsaren.Models.Base.Persistence;
 using Alsaren.Models.Base.ProbeAndApplications;
 using Alsaren.Models.Base.ParamMetas;
-using Alsaren.Services.SystemServices;
 using Alsaren.Mode.Interfaces;
+using Alsaren.Services.SystemServices;
 
 namespace Alsaren.Modules.MeasureModule.OBGraphs
 {

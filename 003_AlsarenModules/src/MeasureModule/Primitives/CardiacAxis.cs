@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using Alsaren.Mode.Interfaces;
 using Alsaren.Infrastructure.Collections;
 using Alsaren.Infrastructure.Enums;
 using Alsaren.Infrastructure;
@@ -7,7 +8,6 @@ using Alsaren.Modules.MeasureModule.ItemMetas;
 using Alsaren.Modules.MeasureModule.Items;
 using Alsaren.Modules.MeasureModule.Results;
 using Alsaren.Modules.RenderModule;
-using Alsaren.Mode.Interfaces;
 
 namespace Alsaren.Modules.MeasureModule.Primitives
 {

@@ -15,9 +15,9 @@ using Alsaren.Modules.MeasureModule.Results;
 using Alsaren.Modules.MeasureModule.Formulas;
 using Alsaren.Modules.RenderModule;
 using Alsaren.Infrastructure.Collections;
+using Alsaren.Infrastructure.Extensions;
 using Alsaren.Models.Base.VisualAreas;
 using Alsaren.Modules.MeasureModule.Calculators;
-using Alsaren.Infrastructure.Extensions;
 
 namespace Alsaren.Modules.MeasureModule.Primitives
 {

@@ -14,9 +14,9 @@ using Alsaren.Models.Base.Utilities;
 using Alsaren.Infrastructure.Collections;
 using Alsaren.Modules.MeasureModule.Primitives.MultiMethod;
 using System.Windows;
+using Alsaren.Infrastructure.Extensions;
 using Alsaren.Modules.ClipboardModule;
 using Alsaren.Modules.MeasureModule.Calculators;
-using Alsaren.Infrastructure.Extensions;
 
 namespace Alsaren.Modules.MeasureModule.Primitives
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using Alsaren.Infrastructure;
 using Alsaren.Infrastructure.Collections;
 using Alsaren.Infrastructure.Enums;
+using Alsaren.Infrastructure.Extensions;
 using Alsaren.Models.Base.Persistence;
 using Alsaren.Modules.MeasureModule.ItemMetas;
 using Alsaren.Modules.MeasureModule.Items;
@@ -12,7 +13,6 @@ using Alsaren.Modules.MeasureModule.Calculators;
 using System.Windows;
 using Alsaren.Modules.RenderModule;
 using Alsaren.Models.Base.Modes;
-using Alsaren.Infrastructure.Extensions;
 
 namespace Alsaren.Modules.MeasureModule.Primitives
 {
