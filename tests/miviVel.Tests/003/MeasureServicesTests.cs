@@ -115,6 +115,20 @@ namespace miviVel.Tests.Modules
         }
 
         [Fact]
+        public void BiophysicalProfileScoresByTheShippedManningMethod()
+        {
+            // Manning: five variables of 2 or 0 points; 8 is normal; a variable left unscored gives no result.
+            var method = _scanner.Program.Measure.ObstetricDataProvider.BPSMethods["Manning"];
+            var points = method.Parameters.Select(p => p.Points.First(x => x.Point == 2)).ToList();
+            points[0] = method.Parameters[0].Points.First(x => x.Point == 0);
+            var result = (FetalBPSResult)method.FindResult(points);
+            Assert.Equal(8, result.Point);
+            Assert.Equal("Normal", result.Description);
+            points.RemoveAt(4);
+            Assert.Null(method.FindResult(points));
+        }
+
+        [Fact]
         public void ResultsSurviveSavingAndLoading()
         {
             var bpd = Cm("BPD", 8.5f);
