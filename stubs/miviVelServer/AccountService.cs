@@ -34,8 +34,10 @@ namespace miviVelServer
 
         /// <summary>
         /// Adds the account handlers; <paramref name="accounts"/> are "name:password" pairs.
+        /// <paramref name="signedIn"/>, when given, learns of each successful sign-in (account name
+        /// and the answer sent), so other services can check the sessions it opened.
         /// </summary>
-        public static void Register(ServerLeaf server, string[] accounts)
+        public static void Register(ServerLeaf server, string[] accounts, Action<string, LoginResult2> signedIn = null)
         {
             var byName = new ConcurrentDictionary<string, Account>(StringComparer.OrdinalIgnoreCase);
             foreach (var pair in accounts.Select(a => a.Split(new[] { ':' }, 2)).Where(p => p.Length == 2))
@@ -44,8 +46,10 @@ namespace miviVelServer
             }
             Console.WriteLine($"sign-in stand-in: {byName.Count} account(s); verification code {VerifyCode}");
 
-            server.Handle<ClientLoginRequest3>(r => Login(byName, r.Name, r.Password));
-            server.Handle<ClientLoginRequest2>(r => Login(byName, r.Name, r.Password));
+            // This service issues no free-login tokens, so a ClientLoginRequest3's token is never
+            // taken in place of the password.
+            server.Handle<ClientLoginRequest3>(r => Login(byName, r.Name, r.Password, signedIn));
+            server.Handle<ClientLoginRequest2>(r => Login(byName, r.Name, r.Password, signedIn));
             server.Handle<VisitorLoginRequest>(r => new LoginResult2 { Status = LoginStatus.Success, AccountId = "visitor-" + Guid.NewGuid().ToString("N"), AccountSessionId = Guid.NewGuid().ToString("N") });
             server.Handle<ScanLoginRequest>(r =>
             {
@@ -97,7 +101,7 @@ namespace miviVelServer
             });
         }
 
-        private static LoginResult2 Login(ConcurrentDictionary<string, Account> byName, string name, string password)
+        private static LoginResult2 Login(ConcurrentDictionary<string, Account> byName, string name, string password, Action<string, LoginResult2> signedIn)
         {
             if (name == null || !byName.TryGetValue(name, out var account))
             {
@@ -107,7 +111,9 @@ namespace miviVelServer
             {
                 return new LoginResult2 { Status = LoginStatus.AccountNamePasswordNotCorrect };
             }
-            return new LoginResult2 { Status = LoginStatus.Success, AccountId = account.Id, AccountSessionId = Guid.NewGuid().ToString("N") };
+            var result = new LoginResult2 { Status = LoginStatus.Success, AccountId = account.Id, AccountSessionId = Guid.NewGuid().ToString("N") };
+            signedIn?.Invoke(account.Name, result);
+            return result;
         }
 
         private static T Sent<T>(string registInfo, T status)

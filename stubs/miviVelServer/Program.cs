@@ -6,6 +6,7 @@ using System.IO;
 using System.Threading;
 using Alsaren.IUS.Common.Network.Leaf;
 using Alsaren.miviVel.Protocol.Initializers;
+using Alsaren.miviVel.Protocol.Messages.Login;
 
 namespace miviVelServer
 {
@@ -25,7 +26,7 @@ namespace miviVelServer
                 Console.WriteLine("usage: miviVelServer <port> <release folder> [account password [storage url [upload provider]]]");
                 return 1;
             }
-            var videoService = args.Length < 4 ? null : new VideoService(args[2], args[3],
+            var videoService = args.Length < 4 ? null : new VideoService(args[2],
                 args.Length > 4 ? args[4] : "http://127.0.0.1:8090", args.Length > 5 ? args[5] : "Custom");
             using (var server = Start(port, args[1], videoService, args.Length < 4 ? new string[0] : new[] { args[2] + ":" + args[3] }))
             {
@@ -37,9 +38,9 @@ namespace miviVelServer
 
         /// <summary>
         /// Starts listening on 127.0.0.1:<paramref name="port"/> (0 picks a free port) with every
-        /// service's handlers registered (the video management ones when a video service is given; its
-        /// sign-in then answers in place of the sign-in service's). <paramref name="accounts"/> are the
-        /// sign-in service's "name:password" pairs.
+        /// service's handlers registered (the video management ones when a video service is given; it
+        /// learns of the sign-in service's sign-ins). <paramref name="accounts"/> are the sign-in
+        /// service's "name:password" pairs.
         /// </summary>
         public static ServerLeaf Start(int port, string releaseFolder, VideoService videoService = null, params string[] accounts)
         {
@@ -48,7 +49,7 @@ namespace miviVelServer
             var server = new ServerLeaf(port);
             server.Start();
             UpgradeService.Register(server, releaseFolder);
-            AccountService.Register(server, accounts);
+            AccountService.Register(server, accounts, videoService == null ? null : new Action<string, LoginResult2>(videoService.SignedIn));
             AfterSalesService.Register(server);
             videoService?.Register(server);
             return server;

@@ -1,5 +1,5 @@
-// Part of the server stand-in: the video management (007) messages. Sign-in accepts the one
-// account the server was started with; videos, categories and wonderful cases are kept in memory
+// Part of the server stand-in: the video management (007) messages. Sign-in is the sign-in
+// service's (AccountService), which tells this service of each session it opens; videos, categories and wonderful cases are kept in memory
 // for the server's lifetime; storage and upload settings point at the addresses it was given.
 using System;
 using System.Collections.Generic;
@@ -26,8 +26,7 @@ namespace miviVelServer
     {
         private readonly object _lock = new object();
         private readonly string _accountName;
-        private readonly string _password;
-        private readonly string _accountId = Guid.NewGuid().ToString("N");
+        private string _accountId;
         private readonly string _storageUrl;
         private readonly string _uploadProvider;
         private readonly HashSet<string> _sessions = new HashSet<string>();
@@ -40,13 +39,12 @@ namespace miviVelServer
         };
 
         /// <summary>
-        /// The service for one account, with the storage (and upload endpoint) address and the
-        /// upload provider ("Custom", "Netease" or "Tencent") the settings name.
+        /// The service for one account of the sign-in service, with the storage (and upload
+        /// endpoint) address and the upload provider ("Custom", "Netease" or "Tencent") the settings name.
         /// </summary>
-        public VideoService(string accountName, string password, string storageUrl, string uploadProvider)
+        public VideoService(string accountName, string storageUrl, string uploadProvider)
         {
             _accountName = accountName;
-            _password = password;
             _storageUrl = storageUrl;
             _uploadProvider = uploadProvider;
         }
@@ -57,8 +55,6 @@ namespace miviVelServer
         public void Register(ServerLeaf server)
         {
             server.Handle<EchoMessage>(m => new EchoMessage());
-            server.Handle<ClientLoginRequest2>(Login);
-            server.Handle<ClientLoginRequest3>(Login);
             server.Handle<ClientLogoffRequest>(m => new LogoffResult { Status = LogoffStatus.Success });
             server.Handle<HeartRateRequest>(m => CCR.OK);
             server.Handle<GetStorageInfomationRequest>(m => new GetStorageInfomationResult { StorageType = "Http", StorageUrl = _storageUrl });
@@ -100,23 +96,20 @@ namespace miviVelServer
             }
         }
 
-        private Message Login(ClientLoginRequest2 request)
+        /// <summary>
+        /// Told by the sign-in service of each successful sign-in: the session may then use the
+        /// video messages, and the service's account takes the id the sign-in gave it.
+        /// </summary>
+        public void SignedIn(string accountName, LoginResult2 result)
         {
-            var succeed = request.Name == _accountName && (request.Password == _password || request is ClientLoginRequest3);
-            var session = succeed ? Guid.NewGuid().ToString("N") : null;
             lock (_lock)
             {
-                if (succeed)
+                _sessions.Add(result.AccountSessionId);
+                if (string.Equals(accountName, _accountName, StringComparison.OrdinalIgnoreCase))
                 {
-                    _sessions.Add(session);
+                    _accountId = result.AccountId;
                 }
             }
-            return new LoginResult2
-            {
-                Status = succeed ? LoginStatus.Success : LoginStatus.PasswordOrAccountError,
-                AccountId = succeed ? _accountId : null,
-                AccountSessionId = session
-            };
         }
 
         private Message FindVideos(FindVideosRequest5 request)

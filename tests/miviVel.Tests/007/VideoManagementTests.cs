@@ -44,7 +44,7 @@ namespace miviVel.Tests.VideoManagement
         [Fact]
         public async Task LogsInThenAddsListsAndDeletesVideosOnTheServer()
         {
-            using (var server = miviVelServer.Program.Start(0, _folder, new VideoService("teacher", "secret", "http://127.0.0.1:1", "Custom")))
+            using (var server = miviVelServer.Program.Start(0, _folder, new VideoService("teacher", "http://127.0.0.1:1", "Custom"), "teacher:secret"))
             {
                 var client = new miviVelClientManager("127.0.0.1:" + server.Port);
                 AppManager.Instance.RegisterManager<IvCloudClientManager>(client);
@@ -53,7 +53,7 @@ namespace miviVel.Tests.VideoManagement
                 login.Login += (s, e) => answer = e;
 
                 await login.LoginAsync(1, "teacher", "wrong", LoginSource.UIManagement);
-                Assert.Equal(LoginStatus.PasswordOrAccountError, answer.LoginStatus);
+                Assert.Equal(LoginStatus.AccountNamePasswordNotCorrect, answer.LoginStatus);
                 Assert.False(login.Logined);
 
                 await login.LoginAsync(1, "teacher", "secret", LoginSource.UIManagement);
