@@ -1,5 +1,5 @@
+using System.IO;
 using System.Linq;
-using Alsaren.miviVel.Common.Vid2;
 using DicomDisplayPlugin.Common.Interfaces;
 using DicomDisplayPlugin.Manager;
 using DicomDisplayPlugin.Managers;
@@ -22,9 +22,21 @@ namespace miviVel.Tests._001
         private readonly DicomPluginHost _host = DicomPluginHost.Start();
         private readonly IDicomMeasureManager _manager = AppManager.Instance.GetManager<IDicomMeasureManager>();
 
+        /// <summary>The exam's extended data as the host hands it over (see VidExtendedData.FromBytes).</summary>
         private static byte[] Tags(params (string group, string element, string value)[] tags)
         {
-            return new VidExtendedData(tags.ToDictionary(t => new VidTag(t.group, t.element), t => (IVidValue)new VidStringValue(t.value))).ToBytes();
+            var stream = new MemoryStream();
+            using (var writer = new BinaryWriter(stream))
+            {
+                writer.Write(tags.Length);
+                foreach (var (group, element, value) in tags)
+                {
+                    writer.Write(group);
+                    writer.Write(element);
+                    writer.Write(value);
+                }
+            }
+            return stream.ToArray();
         }
 
         /// <summary>Calibrates from the exam's pixel spacing tag: 0.2 mm per pixel along X, 0.5 along Y.</summary>

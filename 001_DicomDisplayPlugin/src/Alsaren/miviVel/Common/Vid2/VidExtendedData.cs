@@ -41,26 +41,5 @@ namespace Alsaren.miviVel.Common.Vid2
             }
             return new VidExtendedData(data);
         }
-
-        /// <summary>
-        /// Writes the tags in the layout <see cref="FromBytes"/> reads.
-        /// </summary>
-        public byte[] ToBytes()
-        {
-            using (var stream = new MemoryStream())
-            {
-                using (var writer = new BinaryWriter(stream))
-                {
-                    writer.Write(Data.Count);
-                    foreach (var item in Data)
-                    {
-                        writer.Write(item.Key.Group);
-                        writer.Write(item.Key.Element);
-                        writer.Write(item.Value.GetValue()?.ToString() ?? string.Empty);
-                    }
-                }
-                return stream.ToArray();
-            }
-        }
     }
 }
