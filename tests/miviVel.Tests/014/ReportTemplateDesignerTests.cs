@@ -63,6 +63,25 @@ namespace miviVel.Tests.ReportTemplateDesigner
             Assert.Empty(page.TemplateDocument.Blocks);
         }
 
+        [Fact]
+        public void PatientInfoDialogAddsTheChosenFieldsAsATableFilledRowByRow()
+        {
+            var document = new ReportTemplateDocument();
+            var dialog = new AddPatientInfoPageViewModel(document, null) { GetParentIndex = () => -1 };
+            dialog.SelectedPatientInfoTypes.AddRange(new[]
+            {
+                PatientInfoType.PatientName, PatientInfoType.PatientAge, PatientInfoType.PatientId, PatientInfoType.PatientOutpatientNumber
+            });
+            dialog.SubmitCommand.Execute(null);
+
+            Assert.Equal(3, document.Blocks.Count);
+            var table = Assert.IsType<RTTable>(document.Blocks[1]);
+            Assert.Equal(ElementTag.PatientTable, table.Tag);
+            Assert.Equal((2, 3), (table.RowDefinitions.Count, table.ColumnDefinitions.Count));
+            var fourth = (Paragraph)table.GetCell(1, 0).Blocks.Single();
+            Assert.Equal(ElementTag.PatientOutpatientNumber, fourth.Elements.OfType<InputText>().Single().Tag);
+        }
+
         private static CellViewModel CellAt(ReportTemplateDesignerPageViewModel page, int row, int column)
         {
             var table = (TableViewModel)page.Blocks.Single();
