@@ -38,7 +38,7 @@ namespace miviVel.Windows.Upgrade
                     string productVersion = filev.FileVersion;
                     // Replaces the root prefix so manifests from different install folders can be
                     // compared by key.
-                    var sFile = file.Replace(Path.DirectorySeparatorChar, '\\').Replace(_rootPath.Replace(Path.DirectorySeparatorChar, '\\').TrimEnd('\\') + "\\", "RootPath\\");
+                    var sFile = file.Replace(_rootPath.TrimEnd('\\') + "\\", "RootPath\\");
                     // Add throws on a duplicate key, which is caught and logged like any other
                     // per-file failure.
                     _fileVersionDic.Add(sFile, new UpgradeFileInfo()
