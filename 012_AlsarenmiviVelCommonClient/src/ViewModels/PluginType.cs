@@ -26,5 +26,7 @@ namespace Alsaren.miviVel.Common.Client.ViewModels
 
         /// <summary>Account.</summary>
         Account,
+
+        DiagnosisTerm,
     }
 }

@@ -23,8 +23,8 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
         /// <summary>Shows the page registered for T over the view model.</summary>
         void ShowPage<T>(IPageViewModel dataContext = null, bool needCached = false, bool needDisposeLastPage = true, Type ownerType = null, bool isModal = true) where T : IPageViewModel;
 
-        /// <summary>Shows the page registered for T and completes when it closes.</summary>
-        Task ShowPageAsync<T>(IPageViewModel dataContext = null, bool needCached = false, bool needDisposeLastPage = true, Type ownerType = null, bool isModal = true) where T : IPageViewModel;
+        /// <summary>Shows the page registered for T (in the content region when <paramref name="content"/>) and completes when it closes.</summary>
+        Task ShowPageAsync<T>(IPageViewModel dataContext = null, bool needCached = false, bool needDisposeLastPage = true, Type ownerType = null, bool isModal = true, bool content = false) where T : IPageViewModel;
 
         /// <summary>Creates and keeps the page registered for T.</summary>
         void CachePage<T>() where T : IPageViewModel;

@@ -31,5 +31,8 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data
 
         /// <summary>Whether it is the scanner's own image format.</summary>
         public bool IsAlsarenImage { get; set; }
+
+        /// <summary>The carotid data.</summary>
+        public CarotidInfo CarotidInfo { get; set; } = new CarotidInfo();
     }
 }

@@ -37,5 +37,24 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data
 
         /// <summary>Is automatic forwarding.</summary>
         public bool IsAutomaticForwarding { get; set; }
+
+        /// <summary>Whether the exam has a carotid 3D scan.</summary>
+        public bool HasCarotid3D { get; set; }
+
+        /// <summary>The AI diagnosis of each organ examined.</summary>
+        public List<AIDiagnosisRecordInfo> AIDiagnosisRecordInfos { get; set; } = new List<AIDiagnosisRecordInfo>();
+
+        /// <summary>
+        /// The furthest state the AI diagnosis of any organ has got to; None when there is none.
+        /// </summary>
+        public AIDiagnosisState GetExistAIDiagnosisStatus()
+        {
+            var state = AIDiagnosisState.None;
+            foreach (var info in AIDiagnosisRecordInfos ?? new List<AIDiagnosisRecordInfo>())
+            {
+                state = info.Status > state ? info.Status : state;
+            }
+            return state;
+        }
     }
 }

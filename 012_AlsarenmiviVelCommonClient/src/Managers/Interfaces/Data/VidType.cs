@@ -28,5 +28,17 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data
 
         /// <summary>Mp4.</summary>
         Mp4,
+
+        /// <summary>PET.</summary>
+        Pet,
+
+        /// <summary>Functional MRI.</summary>
+        Fmri,
+
+        /// <summary>Computed radiography.</summary>
+        Cr,
+
+        /// <summary>Digital radiography.</summary>
+        Dr,
     }
 }

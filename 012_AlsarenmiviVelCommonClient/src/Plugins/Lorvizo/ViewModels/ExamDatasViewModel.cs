@@ -15,14 +15,14 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Lorvizo.ViewModels
     /// </summary>
     public class ExamDatasViewModel : AbstractExamDatasViewModel
     {
-        /// <summary>Creates the list for the display page opened from the source list.</summary>
-        public ExamDatasViewModel(AbstractExamDatasViewModel source)
+        /// <summary>Creates the list for the display page opened from the source (a list or the report editor).</summary>
+        public ExamDatasViewModel(ViewModel source)
         {
             Source = source;
         }
 
         /// <summary>The list the display page was opened from.</summary>
-        public AbstractExamDatasViewModel Source { get; }
+        public ViewModel Source { get; }
 
         /// <summary>The exam data shown.</summary>
         public ExamData SelectedExamData { get; private set; }

@@ -6,7 +6,6 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Alsaren.IUS.Common.Client.Common;
 using Alsaren.IUS.Common.Client.Enums;
 using Alsaren.IUS.Common.Client.ViewModels;
 using Alsaren.IUS.Common.Log;
@@ -26,12 +25,14 @@ using Alsaren.miviVel.Common.Client.Plugins.Lorvizo.ViewModels;
 using Alsaren.miviVel.Common.Client.Plugins.Lorvizo.ViewModels.Carotid3D;
 using Alsaren.miviVel.Common.Client.Plugins.Report.ViewModels.Section;
 using Alsaren.miviVel.Common.Client.Plugins.ReportTemplate.ViewModels;
+using Alsaren.miviVel.Common.Client.ViewModels;
 using Alsaren.miviVel.Protocol.Infrastructures;
 using Alsaren.miviVel.Report.Interfaces;
 using Alsaren.miviVel.Report.Models;
 using Alsaren.miviVel.ReportTemplate.ViewModel.Interfaces;
 using Alsaren.miviVel.ReportTemplate.ViewModel.ViewModels;
 using page = Alsaren.miviVel.Common.Client.Plugins.DiagnosisTerm.ViewModels;
+using ModalPageResult = Alsaren.miviVel.Common.Client.Shared.Common.ViewModels.ModalPageResult;
 
 namespace Alsaren.miviVel.Common.Client.Plugins.Report.ViewModels
 {
