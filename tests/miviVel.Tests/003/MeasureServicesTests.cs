@@ -147,6 +147,31 @@ namespace miviVel.Tests.Modules
         }
 
         [Fact]
+        public void CsvTableIsImportedAsAUserTableAndLookedUp()
+        {
+            var csv = Path.Combine(_scanner.UserDir, "pcv.csv");
+            Directory.CreateDirectory(_scanner.UserDir);
+            File.WriteAllLines(csv, new[]
+            {
+                "User table",
+                "GA,PCV,Mine,10%~90%,Percentage,WEEK,WEEK",
+                "Index,PCV,Min,Mean,Max,SD",
+                "1,30,18,20,22,1",
+                "2,34,22,24,26,1",
+            });
+            string error;
+            Assert.True(new CsvFileParser().ParserFile(csv, out error));
+            var obData = _scanner.Program.Measure.ObstetricDataProvider;
+            obData.UpdateOBTables();
+            Assert.Equal(TablePriorityEnum.UserDefined, obData.TablePriority(OBTableCategory.GA, "Mine", "PCV"));
+            // 32 lies halfway between the rows: 22 weeks.
+            float ga;
+            var table = obData.GetOBTable(OBTableCategory.GA, "Mine", "PCV");
+            Assert.Equal(GrowthIndexValueStatus.Success, obData.TryLookupGestationalAgeFromTable(table, 32, Unit.Percentage, out ga));
+            Assert.Equal(22 * 7, ga, 1);
+        }
+
+        [Fact]
         public void CsvTableWithAMissingMeanIsRejected()
         {
             var csv = Path.Combine(_scanner.UserDir, "bad.csv");
