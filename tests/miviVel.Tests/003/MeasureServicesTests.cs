@@ -146,21 +146,20 @@ namespace miviVel.Tests.Modules
             Assert.Equal(bpd.FetalGrowthIndex.GrowthAge.Days, back.FetalGrowthIndex.GrowthAge.Days, 1);
         }
 
+        /// <summary>Imports a user GA table of <paramref name="item"/> by author <paramref name="author"/> from CSV rows (GA weeks 10th/50th/90th).</summary>
+        private bool ImportCsv(string item, string author, out string error, params string[] rows)
+        {
+            var csv = Path.Combine(_scanner.UserDir, item + ".csv");
+            Directory.CreateDirectory(_scanner.UserDir);
+            File.WriteAllLines(csv, new[] { "User table", "GA," + item + "," + author + ",10%~90%,Percentage,WEEK,WEEK", "Index," + item + ",Min,Mean,Max,SD" }.Concat(rows));
+            return new CsvFileParser().ParserFile(csv, out error);
+        }
+
         [Fact]
         public void CsvTableIsImportedAsAUserTableAndLookedUp()
         {
-            var csv = Path.Combine(_scanner.UserDir, "pcv.csv");
-            Directory.CreateDirectory(_scanner.UserDir);
-            File.WriteAllLines(csv, new[]
-            {
-                "User table",
-                "GA,PCV,Mine,10%~90%,Percentage,WEEK,WEEK",
-                "Index,PCV,Min,Mean,Max,SD",
-                "1,30,18,20,22,1",
-                "2,34,22,24,26,1",
-            });
             string error;
-            Assert.True(new CsvFileParser().ParserFile(csv, out error));
+            Assert.True(ImportCsv("PCV", "Mine", out error, "1,30,18,20,22,1", "2,34,22,24,26,1"));
             var obData = _scanner.Program.Measure.ObstetricDataProvider;
             obData.UpdateOBTables();
             Assert.Equal(TablePriorityEnum.UserDefined, obData.TablePriority(OBTableCategory.GA, "Mine", "PCV"));
@@ -174,18 +173,8 @@ namespace miviVel.Tests.Modules
         [Fact]
         public void CsvTableWithAMissingMeanIsRejected()
         {
-            var csv = Path.Combine(_scanner.UserDir, "bad.csv");
-            Directory.CreateDirectory(_scanner.UserDir);
-            File.WriteAllLines(csv, new[]
-            {
-                "User table",
-                "GA,HCT,Bad,10%~90%,Percentage,WEEK,WEEK",
-                "Index,HCT,Min,Mean,Max,SD",
-                "1,30,18,20,22,1",
-                "2,34,22,,26,1",
-            });
             string error;
-            Assert.False(new CsvFileParser().ParserFile(csv, out error));
+            Assert.False(ImportCsv("HCT", "Bad", out error, "1,30,18,20,22,1", "2,34,22,,26,1"));
             Assert.Equal("FillCSVFileByRules", error);
             Assert.False(Directory.Exists(Path.Combine(_scanner.UserDir, "OBTables", "GA", "HCT")));
         }
