@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Alsaren.miviVel.Report.Enums;
 using Alsaren.miviVel.Report.Interfaces;
 using Alsaren.miviVel.Report.Models;
 using Alsaren.miviVel.ReportTemplate.ViewModel.ViewModels;
@@ -45,8 +46,7 @@ namespace miviVel.Tests.ReportTemplateDesigner
         [Fact]
         public void TableAddedToThePageHasItsCellChangeUndoneAndRedone()
         {
-            AppManager.Instance.Initialize(new ReportTemplateStorage());
-            var page = new ReportTemplateDesignerPageViewModel();
+            var page = NewPage();
 
             page.AddTable(2, 3);
             var table = Assert.IsType<TableViewModel>(Assert.Single(page.Blocks));
@@ -80,6 +80,90 @@ namespace miviVel.Tests.ReportTemplateDesigner
             Assert.Equal((2, 3), (table.RowDefinitions.Count, table.ColumnDefinitions.Count));
             var fourth = (Paragraph)table.GetCell(1, 0).Blocks.Single();
             Assert.Equal(ElementTag.PatientOutpatientNumber, fourth.Elements.OfType<InputText>().Single().Tag);
+        }
+
+        [Fact]
+        public void ReportTitleDialogAddsLogoAndHospitalOverAMergedReportNameRow()
+        {
+            var page = NewPage();
+            new AddReportTitlePageViewModel(page.TemplateDocument, page.GetIsHeader()) { GetParentIndex = () => -1 }.SubmitCommand.Execute(null);
+
+            var table = Assert.IsType<RTTable>(Assert.Single(page.TemplateDocument.Blocks));
+            Assert.Equal(3, table.Cells.Count);
+            var logo = ((Paragraph)table.GetCell(0, 0).Blocks.Single()).Elements.OfType<StaticImage>().Single();
+            Assert.NotEmpty(logo.Source);
+            Assert.IsType<StaticText>(((Paragraph)table.GetCell(0, 1).Blocks.Single()).Elements.Single());
+            Assert.IsType<StaticText>(((Paragraph)table.GetCell(1, 0).Blocks.Single()).Elements.Single());
+            Assert.IsType<TableViewModel>(Assert.Single(page.Blocks));
+        }
+
+        [Fact]
+        public void ImageSectionDialogLaysImagesOverCaptionsAndFillsTheLastRowPartly()
+        {
+            var page = NewPage();
+            new AddImageSectionPageViewModel(page.TemplateDocument, page.GetIsHeader())
+            {
+                GetParentIndex = () => -1, ImageDisplayType = ImageDisplayType.ImageWithComment, TotalImageCount = 3
+            }.SubmitCommand.Execute(null);
+
+            var table = Assert.IsType<RTTable>(Assert.Single(page.TemplateDocument.Blocks));
+            Assert.Equal((4, 2), (table.RowDefinitions.Count, table.ColumnDefinitions.Count));
+            Assert.IsType<InputImage>(((Paragraph)table.GetCell(2, 0).Blocks.Single()).Elements.Single());
+            Assert.IsType<StaticText>(((Paragraph)table.GetCell(3, 0).Blocks.Single()).Elements.Single());
+            Assert.Empty(table.GetCell(2, 1).Blocks);
+            Assert.Single(page.Blocks);
+        }
+
+        [Fact]
+        public void SignatureDialogAddsALineAndAFourColumnTableToTheHeaderBeingEdited()
+        {
+            var page = NewPage();
+            page.HeaderIsInEdit = true;
+            new AddNormalSignaturePageViewModel(page.TemplateDocument, page.GetIsHeader())
+            {
+                GetParentIndex = () => -1, IsReportTimeSelected = true, IsInspectionPhysicianSelected = true,
+                IsReportPhysicianSelected = true, IsReportPhysicianDigitalSignatureSelected = true
+            }.SubmitCommand.Execute(null);
+
+            Assert.Empty(page.TemplateDocument.Blocks);
+            Assert.Equal(2, page.TemplateDocument.Header.Count());
+            var table = Assert.IsType<RTTable>(page.TemplateDocument.Header.Last());
+            Assert.Equal(80, table.ColumnDefinitions[3].Width);
+            Assert.Equal(ElementTag.ReportTime, ((Paragraph)table.GetCell(0, 0).Blocks.Single()).Elements.OfType<DateTimeElement>().Single().Tag);
+            Assert.Equal(ElementTag.ReportPhysician, ((Paragraph)table.GetCell(0, 2).Blocks.Single()).Elements.OfType<InputText>().Single().Tag);
+            Assert.NotEmpty(((Paragraph)table.GetCell(0, 3).Blocks.Single()).Elements.OfType<StaticImage>().Single().Source);
+            Assert.Equal(2, page.Headers.Count);
+        }
+
+        [Fact]
+        public void FooterDialogAddsAPageOfPagesNumberThatUndoRemoves()
+        {
+            var page = NewPage();
+            new AddFooterPageViewModel(page.TemplateDocument, page) { SelectedPageFooterAddedType = PageFooterAddedType.NumberAndTotalNumber }.SubmitCommand.Execute(null);
+
+            var number = (PageNumberElement)((Paragraph)Assert.Single(page.TemplateDocument.Footer)).Elements.Single();
+            Assert.Equal(PageNumberStyle.CurrentAndLastNumber, number.PageNumberStyle);
+            Assert.Single(page.Footers);
+            page.Undo();
+            Assert.Empty(page.TemplateDocument.Footer);
+            Assert.Empty(page.Footers);
+        }
+
+        [Fact]
+        public void CopyNeedsASelectionAndThenEnablesPaste()
+        {
+            var page = NewPage();
+            page.Copy();
+            Assert.False(page.IsPasteEnabled);
+            page.AddTable(1, 1);
+            page.Copy();
+            Assert.True(page.IsPasteEnabled);
+        }
+
+        private static ReportTemplateDesignerPageViewModel NewPage()
+        {
+            AppManager.Instance.Initialize(new ReportTemplateStorage());
+            return new ReportTemplateDesignerPageViewModel();
         }
 
         private static CellViewModel CellAt(ReportTemplateDesignerPageViewModel page, int row, int column)
