@@ -6,9 +6,12 @@ using Alsaren.miviVel.Common.Client.Common.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers;
 using Alsaren.miviVel.Common.Client.Managers.Account;
 using Alsaren.miviVel.Common.Client.Managers.AfterSales;
+using Alsaren.miviVel.Common.Client.Managers.FrontPage;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers.Local;
 using Alsaren.miviVel.Common.Client.Managers.miviVelClient;
+using Alsaren.miviVel.Common.Client.Managers.RemoteDiagnosis;
+using Alsaren.miviVel.Common.Client.Managers.Share;
 using Alsaren.miviVel.Protocol.Infrastructures;
 
 namespace miviVel.Examples
@@ -38,6 +41,11 @@ namespace miviVel.Examples
             AppManager.Instance.RegisterManager<ILoginManager>(loginManager);
             var remoteManagement = new RemoteManagementManager();
             AppManager.Instance.RegisterManager<IRemoteManagementManager>(remoteManagement);
+            var remoteDiagnosis = new RemoteDiagnosisManager();
+            AppManager.Instance.RegisterManager<IRemoteDiagnosisManager>(remoteDiagnosis);
+            AppManager.Instance.RegisterManager<IConsultationReportManager>(new ConsultationReportManager());
+            AppManager.Instance.RegisterManager<IShareManager>(new ShareManager());
+            AppManager.Instance.RegisterManager<IFrontPageManager>(new FrontPageManager());
 
             loginManager.Login += (s, e) => Console.WriteLine($"login: {e.LoginStatus}");
             loginManager.AccountLogin(Process.GetCurrentProcess().Id, args[1], args[2], LoginSource.PC);
@@ -53,6 +61,10 @@ namespace miviVel.Examples
             {
                 Console.WriteLine($"  {terminal.Id} {terminal.Name} {terminal.Status} model {terminal.Model} app {terminal.AppVersion} '{terminal.Description}'");
             }
+            var hospitals = remoteDiagnosis.GetHospitalsAsync().Result;
+            Console.WriteLine($"consultation hospitals: {string.Join(", ", hospitals.Select(h => h.OrganizationName))}");
+            remoteDiagnosis.ConsultationRecordsChanged += (s, e) => Console.WriteLine($"consultations: {e.AddedItems.Count()}");
+            remoteDiagnosis.RefreshAppointmentsAsync().Wait();
             Console.WriteLine($"logoff: {loginManager.LogOffAsync().Result}");
             cloud.Dispose();
             return 0;

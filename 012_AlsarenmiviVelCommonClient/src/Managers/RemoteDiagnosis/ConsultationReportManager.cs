@@ -1,0 +1,57 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Alsaren.IUS.Common.Client;
+using Alsaren.IUS.Common.Log;
+using Alsaren.IUS.Common.Network.Leaf;
+using Alsaren.miviVel.Common.Client.Managers.Interfaces;
+using Alsaren.miviVel.Protocol.Messages.Client;
+using Alsaren.miviVel.Protocol.Messages.Client.RemoteDiagnosis;
+using Alsaren.miviVel.Report.Models;
+using Newtonsoft.Json;
+
+namespace Alsaren.miviVel.Common.Client.Managers.RemoteDiagnosis
+{
+    /// <summary>
+    /// Loads a consultation's reports from the server over the Leaf client.
+    /// </summary>
+    internal class ConsultationReportManager : ClientManager, IConsultationReportManager
+    {
+        private static readonly JsonSerializerSettings ReportSettings = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto };
+        private readonly IvCloudClientManager _miviVelClientManager;
+
+        /// <summary>
+        /// Creates the manager over the registered <see cref="IvCloudClientManager"/>.
+        /// </summary>
+        public ConsultationReportManager()
+        {
+            _miviVelClientManager = AppManager.Instance.GetManager<IvCloudClientManager>();
+        }
+
+        public List<ReportInfo> ConsultationReportInfos { get; private set; } = new List<ReportInfo>();
+
+        /// <summary>
+        /// Replaces <see cref="ConsultationReportInfos"/> with the consultation's reports; empty when
+        /// the server does not answer them.
+        /// </summary>
+        public async Task GetReortInfosAsync(string consultationRecordId)
+        {
+            var account = _miviVelClientManager.Account;
+            var leaf = _miviVelClientManager.Leaf;
+            GetConsultationReportsResult result = null;
+            if (leaf != null && _miviVelClientManager.IsConnected && account != null)
+            {
+                result = GetConsultationReportsResult.Convert(await leaf.SendAsync(new GetConsultationReportsRequest
+                {
+                    AccountData = new ClientAccountMessage { AccountId = account.AccountId, AccountName = account.AccountName, SessionId = account.SessionId },
+                    ConsultationRecordId = consultationRecordId,
+                }));
+            }
+            if (result == null)
+            {
+                Logger.WriteLineError($"ConsultationReportManager: no reports of consultation {consultationRecordId}");
+            }
+            ConsultationReportInfos = (result?.Reports ?? new List<string>()).Select(r => JsonConvert.DeserializeObject<ReportInfo>(r, ReportSettings)).ToList();
+        }
+    }
+}

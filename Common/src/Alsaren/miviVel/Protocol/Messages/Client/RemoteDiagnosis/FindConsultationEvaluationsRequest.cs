@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+using Alsaren.IUS.Common.Network.Transfer;
+using Alsaren.miviVel.Protocol.Infrastructures;
+
+namespace Alsaren.miviVel.Protocol.Messages.Client.RemoteDiagnosis
+{
+    /// <summary>
+    /// Lists the evaluations of the account's consultations.
+    /// </summary>
+    public class FindConsultationEvaluationsRequest : Message
+    {
+        /// <summary>The account the request is sent for.</summary>
+        public ClientAccountMessage AccountData { get; set; }
+    }
+}

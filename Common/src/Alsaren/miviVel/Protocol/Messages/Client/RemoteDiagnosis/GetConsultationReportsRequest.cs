@@ -1,0 +1,19 @@
+using System;
+using System.Collections.Generic;
+using Alsaren.IUS.Common.Network.Transfer;
+using Alsaren.miviVel.Protocol.Infrastructures;
+
+namespace Alsaren.miviVel.Protocol.Messages.Client.RemoteDiagnosis
+{
+    /// <summary>
+    /// Lists a consultation's reports.
+    /// </summary>
+    public class GetConsultationReportsRequest : Message
+    {
+        /// <summary>The account the request is sent for.</summary>
+        public ClientAccountMessage AccountData { get; set; }
+
+        /// <summary>The consultation.</summary>
+        public string ConsultationRecordId { get; set; }
+    }
+}

@@ -1,0 +1,19 @@
+using System;
+using System.Collections.Generic;
+using Alsaren.IUS.Common.Network.Transfer;
+using Alsaren.miviVel.Protocol.Infrastructures;
+
+namespace Alsaren.miviVel.Protocol.Messages.Client.RemoteDiagnosis
+{
+    /// <summary>
+    /// Creates a consultation (no id) or changes one; answered with a ResultMessage.
+    /// </summary>
+    public class SaveConsultationRecordRequest : Message
+    {
+        /// <summary>The account the request is sent for.</summary>
+        public ClientAccountMessage AccountData { get; set; }
+
+        /// <summary>The consultation.</summary>
+        public ConsultationRecordMessage Record { get; set; }
+    }
+}

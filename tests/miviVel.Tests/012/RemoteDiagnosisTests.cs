@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Alsaren.miviVel.Common.Client.Managers;
+using Alsaren.miviVel.Common.Client.Managers.Interfaces;
+using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data;
+using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.RemoteConsultation;
+using Alsaren.miviVel.Common.Client.Managers.miviVelClient;
+using Alsaren.miviVel.Common.Client.Managers.RemoteDiagnosis;
+using Alsaren.miviVel.Common.Client.Managers.Share;
+using Alsaren.miviVel.Protocol.Infrastructures;
+using Alsaren.miviVel.Protocol.Messages.Login;
+using Xunit;
+
+namespace miviVel.Tests._012
+{
+    [Collection("AppManager")]
+    public class RemoteDiagnosisTests : IDisposable
+    {
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "m1-" + Guid.NewGuid().ToString("N"));
+        private readonly Alsaren.IUS.Common.Network.Leaf.ServerLeaf _server;
+        private readonly CloudClientManager _cloud;
+
+        public RemoteDiagnosisTests()
+        {
+            Directory.CreateDirectory(_folder);
+            _server = miviVelServer.Program.Start(0, _folder, null, "doctor:secret", "nurse:other");
+            _cloud = new CloudClientManager("127.0.0.1:" + _server.Port);
+            Assert.True(_cloud.Connect());
+            AppManager.Instance.RegisterManager<IvCloudClientManager>(_cloud);
+        }
+
+        public void Dispose()
+        {
+            _cloud.Dispose();
+            _server.Dispose();
+            Directory.Delete(_folder, true);
+        }
+
+        [Fact]
+        public void AppointmentArrangedFinishedEvaluatedAndFiltered()
+        {
+            Assert.Equal(LoginStatus.Success, _cloud.Login("doctor", "secret", LoginSource.PC, "c1"));
+            var manager = new RemoteDiagnosisManager();
+            var hospital = manager.GetHospitalsAsync().Result.First();
+            var experts = manager.GetExpertsAsync(hospital.Id).Result;
+            Assert.Equal(2, experts.Count);
+            var otherExpert = manager.GetExpertsAsync(manager.GetHospitalsAsync().Result.Last().Id).Result.Single();
+
+            Assert.False(manager.CreateAppointmentAsync(new ConsultationRecord { PatientName = "Ann", CentralHospital = new OrganizationInfo { Id = "none" } }).Result);
+            foreach (var (name, day) in new[] { ("Ann", 2), ("Bob", 5) })
+            {
+                Assert.True(manager.CreateAppointmentAsync(new ConsultationRecord { PatientName = name, PatientID = "P-" + name, AppointmentTime = DateTime.Today.AddDays(day), CentralHospital = hospital }).Result);
+            }
+            var added = new List<ConsultationRecord>();
+            manager.ConsultationRecordsChanged += (s, e) => added.AddRange(e.AddedItems);
+            manager.RefreshAppointmentsAsync().Wait();
+            Assert.Equal(new[] { "Bob", "Ann" }, added.Select(r => r.PatientName));
+            var ann = manager.GetConsultationRecord(added[1].Id);
+
+            Assert.False(manager.ArrangeConsultationAsync(ann.Id, DateTime.Today.AddDays(9), otherExpert.Id, otherExpert.UserName).Result);
+            var updated = new List<ConsultationRecord>();
+            manager.ConsultationRecordUpdated += (s, e) => updated.Add(e);
+            Assert.True(manager.ArrangeConsultationAsync(ann.Id, DateTime.Today.AddDays(9), experts[0].Id, experts[0].UserName).Result);
+            Assert.Equal(ConsultationState.Arranged, ann.State);
+            Assert.Equal(experts[0].UserName, ann.ExpertInfo.Name);
+            Assert.Same(ann, updated.Single());
+
+            Assert.False(manager.AddConsultationEvaluate(ann.Id, EvaluateGrade.Satisfied, "early").Result);
+            manager.SelectedConsultationRecord = ann;
+            manager.RaiseConsultationFinished();
+            Assert.Equal(ConsultationState.Complete, ann.State);
+            Assert.False(manager.WithDrawConsultationAsync(ann.Id).Result);
+            Assert.True(manager.AddConsultationEvaluate(ann.Id, EvaluateGrade.Satisfied, "clear").Result);
+            Assert.False(manager.AddConsultationEvaluate(ann.Id, EvaluateGrade.General, "again").Result);
+            Assert.True(manager.GetEvaluations().Result);
+            Assert.Equal("clear", manager.Evaluations[ann.Id].Feedback);
+
+            var bob = added[0];
+            Assert.True(manager.WithDrawConsultationAsync(bob.Id).Result);
+            Assert.Equal(ConsultationState.WithDrawn, bob.State);
+            added.Clear();
+            manager.EvaluateGrade = EvaluateGrade.NotEvaluate;
+            manager.RefreshAppointmentsAsync().Wait();
+            Assert.Equal(bob.Id, added.Single().Id);
+            added.Clear();
+            manager.EvaluateGrade = EvaluateGrade.All;
+            manager.AppointmentFilter.Keyword = "P-Ann";
+            manager.AppointmentFilter.StartDateTime = manager.AppointmentFilter.EndDateTime = DateTime.Today.AddDays(9);
+            manager.RefreshAppointmentsAsync().Wait();
+            Assert.Equal(ann.Id, added.Single().Id);
+
+            var reports = new ConsultationReportManager();
+            reports.GetReortInfosAsync(ann.Id).Wait();
+            Assert.Empty(reports.ConsultationReportInfos);
+            Assert.False(new ShareManager().IsCanUseSms);
+
+            Assert.Equal(LoginStatus.Success, _cloud.Login("nurse", "other", LoginSource.PC, "c1"));
+            added.Clear();
+            manager.RefreshAppointmentsAsync().Wait();
+            Assert.Empty(added);
+        }
+    }
+}
