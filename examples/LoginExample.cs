@@ -8,6 +8,7 @@ using Alsaren.miviVel.Common.Client.Managers.Account;
 using Alsaren.miviVel.Common.Client.Managers.AfterSales;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers.Local;
+using Alsaren.miviVel.Common.Client.Managers.Lorvizo;
 using Alsaren.miviVel.Common.Client.Managers.miviVelClient;
 using Alsaren.miviVel.Protocol.Infrastructures;
 
@@ -38,6 +39,13 @@ namespace miviVel.Examples
             AppManager.Instance.RegisterManager<ILoginManager>(loginManager);
             var remoteManagement = new RemoteManagementManager();
             AppManager.Instance.RegisterManager<IRemoteManagementManager>(remoteManagement);
+            cloud.Lorvizo = new LorvizoClient(cloud);
+            var examDataManager = new ExamDataManager(cloud, Path.Combine(Path.GetTempPath(), "miviVel-login-example", "ExamDatas"));
+            AppManager.Instance.RegisterManager<IExamDataManager>(examDataManager);
+            AppManager.Instance.RegisterManager<IExamRecordManager>(new ExamRecordManager());
+            AppManager.Instance.RegisterManager<ICreateNewExamManager>(new CreateNewExamManager(cloud));
+            AppManager.Instance.RegisterManager<ICreateNewCaseManager>(new CreateNewCaseManager(cloud));
+            AppManager.Instance.RegisterManager<IDisplayChannelManager>(new DisplayChannelManager(examDataManager));
 
             loginManager.Login += (s, e) => Console.WriteLine($"login: {e.LoginStatus}");
             loginManager.AccountLogin(Process.GetCurrentProcess().Id, args[1], args[2], LoginSource.PC);

@@ -51,6 +51,7 @@ namespace miviVelServer
             UpgradeService.Register(server, releaseFolder);
             AccountService.Register(server, accounts, videoService == null ? null : new Action<string, LoginResult2>(videoService.SignedIn));
             AfterSalesService.Register(server);
+            ExamService.Register(server);
             videoService?.Register(server);
             return server;
         }

@@ -31,5 +31,8 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
 
         /// <summary>Whether the average score shows.</summary>
         bool IfShowAverageScore { get; }
+
+        /// <summary>Forgets the exam data loaded.</summary>
+        void Clear_examDatas();
     }
 }

@@ -1,0 +1,18 @@
+using System;
+using System.Collections.Generic;
+using Alsaren.IUS.Common.Network.Transfer;
+
+namespace Alsaren.miviVel.Protocol.Messages.Client.Lorvizo.TerminalDatas
+{
+    /// <summary>
+    /// Asks for the data of an exam record.
+    /// </summary>
+    public class FindExamDatasRequest : Message
+    {
+        /// <summary>The exam record.</summary>
+        public string ExamRecordId { get; set; }
+
+        /// <summary>The signed-in account.</summary>
+        public ClientAccountMessage AccountData { get; set; }
+    }
+}
