@@ -52,6 +52,7 @@ namespace miviVelServer
             AccountService.Register(server, accounts, videoService == null ? null : new Action<string, LoginResult2>(videoService.SignedIn));
             AfterSalesService.Register(server);
             RemoteDiagnosisService.Register(server);
+            ExamService.Register(server);
             videoService?.Register(server);
             return server;
         }
