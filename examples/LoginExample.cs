@@ -6,21 +6,26 @@ using Alsaren.miviVel.Common.Client.Common.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers;
 using Alsaren.miviVel.Common.Client.Managers.Account;
 using Alsaren.miviVel.Common.Client.Managers.AfterSales;
+using Alsaren.miviVel.Common.Client.Managers.DiagnosisTerm;
 using Alsaren.miviVel.Common.Client.Managers.FrontPage;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers.Local;
 using Alsaren.miviVel.Common.Client.Managers.Lorvizo;
 using Alsaren.miviVel.Common.Client.Managers.miviVelClient;
 using Alsaren.miviVel.Common.Client.Managers.RemoteDiagnosis;
+using Alsaren.miviVel.Common.Client.Managers.Report;
 using Alsaren.miviVel.Common.Client.Managers.Share;
+using Alsaren.miviVel.Common.Client.Plugins.Report.ViewModels;
 using Alsaren.miviVel.Protocol.Infrastructures;
+using Alsaren.miviVel.Report.Models;
 
 namespace miviVel.Examples
 {
     /// <summary>
-    /// <c>login &lt;host:port&gt; &lt;account&gt; &lt;password&gt;</c>: plays the client shell — registers the
-    /// client's managers, signs in through the login manager, lists the after-sales terminals and
-    /// signs off, printing each result.
+    /// <c>login &lt;host:port&gt; &lt;account&gt; &lt;password&gt; [template.json]</c>: plays the client shell —
+    /// registers the client's managers, signs in through the login manager, lists the after-sales
+    /// terminals, with a report template writes and commits a report in the report editor, and signs
+    /// off, printing each result.
     /// </summary>
     internal static class LoginExample
     {
@@ -54,6 +59,19 @@ namespace miviVel.Examples
             AppManager.Instance.RegisterManager<ICreateNewExamManager>(new CreateNewExamManager(cloud));
             AppManager.Instance.RegisterManager<ICreateNewCaseManager>(new CreateNewCaseManager(cloud));
             AppManager.Instance.RegisterManager<IDisplayChannelManager>(new DisplayChannelManager(examDataManager));
+            var templateStorage = new ReportTemplateDesigner.Managers.ReportTemplateStorage();
+            var templateRoot = Path.Combine(Path.GetTempPath(), "miviVel-login-example");
+            templateStorage.SetUserDefinedFolder(Path.Combine(templateRoot, "DefaultReportTemplate"), Path.Combine(templateRoot, "ReportTemplates"));
+            if (args.Length > 3)
+            {
+                templateStorage.Store(ReportTemplateDocument.Load(args[3]));
+            }
+            var reportTemplateManager = new ReportTemplateManager(templateStorage);
+            AppManager.Instance.RegisterManager<IReportTemplateManager>(reportTemplateManager);
+            var reportManager = new NewReportManager(reportTemplateManager);
+            AppManager.Instance.RegisterManager<INewReportManager>(reportManager);
+            AppManager.Instance.RegisterManager<IDiagnosisTermManager>(new DiagnosisTermManager());
+            AppManager.Instance.RegisterManager<ISystemManager>(new SystemManager(string.Empty));
 
             loginManager.Login += (s, e) => Console.WriteLine($"login: {e.LoginStatus}");
             loginManager.AccountLogin(Process.GetCurrentProcess().Id, args[1], args[2], LoginSource.PC);
@@ -73,9 +91,32 @@ namespace miviVel.Examples
             Console.WriteLine($"consultation hospitals: {string.Join(", ", hospitals.Select(h => h.OrganizationName))}");
             remoteDiagnosis.ConsultationRecordsChanged += (s, e) => Console.WriteLine($"consultations: {e.AddedItems.Count()}");
             remoteDiagnosis.RefreshAppointmentsAsync().Wait();
+            if (reportTemplateManager.ReportTemplates.Any())
+            {
+                WriteReport(reportManager);
+            }
             Console.WriteLine($"logoff: {loginManager.LogOffAsync().Result}");
             cloud.Dispose();
             return 0;
+        }
+    
+        /// <summary>
+        /// Opens the report editor on a new report of an exam, writes its description, commits it
+        /// and prints the exam's reports as the server holds them.
+        /// </summary>
+        private static void WriteReport(NewReportManager reportManager)
+        {
+            var exam = new Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.ExamRecord { Id = "example-exam", PatientName = "Li Lei" };
+            var editor = new NewReportEditorPageViewModel(exam);
+            System.Threading.SpinWait.SpinUntil(() => !editor.IsBusy, 5000);
+            Console.WriteLine($"report template: {editor.ReportInfo.Template.Name}");
+            editor.ReportDescription.Value = "Liver of normal size and echo.";
+            editor.CommitCommand.Execute(null);
+            System.Threading.SpinWait.SpinUntil(() => reportManager.ReportData == null, 5000);
+            foreach (var report in reportManager.GetServerReports(exam.Id).Result)
+            {
+                Console.WriteLine($"report {report.Id} of {exam.Id}: {report.ElementValues[ElementTag.PatientName].GetValue()}, '{report.ElementValues[ElementTag.ReportDescription].GetValue()}'");
+            }
         }
     }
 }

@@ -9,6 +9,7 @@ using Alsaren.miviVel.Common.Client.Managers.DiagnosisTerm;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data;
 using Alsaren.miviVel.Common.Client.Managers.Local;
+using Alsaren.miviVel.Common.Client.Managers.Lorvizo;
 using Alsaren.miviVel.Common.Client.Managers.miviVelClient;
 using Alsaren.miviVel.Common.Client.Managers.Report;
 using Alsaren.miviVel.Common.Client.Plugins.Report.ViewModels;
@@ -44,6 +45,7 @@ namespace miviVel.Tests._012
                 AppManager.Instance.RegisterManager<ISystemManager>(new SystemManager("[Display]\nAIDiagnosis=Bool:false"));
                 AppManager.Instance.RegisterManager<IAccountManager>(new AccountManager());
                 AppManager.Instance.RegisterManager<ILocalDataManager>(new LocalDataManager(Path.Combine(folder, "local")));
+                AppManager.Instance.RegisterManager<IExamDataManager>(new ExamDataManager(cloud, Path.Combine(folder, "ExamDatas")));
                 AppManager.Instance.RegisterManager<IReportTemplateManager>(new ReportTemplateManager(storage));
                 AppManager.Instance.RegisterManager<IDiagnosisTermManager>(new DiagnosisTermManager());
                 AppManager.Instance.RegisterManager<INewReportManager>(reports);
