@@ -6,9 +6,11 @@ using Alsaren.miviVel.Common.Client.Common.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers;
 using Alsaren.miviVel.Common.Client.Managers.Account;
 using Alsaren.miviVel.Common.Client.Managers.AfterSales;
+using Alsaren.miviVel.Common.Client.Managers.Community;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers.Local;
 using Alsaren.miviVel.Common.Client.Managers.miviVelClient;
+using Alsaren.miviVel.Common.Client.Managers.Training;
 using Alsaren.miviVel.Protocol.Infrastructures;
 
 namespace miviVel.Examples
@@ -38,6 +40,11 @@ namespace miviVel.Examples
             AppManager.Instance.RegisterManager<ILoginManager>(loginManager);
             var remoteManagement = new RemoteManagementManager();
             AppManager.Instance.RegisterManager<IRemoteManagementManager>(remoteManagement);
+            var meetingLive = new MeetingLiveManager();
+            AppManager.Instance.RegisterManager<IMeetingLiveManager>(meetingLive);
+            AppManager.Instance.RegisterManager<IChatLiveManager>(new ChatLiveManager(meetingLive));
+            AppManager.Instance.RegisterManager<IGroupManager>(new GroupManager());
+            AppManager.Instance.RegisterManager<ITrainingManager>(new TrainingManager());
 
             loginManager.Login += (s, e) => Console.WriteLine($"login: {e.LoginStatus}");
             loginManager.AccountLogin(Process.GetCurrentProcess().Id, args[1], args[2], LoginSource.PC);
@@ -52,6 +59,10 @@ namespace miviVel.Examples
             foreach (var terminal in terminals)
             {
                 Console.WriteLine($"  {terminal.Id} {terminal.Name} {terminal.Status} model {terminal.Model} app {terminal.AppVersion} '{terminal.Description}'");
+            }
+            foreach (var group in AppManager.Instance.GetManager<IGroupManager>().Groups)
+            {
+                Console.WriteLine($"group: {group.Name}, members {string.Join(", ", AppManager.Instance.GetManager<IGroupManager>().GroupMembers[group.Id].Select(m => m.MemberName))}");
             }
             Console.WriteLine($"logoff: {loginManager.LogOffAsync().Result}");
             cloud.Dispose();

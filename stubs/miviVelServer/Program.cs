@@ -3,6 +3,7 @@
 // service does its real work on a release folder. Services add their handlers in Start.
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Alsaren.IUS.Common.Network.Leaf;
 using Alsaren.miviVel.Protocol.Initializers;
@@ -52,6 +53,9 @@ namespace miviVelServer
             AccountService.Register(server, accounts, videoService == null ? null : new Action<string, LoginResult2>(videoService.SignedIn));
             AfterSalesService.Register(server);
             videoService?.Register(server);
+            var accountNames = accounts.Select(a => a.Split(':')[0]).ToList();
+            CommunityService.Register(server, accountNames);
+            TrainingService.Register(server, accountNames);
             return server;
         }
     }

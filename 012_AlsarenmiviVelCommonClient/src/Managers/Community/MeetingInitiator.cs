@@ -11,12 +11,12 @@ namespace Alsaren.miviVel.Common.Client.Managers.Community
     /// <summary>
     /// The side that started the meeting.
     /// </summary>
-    public abstract class MeetingInitiator : MeetingParticipant
+    public class MeetingInitiator : MeetingParticipant
     {
         /// <summary>Raised when a member accepted.</summary>
-        public abstract event EventHandler<AcceptMeetingNotification> AcceptMeetingNotificationArrived;
+        public event EventHandler<AcceptMeetingNotification> AcceptMeetingNotificationArrived;
 
         /// <summary>Raised when an invited member is not online.</summary>
-        public abstract event EventHandler<MeetingMemberInfo> MeetingMemberInfoNotOnlineArrived;
+        public event EventHandler<MeetingMemberInfo> MeetingMemberInfoNotOnlineArrived;
     }
 }

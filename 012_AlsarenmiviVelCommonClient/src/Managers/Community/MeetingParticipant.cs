@@ -11,24 +11,24 @@ namespace Alsaren.miviVel.Common.Client.Managers.Community
     /// <summary>
     /// A side of a meeting (initiator or recipient) and the notifications it gets.
     /// </summary>
-    public abstract class MeetingParticipant
+    public class MeetingParticipant
     {
         /// <summary>Raised when a member rejected.</summary>
-        public abstract event EventHandler<RejectMeetingNotification> RejectMeetingNotificationArrived;
+        public event EventHandler<RejectMeetingNotification> RejectMeetingNotificationArrived;
 
         /// <summary>Raised when members joined or left.</summary>
-        public abstract event EventHandler<MeetingMemberNotification> MeetingMemberNotificationArrived;
+        public event EventHandler<MeetingMemberNotification> MeetingMemberNotificationArrived;
 
         /// <summary>Raised when a member stopped answering.</summary>
-        public abstract event EventHandler<ChatMemberHeartbeatStatusNotification> ChatMemberHeartbeatStatusNotificationArrived;
+        public event EventHandler<ChatMemberHeartbeatStatusNotification> ChatMemberHeartbeatStatusNotificationArrived;
 
         /// <summary>Raised with a member's id and the reason when the member left.</summary>
-        public abstract event Action<string, int> RemoteUserLeaveRoomArrived;
+        public event Action<string, int> RemoteUserLeaveRoomArrived;
 
         /// <summary>Raised when invited members did not answer.</summary>
-        public abstract event EventHandler<ChatPendingMemberTimeoutNotification> ChatPendingMemberTimeoutNotificationArrived;
+        public event EventHandler<ChatPendingMemberTimeoutNotification> ChatPendingMemberTimeoutNotificationArrived;
 
         /// <summary>Raised when the other side hung up.</summary>
-        public abstract event EventHandler<HangupNotification> HangupNotificationArrived;
+        public event EventHandler<HangupNotification> HangupNotificationArrived;
     }
 }

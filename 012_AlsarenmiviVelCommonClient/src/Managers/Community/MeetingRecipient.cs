@@ -11,16 +11,21 @@ namespace Alsaren.miviVel.Common.Client.Managers.Community
     /// <summary>
     /// The side invited to the meeting.
     /// </summary>
-    public abstract class MeetingRecipient : MeetingParticipant
+    public class MeetingRecipient : MeetingParticipant
     {
-
         /// <summary>Raised when the meeting started.</summary>
-        public abstract event EventHandler<ConsultationInfo> StartMeetingNotificationArrived;
+        public event EventHandler<ConsultationInfo> StartMeetingNotificationArrived;
 
         /// <summary>Raised when this side accepted the meeting.</summary>
-        public abstract event EventHandler<ConsultationInfo> RecipientAcceptedMeetingArrived;
+        public event EventHandler<ConsultationInfo> RecipientAcceptedMeetingArrived;
 
         /// <summary>The meeting this side is in; null when none.</summary>
-        public abstract ConsultationInfo GetCurrentMeetingInfo();
+        public ConsultationInfo GetCurrentMeetingInfo()
+        {
+            return Meeting;
+        }
+
+        /// <summary>The meeting this side was invited to and is in.</summary>
+        internal ConsultationInfo Meeting { get; set; }
     }
 }
