@@ -52,6 +52,7 @@ namespace miviVelServer
             UpgradeService.Register(server, releaseFolder);
             AccountService.Register(server, accounts, videoService == null ? null : new Action<string, LoginResult2>(videoService.SignedIn));
             AfterSalesService.Register(server);
+            ExamService.Register(server);
             videoService?.Register(server);
             var accountNames = accounts.Select(a => a.Split(':')[0]).ToList();
             CommunityService.Register(server, accountNames);
