@@ -7,11 +7,14 @@ using Alsaren.miviVel.Common.Client.Managers;
 using Alsaren.miviVel.Common.Client.Managers.Account;
 using Alsaren.miviVel.Common.Client.Managers.AfterSales;
 using Alsaren.miviVel.Common.Client.Managers.Community;
+using Alsaren.miviVel.Common.Client.Managers.FrontPage;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers.Local;
 using Alsaren.miviVel.Common.Client.Managers.Lorvizo;
 using Alsaren.miviVel.Common.Client.Managers.miviVelClient;
 using Alsaren.miviVel.Common.Client.Managers.Training;
+using Alsaren.miviVel.Common.Client.Managers.RemoteDiagnosis;
+using Alsaren.miviVel.Common.Client.Managers.Share;
 using Alsaren.miviVel.Protocol.Infrastructures;
 
 namespace miviVel.Examples
@@ -46,6 +49,11 @@ namespace miviVel.Examples
             AppManager.Instance.RegisterManager<IChatLiveManager>(new ChatLiveManager(meetingLive));
             AppManager.Instance.RegisterManager<IGroupManager>(new GroupManager());
             AppManager.Instance.RegisterManager<ITrainingManager>(new TrainingManager());
+            var remoteDiagnosis = new RemoteDiagnosisManager();
+            AppManager.Instance.RegisterManager<IRemoteDiagnosisManager>(remoteDiagnosis);
+            AppManager.Instance.RegisterManager<IConsultationReportManager>(new ConsultationReportManager());
+            AppManager.Instance.RegisterManager<IShareManager>(new ShareManager());
+            AppManager.Instance.RegisterManager<IFrontPageManager>(new FrontPageManager());
             cloud.Lorvizo = new LorvizoClient(cloud);
             var examDataManager = new ExamDataManager(cloud, Path.Combine(Path.GetTempPath(), "miviVel-login-example", "ExamDatas"));
             AppManager.Instance.RegisterManager<IExamDataManager>(examDataManager);
@@ -72,6 +80,10 @@ namespace miviVel.Examples
             {
                 Console.WriteLine($"group: {group.Name}, members {string.Join(", ", AppManager.Instance.GetManager<IGroupManager>().GroupMembers[group.Id].Select(m => m.MemberName))}");
             }
+            var hospitals = remoteDiagnosis.GetHospitalsAsync().Result;
+            Console.WriteLine($"consultation hospitals: {string.Join(", ", hospitals.Select(h => h.OrganizationName))}");
+            remoteDiagnosis.ConsultationRecordsChanged += (s, e) => Console.WriteLine($"consultations: {e.AddedItems.Count()}");
+            remoteDiagnosis.RefreshAppointmentsAsync().Wait();
             Console.WriteLine($"logoff: {loginManager.LogOffAsync().Result}");
             cloud.Dispose();
             return 0;
