@@ -605,8 +605,8 @@ namespace Alsaren.miviVel.Common.Client.Plugins.RemoteDiagnosis.ViewModels
                 var messageboxResult = MessageBoxResult.No;
                 _platformManager.MainDispatcher.Invoke(() =>
                 {
-                    // The box offers OK and Cancel, yet only a Yes result ends the consultation
-                    // and allows leaving; any other result keeps the user on the page.
+                    // The box offers OK and Cancel: OK ends the consultation and allows leaving;
+                    // any other result keeps the user on the page.
                     messageboxResult = _uiManager.ShowMessageBox("Warning", $"LeavingCurrentPageEndconsultation",
                         MessageBoxButtonEnum.OKCancel);
                 });
