@@ -6,12 +6,14 @@ using Alsaren.miviVel.Common.Client.Common.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers;
 using Alsaren.miviVel.Common.Client.Managers.Account;
 using Alsaren.miviVel.Common.Client.Managers.AfterSales;
+using Alsaren.miviVel.Common.Client.Managers.Community;
 using Alsaren.miviVel.Common.Client.Managers.DiagnosisTerm;
 using Alsaren.miviVel.Common.Client.Managers.FrontPage;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers.Local;
 using Alsaren.miviVel.Common.Client.Managers.Lorvizo;
 using Alsaren.miviVel.Common.Client.Managers.miviVelClient;
+using Alsaren.miviVel.Common.Client.Managers.Training;
 using Alsaren.miviVel.Common.Client.Managers.RemoteDiagnosis;
 using Alsaren.miviVel.Common.Client.Managers.Report;
 using Alsaren.miviVel.Common.Client.Managers.Share;
@@ -47,6 +49,11 @@ namespace miviVel.Examples
             AppManager.Instance.RegisterManager<ILoginManager>(loginManager);
             var remoteManagement = new RemoteManagementManager();
             AppManager.Instance.RegisterManager<IRemoteManagementManager>(remoteManagement);
+            var meetingLive = new MeetingLiveManager();
+            AppManager.Instance.RegisterManager<IMeetingLiveManager>(meetingLive);
+            AppManager.Instance.RegisterManager<IChatLiveManager>(new ChatLiveManager(meetingLive));
+            AppManager.Instance.RegisterManager<IGroupManager>(new GroupManager());
+            AppManager.Instance.RegisterManager<ITrainingManager>(new TrainingManager());
             var remoteDiagnosis = new RemoteDiagnosisManager();
             AppManager.Instance.RegisterManager<IRemoteDiagnosisManager>(remoteDiagnosis);
             AppManager.Instance.RegisterManager<IConsultationReportManager>(new ConsultationReportManager());
@@ -86,6 +93,10 @@ namespace miviVel.Examples
             foreach (var terminal in terminals)
             {
                 Console.WriteLine($"  {terminal.Id} {terminal.Name} {terminal.Status} model {terminal.Model} app {terminal.AppVersion} '{terminal.Description}'");
+            }
+            foreach (var group in AppManager.Instance.GetManager<IGroupManager>().Groups)
+            {
+                Console.WriteLine($"group: {group.Name}, members {string.Join(", ", AppManager.Instance.GetManager<IGroupManager>().GroupMembers[group.Id].Select(m => m.MemberName))}");
             }
             var hospitals = remoteDiagnosis.GetHospitalsAsync().Result;
             Console.WriteLine($"consultation hospitals: {string.Join(", ", hospitals.Select(h => h.OrganizationName))}");

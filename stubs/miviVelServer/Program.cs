@@ -3,6 +3,7 @@
 // service does its real work on a release folder. Services add their handlers in Start.
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Alsaren.IUS.Common.Network.Leaf;
 using Alsaren.miviVel.Protocol.Initializers;
@@ -55,6 +56,9 @@ namespace miviVelServer
             RemoteDiagnosisService.Register(server);
             ExamService.Register(server);
             videoService?.Register(server);
+            var accountNames = accounts.Select(a => a.Split(':')[0]).ToList();
+            CommunityService.Register(server, accountNames);
+            TrainingService.Register(server, accountNames);
             return server;
         }
     }
