@@ -15,62 +15,95 @@ using Alsaren.miviVel.Common.Client.Managers.Report;
 using Alsaren.miviVel.Common.Client.Plugins.Report.ViewModels;
 using Alsaren.miviVel.Protocol.Infrastructures;
 using Alsaren.miviVel.Report.Models;
-using ReportTemplateStorage = ReportTemplateDesigner.Managers.ReportTemplateStorage;
 using Xunit;
+using ReportTemplateStorage = ReportTemplateDesigner.Managers.ReportTemplateStorage;
 
 namespace miviVel.Tests._012
 {
     [Collection("AppManager")]
-    public class ReportEditorTests
+    public class ReportEditorTests : IDisposable
     {
-        [Fact]
-        public void NewReportIsFilledCommittedToTheServerAndReopened()
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "m4-" + Guid.NewGuid().ToString("N"));
+        private readonly Alsaren.IUS.Common.Network.Leaf.ServerLeaf _server;
+        private readonly CloudClientManager _cloud;
+        private readonly NewReportManager _reports;
+        private readonly ExamRecord _exam = new ExamRecord { Id = "E1", PatientName = "Li Lei" };
+
+        public ReportEditorTests()
         {
-            var folder = Path.Combine(Path.GetTempPath(), "m4-" + Guid.NewGuid().ToString("N"));
             var storage = new ReportTemplateStorage();
-            storage.SetUserDefinedFolder(Path.Combine(folder, "default"), Path.Combine(folder, "user"));
+            storage.SetUserDefinedFolder(Path.Combine(_folder, "default"), Path.Combine(_folder, "user"));
             var template = new ReportTemplateDocument { Name = "Liver" };
             var paragraph = new Paragraph(template);
             paragraph.AddElement(new InputText(paragraph) { Tag = ElementTag.ReportDescription });
             template.AddBlock(paragraph);
             storage.Store(template);
 
-            using (var server = miviVelServer.Program.Start(0, folder))
-            using (var cloud = new CloudClientManager("127.0.0.1:" + server.Port))
-            {
-                Assert.True(cloud.Connect());
-                var reports = new NewReportManager(new ReportTemplateManager(storage));
-                AppManager.Instance.RegisterManager<IvCloudClientManager>(cloud);
-                AppManager.Instance.RegisterManager<IPlatformManager>(new PlatformManager(LoginSource.Auto) { AccountIdFolder = folder });
-                AppManager.Instance.RegisterManager<ISystemManager>(new SystemManager("[Display]\nAIDiagnosis=Bool:false"));
-                AppManager.Instance.RegisterManager<IAccountManager>(new AccountManager());
-                AppManager.Instance.RegisterManager<ILocalDataManager>(new LocalDataManager(Path.Combine(folder, "local")));
-                AppManager.Instance.RegisterManager<IExamDataManager>(new ExamDataManager(cloud, Path.Combine(folder, "ExamDatas")));
-                AppManager.Instance.RegisterManager<IReportTemplateManager>(new ReportTemplateManager(storage));
-                AppManager.Instance.RegisterManager<IDiagnosisTermManager>(new DiagnosisTermManager());
-                AppManager.Instance.RegisterManager<INewReportManager>(reports);
-                var exam = new ExamRecord { Id = "E1", PatientName = "Li Lei" };
+            _server = miviVelServer.Program.Start(0, _folder);
+            _cloud = new CloudClientManager("127.0.0.1:" + _server.Port);
+            Assert.True(_cloud.Connect());
+            _reports = new NewReportManager(new ReportTemplateManager(storage));
+            AppManager.Instance.RegisterManager<IvCloudClientManager>(_cloud);
+            AppManager.Instance.RegisterManager<IPlatformManager>(new PlatformManager(LoginSource.Auto) { AccountIdFolder = _folder });
+            AppManager.Instance.RegisterManager<ISystemManager>(new SystemManager("[Display]\nAIDiagnosis=Bool:false"));
+            AppManager.Instance.RegisterManager<IAccountManager>(new AccountManager());
+            AppManager.Instance.RegisterManager<ILocalDataManager>(new LocalDataManager(Path.Combine(_folder, "local")));
+            AppManager.Instance.RegisterManager<IExamDataManager>(new ExamDataManager(_cloud, Path.Combine(_folder, "ExamDatas")));
+            AppManager.Instance.RegisterManager<IReportTemplateManager>(new ReportTemplateManager(storage));
+            AppManager.Instance.RegisterManager<IDiagnosisTermManager>(new DiagnosisTermManager());
+            AppManager.Instance.RegisterManager<INewReportManager>(_reports);
+        }
 
-                var editor = new NewReportEditorPageViewModel(exam);
-                Assert.True(SpinWait.SpinUntil(() => !editor.IsBusy && editor.CustomTagsTrees.Count == 2, 5000));
-                Assert.Equal("Liver", editor.SelectedReportTemplate.Name);
-                Assert.Single(editor.Blocks);
-                editor.ReportInfo.ElementValues[ElementTag.ReportDescription].SetValue("Liver of normal size.");
-                editor.CustomTagsTrees[0].Children[0].IsChecked = true;
-                editor.CommitCommand.Execute(null);
-                Assert.True(SpinWait.SpinUntil(() => reports.ReportData == null, 5000));
+        public void Dispose()
+        {
+            _cloud.Dispose();
+            _server.Dispose();
+            Directory.Delete(_folder, true);
+        }
 
-                var saved = Assert.Single(reports.GetServerReports("E1").Result);
-                Assert.Equal(editor.ReportInfo.Id, saved.Id);
-                Assert.Equal("Liver", saved.Template.Name);
-                Assert.Equal("Liver of normal size.", saved.ElementValues[ElementTag.ReportDescription].GetValue());
-                Assert.Equal("Li Lei", saved.ElementValues[ElementTag.PatientName].GetValue());
-                Assert.Equal(new[] { "Normal" }, saved.CustomTagList);
+        [Fact]
+        public void NewReportIsFilledCommittedToTheServerAndReopened()
+        {
+            var editor = OpenEditor();
+            Assert.Equal("Liver", editor.SelectedReportTemplate.Name);
+            Assert.Single(editor.Blocks);
+            editor.ReportInfo.ElementValues[ElementTag.ReportDescription].SetValue("Liver of normal size.");
+            editor.CustomTagsTrees[0].Children[0].IsChecked = true;
+            editor.CommitCommand.Execute(null);
+            Assert.True(SpinWait.SpinUntil(() => _reports.ReportData == null, 5000));
 
-                var reopened = new NewReportEditorPageViewModel(exam, saved);
-                Assert.Equal("Liver of normal size.", reopened.ReportInfo.ElementValues[ElementTag.ReportDescription].GetValue());
-            }
-            Directory.Delete(folder, true);
+            var saved = Assert.Single(_reports.GetServerReports("E1").Result);
+            Assert.Equal(editor.ReportInfo.Id, saved.Id);
+            Assert.Equal("Liver", saved.Template.Name);
+            Assert.Equal("Liver of normal size.", saved.ElementValues[ElementTag.ReportDescription].GetValue());
+            Assert.Equal("Li Lei", saved.ElementValues[ElementTag.PatientName].GetValue());
+            Assert.Equal(new[] { "Normal" }, saved.CustomTagList);
+
+            var reopened = new NewReportEditorPageViewModel(_exam, saved);
+            Assert.Equal("Liver of normal size.", reopened.ReportInfo.ElementValues[ElementTag.ReportDescription].GetValue());
+        }
+
+        [Fact]
+        public void ClosedDraftIsKeptForItsExamAndAFailedCommitKeepsTheEditorOpen()
+        {
+            var editor = OpenEditor();
+            editor.ReportInfo.ElementValues[ElementTag.ReportDescription].SetValue("draft");
+            editor.CloseCommand.Execute(null);
+            Assert.Null(_reports.ReportData);
+
+            var reopened = OpenEditor();
+            Assert.Same(editor.ReportInfo, reopened.ReportInfo);
+            _server.Dispose();
+            reopened.CommitCommand.Execute(null);
+            Assert.True(SpinWait.SpinUntil(() => reopened.CommitCommand.IsEnabled, 15000));
+            Assert.Same(reopened.ReportInfo, _reports.ReportData.NewReportInfo);
+        }
+
+        private NewReportEditorPageViewModel OpenEditor()
+        {
+            var editor = new NewReportEditorPageViewModel(_exam);
+            Assert.True(SpinWait.SpinUntil(() => !editor.IsBusy && editor.CustomTagsTrees.Count == 2, 5000));
+            return editor;
         }
     }
 }

@@ -8,6 +8,7 @@ using Alsaren.IUS.Common.Network.Transfer;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.Report;
+using Alsaren.miviVel.Common.Client.Managers.Lorvizo;
 using Alsaren.miviVel.Protocol.Messages.Client.Report;
 using Alsaren.miviVel.Report.Models;
 
@@ -52,7 +53,7 @@ namespace Alsaren.miviVel.Common.Client.Managers.Report
         public async Task<IEnumerable<ReportInfo>> GetServerReports(string examRecordId)
         {
             var cloud = AppManager.Instance.GetManager<IvCloudClientManager>();
-            var request = new GetReportsRequest { AccountData = ReportMessageConverter.AccountData(cloud), ExamRecordId = examRecordId };
+            var request = new GetReportsRequest { AccountData = cloud.AccountMessage(), ExamRecordId = examRecordId };
             var result = GetReportsResult.Convert(await cloud.Leaf.SendAsync(request));
             if (result == null)
             {
@@ -123,7 +124,7 @@ namespace Alsaren.miviVel.Common.Client.Managers.Report
             var examRecordId = ReportData?.ExamRecord?.Id;
             var request = new UploadReportRequest
             {
-                AccountData = ReportMessageConverter.AccountData(cloud),
+                AccountData = cloud.AccountMessage(),
                 ExamRecordId = examRecordId,
                 Report = ReportMessageConverter.ToMessage(reportInfo, reportInfo.CustomTagList, saveImages, false),
             };
@@ -145,7 +146,7 @@ namespace Alsaren.miviVel.Common.Client.Managers.Report
         public async Task<IEnumerable<CustomTagTree>> GetCustomTagTrees()
         {
             var cloud = AppManager.Instance.GetManager<IvCloudClientManager>();
-            var result = GetCustomTagTreesResult.Convert(await cloud.Leaf.SendAsync(new GetCustomTagTreesRequest { AccountData = ReportMessageConverter.AccountData(cloud) }));
+            var result = GetCustomTagTreesResult.Convert(await cloud.Leaf.SendAsync(new GetCustomTagTreesRequest { AccountData = cloud.AccountMessage() }));
             return (result?.Trees ?? new List<CustomTagTreeMessage>()).Select(ToTree).ToList();
         }
 

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Alsaren.miviVel.Common.Client.Managers.Interfaces;
-using Alsaren.miviVel.Protocol.Messages.Client;
 using Alsaren.miviVel.Protocol.Messages.Client.Report;
 using Alsaren.miviVel.Report.Interfaces;
 using Alsaren.miviVel.Report.Models;
@@ -24,15 +22,6 @@ namespace Alsaren.miviVel.Common.Client.Managers.Report
             TypeNameHandling = TypeNameHandling.Auto,
             SerializationBinder = new ValueBinder(),
         });
-
-        /// <summary>
-        /// The signed-in account a request is sent for.
-        /// </summary>
-        internal static ClientAccountMessage AccountData(IvCloudClientManager cloud)
-        {
-            var account = cloud?.Account;
-            return account == null ? null : new ClientAccountMessage { AccountId = account.AccountId, AccountName = account.AccountName, SessionId = account.SessionId };
-        }
 
         /// <summary>
         /// The report as a message; image values are left out unless <paramref name="withImages"/>.

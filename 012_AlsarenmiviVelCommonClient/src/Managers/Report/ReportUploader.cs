@@ -5,6 +5,7 @@ using Alsaren.IUS.Common.Network.Leaf;
 using Alsaren.IUS.Common.Network.Transfer;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.Report;
+using Alsaren.miviVel.Common.Client.Managers.Lorvizo;
 using Alsaren.miviVel.Protocol.Messages.Client.Report;
 
 namespace Alsaren.miviVel.Common.Client.Managers.Report
@@ -23,7 +24,7 @@ namespace Alsaren.miviVel.Common.Client.Managers.Report
             var cloud = AppManager.Instance.GetManager<IvCloudClientManager>();
             var request = new UploadReportRequest
             {
-                AccountData = ReportMessageConverter.AccountData(cloud),
+                AccountData = cloud.AccountMessage(),
                 ExamRecordId = reportData.ExamRecord?.Id,
                 Report = ReportMessageConverter.ToMessage(reportData.NewReportInfo, tagCodes, true, true),
             };
