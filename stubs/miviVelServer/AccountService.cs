@@ -1,12 +1,14 @@
 // Part of the server stand-in: the sign-in service is a plain stand-in (a real sign-in service is
 // not rebuilt). It knows the accounts the server was started with and the ones registered since;
-// every verification code it "sends" is the fixed VerifyCode, printed on its console.
+// every verification code it "sends" is the fixed VerifyCode, printed on its console. It keeps the
+// connection of each account's session, to push the notifications the clients handle.
 using System;
 using System.Collections.Concurrent;
 using System.Linq;
 using Alsaren.IUS.Common.Network.Leaf;
 using Alsaren.IUS.Common.Network.Transfer;
 using Alsaren.miviVel.Protocol.Infrastructures;
+using Alsaren.miviVel.Protocol.Messages.Client;
 using Alsaren.miviVel.Protocol.Messages.Client.Account;
 using Alsaren.miviVel.Protocol.Messages.Client.Login;
 using Alsaren.miviVel.Protocol.Messages.Client.Storage;
@@ -16,7 +18,9 @@ using Alsaren.miviVel.Protocol.Messages.RegisterAccount;
 namespace miviVelServer
 {
     /// <summary>
-    /// Answers the sign-in, sign-off, registration and password recovery messages.
+    /// Answers the sign-in, sign-off, registration and password recovery messages. A sign-in of an
+    /// account that is signed in on another connection tells that connection it was replaced, and a
+    /// password recovery tells the account's signed-in connection its password changed.
     /// </summary>
     public static class AccountService
     {
@@ -45,18 +49,23 @@ namespace miviVelServer
                 byName[pair[0]] = new Account { Id = Guid.NewGuid().ToString("N"), Name = pair[0], Password = pair[1] };
             }
             Console.WriteLine($"sign-in stand-in: {byName.Count} account(s); verification code {VerifyCode}");
+            var sessions = new ConcurrentDictionary<string, LeafConnection>();
 
             // This service issues no free-login tokens, so a ClientLoginRequest3's token is never
             // taken in place of the password.
-            server.Handle<ClientLoginRequest3>(r => Login(byName, r.Name, r.Password, signedIn));
-            server.Handle<ClientLoginRequest2>(r => Login(byName, r.Name, r.Password, signedIn));
+            server.Handle<ClientLoginRequest3>((r, c) => Login(byName, r.Name, r.Password, signedIn, sessions, c));
+            server.Handle<ClientLoginRequest2>((r, c) => Login(byName, r.Name, r.Password, signedIn, sessions, c));
             server.Handle<VisitorLoginRequest>(r => new LoginResult2 { Status = LoginStatus.Success, AccountId = "visitor-" + Guid.NewGuid().ToString("N"), AccountSessionId = Guid.NewGuid().ToString("N") });
             server.Handle<ScanLoginRequest>(r =>
             {
                 var account = r.UniqueCode == VerifyCode ? byName.Values.FirstOrDefault() : null;
                 return new ScanLoginResult { Success = account != null, AccountId = account?.Id, AccountName = account?.Name };
             });
-            server.Handle<ClientLogoffRequest>(r => new LogoffResult { Status = LogoffStatus.Success });
+            server.Handle<ClientLogoffRequest>(r =>
+            {
+                sessions.TryRemove(r.AccountData?.AccountId ?? string.Empty, out _);
+                return new LogoffResult { Status = LogoffStatus.Success };
+            });
             server.Handle<GetUserLoginAuthTypeRequest>(r => new GetUserLoginAuthTypeResult { NeedVerifyCode = false, Phone = string.Empty });
             server.Handle<GetAuthorizationRequest>(r => new GetAuthorizationResult
             {
@@ -86,7 +95,7 @@ namespace miviVelServer
             {
                 Status = byName.ContainsKey(r.RegistInfo) ? Sent(r.RegistInfo, RecoverPasswordStatus.Success) : RecoverPasswordStatus.AccountNotExist,
             });
-            server.Handle<RecoverPasswordRequest>(r =>
+            server.Handle<RecoverPasswordRequest>((r, c) =>
             {
                 if (!byName.TryGetValue(r.RegistInfo, out var account))
                 {
@@ -97,11 +106,13 @@ namespace miviVelServer
                     return new RecoverPasswordResult { Status = RecoverPasswordStatus.WrongVerifyCode };
                 }
                 account.Password = r.Password;
+                Push(sessions, account.Id, c, new ChangeUserPasswordNotification { AccountId = account.Id });
                 return new RecoverPasswordResult { Status = RecoverPasswordStatus.Success };
             });
         }
 
-        private static LoginResult2 Login(ConcurrentDictionary<string, Account> byName, string name, string password, Action<string, LoginResult2> signedIn)
+        private static LoginResult2 Login(ConcurrentDictionary<string, Account> byName, string name, string password, Action<string, LoginResult2> signedIn,
+            ConcurrentDictionary<string, LeafConnection> sessions, LeafConnection connection)
         {
             if (name == null || !byName.TryGetValue(name, out var account))
             {
@@ -113,7 +124,21 @@ namespace miviVelServer
             }
             var result = new LoginResult2 { Status = LoginStatus.Success, AccountId = account.Id, AccountSessionId = Guid.NewGuid().ToString("N") };
             signedIn?.Invoke(account.Name, result);
+            Push(sessions, account.Id, connection, new ConnectionReplacedNotification { AccountId = account.Id });
+            sessions[account.Id] = connection;
             return result;
+        }
+
+        /// <summary>
+        /// Sends <paramref name="notification"/> (token id 0) to the account's signed-in connection
+        /// when that is still open and is not <paramref name="connection"/>, the one asking.
+        /// </summary>
+        private static void Push(ConcurrentDictionary<string, LeafConnection> sessions, string accountId, LeafConnection connection, Message notification)
+        {
+            if (sessions.TryGetValue(accountId, out var earlier) && earlier != connection && earlier.IsOpen)
+            {
+                earlier.Write(0, notification);
+            }
         }
 
         private static T Sent<T>(string registInfo, T status)

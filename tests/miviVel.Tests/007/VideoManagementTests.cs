@@ -77,6 +77,27 @@ namespace miviVel.Tests.VideoManagement
         }
 
         [Fact]
+        public void SigningInAgainElsewhereTellsTheFirstClientItsConnectionWasReplaced()
+        {
+            using (var server = miviVelServer.Program.Start(0, _folder, new VideoService("teacher", "http://127.0.0.1:1", "Custom"), "teacher:secret"))
+            {
+                var first = new miviVelClientManager("127.0.0.1:" + server.Port);
+                var second = new miviVelClientManager("127.0.0.1:" + server.Port);
+                var replaced = new ManualResetEventSlim();
+                first.ConnectionReplaced += (s, e) => replaced.Set();
+                Assert.Equal(LoginStatus.Success, first.Login("teacher", "secret", LoginSource.UIManagement, "a"));
+                Assert.Equal(LoginStatus.Success, second.Login("teacher", "secret", LoginSource.UIManagement, "b"));
+
+                Assert.True(replaced.Wait(5000));
+                // A source other than Relogin drops the replaced client's leaf.
+                Assert.Null(first.Leaf);
+                Assert.False(first.IsConnected);
+                Assert.True(second.IsConnected);
+                second.Dispose();
+            }
+        }
+
+        [Fact]
         public void CustomUploadCancelledAfterOneChunkResumesAtTheServersOffset()
         {
             using (var vod = new VodServer(FreePort(), Path.Combine(_folder, "vod")))

@@ -10,12 +10,14 @@ namespace Alsaren.IUS.Common.Network.Leaf
 {
     /// <summary>
     /// The server end of a leaf: accepts connections on a loopback port and answers each request
-    /// with what the handler registered for its type returns, under the request's token.
+    /// with what the handler registered for its type returns, under the request's token. A handler
+    /// that takes the connection may keep it and push notifications on it later
+    /// (<see cref="LeafConnection.Write"/> with token id 0).
     /// </summary>
     public class ServerLeaf : IDisposable
     {
-        private readonly ConcurrentDictionary<Type, Func<Message, Message>> _handlers =
-            new ConcurrentDictionary<Type, Func<Message, Message>>();
+        private readonly ConcurrentDictionary<Type, Func<Message, LeafConnection, Message>> _handlers =
+            new ConcurrentDictionary<Type, Func<Message, LeafConnection, Message>>();
         private readonly ConcurrentDictionary<LeafConnection, bool> _connections =
             new ConcurrentDictionary<LeafConnection, bool>();
         private readonly TcpListener _listener;
@@ -39,7 +41,16 @@ namespace Alsaren.IUS.Common.Network.Leaf
         /// </summary>
         public void Handle<TRequest>(Func<TRequest, Message> handler) where TRequest : Message
         {
-            _handlers[typeof(TRequest)] = request => handler((TRequest)request);
+            Handle<TRequest>((request, connection) => handler(request));
+        }
+
+        /// <summary>
+        /// Answers requests of type <typeparamref name="TRequest"/> as the one-argument form does,
+        /// handing <paramref name="handler"/> the connection the request came on too.
+        /// </summary>
+        public void Handle<TRequest>(Func<TRequest, LeafConnection, Message> handler) where TRequest : Message
+        {
+            _handlers[typeof(TRequest)] = (request, connection) => handler((TRequest)request, connection);
         }
 
         /// <summary>
@@ -91,7 +102,7 @@ namespace Alsaren.IUS.Common.Network.Leaf
                 Logger.WriteLineWarn("Leaf server has no handler for {0}", request.Tag);
                 return;
             }
-            var answer = handler(request);
+            var answer = handler(request, connection);
             if (answer != null)
             {
                 connection.Write(tokenId, answer);
