@@ -79,7 +79,7 @@ namespace miviVel.Tests._012
             Assert.Equal("Li Lei", saved.ElementValues[ElementTag.PatientName].GetValue());
             Assert.Equal(new[] { "Normal" }, saved.CustomTagList);
 
-            var reopened = new NewReportEditorPageViewModel(_exam, saved);
+            var reopened = OpenEditor(saved);
             Assert.Equal("Liver of normal size.", reopened.ReportInfo.ElementValues[ElementTag.ReportDescription].GetValue());
         }
 
@@ -99,9 +99,9 @@ namespace miviVel.Tests._012
             Assert.Same(reopened.ReportInfo, _reports.ReportData.NewReportInfo);
         }
 
-        private NewReportEditorPageViewModel OpenEditor()
+        private NewReportEditorPageViewModel OpenEditor(ReportInfo reportInfo = null)
         {
-            var editor = new NewReportEditorPageViewModel(_exam);
+            var editor = new NewReportEditorPageViewModel(_exam, reportInfo);
             Assert.True(SpinWait.SpinUntil(() => !editor.IsBusy && editor.CustomTagsTrees.Count == 2, 5000));
             return editor;
         }
