@@ -19,10 +19,7 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Community.ViewModels.Consultatio
     /// <summary>
     /// Passes primary video frames on to the base member's frame handling.
     /// </summary>
-    protected virtual void OnRecipientVideoFrameArrived(object sender, VideoFrameData e)
-    {
-        OnVideoFrameReceived(sender, e);
-    }
+    protected virtual void OnRecipientVideoFrameArrived(object sender, VideoFrameData e) { OnVideoFrameReceived(sender, e); }
 
     /// <summary>
     /// Sets the recipient role before Init so the base setup sees it.
