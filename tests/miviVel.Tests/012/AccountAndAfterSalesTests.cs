@@ -17,34 +17,19 @@ using Xunit;
 namespace miviVel.Tests._012
 {
     [Collection("AppManager")]
-    public class AccountAndAfterSalesTests : IDisposable
+    public class AccountAndAfterSalesTests : ServerTestBase
     {
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "i12-" + Guid.NewGuid().ToString("N"));
-        private readonly Alsaren.IUS.Common.Network.Leaf.ServerLeaf _server;
-        private readonly CloudClientManager _cloud;
         private readonly LocalDataManager _localData;
         private readonly LoginManager _login;
 
-        public AccountAndAfterSalesTests()
+        public AccountAndAfterSalesTests() : base("doctor:secret")
         {
-            Directory.CreateDirectory(_folder);
-            _server = miviVelServer.Program.Start(0, _folder, null, "doctor:secret");
-            _cloud = new CloudClientManager("127.0.0.1:" + _server.Port);
-            Assert.True(_cloud.Connect());
             _localData = new LocalDataManager(Path.Combine(_folder, "local"));
             AppManager.Instance.RegisterManager<IPlatformManager>(new PlatformManager());
-            AppManager.Instance.RegisterManager<IvCloudClientManager>(_cloud);
             AppManager.Instance.RegisterManager<ILocalDataManager>(_localData);
             AppManager.Instance.RegisterManager<IClientConfigurationManager>(new ClientConfigurationManager());
             AppManager.Instance.RegisterManager<IAccountManager>(new AccountManager());
             _login = new LoginManager();
-        }
-
-        public void Dispose()
-        {
-            _cloud.Dispose();
-            _server.Dispose();
-            Directory.Delete(_folder, true);
         }
 
         [Fact]
@@ -136,15 +121,6 @@ namespace miviVel.Tests._012
                 Assert.True(_cloud.AfterSales.RemovePatches(listed.Id).Result);
                 Assert.Empty(_cloud.AfterSales.GetPatches(string.Empty).Result);
             }
-        }
-
-        private static int FreePort()
-        {
-            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
         }
     }
 }

@@ -20,28 +20,12 @@ using Xunit;
 namespace miviVel.Tests._012
 {
     [Collection("AppManager")]
-    public class CommunityAndTrainingTests : IDisposable
+    public class CommunityAndTrainingTests : ServerTestBase
     {
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "m2-" + Guid.NewGuid().ToString("N"));
-        private readonly Alsaren.IUS.Common.Network.Leaf.ServerLeaf _server;
-        private readonly CloudClientManager _cloud;
-
-        public CommunityAndTrainingTests()
+        public CommunityAndTrainingTests() : base("doctor:secret", "nurse:pw")
         {
-            Directory.CreateDirectory(_folder);
-            _server = miviVelServer.Program.Start(0, _folder, null, "doctor:secret", "nurse:pw");
-            _cloud = new CloudClientManager("127.0.0.1:" + _server.Port);
-            Assert.True(_cloud.Connect());
             AppManager.Instance.RegisterManager<IPlatformManager>(new PlatformManager());
-            AppManager.Instance.RegisterManager<IvCloudClientManager>(_cloud);
             Assert.Equal(LoginStatus.Success, _cloud.Login("doctor", "secret", LoginSource.PC, "7"));
-        }
-
-        public void Dispose()
-        {
-            _cloud.Dispose();
-            _server.Dispose();
-            Directory.Delete(_folder, true);
         }
 
         [Fact]

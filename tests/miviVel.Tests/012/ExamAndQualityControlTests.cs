@@ -16,32 +16,18 @@ using Xunit;
 namespace miviVel.Tests._012
 {
     [Collection("AppManager")]
-    public class ExamAndQualityControlTests : IDisposable
+    public class ExamAndQualityControlTests : ServerTestBase
     {
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "m3-" + Guid.NewGuid().ToString("N"));
-        private readonly Alsaren.IUS.Common.Network.Leaf.ServerLeaf _server;
-        private readonly CloudClientManager _cloud;
         private readonly ExamRecordManager _records = new ExamRecordManager();
         private readonly ExamDataManager _examDatas;
 
-        public ExamAndQualityControlTests()
+        public ExamAndQualityControlTests() : base("doctor:secret")
         {
-            Directory.CreateDirectory(_folder);
-            _server = miviVelServer.Program.Start(0, _folder, null, "doctor:secret");
-            _cloud = new CloudClientManager("127.0.0.1:" + _server.Port);
             Assert.Equal(LoginStatus.Success, _cloud.Login("doctor", "secret", LoginSource.PC, "7"));
             _cloud.Lorvizo = new LorvizoClient(_cloud);
             _examDatas = new ExamDataManager(_cloud, Path.Combine(_folder, "datas"));
-            AppManager.Instance.RegisterManager<IvCloudClientManager>(_cloud);
             AppManager.Instance.RegisterManager<IExamRecordManager>(_records);
             AppManager.Instance.RegisterManager<IExamDataManager>(_examDatas);
-        }
-
-        public void Dispose()
-        {
-            _cloud.Dispose();
-            _server.Dispose();
-            Directory.Delete(_folder, true);
         }
 
         private (object Sender, bool Success) CreateCase(params SelfBuiltCaseInfo[] images)

@@ -10,15 +10,6 @@ namespace miviVel.Tests._012
 {
     public class HelperTests
     {
-        private static int FreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
-        }
-
         [Fact]
         public void CheckServerExitConnectsOnlyToAListeningPort()
         {
@@ -33,14 +24,14 @@ namespace miviVel.Tests._012
             {
                 listener.Stop();
             }
-            Assert.False(CheckServerHelper.CheckServerExit("127.0.0.1:" + FreePort()));
+            Assert.False(CheckServerHelper.CheckServerExit("127.0.0.1:" + ServerTestBase.FreePort()));
             Assert.False(CheckServerHelper.CheckServerExit("127.0.0.1"));
         }
 
         [Fact]
         public void ConnectServerSpeedTimesTheConnectPageAndFailsOnAClosedPort()
         {
-            var port = FreePort();
+            var port = ServerTestBase.FreePort();
             var http = new HttpListener();
             http.Prefixes.Add($"http://127.0.0.1:{port}/");
             http.Start();
@@ -75,7 +66,7 @@ namespace miviVel.Tests._012
             {
                 http.Stop();
             }
-            Assert.Equal(-1, ConnectServerHomePageHelpler.GetConnectServerSpeed("127.0.0.1:" + FreePort(), 1));
+            Assert.Equal(-1, ConnectServerHomePageHelpler.GetConnectServerSpeed("127.0.0.1:" + ServerTestBase.FreePort(), 1));
         }
 
         [Fact]

@@ -16,26 +16,10 @@ using Xunit;
 namespace miviVel.Tests._012
 {
     [Collection("AppManager")]
-    public class RemoteDiagnosisTests : IDisposable
+    public class RemoteDiagnosisTests : ServerTestBase
     {
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "m1-" + Guid.NewGuid().ToString("N"));
-        private readonly Alsaren.IUS.Common.Network.Leaf.ServerLeaf _server;
-        private readonly CloudClientManager _cloud;
-
-        public RemoteDiagnosisTests()
+        public RemoteDiagnosisTests() : base("doctor:secret", "nurse:other")
         {
-            Directory.CreateDirectory(_folder);
-            _server = miviVelServer.Program.Start(0, _folder, null, "doctor:secret", "nurse:other");
-            _cloud = new CloudClientManager("127.0.0.1:" + _server.Port);
-            Assert.True(_cloud.Connect());
-            AppManager.Instance.RegisterManager<IvCloudClientManager>(_cloud);
-        }
-
-        public void Dispose()
-        {
-            _cloud.Dispose();
-            _server.Dispose();
-            Directory.Delete(_folder, true);
         }
 
         [Fact]

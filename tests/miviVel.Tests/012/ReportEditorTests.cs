@@ -21,11 +21,8 @@ using ReportTemplateStorage = ReportTemplateDesigner.Managers.ReportTemplateStor
 namespace miviVel.Tests._012
 {
     [Collection("AppManager")]
-    public class ReportEditorTests : IDisposable
+    public class ReportEditorTests : ServerTestBase
     {
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "m4-" + Guid.NewGuid().ToString("N"));
-        private readonly Alsaren.IUS.Common.Network.Leaf.ServerLeaf _server;
-        private readonly CloudClientManager _cloud;
         private readonly NewReportManager _reports;
         private readonly ExamRecord _exam = new ExamRecord { Id = "E1", PatientName = "Li Lei" };
 
@@ -39,11 +36,7 @@ namespace miviVel.Tests._012
             template.AddBlock(paragraph);
             storage.Store(template);
 
-            _server = miviVelServer.Program.Start(0, _folder);
-            _cloud = new CloudClientManager("127.0.0.1:" + _server.Port);
-            Assert.True(_cloud.Connect());
             _reports = new NewReportManager(new ReportTemplateManager(storage));
-            AppManager.Instance.RegisterManager<IvCloudClientManager>(_cloud);
             AppManager.Instance.RegisterManager<IPlatformManager>(new PlatformManager(LoginSource.Auto) { AccountIdFolder = _folder });
             AppManager.Instance.RegisterManager<ISystemManager>(new SystemManager("[Display]\nAIDiagnosis=Bool:false"));
             AppManager.Instance.RegisterManager<IAccountManager>(new AccountManager());
@@ -52,13 +45,6 @@ namespace miviVel.Tests._012
             AppManager.Instance.RegisterManager<IReportTemplateManager>(new ReportTemplateManager(storage));
             AppManager.Instance.RegisterManager<IDiagnosisTermManager>(new DiagnosisTermManager());
             AppManager.Instance.RegisterManager<INewReportManager>(_reports);
-        }
-
-        public void Dispose()
-        {
-            _cloud.Dispose();
-            _server.Dispose();
-            Directory.Delete(_folder, true);
         }
 
         [Fact]
