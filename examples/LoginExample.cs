@@ -38,11 +38,12 @@ namespace miviVel.Examples
                 Console.WriteLine("usage: login <host:port> <account> <password>");
                 return 1;
             }
+            var folder = Path.Combine(Path.GetTempPath(), "miviVel-login-example");
             var cloud = new CloudClientManager(args[0]);
             Console.WriteLine($"connected: {cloud.Connect()}");
             AppManager.Instance.RegisterManager<IPlatformManager>(new PlatformManager());
             AppManager.Instance.RegisterManager<IvCloudClientManager>(cloud);
-            AppManager.Instance.RegisterManager<ILocalDataManager>(new LocalDataManager(Path.Combine(Path.GetTempPath(), "miviVel-login-example")));
+            AppManager.Instance.RegisterManager<ILocalDataManager>(new LocalDataManager(folder));
             AppManager.Instance.RegisterManager<IClientConfigurationManager>(new ClientConfigurationManager());
             AppManager.Instance.RegisterManager<IAccountManager>(new AccountManager());
             var loginManager = new LoginManager();
@@ -52,7 +53,8 @@ namespace miviVel.Examples
             var meetingLive = new MeetingLiveManager();
             AppManager.Instance.RegisterManager<IMeetingLiveManager>(meetingLive);
             AppManager.Instance.RegisterManager<IChatLiveManager>(new ChatLiveManager(meetingLive));
-            AppManager.Instance.RegisterManager<IGroupManager>(new GroupManager());
+            var groupManager = new GroupManager();
+            AppManager.Instance.RegisterManager<IGroupManager>(groupManager);
             AppManager.Instance.RegisterManager<ITrainingManager>(new TrainingManager());
             var remoteDiagnosis = new RemoteDiagnosisManager();
             AppManager.Instance.RegisterManager<IRemoteDiagnosisManager>(remoteDiagnosis);
@@ -60,15 +62,14 @@ namespace miviVel.Examples
             AppManager.Instance.RegisterManager<IShareManager>(new ShareManager());
             AppManager.Instance.RegisterManager<IFrontPageManager>(new FrontPageManager());
             cloud.Lorvizo = new LorvizoClient(cloud);
-            var examDataManager = new ExamDataManager(cloud, Path.Combine(Path.GetTempPath(), "miviVel-login-example", "ExamDatas"));
+            var examDataManager = new ExamDataManager(cloud, Path.Combine(folder, "ExamDatas"));
             AppManager.Instance.RegisterManager<IExamDataManager>(examDataManager);
             AppManager.Instance.RegisterManager<IExamRecordManager>(new ExamRecordManager());
             AppManager.Instance.RegisterManager<ICreateNewExamManager>(new CreateNewExamManager(cloud));
             AppManager.Instance.RegisterManager<ICreateNewCaseManager>(new CreateNewCaseManager(cloud));
             AppManager.Instance.RegisterManager<IDisplayChannelManager>(new DisplayChannelManager(examDataManager));
             var templateStorage = new ReportTemplateDesigner.Managers.ReportTemplateStorage();
-            var templateRoot = Path.Combine(Path.GetTempPath(), "miviVel-login-example");
-            templateStorage.SetUserDefinedFolder(Path.Combine(templateRoot, "DefaultReportTemplate"), Path.Combine(templateRoot, "ReportTemplates"));
+            templateStorage.SetUserDefinedFolder(Path.Combine(folder, "DefaultReportTemplate"), Path.Combine(folder, "ReportTemplates"));
             if (args.Length > 3)
             {
                 templateStorage.Store(ReportTemplateDocument.Load(args[3]));
@@ -94,9 +95,9 @@ namespace miviVel.Examples
             {
                 Console.WriteLine($"  {terminal.Id} {terminal.Name} {terminal.Status} model {terminal.Model} app {terminal.AppVersion} '{terminal.Description}'");
             }
-            foreach (var group in AppManager.Instance.GetManager<IGroupManager>().Groups)
+            foreach (var group in groupManager.Groups)
             {
-                Console.WriteLine($"group: {group.Name}, members {string.Join(", ", AppManager.Instance.GetManager<IGroupManager>().GroupMembers[group.Id].Select(m => m.MemberName))}");
+                Console.WriteLine($"group: {group.Name}, members {string.Join(", ", groupManager.GroupMembers[group.Id].Select(m => m.MemberName))}");
             }
             var hospitals = remoteDiagnosis.GetHospitalsAsync().Result;
             Console.WriteLine($"consultation hospitals: {string.Join(", ", hospitals.Select(h => h.OrganizationName))}");
