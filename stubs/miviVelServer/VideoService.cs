@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Alsaren.IUS.Common.Network.Leaf;
 using Alsaren.IUS.Common.Network.Transfer;
-using Alsaren.miviVel.Protocol.Infrastructures;
 using Alsaren.miviVel.Protocol.Messages.Client.Account;
 using Alsaren.miviVel.Protocol.Messages.Client.Chat;
 using Alsaren.miviVel.Protocol.Messages.Client.Login;
@@ -55,7 +54,6 @@ namespace miviVelServer
         public void Register(ServerLeaf server)
         {
             server.Handle<EchoMessage>(m => new EchoMessage());
-            server.Handle<ClientLogoffRequest>(m => new LogoffResult { Status = LogoffStatus.Success });
             server.Handle<HeartRateRequest>(m => CCR.OK);
             server.Handle<GetStorageInfomationRequest>(m => new GetStorageInfomationResult { StorageType = "Http", StorageUrl = _storageUrl });
             server.Handle<GetStorageServerRequest>(m => new GetStorageServerResult { ServerUrl = _storageUrl });
