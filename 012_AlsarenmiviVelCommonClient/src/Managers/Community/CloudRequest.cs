@@ -23,7 +23,7 @@ namespace Alsaren.miviVel.Common.Client.Managers.Community
             {
                 return null;
             }
-            request.AccountData = new ClientAccountMessage { AccountId = account.AccountId, AccountName = account.AccountName, SessionId = account.SessionId };
+            request.AccountData = cloud.AccountMessage();
             return cloud.Leaf.Send(request);
         }
 

@@ -5,7 +5,6 @@ using Alsaren.IUS.Common.Client;
 using Alsaren.IUS.Common.Log;
 using Alsaren.IUS.Common.Network.Leaf;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
-using Alsaren.miviVel.Protocol.Messages.Client;
 using Alsaren.miviVel.Protocol.Messages.Client.RemoteDiagnosis;
 using Alsaren.miviVel.Report.Models;
 using Newtonsoft.Json;
@@ -43,7 +42,7 @@ namespace Alsaren.miviVel.Common.Client.Managers.RemoteDiagnosis
             {
                 result = GetConsultationReportsResult.Convert(await leaf.SendAsync(new GetConsultationReportsRequest
                 {
-                    AccountData = new ClientAccountMessage { AccountId = account.AccountId, AccountName = account.AccountName, SessionId = account.SessionId },
+                    AccountData = _miviVelClientManager.AccountMessage(),
                     ConsultationRecordId = consultationRecordId,
                 }));
             }

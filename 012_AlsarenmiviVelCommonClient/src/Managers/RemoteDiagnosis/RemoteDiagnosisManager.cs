@@ -10,7 +10,6 @@ using Alsaren.IUS.Common.Network.Transfer;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.RemoteConsultation;
-using Alsaren.miviVel.Protocol.Messages.Client;
 using Alsaren.miviVel.Protocol.Messages.Client.RemoteDiagnosis;
 
 namespace Alsaren.miviVel.Common.Client.Managers.RemoteDiagnosis
@@ -96,14 +95,14 @@ namespace Alsaren.miviVel.Common.Client.Managers.RemoteDiagnosis
         {
             var message = ToMessage(record);
             message.Id = null;
-            return ResultMessage.Convert(await SendAsync(new SaveConsultationRecordRequest { AccountData = AccountData(), Record = message })) == CCR.OK;
+            return ResultMessage.Convert(await SendAsync(new SaveConsultationRecordRequest { AccountData = _miviVelClientManager.AccountMessage(), Record = message })) == CCR.OK;
         }
 
         public async Task<bool> UpdateAppointmentAsync(string consultationRecordId, ConsultationRecord record)
         {
             var message = ToMessage(record);
             message.Id = consultationRecordId;
-            if (ResultMessage.Convert(await SendAsync(new SaveConsultationRecordRequest { AccountData = AccountData(), Record = message })) != CCR.OK)
+            if (ResultMessage.Convert(await SendAsync(new SaveConsultationRecordRequest { AccountData = _miviVelClientManager.AccountMessage(), Record = message })) != CCR.OK)
             {
                 return false;
             }
@@ -124,7 +123,7 @@ namespace Alsaren.miviVel.Common.Client.Managers.RemoteDiagnosis
         {
             var request = new ArrangeConsultationRequest
             {
-                AccountData = AccountData(),
+                AccountData = _miviVelClientManager.AccountMessage(),
                 ConsultationRecordId = consultationRecordId,
                 AppointmentTime = appointmentTime,
                 Expert = new IdNameMessage { Id = expertId, Name = expertName },
@@ -162,19 +161,19 @@ namespace Alsaren.miviVel.Common.Client.Managers.RemoteDiagnosis
 
         public async Task<List<OrganizationInfo>> GetHospitalsAsync()
         {
-            var result = IdNameListResult.Convert(await SendAsync(new FindHospitalsRequest { AccountData = AccountData() }));
+            var result = IdNameListResult.Convert(await SendAsync(new FindHospitalsRequest { AccountData = _miviVelClientManager.AccountMessage() }));
             return (result?.Items ?? new List<IdNameMessage>()).Select(h => new OrganizationInfo { Id = h.Id, OrganizationName = h.Name, DisplayName = h.Name }).ToList();
         }
 
         public async Task<List<UserInfo>> GetExpertsAsync(string hospitalId)
         {
-            var result = IdNameListResult.Convert(await SendAsync(new FindExpertsRequest { AccountData = AccountData(), HospitalId = hospitalId }));
+            var result = IdNameListResult.Convert(await SendAsync(new FindExpertsRequest { AccountData = _miviVelClientManager.AccountMessage(), HospitalId = hospitalId }));
             return (result?.Items ?? new List<IdNameMessage>()).Select(e => new UserInfo { Id = e.Id, UserName = e.Name }).ToList();
         }
 
         public async Task<bool> AddConsultationEvaluate(string consultationRecordId, EvaluateGrade grade, string feedback)
         {
-            var request = new AddConsultationEvaluateRequest { AccountData = AccountData(), ConsultationRecordId = consultationRecordId, EvaluateGrade = (int)grade, Feedback = feedback };
+            var request = new AddConsultationEvaluateRequest { AccountData = _miviVelClientManager.AccountMessage(), ConsultationRecordId = consultationRecordId, EvaluateGrade = (int)grade, Feedback = feedback };
             return ResultMessage.Convert(await SendAsync(request)) == CCR.OK;
         }
 
@@ -183,7 +182,7 @@ namespace Alsaren.miviVel.Common.Client.Managers.RemoteDiagnosis
         /// </summary>
         public async Task<bool> GetEvaluations()
         {
-            var result = FindConsultationEvaluationsResult.Convert(await SendAsync(new FindConsultationEvaluationsRequest { AccountData = AccountData() }));
+            var result = FindConsultationEvaluationsResult.Convert(await SendAsync(new FindConsultationEvaluationsRequest { AccountData = _miviVelClientManager.AccountMessage() }));
             if (result == null)
             {
                 return false;
@@ -221,7 +220,7 @@ namespace Alsaren.miviVel.Common.Client.Managers.RemoteDiagnosis
 
         private async Task<bool> ChangeStateAsync(string consultationRecordId, ConsultationState state)
         {
-            var request = new ChangeConsultationStateRequest { AccountData = AccountData(), ConsultationRecordId = consultationRecordId, State = (int)state };
+            var request = new ChangeConsultationStateRequest { AccountData = _miviVelClientManager.AccountMessage(), ConsultationRecordId = consultationRecordId, State = (int)state };
             if (ResultMessage.Convert(await SendAsync(request)) != CCR.OK)
             {
                 return false;
@@ -234,7 +233,7 @@ namespace Alsaren.miviVel.Common.Client.Managers.RemoteDiagnosis
         {
             var request = new FindConsultationRecordsRequest
             {
-                AccountData = AccountData(),
+                AccountData = _miviVelClientManager.AccountMessage(),
                 Keyword = AppointmentFilter.Keyword,
                 StartTime = AppointmentFilter.StartDateTime,
                 EndTime = AppointmentFilter.EndDateTime,
@@ -268,12 +267,6 @@ namespace Alsaren.miviVel.Common.Client.Managers.RemoteDiagnosis
                 return null;
             }
             return await leaf.SendAsync(request);
-        }
-
-        private ClientAccountMessage AccountData()
-        {
-            var account = _miviVelClientManager.Account;
-            return account == null ? null : new ClientAccountMessage { AccountId = account.AccountId, AccountName = account.AccountName, SessionId = account.SessionId };
         }
 
         private static IdNameMessage ToItem(string id, string name) => string.IsNullOrEmpty(id) ? null : new IdNameMessage { Id = id, Name = name };

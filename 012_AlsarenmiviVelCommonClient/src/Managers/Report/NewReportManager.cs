@@ -8,7 +8,6 @@ using Alsaren.IUS.Common.Network.Transfer;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.Report;
-using Alsaren.miviVel.Common.Client.Managers.Lorvizo;
 using Alsaren.miviVel.Protocol.Messages.Client.Report;
 using Alsaren.miviVel.Report.Models;
 

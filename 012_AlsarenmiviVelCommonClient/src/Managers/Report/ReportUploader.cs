@@ -5,7 +5,6 @@ using Alsaren.IUS.Common.Network.Leaf;
 using Alsaren.IUS.Common.Network.Transfer;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.Report;
-using Alsaren.miviVel.Common.Client.Managers.Lorvizo;
 using Alsaren.miviVel.Protocol.Messages.Client.Report;
 
 namespace Alsaren.miviVel.Common.Client.Managers.Report

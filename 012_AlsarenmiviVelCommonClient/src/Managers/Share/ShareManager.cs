@@ -2,7 +2,6 @@ using Alsaren.IUS.Common.Client;
 using Alsaren.IUS.Common.Network.Leaf;
 using Alsaren.IUS.Common.Network.Transfer;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
-using Alsaren.miviVel.Protocol.Messages.Client;
 using Alsaren.miviVel.Protocol.Messages.Client.Share;
 
 namespace Alsaren.miviVel.Common.Client.Managers.Share
@@ -36,7 +35,7 @@ namespace Alsaren.miviVel.Common.Client.Managers.Share
                 }
                 var request = new GetSmsShareStateRequest
                 {
-                    AccountData = new ClientAccountMessage { AccountId = account.AccountId, AccountName = account.AccountName, SessionId = account.SessionId },
+                    AccountData = _miviVelClientManager.AccountMessage(),
                 };
                 return ResultMessage.Convert(_miviVelClientManager.Leaf.Send(request)) == CCR.OK;
             }

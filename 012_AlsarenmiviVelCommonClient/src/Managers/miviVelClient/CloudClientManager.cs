@@ -144,7 +144,7 @@ namespace Alsaren.miviVel.Common.Client.Managers.miviVelClient
             var request = new GetAuthorizationRequest
             {
                 FileName = fileName,
-                AccountData = new ClientAccountMessage { AccountId = Account.AccountId, AccountName = Account.AccountName, SessionId = Account.SessionId },
+                AccountData = this.AccountMessage(),
             };
             return GetAuthorizationResult.Convert(_leaf.Send(request, Timeout))?.Authorization ?? string.Empty;
         }
@@ -269,7 +269,7 @@ namespace Alsaren.miviVel.Common.Client.Managers.miviVelClient
                 var request = new ClientLogoffRequest
                 {
                     Name = Account.AccountName,
-                    AccountData = new ClientAccountMessage { AccountId = Account.AccountId, AccountName = Account.AccountName, SessionId = Account.SessionId },
+                    AccountData = this.AccountMessage(),
                 };
                 status = LogoffResult.Convert(_leaf.Send(request, Timeout))?.Status ?? LogoffStatus.Unknown;
             }

@@ -1,10 +1,10 @@
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
 using Alsaren.miviVel.Protocol.Messages.Client;
 
-namespace Alsaren.miviVel.Common.Client.Managers.Lorvizo
+namespace Alsaren.miviVel.Common.Client.Managers
 {
     /// <summary>
-    /// The signed-in account as the exam and quality-control requests carry it.
+    /// The signed-in account as the managers' requests carry it.
     /// </summary>
     internal static class CloudClientManagerExtension
     {
