@@ -19,13 +19,13 @@ namespace Alsaren.miviVel.Common.Client.Managers.Community
         /// <summary>Raised when this side accepted the meeting.</summary>
         public event EventHandler<ConsultationInfo> RecipientAcceptedMeetingArrived;
 
-        /// <summary>The meeting this side is in; null when none.</summary>
+        /// <summary>
+        /// The meeting this side was invited to and is in: none, as this client takes no meeting
+        /// invitations (talks it joins are the ones it starts).
+        /// </summary>
         public ConsultationInfo GetCurrentMeetingInfo()
         {
-            return Meeting;
+            return null;
         }
-
-        /// <summary>The meeting this side was invited to and is in.</summary>
-        internal ConsultationInfo Meeting { get; set; }
     }
 }
