@@ -82,7 +82,7 @@ namespace Alsaren.miviVel.Report.Models
         /// </summary>
         public void SimuMeasureTagValues(Func<string, string> selector)
         {
-            foreach (var element in ((ReportTemplateDocument)Template).GetAllElements().Where(e => e.MeasureTag != null))
+            foreach (var element in ((ReportTemplateDocument)Template).GetTemplateMeasureElements())
             {
                 var fetusTag = element.GetFetusTag();
                 if (!MeasureElementValues.TryGetValue(fetusTag, out var values))
