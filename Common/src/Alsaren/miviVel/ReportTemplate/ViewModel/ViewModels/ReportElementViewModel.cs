@@ -125,15 +125,9 @@ namespace Alsaren.miviVel.ReportTemplate.ViewModel.ViewModels
                 OnPropertyChanged(propertyName);
                 return;
             }
-            var operation = new UndoRedoOperation
-            {
-                OriginalValue = Snapshot(target),
-                RefrenceElement = target,
-                IsShown = true
-            };
+            var before = target.Clone();
             apply();
-            operation.NewValue = Snapshot(target);
-            manager.AddUndoStack(operation);
+            RecordUpdate(before);
             OnPropertyChanged(propertyName);
         }
 
