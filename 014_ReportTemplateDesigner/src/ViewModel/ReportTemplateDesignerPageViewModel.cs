@@ -452,14 +452,7 @@ namespace ReportTemplateDesigner.ViewModel
             var block = createBlock(parent);
             block.Parent = parent;
             var index = GetSelectedBlockIndex() + 1;
-            if (cell != null)
-            {
-                cell.Cell.InsertBlock(block, index <= 0 || index > cell.Cell.Blocks.Count ? cell.Cell.Blocks.Count : index);
-            }
-            else
-            {
-                ReportElementContainer.Insert(block, index <= 0 ? -1 : index, GetRegion());
-            }
+            ReportElementContainer.Insert(block, index <= 0 ? -1 : index, GetRegion());
             AddInsertUndo(block);
             SelectElement(block);
         }
