@@ -620,9 +620,7 @@ namespace ReportTemplateDesigner.ViewModel
             {
                 return -1;
             }
-            var block = CurrentElement is IBlockViewModel && CurrentElement.Parent == null
-                ? CurrentElement
-                : (IElementViewModel)TopBlock(CurrentElement);
+            var block = TopBlock(CurrentElement);
             var list = GetRegion() == DocumentRegion.Header ? Headers : GetRegion() == DocumentRegion.Footer ? Footers : Blocks;
             return list.IndexOf(block as IBlockViewModel);
         }
