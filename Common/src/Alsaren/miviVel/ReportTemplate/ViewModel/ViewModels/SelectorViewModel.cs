@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Alsaren.miviVel.Report.Interfaces;
 using Alsaren.miviVel.Report.Models;
 using Alsaren.miviVel.ReportTemplate.ViewModel.Interfaces;
 
@@ -19,31 +20,16 @@ namespace Alsaren.miviVel.ReportTemplate.ViewModel.ViewModels
         /// <inheritdoc />
         public List<string> Items
         {
-            get
-            {
-                switch (Element)
-                {
-                    case SingleSelected single:
-                        return single.Items;
-                    case MultiSelected multi:
-                        return multi.Items;
-                    default:
-                        return ((MultiSelectedVertical)Element).Items;
-                }
-            }
+            get => Element is ISingleSelected single ? single.Items : ((IMultiSelected)Element).Items;
             set => Change(() =>
             {
-                switch (Element)
+                if (Element is ISingleSelected single)
                 {
-                    case SingleSelected single:
-                        single.Items = value;
-                        break;
-                    case MultiSelected multi:
-                        multi.Items = value;
-                        break;
-                    default:
-                        ((MultiSelectedVertical)Element).Items = value;
-                        break;
+                    single.Items = value;
+                }
+                else
+                {
+                    ((IMultiSelected)Element).Items = value;
                 }
             });
         }
