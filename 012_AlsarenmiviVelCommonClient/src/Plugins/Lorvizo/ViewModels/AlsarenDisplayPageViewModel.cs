@@ -134,7 +134,7 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Lorvizo.ViewModels
             // permission and the page was not opened from chat; the box is shown last, so it is
             // skipped whenever an earlier condition fails.
             if (currentFeature != null && !_examRecordMananer.IfFromChat && _accountManager.ifHasQCPermission &&
-                _uiManager.ShowMessageBox(TranslateHelper.Translate("Prompt"), TranslateHelper.Translate("ReportQC"), MessageBoxButtonEnum.YesNo)
+                _uiManager.ShowMessageBox(TranslateHelper.Translate("Prompt"), TranslateHelper.Translate("ReportQC"), MessageBoxButtonEnum.MessageBoxButton_YesNo)
                 == MessageBoxResult.Yes)
             {
                 try

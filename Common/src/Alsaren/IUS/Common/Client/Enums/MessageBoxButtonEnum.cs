@@ -17,6 +17,9 @@ namespace Alsaren.IUS.Common.Client.Enums
         /// <summary>Yes and No buttons.</summary>
         YesNo,
 
+        /// <summary>Same as <see cref="YesNo"/>.</summary>
+        MessageBoxButton_YesNo = YesNo,
+
         /// <summary>OK and Cancel buttons.</summary>
         OkCancel,
 
