@@ -2,14 +2,17 @@
 # Builds miviVel.sln and runs the tests under Mono; the last line is "N passed, N failed".
 set -u
 cd "$(dirname "$0")"
-if ! command -v mono >/dev/null 2>&1; then
-    apt-get update && apt-get install -y mono-complete || exit 1
-fi
 # WinForms' Screen (read by 005) needs an X display under Mono: start a private Xvfb when none is set.
+# Mono, and Xvfb when it is needed, are installed in one apt-get run when missing.
+missing=""
+command -v mono >/dev/null 2>&1 || missing="mono-complete"
+if [ -z "${DISPLAY:-}" ] && ! command -v Xvfb >/dev/null 2>&1; then
+    missing="$missing xvfb"
+fi
+if [ -n "$missing" ]; then
+    apt-get update && apt-get install -y $missing || exit 1
+fi
 if [ -z "${DISPLAY:-}" ]; then
-    if ! command -v Xvfb >/dev/null 2>&1; then
-        apt-get update && apt-get install -y xvfb || exit 1
-    fi
     xdisplay=$(mktemp)
     Xvfb -displayfd 3 -screen 0 1920x1080x24 -nolisten tcp 3>"$xdisplay" >/dev/null 2>&1 &
     xvfb_pid=$!
