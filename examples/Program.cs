@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 namespace miviVel.Examples
 {
@@ -10,11 +11,7 @@ namespace miviVel.Examples
         private static int Main(string[] args)
         {
             var name = args.Length > 0 ? args[0] : string.Empty;
-            var rest = args.Length > 0 ? new string[args.Length - 1] : args;
-            if (args.Length > 0)
-            {
-                Array.Copy(args, 1, rest, 0, rest.Length);
-            }
+            var rest = args.Skip(1).ToArray();
             switch (name)
             {
                 case "upgrade": return UpgradeExample.Run(rest);
