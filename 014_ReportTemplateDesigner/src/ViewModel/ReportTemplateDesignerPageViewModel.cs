@@ -452,14 +452,7 @@ namespace ReportTemplateDesigner.ViewModel
             var block = createBlock(parent);
             block.Parent = parent;
             var index = GetSelectedBlockIndex() + 1;
-            if (cell != null)
-            {
-                cell.Cell.InsertBlock(block, index <= 0 || index > cell.Cell.Blocks.Count ? cell.Cell.Blocks.Count : index);
-            }
-            else
-            {
-                ReportElementContainer.Insert(block, index <= 0 ? -1 : index, GetRegion());
-            }
+            ReportElementContainer.Insert(block, index <= 0 ? -1 : index, GetRegion());
             AddInsertUndo(block);
             SelectElement(block);
         }
@@ -627,9 +620,7 @@ namespace ReportTemplateDesigner.ViewModel
             {
                 return -1;
             }
-            var block = CurrentElement is IBlockViewModel && CurrentElement.Parent == null
-                ? CurrentElement
-                : (IElementViewModel)TopBlock(CurrentElement);
+            var block = TopBlock(CurrentElement);
             var list = GetRegion() == DocumentRegion.Header ? Headers : GetRegion() == DocumentRegion.Footer ? Footers : Blocks;
             return list.IndexOf(block as IBlockViewModel);
         }
