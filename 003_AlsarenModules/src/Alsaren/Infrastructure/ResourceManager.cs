@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
 using System.IO;
+using Alsaren.Models.Base.ParamMetas;
 
 namespace Alsaren.Infrastructure
 {
@@ -73,28 +74,20 @@ namespace Alsaren.Infrastructure
             sections = new Dictionary<string, Dictionary<string, string>>(StringComparer.OrdinalIgnoreCase);
             if (File.Exists(SettingsFile))
             {
-                Dictionary<string, string> current = null;
-                foreach (var raw in File.ReadAllLines(SettingsFile))
+                using (var stream = File.OpenRead(SettingsFile))
                 {
-                    var line = raw.Trim();
-                    if (line.Length == 0 || line.StartsWith(";") || line.StartsWith("#"))
+                    foreach (var section in new ParameterMetaLoader().LoadParamMetas(stream))
                     {
-                        continue;
-                    }
-                    if (line.StartsWith("[") && line.EndsWith("]"))
-                    {
-                        var name = line.Substring(1, line.Length - 2).Trim();
-                        if (!sections.TryGetValue(name, out current))
+                        Dictionary<string, string> values;
+                        if (!sections.TryGetValue(section.Name, out values))
                         {
-                            current = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-                            sections.Add(name, current);
+                            values = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                            sections.Add(section.Name, values);
                         }
-                        continue;
-                    }
-                    var equals = line.IndexOf('=');
-                    if (current != null && equals > 0)
-                    {
-                        current[line.Substring(0, equals).Trim()] = line.Substring(equals + 1).Trim();
+                        foreach (var meta in section.Params)
+                        {
+                            values[meta.Name] = meta.RawValue;
+                        }
                     }
                 }
             }
