@@ -72,12 +72,6 @@ namespace Alsaren.Infrastructure.Collections
         /// <summary>The item named <paramref name="key"/>, or the default.</summary>
         public T GetItem(TKey key) => TryGetItem(key);
 
-        /// <summary>Removes the item named <paramref name="key"/>; false when none is.</summary>
-        public bool Remove(TKey key)
-        {
-            return ContainsKey(key) && Remove(_byName[key]);
-        }
-
         /// <summary>Refuses an item without a name or with a name already taken.</summary>
         protected override void CheckAdd(T item)
         {

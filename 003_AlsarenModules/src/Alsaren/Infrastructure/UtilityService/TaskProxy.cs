@@ -34,12 +34,6 @@ namespace Alsaren.Infrastructure.UtilityService
             get { return Task != null && Task.IsFaulted; }
         }
 
-        /// <summary>The token the job watches.</summary>
-        public CancellationToken Token
-        {
-            get { return _cancel.Token; }
-        }
-
         /// <summary>Asks the job to stop.</summary>
         public void Cancel()
         {

@@ -134,16 +134,6 @@ namespace Alsaren.Infrastructure.Collections
             OnCollectionChanged(null, new[] { item });
         }
 
-        /// <summary>Removes every item that matches; returns how many.</summary>
-        public int RemoveAll(Predicate<T> match)
-        {
-            var removed = _items.Where(x => match(x)).ToList();
-            _items.RemoveAll(match);
-            removed.ForEach(OnItemRemoved);
-            OnCollectionChanged(null, removed);
-            return removed.Count;
-        }
-
         /// <summary>Removes every item.</summary>
         public virtual void Clear()
         {
@@ -153,32 +143,14 @@ namespace Alsaren.Infrastructure.Collections
             OnCollectionChanged(null, removed);
         }
 
-        /// <summary>Moves the item at <paramref name="oldIndex"/> to <paramref name="newIndex"/>.</summary>
-        public void Move(int oldIndex, int newIndex)
-        {
-            var item = _items[oldIndex];
-            _items.RemoveAt(oldIndex);
-            _items.Insert(newIndex, item);
-            OnCollectionChanged(null, null);
-        }
-
         /// <summary>True when the list holds <paramref name="item"/>.</summary>
         public bool Contains(T item) => _items.Contains(item);
 
         /// <summary>Index of <paramref name="item"/>, or -1.</summary>
         public int IndexOf(T item) => _items.IndexOf(item);
 
-        /// <summary>The first item that matches, or the default.</summary>
-        public T Find(Predicate<T> match) => _items.Find(match);
-
         /// <summary>Every item that matches.</summary>
         public List<T> FindAll(Predicate<T> match) => _items.FindAll(match);
-
-        /// <summary>Index of the first item that matches, or -1.</summary>
-        public int FindIndex(Predicate<T> match) => _items.FindIndex(match);
-
-        /// <summary>True when an item matches.</summary>
-        public bool Exists(Predicate<T> match) => _items.Exists(match);
 
         /// <summary>Runs <paramref name="action"/> on each item in order.</summary>
         public void ForEach(Action<T> action) => _items.ForEach(action);

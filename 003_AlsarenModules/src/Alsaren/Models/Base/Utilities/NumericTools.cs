@@ -17,12 +17,6 @@ namespace Alsaren.Models.Base.Utilities
             return a == b || Math.Abs(a - b) <= tolerance;
         }
 
-        /// <summary>True when <paramref name="a"/> and <paramref name="b"/> differ by at most <paramref name="tolerance"/>.</summary>
-        public static bool AlmostEquals(this float a, float b, double tolerance = DefaultTolerance)
-        {
-            return AlmostEquals((double)a, b, tolerance);
-        }
-
         /// <summary>True when both coordinates are almost equal.</summary>
         public static bool AlmostEquals(this Point a, Point b, double tolerance = DefaultTolerance)
         {
