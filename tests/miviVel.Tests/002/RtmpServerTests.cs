@@ -1,5 +1,4 @@
 using System;
-using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using Xunit;
@@ -11,10 +10,7 @@ namespace miviVel.Tests.RtmpServer
         [Fact]
         public void ProgramStartsServerThatCompletesTheHandshake()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            var port = TestPorts.FreePort();
             DotnetRtmpServer.Net.Config.RtmpPort = port;
 
             var main = typeof(RtmpServerNet.Program).Assembly.EntryPoint;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using Alsaren.miviVel.Protocol.Infrastructures;
@@ -100,7 +98,7 @@ namespace miviVel.Tests.VideoManagement
         [Fact]
         public void CustomUploadCancelledAfterOneChunkResumesAtTheServersOffset()
         {
-            using (var vod = new VodServer(FreePort(), Path.Combine(_folder, "vod")))
+            using (var vod = new VodServer(TestPorts.FreePort(), Path.Combine(_folder, "vod")))
             {
                 var file = MakeFile("case.mp4", 1300000);
                 var client = new CustomCloudClient(vod.Url, new Credentials("key", "secret"), new ClientConfiguration(5000)) { Id = "t", UploadRecorderDic = _folder };
@@ -119,7 +117,7 @@ namespace miviVel.Tests.VideoManagement
         [Fact]
         public void NeteaseUploadInterruptedAfterAFragmentResumesFromItsRecorder()
         {
-            using (var vod = new VodServer(FreePort(), Path.Combine(_folder, "vod")))
+            using (var vod = new VodServer(TestPorts.FreePort(), Path.Combine(_folder, "vod")))
             {
                 Config.VideoSettingInfo = new VideoSettingInfo("Netease", vod.Url, "key", "secret");
                 var file = MakeFile("knee.mp4", 2500000);
@@ -254,15 +252,6 @@ namespace miviVel.Tests.VideoManagement
             var path = Path.Combine(_folder, name);
             File.WriteAllBytes(path, bytes);
             return path;
-        }
-
-        private static int FreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
         }
     }
 }

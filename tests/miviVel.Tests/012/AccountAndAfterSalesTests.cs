@@ -101,7 +101,7 @@ namespace miviVel.Tests._012
         [Fact]
         public void PatchLibraryUploadsListsAndRefusesADuplicatedName()
         {
-            using (var storage = new VodHttpServer.VodServer(FreePort(), Path.Combine(_folder, "storage")))
+            using (var storage = new VodHttpServer.VodServer(TestPorts.FreePort(), Path.Combine(_folder, "storage")))
             {
                 _cloud.MessageCenter = new MessageCenter(storage.Url, _cloud.GetStorageAuthorization);
                 _login.AccountLogin(7, "doctor", "secret", LoginSource.PC);

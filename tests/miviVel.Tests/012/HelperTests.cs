@@ -24,14 +24,14 @@ namespace miviVel.Tests._012
             {
                 listener.Stop();
             }
-            Assert.False(CheckServerHelper.CheckServerExit("127.0.0.1:" + ServerTestBase.FreePort()));
+            Assert.False(CheckServerHelper.CheckServerExit("127.0.0.1:" + TestPorts.FreePort()));
             Assert.False(CheckServerHelper.CheckServerExit("127.0.0.1"));
         }
 
         [Fact]
         public void ConnectServerSpeedTimesTheConnectPageAndFailsOnAClosedPort()
         {
-            var port = ServerTestBase.FreePort();
+            var port = TestPorts.FreePort();
             var http = new HttpListener();
             http.Prefixes.Add($"http://127.0.0.1:{port}/");
             http.Start();
@@ -66,7 +66,7 @@ namespace miviVel.Tests._012
             {
                 http.Stop();
             }
-            Assert.Equal(-1, ConnectServerHomePageHelpler.GetConnectServerSpeed("127.0.0.1:" + ServerTestBase.FreePort(), 1));
+            Assert.Equal(-1, ConnectServerHomePageHelpler.GetConnectServerSpeed("127.0.0.1:" + TestPorts.FreePort(), 1));
         }
 
         [Fact]

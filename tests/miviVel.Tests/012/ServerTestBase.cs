@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using Alsaren.miviVel.Common.Client.Managers;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers.miviVelClient;
@@ -34,16 +32,6 @@ namespace miviVel.Tests._012
             _cloud.Dispose();
             _server.Dispose();
             Directory.Delete(_folder, true);
-        }
-
-        /// <summary>A loopback port nothing listens on.</summary>
-        internal static int FreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
         }
     }
 }

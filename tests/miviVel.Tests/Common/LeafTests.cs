@@ -1,5 +1,3 @@
-using System.Net;
-using System.Net.Sockets;
 using Alsaren.IUS.Common.Client.Exceptions;
 using Alsaren.IUS.Common.Network.Leaf;
 using Alsaren.IUS.Common.Network.Tcp;
@@ -33,10 +31,7 @@ namespace miviVel.Tests.Common
         [Fact]
         public void LeafToClosedPortIsOfflineAndRefusesToSend()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            var port = TestPorts.FreePort();
             var leaf = new ClientLeaf(new LeafIdContext(), LeafMode.ClientC, new TcpCreator("127.0.0.1:" + port));
             Assert.False(leaf.Online);
             Assert.Throws<SendException>(() => leaf.Send(leaf.ApplyToken(), new GetUpgradeUrlRequest(), 1000));
