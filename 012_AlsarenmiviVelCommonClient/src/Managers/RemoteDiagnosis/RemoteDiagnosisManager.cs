@@ -10,6 +10,7 @@ using Alsaren.IUS.Common.Network.Transfer;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.RemoteConsultation;
+using Alsaren.miviVel.Protocol.Messages.Client;
 using Alsaren.miviVel.Protocol.Messages.Client.RemoteDiagnosis;
 
 namespace Alsaren.miviVel.Common.Client.Managers.RemoteDiagnosis
@@ -95,14 +96,14 @@ namespace Alsaren.miviVel.Common.Client.Managers.RemoteDiagnosis
         {
             var message = ToMessage(record);
             message.Id = null;
-            return ResultMessage.Convert(await SendAsync(new SaveConsultationRecordRequest { AccountData = _miviVelClientManager.AccountMessage(), Record = message })) == CCR.OK;
+            return ResultMessage.Convert(await SendAsync(new SaveConsultationRecordRequest { Record = message })) == CCR.OK;
         }
 
         public async Task<bool> UpdateAppointmentAsync(string consultationRecordId, ConsultationRecord record)
         {
             var message = ToMessage(record);
             message.Id = consultationRecordId;
-            if (ResultMessage.Convert(await SendAsync(new SaveConsultationRecordRequest { AccountData = _miviVelClientManager.AccountMessage(), Record = message })) != CCR.OK)
+            if (ResultMessage.Convert(await SendAsync(new SaveConsultationRecordRequest { Record = message })) != CCR.OK)
             {
                 return false;
             }
@@ -123,7 +124,6 @@ namespace Alsaren.miviVel.Common.Client.Managers.RemoteDiagnosis
         {
             var request = new ArrangeConsultationRequest
             {
-                AccountData = _miviVelClientManager.AccountMessage(),
                 ConsultationRecordId = consultationRecordId,
                 AppointmentTime = appointmentTime,
                 Expert = new IdNameMessage { Id = expertId, Name = expertName },
@@ -161,19 +161,19 @@ namespace Alsaren.miviVel.Common.Client.Managers.RemoteDiagnosis
 
         public async Task<List<OrganizationInfo>> GetHospitalsAsync()
         {
-            var result = IdNameListResult.Convert(await SendAsync(new FindHospitalsRequest { AccountData = _miviVelClientManager.AccountMessage() }));
+            var result = IdNameListResult.Convert(await SendAsync(new FindHospitalsRequest()));
             return (result?.Items ?? new List<IdNameMessage>()).Select(h => new OrganizationInfo { Id = h.Id, OrganizationName = h.Name, DisplayName = h.Name }).ToList();
         }
 
         public async Task<List<UserInfo>> GetExpertsAsync(string hospitalId)
         {
-            var result = IdNameListResult.Convert(await SendAsync(new FindExpertsRequest { AccountData = _miviVelClientManager.AccountMessage(), HospitalId = hospitalId }));
+            var result = IdNameListResult.Convert(await SendAsync(new FindExpertsRequest { HospitalId = hospitalId }));
             return (result?.Items ?? new List<IdNameMessage>()).Select(e => new UserInfo { Id = e.Id, UserName = e.Name }).ToList();
         }
 
         public async Task<bool> AddConsultationEvaluate(string consultationRecordId, EvaluateGrade grade, string feedback)
         {
-            var request = new AddConsultationEvaluateRequest { AccountData = _miviVelClientManager.AccountMessage(), ConsultationRecordId = consultationRecordId, EvaluateGrade = (int)grade, Feedback = feedback };
+            var request = new AddConsultationEvaluateRequest { ConsultationRecordId = consultationRecordId, EvaluateGrade = (int)grade, Feedback = feedback };
             return ResultMessage.Convert(await SendAsync(request)) == CCR.OK;
         }
 
@@ -182,7 +182,7 @@ namespace Alsaren.miviVel.Common.Client.Managers.RemoteDiagnosis
         /// </summary>
         public async Task<bool> GetEvaluations()
         {
-            var result = FindConsultationEvaluationsResult.Convert(await SendAsync(new FindConsultationEvaluationsRequest { AccountData = _miviVelClientManager.AccountMessage() }));
+            var result = FindConsultationEvaluationsResult.Convert(await SendAsync(new FindConsultationEvaluationsRequest()));
             if (result == null)
             {
                 return false;
@@ -220,7 +220,7 @@ namespace Alsaren.miviVel.Common.Client.Managers.RemoteDiagnosis
 
         private async Task<bool> ChangeStateAsync(string consultationRecordId, ConsultationState state)
         {
-            var request = new ChangeConsultationStateRequest { AccountData = _miviVelClientManager.AccountMessage(), ConsultationRecordId = consultationRecordId, State = (int)state };
+            var request = new ChangeConsultationStateRequest { ConsultationRecordId = consultationRecordId, State = (int)state };
             if (ResultMessage.Convert(await SendAsync(request)) != CCR.OK)
             {
                 return false;
@@ -233,7 +233,6 @@ namespace Alsaren.miviVel.Common.Client.Managers.RemoteDiagnosis
         {
             var request = new FindConsultationRecordsRequest
             {
-                AccountData = _miviVelClientManager.AccountMessage(),
                 Keyword = AppointmentFilter.Keyword,
                 StartTime = AppointmentFilter.StartDateTime,
                 EndTime = AppointmentFilter.EndDateTime,
@@ -258,7 +257,7 @@ namespace Alsaren.miviVel.Common.Client.Managers.RemoteDiagnosis
             }
         }
 
-        private async Task<Message> SendAsync(Message request)
+        private async Task<Message> SendAsync(ClientRequestMessage request)
         {
             var leaf = _miviVelClientManager.Leaf;
             if (leaf == null || !_miviVelClientManager.IsConnected)
@@ -266,6 +265,7 @@ namespace Alsaren.miviVel.Common.Client.Managers.RemoteDiagnosis
                 Logger.WriteLineError($"RemoteDiagnosisManager: not connected, {request.GetType().Name} not sent");
                 return null;
             }
+            request.AccountData = _miviVelClientManager.AccountMessage();
             return await leaf.SendAsync(request);
         }
 

@@ -8,10 +8,8 @@ namespace Alsaren.miviVel.Protocol.Messages.Client.RemoteDiagnosis
     /// <summary>
     /// Evaluates a consultation; answered with a ResultMessage.
     /// </summary>
-    public class AddConsultationEvaluateRequest : Message
+    public class AddConsultationEvaluateRequest : ClientRequestMessage
     {
-        /// <summary>The account the request is sent for.</summary>
-        public ClientAccountMessage AccountData { get; set; }
 
         /// <summary>The consultation.</summary>
         public string ConsultationRecordId { get; set; }

@@ -8,10 +8,8 @@ namespace Alsaren.miviVel.Protocol.Messages.Client.RemoteDiagnosis
     /// <summary>
     /// Arranges a consultation's time and expert; answered with a ResultMessage.
     /// </summary>
-    public class ArrangeConsultationRequest : Message
+    public class ArrangeConsultationRequest : ClientRequestMessage
     {
-        /// <summary>The account the request is sent for.</summary>
-        public ClientAccountMessage AccountData { get; set; }
 
         /// <summary>The consultation.</summary>
         public string ConsultationRecordId { get; set; }

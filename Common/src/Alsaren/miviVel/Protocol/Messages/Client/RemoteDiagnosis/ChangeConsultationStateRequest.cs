@@ -8,10 +8,8 @@ namespace Alsaren.miviVel.Protocol.Messages.Client.RemoteDiagnosis
     /// <summary>
     /// Withdraws or ends a consultation; answered with a ResultMessage.
     /// </summary>
-    public class ChangeConsultationStateRequest : Message
+    public class ChangeConsultationStateRequest : ClientRequestMessage
     {
-        /// <summary>The account the request is sent for.</summary>
-        public ClientAccountMessage AccountData { get; set; }
 
         /// <summary>The consultation.</summary>
         public string ConsultationRecordId { get; set; }

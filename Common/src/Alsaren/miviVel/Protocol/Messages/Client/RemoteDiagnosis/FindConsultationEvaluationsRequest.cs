@@ -8,9 +8,7 @@ namespace Alsaren.miviVel.Protocol.Messages.Client.RemoteDiagnosis
     /// <summary>
     /// Lists the evaluations of the account's consultations.
     /// </summary>
-    public class FindConsultationEvaluationsRequest : Message
+    public class FindConsultationEvaluationsRequest : ClientRequestMessage
     {
-        /// <summary>The account the request is sent for.</summary>
-        public ClientAccountMessage AccountData { get; set; }
     }
 }

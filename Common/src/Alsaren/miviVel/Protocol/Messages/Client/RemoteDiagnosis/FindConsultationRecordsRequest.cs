@@ -8,10 +8,8 @@ namespace Alsaren.miviVel.Protocol.Messages.Client.RemoteDiagnosis
     /// <summary>
     /// Lists the account's consultations matching a filter, a page at a time.
     /// </summary>
-    public class FindConsultationRecordsRequest : Message
+    public class FindConsultationRecordsRequest : ClientRequestMessage
     {
-        /// <summary>The account the request is sent for.</summary>
-        public ClientAccountMessage AccountData { get; set; }
 
         /// <summary>Keyword in the patient's name or id; empty for all.</summary>
         public string Keyword { get; set; }

@@ -8,10 +8,8 @@ namespace Alsaren.miviVel.Protocol.Messages.Client.RemoteDiagnosis
     /// <summary>
     /// Lists a hospital's experts.
     /// </summary>
-    public class FindExpertsRequest : Message
+    public class FindExpertsRequest : ClientRequestMessage
     {
-        /// <summary>The account the request is sent for.</summary>
-        public ClientAccountMessage AccountData { get; set; }
 
         /// <summary>The hospital.</summary>
         public string HospitalId { get; set; }

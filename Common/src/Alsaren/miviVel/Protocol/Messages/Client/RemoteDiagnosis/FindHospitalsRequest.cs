@@ -8,9 +8,7 @@ namespace Alsaren.miviVel.Protocol.Messages.Client.RemoteDiagnosis
     /// <summary>
     /// Lists the central hospitals giving consultations.
     /// </summary>
-    public class FindHospitalsRequest : Message
+    public class FindHospitalsRequest : ClientRequestMessage
     {
-        /// <summary>The account the request is sent for.</summary>
-        public ClientAccountMessage AccountData { get; set; }
     }
 }

@@ -8,10 +8,8 @@ namespace Alsaren.miviVel.Protocol.Messages.Client.RemoteDiagnosis
     /// <summary>
     /// Lists a consultation's reports.
     /// </summary>
-    public class GetConsultationReportsRequest : Message
+    public class GetConsultationReportsRequest : ClientRequestMessage
     {
-        /// <summary>The account the request is sent for.</summary>
-        public ClientAccountMessage AccountData { get; set; }
 
         /// <summary>The consultation.</summary>
         public string ConsultationRecordId { get; set; }

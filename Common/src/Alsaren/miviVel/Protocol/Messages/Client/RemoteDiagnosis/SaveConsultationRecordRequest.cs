@@ -8,10 +8,8 @@ namespace Alsaren.miviVel.Protocol.Messages.Client.RemoteDiagnosis
     /// <summary>
     /// Creates a consultation (no id) or changes one; answered with a ResultMessage.
     /// </summary>
-    public class SaveConsultationRecordRequest : Message
+    public class SaveConsultationRecordRequest : ClientRequestMessage
     {
-        /// <summary>The account the request is sent for.</summary>
-        public ClientAccountMessage AccountData { get; set; }
 
         /// <summary>The consultation.</summary>
         public ConsultationRecordMessage Record { get; set; }

@@ -6,9 +6,7 @@ namespace Alsaren.miviVel.Protocol.Messages.Client.Share
     /// <summary>
     /// Asks whether reports may be shared by text message; answered OK when they may, Failed otherwise.
     /// </summary>
-    public class GetSmsShareStateRequest : Message
+    public class GetSmsShareStateRequest : ClientRequestMessage
     {
-        /// <summary>The account the request is sent for.</summary>
-        public ClientAccountMessage AccountData { get; set; }
     }
 }

@@ -7,7 +7,7 @@ namespace Alsaren.miviVel.Protocol.Messages.Client.Lorvizo.TerminalDatas
     /// <summary>
     /// Adds an exam record for a patient, or changes the one with its id.
     /// </summary>
-    public class AddExamRecordRequest : Message
+    public class AddExamRecordRequest : ClientRequestMessage
     {
         /// <summary>Exam record id.</summary>
         public string Id { get; set; }
@@ -41,8 +41,5 @@ namespace Alsaren.miviVel.Protocol.Messages.Client.Lorvizo.TerminalDatas
 
         /// <summary>When it was created.</summary>
         public DateTime CreateTime { get; set; }
-
-        /// <summary>The signed-in account.</summary>
-        public ClientAccountMessage AccountData { get; set; }
     }
 }

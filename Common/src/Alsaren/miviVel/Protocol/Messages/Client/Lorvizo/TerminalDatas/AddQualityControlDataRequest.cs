@@ -7,7 +7,7 @@ namespace Alsaren.miviVel.Protocol.Messages.Client.Lorvizo.TerminalDatas
     /// <summary>
     /// Adds an account's quality-control score of an exam data.
     /// </summary>
-    public class AddQualityControlDataRequest : Message
+    public class AddQualityControlDataRequest : ClientRequestMessage
     {
         /// <summary>The exam data.</summary>
         public string ExamDataId { get; set; }
@@ -20,8 +20,5 @@ namespace Alsaren.miviVel.Protocol.Messages.Client.Lorvizo.TerminalDatas
 
         /// <summary>The five items' scores.</summary>
         public List<QualityControlScoreItemClientMessage> ScoreItems { get; set; }
-
-        /// <summary>The signed-in account.</summary>
-        public ClientAccountMessage AccountData { get; set; }
     }
 }

@@ -7,7 +7,7 @@ namespace Alsaren.miviVel.Protocol.Messages.Client.Lorvizo.TerminalDatas
     /// <summary>
     /// Creates a case (an exam record) with its images.
     /// </summary>
-    public class CreateCaseRequest : Message
+    public class CreateCaseRequest : ClientRequestMessage
     {
         /// <summary>Patient id.</summary>
         public string PatientId { get; set; }
@@ -17,8 +17,5 @@ namespace Alsaren.miviVel.Protocol.Messages.Client.Lorvizo.TerminalDatas
 
         /// <summary>The images, in order.</summary>
         public List<CaseImageMessage> Images { get; set; }
-
-        /// <summary>The signed-in account.</summary>
-        public ClientAccountMessage AccountData { get; set; }
     }
 }

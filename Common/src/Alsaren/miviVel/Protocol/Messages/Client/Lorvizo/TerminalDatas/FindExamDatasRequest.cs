@@ -7,12 +7,9 @@ namespace Alsaren.miviVel.Protocol.Messages.Client.Lorvizo.TerminalDatas
     /// <summary>
     /// Asks for the data of an exam record.
     /// </summary>
-    public class FindExamDatasRequest : Message
+    public class FindExamDatasRequest : ClientRequestMessage
     {
         /// <summary>The exam record.</summary>
         public string ExamRecordId { get; set; }
-
-        /// <summary>The signed-in account.</summary>
-        public ClientAccountMessage AccountData { get; set; }
     }
 }
