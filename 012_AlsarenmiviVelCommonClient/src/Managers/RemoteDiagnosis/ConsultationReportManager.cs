@@ -5,9 +5,10 @@ using Alsaren.IUS.Common.Client;
 using Alsaren.IUS.Common.Log;
 using Alsaren.IUS.Common.Network.Leaf;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
+using Alsaren.miviVel.Common.Client.Managers.Report;
 using Alsaren.miviVel.Protocol.Messages.Client.RemoteDiagnosis;
+using Alsaren.miviVel.Protocol.Messages.Client.Report;
 using Alsaren.miviVel.Report.Models;
-using Newtonsoft.Json;
 
 namespace Alsaren.miviVel.Common.Client.Managers.RemoteDiagnosis
 {
@@ -16,7 +17,6 @@ namespace Alsaren.miviVel.Common.Client.Managers.RemoteDiagnosis
     /// </summary>
     internal class ConsultationReportManager : ClientManager, IConsultationReportManager
     {
-        private static readonly JsonSerializerSettings ReportSettings = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto };
         private readonly IvCloudClientManager _miviVelClientManager;
 
         /// <summary>
@@ -50,7 +50,8 @@ namespace Alsaren.miviVel.Common.Client.Managers.RemoteDiagnosis
             {
                 Logger.WriteLineError($"ConsultationReportManager: no reports of consultation {consultationRecordId}");
             }
-            ConsultationReportInfos = (result?.Reports ?? new List<string>()).Select(r => JsonConvert.DeserializeObject<ReportInfo>(r, ReportSettings)).ToList();
+            var templates = AppManager.Instance.GetManager<IReportTemplateManager>()?.ReportTemplates;
+            ConsultationReportInfos = (result?.Reports ?? new List<ReportMessage>()).Select(r => ReportMessageConverter.ToReportInfo(r, templates)).ToList();
         }
     }
 }
