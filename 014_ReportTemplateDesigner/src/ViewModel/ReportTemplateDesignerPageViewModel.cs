@@ -452,9 +452,7 @@ namespace ReportTemplateDesigner.ViewModel
             var block = createBlock(parent);
             block.Parent = parent;
             var index = GetSelectedBlockIndex() + 1;
-            ReportElementContainer.Insert(block, index <= 0 ? -1 : index, GetRegion());
-            AddInsertUndo(block);
-            SelectElement(block);
+            Insert(block, index <= 0 ? -1 : index);
         }
 
         /// <summary>
@@ -475,9 +473,8 @@ namespace ReportTemplateDesigner.ViewModel
                 return;
             }
             var element = createElement(paragraph.Paragraph);
-            var index = CurrentElement is ParagraphViewModel ? -1 : CurrentElement.GetElement().Index + 1;
-            paragraph.InsertElement(element, index);
-            SelectElement(element);
+            element.Parent = paragraph.Paragraph;
+            Insert(element, CurrentElement is ParagraphViewModel ? -1 : CurrentElement.GetElement().Index + 1);
         }
 
         /// <summary>
@@ -634,13 +631,19 @@ namespace ReportTemplateDesigner.ViewModel
             return viewModel;
         }
 
-        private void AddInsertUndo(IElement element)
+        /// <summary>
+        /// Puts the element into its parent at the index (last when negative or past the end) as
+        /// one undo step, and selects it.
+        /// </summary>
+        private void Insert(IElement element, int index)
         {
+            ReportElementContainer.Insert(element, index, GetRegion());
             _undoRedoManager.AddUndoStack(new UndoRedoOperation(null,
                 new List<UndoRedoElement> { new UndoRedoElement(element, element.Index) })
             {
                 IsHeaderEdit = GetIsHeader()
             });
+            SelectElement(element);
         }
 
         /// <summary>

@@ -1,9 +1,6 @@
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using Alsaren.miviVel.Report.Interfaces;
 using Alsaren.miviVel.Report.Models;
 using Alsaren.miviVel.ReportTemplate.ViewModel.Interfaces;
-using Alsaren.miviVel.ReportTemplate.ViewModel.Managers;
 
 namespace Alsaren.miviVel.ReportTemplate.ViewModel.ViewModels
 {
@@ -37,19 +34,5 @@ namespace Alsaren.miviVel.ReportTemplate.ViewModel.ViewModels
         /// The view models of the inline elements.
         /// </summary>
         public ObservableCollection<IElementViewModel> Elements { get; }
-
-        /// <summary>
-        /// Inserts an element at the index (last when past the end) as one undo step.
-        /// </summary>
-        public IElementViewModel InsertElement(IElement element, int index)
-        {
-            index = index < 0 || index > Elements.Count ? Elements.Count : index;
-            Paragraph.InsertElement(element, index);
-            var viewModel = ElementViewModelFactory.Create(element, this);
-            Elements.Insert(index, viewModel);
-            UndoRedoManager.Instance.AddUndoStack(new UndoRedoOperation(null,
-                new List<UndoRedoElement> { new UndoRedoElement(element, element.Index) }));
-            return viewModel;
-        }
     }
 }
