@@ -72,9 +72,7 @@ namespace ReportTemplateDesigner.ViewModel
         /// <summary>The result's default unit id.</summary>
         public string DefaultUnitId { get; set; }
         /// <summary>The result's default unit as shown.</summary>
-        public string DefaultUnitDescription => UnitExs.TryGetValue(DefaultUnitId ?? "", out var unit)
-            ? MeasureXmlDataHelper.GetElementValue(unit, "Description")
-            : DefaultUnitId;
+        public string DefaultUnitDescription => DescriptionOf(DefaultUnitId);
         /// <summary>Id matched against measure tags of other (non-common) measurements.</summary>
         public string MatchId { get; set; }
         /// <summary>Whether the result was replaced by another of the same calculation.</summary>
@@ -93,20 +91,25 @@ namespace ReportTemplateDesigner.ViewModel
         /// </summary>
         public static List<MeasureXmlData> FromDefaultUnit(MeasureXmlData data)
         {
-            var units = Data.Element("Units").Elements("Unit").ToList();
-            var group = (string)units.FirstOrDefault(u => (string)u.Attribute("Id") == data.DefaultUnitId)?.Attribute("Group");
+            var group = UnitExs.TryGetValue(data.DefaultUnitId ?? "", out var defaultUnit) ? (string)defaultUnit.Attribute("Group") : null;
             var unitIds = group == null
                 ? new List<string> { data.DefaultUnitId }
-                : units.Where(u => (string)u.Attribute("Group") == group).Select(u => (string)u.Attribute("Id")).ToList();
+                : UnitExs.Where(u => (string)u.Value.Attribute("Group") == group).Select(u => u.Key).ToList();
             return unitIds.Select(unitId =>
             {
                 var copy = (MeasureXmlData)data.MemberwiseClone();
                 copy.UnitId = unitId;
-                copy.UnitDescription = UnitExs.TryGetValue(unitId ?? "", out var unit)
-                    ? MeasureXmlDataHelper.GetElementValue(unit, "Description")
-                    : unitId;
+                copy.UnitDescription = DescriptionOf(unitId);
                 return copy;
             }).ToList();
+        }
+
+        /// <summary>
+        /// The unit's description, or the id when the unit is not listed.
+        /// </summary>
+        private static string DescriptionOf(string unitId)
+        {
+            return UnitExs.TryGetValue(unitId ?? "", out var unit) ? MeasureXmlDataHelper.GetElementValue(unit, "Description") : unitId;
         }
 
         private static MeasureXmlData FromXml(XElement measure)
