@@ -123,17 +123,17 @@ namespace Alsaren.miviVel.ReportTemplate.ViewModel.Managers
         }
 
         /// <summary>
-        /// Gives the live element the snapshot's state and returns it; the document takes the
-        /// snapshot's page settings. The element keeps its identity, so other steps that refer to
-        /// it stay valid.
+        /// Gives the live element the snapshot's state and returns it; the document takes copies
+        /// of the snapshot's page settings. The element keeps its identity, so other steps that
+        /// refer to it stay valid.
         /// </summary>
         private static IReportElement Restore(IReportElement live, UndoRedoElement snapshot)
         {
             if (live is ReportTemplateDocument document)
             {
-                var settings = ((ReportTemplateDocument)snapshot.Element).Clone();
-                document.PageSize = settings.PageSize;
-                document.PagePadding = settings.PagePadding;
+                var settings = (ReportTemplateDocument)snapshot.Element;
+                document.PageSize = ReportTemplateJsonSerializer.Copy(settings.PageSize);
+                document.PagePadding = ReportTemplateJsonSerializer.Copy(settings.PagePadding);
                 document.HeaderHeight = settings.HeaderHeight;
                 document.FooterHeight = settings.FooterHeight;
                 document.HeaderDistance = settings.HeaderDistance;
