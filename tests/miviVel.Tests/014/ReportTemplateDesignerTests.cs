@@ -51,7 +51,7 @@ namespace miviVel.Tests.ReportTemplateDesigner
             page.AddTable(2, 3);
             var table = Assert.IsType<TableViewModel>(Assert.Single(page.Blocks));
             Assert.Equal(6, table.Cells.Count);
-            table.Cells.Single(c => c.Key.Row == 1 && c.Key.Column == 2).Value.VerticalAlignment = VerticalLayout.Bottom;
+            CellAt(page, 1, 2).VerticalAlignment = VerticalLayout.Bottom;
 
             page.Undo();
             Assert.NotEqual(VerticalLayout.Bottom, CellAt(page, 1, 2).VerticalAlignment);
