@@ -31,15 +31,8 @@ namespace Alsaren.Infrastructure.Collections
 
         /// <summary>A list holding <paramref name="items"/>, whose later changes go to <paramref name="handler"/>.</summary>
         public NamedList(IEnumerable<T> items, CollectionChangedEventHandler<T> handler)
-            : base(handler)
+            : base(items, handler)
         {
-            if (items != null)
-            {
-                using (LockOnCollectionChanged())
-                {
-                    AddRange(items);
-                }
-            }
         }
 
         /// <summary>The item named <paramref name="key"/>, or the default.</summary>

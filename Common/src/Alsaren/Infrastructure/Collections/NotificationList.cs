@@ -45,13 +45,16 @@ namespace Alsaren.Infrastructure.Collections
         {
         }
 
-        /// <summary>A list holding <paramref name="items"/>, whose later changes go to <paramref name="handler"/>.</summary>
+        /// <summary>A list holding <paramref name="items"/> (each let in by <see cref="CheckAdd"/>), whose later changes go to <paramref name="handler"/>.</summary>
         public NotificationList(IEnumerable<T> items, CollectionChangedEventHandler<T> handler)
             : this(handler, 4)
         {
             if (items != null)
             {
-                _items.AddRange(items);
+                using (LockOnCollectionChanged())
+                {
+                    AddRange(items);
+                }
             }
         }
 
