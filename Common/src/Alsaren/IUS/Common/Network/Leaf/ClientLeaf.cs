@@ -36,7 +36,6 @@ namespace Alsaren.IUS.Common.Network.Leaf
             catch (Exception ex)
             {
                 Logger.WriteLineWarn("Leaf could not connect: {0}", ex.Message);
-                IsClosed = true;
             }
         }
 
@@ -81,7 +80,7 @@ namespace Alsaren.IUS.Common.Network.Leaf
         /// <summary>
         /// True once closed, or when it never connected.
         /// </summary>
-        public bool IsClosed { get; private set; }
+        public bool IsClosed => !Online;
 
         /// <summary>
         /// A new token to send one request under.
@@ -132,7 +131,6 @@ namespace Alsaren.IUS.Common.Network.Leaf
         /// </summary>
         public void Close()
         {
-            IsClosed = true;
             _connection?.Close();
         }
 
@@ -150,7 +148,6 @@ namespace Alsaren.IUS.Common.Network.Leaf
 
         private void OnClosed(LeafConnection connection)
         {
-            IsClosed = true;
             foreach (var waiter in _pending.Values)
             {
                 waiter.TrySetException(new System.IO.IOException("Connection closed"));
