@@ -5,6 +5,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
+using Alsaren.IUS.Common.IO;
 using COSXML.Auth;
 using COSXML.CosException;
 using COSXML.Model.Object;
@@ -44,17 +45,7 @@ namespace COSXML
             {
                 throw new CosServerException("NoSuchUpload: " + request.UploadId);
             }
-            byte[] bytes;
-            using (var source = new FileStream(request.SrcPath, FileMode.Open, FileAccess.Read, FileShare.Read))
-            {
-                source.Position = request.FileOffset;
-                bytes = new byte[Math.Max(0, Math.Min(request.SendLength, source.Length - request.FileOffset))];
-                var read = 0;
-                while (read < bytes.Length)
-                {
-                    read += source.Read(bytes, read, bytes.Length - read);
-                }
-            }
+            var bytes = new FileBuffer(request.SrcPath).ReadBytes(request.FileOffset, request.SendLength);
             File.WriteAllBytes(Path.Combine(folder, request.PartNumber.ToString()), bytes);
             return new UploadPartResult { eTag = ETag(bytes) };
         }
