@@ -78,7 +78,7 @@ namespace VodHttpServer
         {
             var request = context.Request;
             var status = 200;
-            string body;
+            byte[] bytes;
             try
             {
                 byte[] input;
@@ -87,26 +87,21 @@ namespace VodHttpServer
                     request.InputStream.CopyTo(memory);
                     input = memory.ToArray();
                 }
+                string body;
                 lock (_lock)
                 {
                     Requests.Add(request.HttpMethod + " " + request.Url.AbsolutePath);
                     body = Route(request, input, ref status);
                 }
-                if (body == null)
-                {
-                    var stored = File.ReadAllBytes(PathOf(Path.Combine("storage", Path.GetFileName(request.Url.AbsolutePath))));
-                    context.Response.ContentLength64 = stored.Length;
-                    context.Response.OutputStream.Write(stored, 0, stored.Length);
-                    context.Response.Close();
-                    return;
-                }
+                bytes = body == null
+                    ? File.ReadAllBytes(PathOf(Path.Combine("storage", Path.GetFileName(request.Url.AbsolutePath))))
+                    : Encoding.UTF8.GetBytes(body);
             }
             catch (Exception ex)
             {
                 status = 500;
-                body = ex.Message;
+                bytes = Encoding.UTF8.GetBytes(ex.Message);
             }
-            var bytes = Encoding.UTF8.GetBytes(body);
             context.Response.StatusCode = status;
             context.Response.ContentLength64 = bytes.Length;
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
