@@ -105,10 +105,6 @@ namespace Alsaren.IUS.Common.UI
 {
 }
 
-namespace Alsaren.miviVel.Common.Client.ViewModels
-{
-}
-
 namespace Alsaren.miviVel.Common.Client.Plugins.DisplayPlugin.ViewModel
 {
 }
