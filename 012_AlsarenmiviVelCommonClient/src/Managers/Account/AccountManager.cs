@@ -6,7 +6,6 @@ using Alsaren.IUS.Common.Network.Transfer;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data;
 using Alsaren.miviVel.Common.Storage.Download;
-using Alsaren.miviVel.Protocol.Messages.Client;
 using Alsaren.miviVel.Protocol.Messages.Client.Account;
 
 namespace Alsaren.miviVel.Common.Client.Managers.Account
@@ -83,11 +82,12 @@ namespace Alsaren.miviVel.Common.Client.Managers.Account
             {
                 return Task.FromResult(false);
             }
+            var accountData = cloud.AccountMessage();
             return Task.Run(() =>
             {
                 var request = new ChangeAccountInfoRequest
                 {
-                    AccountData = new ClientAccountMessage { AccountId = detail.Id, AccountName = detail.Name, SessionId = cloud.Account.SessionId },
+                    AccountData = accountData,
                     NickName = nickName,
                     Region = region,
                     Hospital = hospital,
