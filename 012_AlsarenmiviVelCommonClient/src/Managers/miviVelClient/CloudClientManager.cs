@@ -113,7 +113,7 @@ namespace Alsaren.miviVel.Common.Client.Managers.miviVelClient
             request.Password = password;
             request.Source = loginSource;
             request.ClientId = clientId;
-            return SignedIn(LoginResult2.Convert(_leaf.Send(request, Timeout)), accountName, loginSource);
+            return SignedIn(LoginResult2.Convert(_leaf.Send(request, Timeout)), accountName);
         }
 
         /// <inheritdoc />
@@ -163,7 +163,7 @@ namespace Alsaren.miviVel.Common.Client.Managers.miviVelClient
                 return LoginStatus.Unknown;
             }
             var request = new VisitorLoginRequest { Source = loginSource, HospitalName = hospitalName, DepartmentName = departmentName };
-            return SignedIn(LoginResult2.Convert(_leaf.Send(request, Timeout)), string.Empty, loginSource);
+            return SignedIn(LoginResult2.Convert(_leaf.Send(request, Timeout)), string.Empty);
         }
 
         /// <inheritdoc />
@@ -177,7 +177,7 @@ namespace Alsaren.miviVel.Common.Client.Managers.miviVelClient
             var result = ScanLoginResult.Convert(_leaf.Send(request, Timeout));
             if (result != null && result.Success)
             {
-                SetAccount(result.AccountId, result.AccountName, string.Empty, loginSource);
+                SetAccount(result.AccountId, result.AccountName, string.Empty);
             }
             ScanLoginState?.Invoke(this, result != null && result.Success);
             return result != null;
@@ -242,7 +242,7 @@ namespace Alsaren.miviVel.Common.Client.Managers.miviVelClient
             }
         }
 
-        private LoginStatus SignedIn(LoginResult2 result, string accountName, LoginSource loginSource)
+        private LoginStatus SignedIn(LoginResult2 result, string accountName)
         {
             if (result == null)
             {
@@ -250,12 +250,12 @@ namespace Alsaren.miviVel.Common.Client.Managers.miviVelClient
             }
             if (result.Status == LoginStatus.Success)
             {
-                SetAccount(result.AccountId, accountName, result.AccountSessionId, loginSource);
+                SetAccount(result.AccountId, accountName, result.AccountSessionId);
             }
             return result.Status;
         }
 
-        private void SetAccount(string accountId, string accountName, string sessionId, LoginSource loginSource)
+        private void SetAccount(string accountId, string accountName, string sessionId)
         {
             Account = new AccountInfo { AccountId = accountId, AccountName = accountName, SessionId = sessionId };
             _afterSales.Initialize(accountId, _leaf);
