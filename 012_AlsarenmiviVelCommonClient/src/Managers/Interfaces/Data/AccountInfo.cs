@@ -18,10 +18,7 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces.Data
         /// <summary>Session id.</summary>
         public string SessionId { get; set; }
 
-        /// <summary>Details of the accounts met (meeting members), by id.</summary>
-        public Dictionary<string, AccountDetail> KnownAccountDetails { get; set; } = new Dictionary<string, AccountDetail>();
-
-        /// <summary>The details of an account met; blank ones when it is unknown.</summary>
-        public AccountDetail GetCurrentAccountDetails(string accountId) => accountId != null && KnownAccountDetails.TryGetValue(accountId, out var detail) ? detail : new AccountDetail { Id = accountId, HospitalInfo = new OrganizationInfo() };
+        /// <summary>The details of an account met: blank ones, as no other account's details reach this client.</summary>
+        public AccountDetail GetCurrentAccountDetails(string accountId) => new AccountDetail { Id = accountId, HospitalInfo = new OrganizationInfo() };
     }
 }
