@@ -31,15 +31,16 @@ namespace Alsaren.Infrastructure
         /// <summary>The text under <paramref name="section"/>/<paramref name="key"/>, or <paramref name="defaultValue"/>.</summary>
         public static string AppSettings(string section, string key, string defaultValue)
         {
+            Dictionary<string, string> values;
             string value;
-            return AppSetting(section).TryGetValue(key, out value) ? value : defaultValue;
+            return Load().TryGetValue(section, out values) && values.TryGetValue(key, out value) ? value : defaultValue;
         }
 
         /// <summary>Every key and value of <paramref name="section"/> (empty when absent).</summary>
         public static IDictionary<string, string> AppSetting(string section)
         {
             Dictionary<string, string> values;
-            return Load().TryGetValue(section, out values) ? new Dictionary<string, string>(values) : new Dictionary<string, string>();
+            return Load().TryGetValue(section, out values) ? new Dictionary<string, string>(values, values.Comparer) : new Dictionary<string, string>();
         }
 
         /// <summary>The value under <paramref name="section"/>/<paramref name="key"/> as <typeparamref name="T"/>, or <paramref name="defaultValue"/>.</summary>
