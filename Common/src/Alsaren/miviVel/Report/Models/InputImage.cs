@@ -26,7 +26,7 @@ namespace Alsaren.miviVel.Report.Models
         /// <summary>
         /// Colour of the border drawn round input images.
         /// </summary>
-        public static readonly RTColor ImageBorderColor = new RTColor(255, 128, 128, 128);
+        public static readonly RTColor ImageBorderColor = RTColor.Gray;
 
         /// <summary>
         /// Width in points.

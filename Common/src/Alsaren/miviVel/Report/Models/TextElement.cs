@@ -73,7 +73,7 @@ namespace Alsaren.miviVel.Report.Models
             FontName = "Microsoft YaHei";
             FontSize = 10.5;
             FontStyles = new List<RTFontStyle>();
-            FontColor = new RTColor(255, 0, 0, 0);
+            FontColor = RTColor.Black;
         }
     }
 }
