@@ -1,6 +1,12 @@
 using System;
 using System.IO;
+using System.IO.Pipes;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 using Alsaren.miviVel.Push.Configuration;
 using miviVel.Windows.Player;
 using NT;
@@ -97,6 +103,47 @@ namespace miviVel.Tests.PushApp
             Assert.False(PushManager.Instance.IsPushing);
             // Stopping what is not pushing is a no-op.
             PushManager.Instance.StopPusher();
+        }
+
+        [Fact]
+        public void CameraDeviceIdCommandStartsTheNewCameraAtItsOwnSize()
+        {
+            CmdParseHelper.ParseCommand(new[] { "/p:cid=standin-camera" });
+            // The command pipe is message mode, which Mono lacks: the manager is built around a
+            // byte-mode pipe with a client on it to answer on.
+            var name = "pushapp-test-" + Guid.NewGuid().ToString("N");
+            var manager = (PipeServerManager)FormatterServices.GetUninitializedObject(typeof(PipeServerManager));
+            using (var server = new NamedPipeServerStream(name, PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous))
+            using (var client = new NamedPipeClientStream(".", name, PipeDirection.InOut))
+            using (var frame = new ManualResetEventSlim())
+            {
+                var connected = Task.Run(() => server.WaitForConnection());
+                client.Connect(5000);
+                connected.Wait();
+                var fields = BindingFlags.Instance | BindingFlags.NonPublic;
+                typeof(PipeServerManager).GetField("_messagePipeServer", fields).SetValue(manager, server);
+                typeof(PipeServerManager).GetField("_clients", fields).SetValue(manager, new System.Collections.Concurrent.ConcurrentDictionary<string, DatePushPipeClient>());
+                // It stands as the instance too, as PushManager hands each camera frame to it.
+                typeof(PipeServerManager).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, manager);
+                var size = System.Drawing.Size.Empty;
+                EventHandler<VideoFrameData> onFrame = (s, e) => { size = new System.Drawing.Size(e.Width, e.Height); frame.Set(); };
+                DataProviderManager.Instance.CameraFrameReceived += onFrame;
+                try
+                {
+                    // The reply is written, then Mono refuses WaitForPipeDrain.
+                    try { manager.HandleCommand("CameraDeviceId=standin-capture"); }
+                    catch (PlatformNotSupportedException) { }
+                    var reply = new byte[64];
+                    Assert.Equal("CameraSize=1280|720", Encoding.UTF8.GetString(reply, 0, client.Read(reply, 0, reply.Length)));
+                    Assert.True(frame.Wait(5000));
+                    Assert.Equal(new System.Drawing.Size(1280, 720), size);
+                }
+                finally
+                {
+                    DataProviderManager.Instance.CameraFrameReceived -= onFrame;
+                    DataProviderManager.Instance.StopCamera(CommonConfig.PushConfig.CameraDeviceId, "Camera");
+                }
+            }
         }
     }
 }

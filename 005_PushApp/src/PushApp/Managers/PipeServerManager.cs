@@ -113,293 +113,7 @@ namespace PushApp.Managers
                     {
                         var msg = UTF8Encoding.UTF8.GetString(_receiveData, 0, read);
                         PushLogger.WriteLineInfo("[PipeServerManager] ReceiveCmd:" + msg);
-                        // Every command gets at least one reply through SendToClient; the client
-                        // waits on these replies, so a branch that returns none leaves it waiting.
-                        if (string.IsNullOrEmpty(msg)) { SendToClient("Success"); continue; }
-                        if (msg == "Kill")
-                        {
-                            // The reply goes out before the process is killed, since nothing can
-                            // be sent afterwards.
-                            SendToClient("Success");
-                            KillApp();
-                            continue;
-                        }
-                        if (msg == "StartPush")
-                        {
-                            // The pusher starts before the "Mix" data pipe is opened, so the
-                            // client is told the mixed frame size only once frames can flow.
-                            PushManager.Instance.StartPusher();
-                            StartPipe(CommonConfig.ScreenResolution, "Mix");
-                            continue;
-                        }
-                        if (msg == "StopPush")
-                        {
-                            PushManager.Instance.StopPusher();
-                            StopPipe("Mix");
-                            continue;
-                        }
-                        if (msg.StartsWith("StartPreviewCamera"))
-                        {
-                            var deviceId = GetArgValue(msg);
-                            var camera = DeviceHelper.Instance.SetSelectedCamera(deviceId);
-                            PreviewManager.Instance.StartPreviewCamera(camera.Source, camera.VideoResolution);
-                            // StartPipe sends "StartPreviewCamera=W|H" and then opens the data
-                            // pipe for frames of that size.
-                            StartPipe(camera.VideoResolution.FrameSize, "PreviewCamera");
-                            continue;
-                        }
-                        if (msg.StartsWith("StopPreviewCamera"))  
-                        {
-                            var deviceId = GetArgValue(msg);
-                            var camera = DeviceHelper.Instance.SetSelectedCamera(deviceId);
-                            PreviewManager.Instance.StopPreviewCamera(camera.Source);
-                            StopPipe("PreviewCamera");
-                            continue;
-                        }
-                        if (msg.StartsWith("StartPreviewTerminal"))
-                        {
-                            var args = GetArgValue(msg).Split(',');
-                            // Arguments are "type,info"; anything other than exactly two parts is
-                            // answered with "Error".
-                            if (args.Count() == 2)
-                            {
-                                var terminalType = args[0];
-                                var terminalInfo = args[1];
-                                if (terminalType == "TerminalLive")
-                                {
-                                    var info = new TerminalInfo(terminalInfo);
-                                    PreviewManager.Instance.StartPreviewRemoteTerminal(info);
-                                    // A remote terminal that reports a zero width or height gets
-                                    // "Error" and no data pipe, as frames of size 0 cannot be
-                                    // shown.
-                                    if (info.TerminalWidth != 0 && info.TerminalHeight != 0)
-                                    {
-                                        StartPipe(new System.Drawing.Size(info.TerminalWidth, info.TerminalHeight), "PreviewTerminal");
-                                    }
-                                    else
-                                    {
-                                        SendToClient("Error");
-                                    }
-                                }
-                                else
-                                {
-                                    var terminal = DeviceHelper.Instance.SetSelectedCamera(terminalInfo);
-                                    PreviewManager.Instance.StartPreviewLocalTerminal(terminal.Source, terminal.VideoResolution);
-                                    StartPipe(terminal.VideoResolution.FrameSize, "PreviewTerminal");
-                                }
-                                continue;
-                            }
-                            else
-                            {
-                                SendToClient("Error");
-                            }
-                            continue;
-                        }
-                        if (msg.StartsWith("StopPreviewTerminal"))
-                        {
-                            var args = GetArgValue(msg).Split(',');
-                            if (args.Count() == 2)
-                            {
-                                var terminalType = args[0];
-                                var terminalInfo = args[1];
-                                if (terminalType == "TerminalLive")
-                                {
-                                    PreviewManager.Instance.StopPreviewRemoteTerminal(terminalInfo);
-                                }
-                                else
-                                {
-                                    // Stopping looks the device up as a terminal, while starting
-                                    // looks it up as a camera; a null result skips the stop but
-                                    // the pipe is still closed.
-                                    var startTerminal = DeviceHelper.Instance.SetSelectedTerminal(terminalInfo);
-                                    if (startTerminal != null)
-                                    {
-                                        PreviewManager.Instance.StopPreviewLocalTerminal(startTerminal.Source);
-                                    }
-                                }
-                                StopPipe("PreviewTerminal");
-                            }
-                            else
-                            {
-                                SendToClient("Error");
-                            }
-                            continue;
-                        }
-                        // This branch has no continue, so after it the chain below still runs and
-                        // ends in the final "Success" reply.
-                        if (msg.StartsWith("EnableScreen"))
-                        {
-                            if (bool.TryParse(GetArgValue(msg), out var enableScreen))
-                            {
-                                // Screen and terminal pushing are mutually exclusive; turning the
-                                // screen on forces the terminal off.
-                                PushManager.Instance.EnableScreen = enableScreen;
-                                //如果开启了手机端推流，则需要关闭终端推流
-                                if (enableScreen)
-                                {
-                                    PushManager.Instance.EnableTerminal = false;
-                                }
-                            }
-                        }
-                        if (msg.StartsWith("EnableCamera"))
-                        {
-                            // When the value does not parse, control falls through and the command
-                            // still ends with "Success".
-                            if (bool.TryParse(GetArgValue(msg), out var enableCamera))
-                            {
-                                PushManager.Instance.EnableCamera = enableCamera;
-                                if (enableCamera)
-                                {
-                                    StartPipe(CommonConfig.CameraResolution, "Camera");
-                                }
-                                else
-                                {
-                                    StopPipe("Camera");
-                                }
-                                continue;
-                            }
-                        }
-                        if (msg.StartsWith("EnableTerminal"))
-                        {
-                            if (bool.TryParse(GetArgValue(msg), out var enableTerminal))
-                            {
-                                PushManager.Instance.EnableTerminal = enableTerminal;
-                                //如果开启了终端推流，则需要关闭手机推流
-                                if (enableTerminal)
-                                {
-                                    // Turning the terminal on forces screen pushing off and opens
-                                    // the TerminalStatus pipe that carries activity pulses.
-                                    PushManager.Instance.EnableScreen = false;
-                                    StartTerminalStatusPipe();
-                                }
-                                else
-                                {
-                                    StopTerminalStatusaPipe();
-                                }
-                                continue;
-                            }
-                        }
-                        if (msg.StartsWith("GuestAcceptedInvitement"))
-                        {
-                            var guestInfo = new GuestInfo(GetArgValue(msg));
-                            PushManager.Instance.StartPullGuestUrl(guestInfo);
-                            StartTerminalStatusPipe();
-                            continue;
-                        }
-                        if (msg.StartsWith("StopGuestPullUrl"))
-                        {
-                            PushManager.Instance.StopPullGuestUrl();
-                            StopTerminalStatusaPipe();
-                            continue;
-                        }
-                        // From here the branches form one else-if chain, so only one of them can
-                        // match a given message.
-                        if (msg.StartsWith("CameraRegion"))
-                        {
-                            if (Enum.TryParse(GetArgValue(msg), out CameraRegion region))
-                            {
-                                PushManager.Instance.ChangeRegion(region);
-                            }
-                        }
-                        else if (msg.StartsWith("ImageRate"))
-                        {
-                            if (double.TryParse(GetArgValue(msg), out var imageRate))
-                            {
-                                PushManager.Instance.ChangeImageRate(imageRate);
-                            }
-                        }
-                        else if (msg.StartsWith("BackgroundPath"))
-                        {
-                            var path = GetArgValue(msg);
-                            PushManager.Instance.ChangeBackground(path);
-                        }
-                        else if (msg.StartsWith("TerminalDeviceId"))
-                        {
-                            var deviceId = GetArgValue(msg);
-                            var terminal = DeviceHelper.Instance.SetSelectedTerminal(deviceId);
-                            if (terminal != null)
-                            {
-                                CommonConfig.TerminalResolution = terminal.VideoResolution.FrameSize;
-                                PushManager.Instance.SelectedTerminalResolution = terminal.VideoResolution;
-                                CommonConfig.PushConfig.IsLocalTerminal = true;
-                                PushManager.Instance.ChangeTerminalDeviceId(terminal.Source);
-                            }
-                            // The reply always carries the current terminal size, even when the
-                            // device was not found, e.g. "TerminalSize=1920|1080".
-                            var message = $"{"TerminalSize"}={CommonConfig.TerminalResolution.Width}|{CommonConfig.TerminalResolution.Height}";
-                            SendToClient(message);
-                            continue;
-                        }
-                        else if (msg.StartsWith("CameraDeviceId"))
-                        {
-                            var deviceId = GetArgValue(msg);
-                            var device = DeviceHelper.Instance.SetSelectedCamera(deviceId);
-                            if (device != null)
-                            {
-                                CommonConfig.CameraResolution = device.VideoResolution.FrameSize;
-                                PushManager.Instance.ChangeCameraDeviceId(device.Source);
-                            }
-                            var message = $"{"CameraSize"}={CommonConfig.CameraResolution.Width}|{CommonConfig.CameraResolution.Height}";
-                            SendToClient(message);
-                            continue;
-                        }
-                        else if (msg.StartsWith("TerminalInfo"))
-                        {
-                            var info = GetArgValue(msg);
-                            CommonConfig.PushConfig.IsLocalTerminal = false;
-                            var terminalInfo = new TerminalInfo(info);
-                            PushManager.Instance.ChangeTerminalInfo(terminalInfo);
-                            // The config keeps the new info only after ChangeTerminalInfo has
-                            // switched the player over.
-                            CommonConfig.PushConfig.TerminalInfo = terminalInfo;
-                            var message = $"{"TerminalSize"}={terminalInfo.TerminalWidth}|{terminalInfo.TerminalHeight}";
-                            SendToClient(message);
-                            continue;
-                        }
-                        else if (msg.StartsWith("AudioIndex"))
-                        {
-                            var args = GetArgValue(msg).Split(',');
-                            // Arguments are "audioIndex,mode", e.g. "AudioIndex=1,Mixed"; an index
-                            // that does not parse is passed on as 0 and a mode that does not parse
-                            // as the enum default.
-                            if (args.Count() == 2)
-                            {
-                                if (int.TryParse(args[0], out var index))
-                                {
-                                    var result = DeviceHelper.Instance.SetSelectedAudioDevice(index);
-                                    if (result)
-                                    {
-                                        if (index != CommonConfig.PushConfig.AudioDeviceIndex)
-                                        {
-                                            CommonConfig.PushConfig.AudioDeviceIndex = index;
-                                        }
-                                    }
-                                }
-                                if (Enum.TryParse(args[1], out AudioMode mode))
-                                {
-                                    CommonConfig.PushConfig.Mode = mode;
-                                }
-                                // The pusher is restarted with these values even if the device
-                                // selection failed.
-                                PushManager.Instance.ChangeAudioIndex(index, mode);
-                            }
-                        }else if (msg.StartsWith("TerminalResolution"))
-                        {
-                            var terminalId = GetArgValue(msg);
-                            var resolution = DataProviderManager.Instance.GetPlayerResolution(terminalId);
-                            // A zero size means the player has no frame size yet, so "Error" is
-                            // returned instead of a data pipe.
-                            if (resolution.Width != 0 && resolution.Height != 0)
-                            {
-                                PushLogger.WriteLineInfo($"Get TerminalResolution:{resolution.Width},{resolution.Height}");
-                                StartPipe(new System.Drawing.Size(resolution.Width, resolution.Height), "PreviewTerminal");
-                            }else{
-                                SendToClient("Error");
-                            }
-
-                            continue;
-                        }
-                        SendToClient("Success");
+                        HandleCommand(msg);
                     }
                 }
                 catch (Exception ex)
@@ -410,6 +124,301 @@ namespace PushApp.Managers
                     SendToClient("Error");
                 }
             }
+        }
+
+        /// <summary>
+        /// Handles one command read from the pipe and sends its reply.
+        /// </summary>
+        internal void HandleCommand(string msg)
+        {
+            // Every command gets at least one reply through SendToClient; the client
+            // waits on these replies, so a branch that returns none leaves it waiting.
+            if (string.IsNullOrEmpty(msg)) { SendToClient("Success"); return; }
+            if (msg == "Kill")
+            {
+                // The reply goes out before the process is killed, since nothing can
+                // be sent afterwards.
+                SendToClient("Success");
+                KillApp();
+                return;
+            }
+            if (msg == "StartPush")
+            {
+                // The pusher starts before the "Mix" data pipe is opened, so the
+                // client is told the mixed frame size only once frames can flow.
+                PushManager.Instance.StartPusher();
+                StartPipe(CommonConfig.ScreenResolution, "Mix");
+                return;
+            }
+            if (msg == "StopPush")
+            {
+                PushManager.Instance.StopPusher();
+                StopPipe("Mix");
+                return;
+            }
+            if (msg.StartsWith("StartPreviewCamera"))
+            {
+                var deviceId = GetArgValue(msg);
+                var camera = DeviceHelper.Instance.SetSelectedCamera(deviceId);
+                PreviewManager.Instance.StartPreviewCamera(camera.Source, camera.VideoResolution);
+                // StartPipe sends "StartPreviewCamera=W|H" and then opens the data
+                // pipe for frames of that size.
+                StartPipe(camera.VideoResolution.FrameSize, "PreviewCamera");
+                return;
+            }
+            if (msg.StartsWith("StopPreviewCamera"))  
+            {
+                var deviceId = GetArgValue(msg);
+                var camera = DeviceHelper.Instance.SetSelectedCamera(deviceId);
+                PreviewManager.Instance.StopPreviewCamera(camera.Source);
+                StopPipe("PreviewCamera");
+                return;
+            }
+            if (msg.StartsWith("StartPreviewTerminal"))
+            {
+                var args = GetArgValue(msg).Split(',');
+                // Arguments are "type,info"; anything other than exactly two parts is
+                // answered with "Error".
+                if (args.Count() == 2)
+                {
+                    var terminalType = args[0];
+                    var terminalInfo = args[1];
+                    if (terminalType == "TerminalLive")
+                    {
+                        var info = new TerminalInfo(terminalInfo);
+                        PreviewManager.Instance.StartPreviewRemoteTerminal(info);
+                        // A remote terminal that reports a zero width or height gets
+                        // "Error" and no data pipe, as frames of size 0 cannot be
+                        // shown.
+                        if (info.TerminalWidth != 0 && info.TerminalHeight != 0)
+                        {
+                            StartPipe(new System.Drawing.Size(info.TerminalWidth, info.TerminalHeight), "PreviewTerminal");
+                        }
+                        else
+                        {
+                            SendToClient("Error");
+                        }
+                    }
+                    else
+                    {
+                        var terminal = DeviceHelper.Instance.SetSelectedCamera(terminalInfo);
+                        PreviewManager.Instance.StartPreviewLocalTerminal(terminal.Source, terminal.VideoResolution);
+                        StartPipe(terminal.VideoResolution.FrameSize, "PreviewTerminal");
+                    }
+                    return;
+                }
+                else
+                {
+                    SendToClient("Error");
+                }
+                return;
+            }
+            if (msg.StartsWith("StopPreviewTerminal"))
+            {
+                var args = GetArgValue(msg).Split(',');
+                if (args.Count() == 2)
+                {
+                    var terminalType = args[0];
+                    var terminalInfo = args[1];
+                    if (terminalType == "TerminalLive")
+                    {
+                        PreviewManager.Instance.StopPreviewRemoteTerminal(terminalInfo);
+                    }
+                    else
+                    {
+                        // Stopping looks the device up as a terminal, while starting
+                        // looks it up as a camera; a null result skips the stop but
+                        // the pipe is still closed.
+                        var startTerminal = DeviceHelper.Instance.SetSelectedTerminal(terminalInfo);
+                        if (startTerminal != null)
+                        {
+                            PreviewManager.Instance.StopPreviewLocalTerminal(startTerminal.Source);
+                        }
+                    }
+                    StopPipe("PreviewTerminal");
+                }
+                else
+                {
+                    SendToClient("Error");
+                }
+                return;
+            }
+            // This branch has no return, so after it the chain below still runs and
+            // ends in the final "Success" reply.
+            if (msg.StartsWith("EnableScreen"))
+            {
+                if (bool.TryParse(GetArgValue(msg), out var enableScreen))
+                {
+                    // Screen and terminal pushing are mutually exclusive; turning the
+                    // screen on forces the terminal off.
+                    PushManager.Instance.EnableScreen = enableScreen;
+                    //如果开启了手机端推流，则需要关闭终端推流
+                    if (enableScreen)
+                    {
+                        PushManager.Instance.EnableTerminal = false;
+                    }
+                }
+            }
+            if (msg.StartsWith("EnableCamera"))
+            {
+                // When the value does not parse, control falls through and the command
+                // still ends with "Success".
+                if (bool.TryParse(GetArgValue(msg), out var enableCamera))
+                {
+                    PushManager.Instance.EnableCamera = enableCamera;
+                    if (enableCamera)
+                    {
+                        StartPipe(CommonConfig.CameraResolution, "Camera");
+                    }
+                    else
+                    {
+                        StopPipe("Camera");
+                    }
+                    return;
+                }
+            }
+            if (msg.StartsWith("EnableTerminal"))
+            {
+                if (bool.TryParse(GetArgValue(msg), out var enableTerminal))
+                {
+                    PushManager.Instance.EnableTerminal = enableTerminal;
+                    //如果开启了终端推流，则需要关闭手机推流
+                    if (enableTerminal)
+                    {
+                        // Turning the terminal on forces screen pushing off and opens
+                        // the TerminalStatus pipe that carries activity pulses.
+                        PushManager.Instance.EnableScreen = false;
+                        StartTerminalStatusPipe();
+                    }
+                    else
+                    {
+                        StopTerminalStatusaPipe();
+                    }
+                    return;
+                }
+            }
+            if (msg.StartsWith("GuestAcceptedInvitement"))
+            {
+                var guestInfo = new GuestInfo(GetArgValue(msg));
+                PushManager.Instance.StartPullGuestUrl(guestInfo);
+                StartTerminalStatusPipe();
+                return;
+            }
+            if (msg.StartsWith("StopGuestPullUrl"))
+            {
+                PushManager.Instance.StopPullGuestUrl();
+                StopTerminalStatusaPipe();
+                return;
+            }
+            // From here the branches form one else-if chain, so only one of them can
+            // match a given message.
+            if (msg.StartsWith("CameraRegion"))
+            {
+                if (Enum.TryParse(GetArgValue(msg), out CameraRegion region))
+                {
+                    PushManager.Instance.ChangeRegion(region);
+                }
+            }
+            else if (msg.StartsWith("ImageRate"))
+            {
+                if (double.TryParse(GetArgValue(msg), out var imageRate))
+                {
+                    PushManager.Instance.ChangeImageRate(imageRate);
+                }
+            }
+            else if (msg.StartsWith("BackgroundPath"))
+            {
+                var path = GetArgValue(msg);
+                PushManager.Instance.ChangeBackground(path);
+            }
+            else if (msg.StartsWith("TerminalDeviceId"))
+            {
+                var deviceId = GetArgValue(msg);
+                var terminal = DeviceHelper.Instance.SetSelectedTerminal(deviceId);
+                if (terminal != null)
+                {
+                    CommonConfig.TerminalResolution = terminal.VideoResolution.FrameSize;
+                    PushManager.Instance.SelectedTerminalResolution = terminal.VideoResolution;
+                    CommonConfig.PushConfig.IsLocalTerminal = true;
+                    PushManager.Instance.ChangeTerminalDeviceId(terminal.Source);
+                }
+                // The reply always carries the current terminal size, even when the
+                // device was not found, e.g. "TerminalSize=1920|1080".
+                var message = $"{"TerminalSize"}={CommonConfig.TerminalResolution.Width}|{CommonConfig.TerminalResolution.Height}";
+                SendToClient(message);
+                return;
+            }
+            else if (msg.StartsWith("CameraDeviceId"))
+            {
+                var deviceId = GetArgValue(msg);
+                var device = DeviceHelper.Instance.SetSelectedCamera(deviceId);
+                if (device != null)
+                {
+                    CommonConfig.CameraResolution = device.VideoResolution.FrameSize;
+                    PushManager.Instance.SelectedCameraResolution = device.VideoResolution;
+                    PushManager.Instance.ChangeCameraDeviceId(device.Source);
+                }
+                var message = $"{"CameraSize"}={CommonConfig.CameraResolution.Width}|{CommonConfig.CameraResolution.Height}";
+                SendToClient(message);
+                return;
+            }
+            else if (msg.StartsWith("TerminalInfo"))
+            {
+                var info = GetArgValue(msg);
+                CommonConfig.PushConfig.IsLocalTerminal = false;
+                var terminalInfo = new TerminalInfo(info);
+                PushManager.Instance.ChangeTerminalInfo(terminalInfo);
+                // The config keeps the new info only after ChangeTerminalInfo has
+                // switched the player over.
+                CommonConfig.PushConfig.TerminalInfo = terminalInfo;
+                var message = $"{"TerminalSize"}={terminalInfo.TerminalWidth}|{terminalInfo.TerminalHeight}";
+                SendToClient(message);
+                return;
+            }
+            else if (msg.StartsWith("AudioIndex"))
+            {
+                var args = GetArgValue(msg).Split(',');
+                // Arguments are "audioIndex,mode", e.g. "AudioIndex=1,Mixed"; an index
+                // that does not parse is passed on as 0 and a mode that does not parse
+                // as the enum default.
+                if (args.Count() == 2)
+                {
+                    if (int.TryParse(args[0], out var index))
+                    {
+                        var result = DeviceHelper.Instance.SetSelectedAudioDevice(index);
+                        if (result)
+                        {
+                            if (index != CommonConfig.PushConfig.AudioDeviceIndex)
+                            {
+                                CommonConfig.PushConfig.AudioDeviceIndex = index;
+                            }
+                        }
+                    }
+                    if (Enum.TryParse(args[1], out AudioMode mode))
+                    {
+                        CommonConfig.PushConfig.Mode = mode;
+                    }
+                    // The pusher is restarted with these values even if the device
+                    // selection failed.
+                    PushManager.Instance.ChangeAudioIndex(index, mode);
+                }
+            }else if (msg.StartsWith("TerminalResolution"))
+            {
+                var terminalId = GetArgValue(msg);
+                var resolution = DataProviderManager.Instance.GetPlayerResolution(terminalId);
+                // A zero size means the player has no frame size yet, so "Error" is
+                // returned instead of a data pipe.
+                if (resolution.Width != 0 && resolution.Height != 0)
+                {
+                    PushLogger.WriteLineInfo($"Get TerminalResolution:{resolution.Width},{resolution.Height}");
+                    StartPipe(new System.Drawing.Size(resolution.Width, resolution.Height), "PreviewTerminal");
+                }else{
+                    SendToClient("Error");
+                }
+
+                return;
+            }
+            SendToClient("Success");
         }
 
         private void KillApp()
