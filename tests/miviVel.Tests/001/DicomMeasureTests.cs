@@ -105,6 +105,18 @@ namespace miviVel.Tests._001
         }
 
         [Fact]
+        public void AnAreaCarriesTheUnitOfItsValue()
+        {
+            Calibrate();
+            _manager.StandardLine.MearsureUnit = MearsureUnit.mm;
+            var area = Draw<DicomTraceAreaToolItem, DicomTraceAreaFeature>("d0,0 m100,0 m100,100 m0,100 d0,100");
+            Assert.Equal((1000.0, "mm²"), (area.ResultValue, area.Unit));
+            _manager.StandardLine.MearsureUnit = MearsureUnit.cm;
+            area = Draw<DicomTraceAreaToolItem, DicomTraceAreaFeature>("d0,0 m100,0 m100,100 m0,100 d0,100");
+            Assert.Equal((10.0, "cm²"), (area.ResultValue, area.Unit));
+        }
+
+        [Fact]
         public void UndoRemovesTheLastMeasurementAndUndoAllClearsThem()
         {
             Calibrate();

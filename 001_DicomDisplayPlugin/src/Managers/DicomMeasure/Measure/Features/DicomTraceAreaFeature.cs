@@ -7,16 +7,14 @@ using System.Linq;
 namespace DicomDisplayPlugin.Managers.DicomMeasure.Measure.Features
 {
     /// <summary>
-    /// Area enclosed by a freehand trace; the result is in cm² when the StandardLine unit is cm.
+    /// Area enclosed by a freehand trace; the result is in cm² when the StandardLine unit is cm,
+    /// in mm² otherwise.
     /// </summary>
     public class DicomTraceAreaFeature : DicomTraceFeature
     {
         private readonly IDicomMeasureManager _dicomMeasureManager;
 
-        /// <summary>
-        /// The label is always cm², while the value stays in mm² whenever the unit is not cm.
-        /// </summary>
-        public override string Unit => UtilityHelper.GetDescription(MearsureUnit.cm2);
+        public override string Unit => UtilityHelper.GetDescription(_dicomMeasureManager.StandardLine.MearsureUnit == MearsureUnit.cm ? MearsureUnit.cm2 : MearsureUnit.mm2);
 
         public override string BriefName => "Area";
 
