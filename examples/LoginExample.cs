@@ -1,8 +1,9 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Alsaren.miviVel.Common.Client.Common.Interfaces;
+using Alsaren.miviVel.Common.Client.Common.ViewModels;
 using Alsaren.miviVel.Common.Client.Managers;
 using Alsaren.miviVel.Common.Client.Managers.Account;
 using Alsaren.miviVel.Common.Client.Managers.AfterSales;
@@ -25,9 +26,9 @@ namespace miviVel.Examples
 {
     /// <summary>
     /// <c>login &lt;host:port&gt; &lt;account&gt; &lt;password&gt; [template.json]</c>: plays the client shell —
-    /// registers the client's managers, signs in through the login manager, lists the after-sales
-    /// terminals, with a report template writes and commits a report in the report editor, and signs
-    /// off, printing each result.
+    /// registers the client's managers and its console UI, signs in through the login page, lists
+    /// the after-sales terminals, with a report template writes and commits a report in the report
+    /// editor, and signs off, printing each result.
     /// </summary>
     internal static class LoginExample
     {
@@ -39,12 +40,16 @@ namespace miviVel.Examples
                 return 1;
             }
             var folder = Path.Combine(Path.GetTempPath(), "miviVel-login-example");
-            var cloud = new CloudClientManager(args[0]);
+            var serverConfig = new ClientServerConfigManager(args[0]);
+            var cloud = new CloudClientManager(serverConfig.ServerAddress);
             Console.WriteLine($"connected: {cloud.Connect()}");
             AppManager.Instance.RegisterManager<IPlatformManager>(new PlatformManager());
+            AppManager.Instance.RegisterManager<IUIManager>(new ConsoleUIManager());
+            AppManager.Instance.RegisterManager<IClientServerConfigManager>(serverConfig);
             AppManager.Instance.RegisterManager<IvCloudClientManager>(cloud);
             AppManager.Instance.RegisterManager<ILocalDataManager>(new LocalDataManager(folder));
             AppManager.Instance.RegisterManager<IClientConfigurationManager>(new ClientConfigurationManager());
+            AppManager.Instance.RegisterManager<IRegisterAccountManager>(new RegisterAccountManager());
             AppManager.Instance.RegisterManager<IAccountManager>(new AccountManager());
             var loginManager = new LoginManager();
             AppManager.Instance.RegisterManager<ILoginManager>(loginManager);
@@ -81,8 +86,17 @@ namespace miviVel.Examples
             AppManager.Instance.RegisterManager<IDiagnosisTermManager>(new DiagnosisTermManager());
             AppManager.Instance.RegisterManager<ISystemManager>(new SystemManager(string.Empty));
 
-            loginManager.Login += (s, e) => Console.WriteLine($"login: {e.LoginStatus}");
-            loginManager.AccountLogin(Process.GetCurrentProcess().Id, args[1], args[2], LoginSource.PC);
+            var loggedIn = new ManualResetEventSlim();
+            loginManager.Login += (s, e) =>
+            {
+                Console.WriteLine($"login: {e.LoginStatus}");
+                loggedIn.Set();
+            };
+            var loginPage = new LoginPageViewModel { AccountName = args[1], Password = args[2], IsAgreePrivacyPolicyChecked = true };
+            loginPage.LoginCommand.Execute(null);
+            loggedIn.Wait(TimeSpan.FromSeconds(15));
+            SpinWait.SpinUntil(() => !loginPage.IsBusy, 5000);
+            Console.WriteLine($"login page: {loginPage.Status}");
             if (loginManager.LoginArgs?.LoginStatus != LoginStatus.Success)
             {
                 cloud.Dispose();

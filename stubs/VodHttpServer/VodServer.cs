@@ -1,7 +1,8 @@
 // Stand-in for the video upload endpoints the video management program calls: the product's own
 // resumable upload service (/VodVideo/Videos/GetRsume, /VodVideo/Videos/UploadVideo) and the
 // Netease VOD service (upload init, upload host, fragment upload and offset query, video id query).
-// It is also the file storage for posters and images (/storage/upload, /storage/<name>). Uploads
+// It is also the file storage for posters and images (/storage/upload, /storage/<name>), and serves
+// the home page's /HomePage/API/Connect.json, which the client times to rate its connection. Uploads
 // are kept in a local folder; nothing is transcoded.
 using System;
 using System.Collections.Generic;
@@ -124,6 +125,8 @@ namespace VodHttpServer
                     return JsonConvert.SerializeObject(new { code = 200, lbs = Url + "/lbs", upload = new[] { Url + "/nos" } });
                 case "/app/vod/video/query":
                     return NeteaseQuery(JObject.Parse(Encoding.UTF8.GetString(input)));
+                case "/HomePage/API/Connect.json":
+                    return "{\"Connected\":true}";
             }
             if (path == "/storage/upload")
             {

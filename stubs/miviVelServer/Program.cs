@@ -52,6 +52,7 @@ namespace miviVelServer
             UpgradeService.Register(server, releaseFolder);
             AccountService.Register(server, accounts, videoService == null ? null : new Action<string, LoginResult2>(videoService.SignedIn));
             AfterSalesService.Register(server);
+            TerminalService.Register(server);
             ReportService.Register(server);
             RemoteDiagnosisService.Register(server);
             ExamService.Register(server);

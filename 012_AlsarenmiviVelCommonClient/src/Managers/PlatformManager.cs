@@ -6,9 +6,9 @@ namespace Alsaren.miviVel.Common.Client.Managers
 {
     /// <summary>
     /// The platform of a shell without a UI thread (a console host): work meant for the UI thread
-    /// runs in place on the caller's thread.
+    /// runs in place on the caller's thread; it records no speech, so there is no dictation to stop.
     /// </summary>
-    public class PlatformManager : IPlatformManager, IMainDispatcher
+    public class PlatformManager : IPlatformManager, IMainDispatcher, IInteligentAudioManager
     {
         /// <summary>
         /// Creates the platform for a client signing in from the given source.
@@ -16,6 +16,7 @@ namespace Alsaren.miviVel.Common.Client.Managers
         public PlatformManager(LoginSource loginSource = LoginSource.PC)
         {
             LoginSource = loginSource;
+            InteligentAudioManager = this;
         }
 
         /// <inheritdoc />
@@ -41,6 +42,11 @@ namespace Alsaren.miviVel.Common.Client.Managers
 
         /// <inheritdoc />
         public IInteligentAudioManager InteligentAudioManager { get; set; }
+
+        /// <inheritdoc />
+        public void StopRecord()
+        {
+        }
 
         /// <inheritdoc />
         public void ApplicationShutdown()

@@ -1,7 +1,12 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Alsaren.miviVel.Common.Client.Common.Interfaces;
+using Alsaren.miviVel.Common.Client.Common.ViewModels;
+using Alsaren.miviVel.Common.Client.Common.ViewModels.RecoverPassword;
+using Alsaren.miviVel.Common.Client.Common.ViewModels.RegisterAccount;
+using Alsaren.miviVel.Common.Client.Shared.Common.ViewModels;
 using Alsaren.miviVel.Common.Client.Managers;
 using Alsaren.miviVel.Common.Client.Managers.Account;
 using Alsaren.miviVel.Common.Client.Managers.AfterSales;
@@ -55,22 +60,68 @@ namespace miviVel.Tests._012
         }
 
         [Fact]
-        public void RegisterWithVerifyCodeThenRecoverPassword()
+        public void RegisterThroughTheRegisterPageThenTheLoginPageSignsIn()
+        {
+            AppManager.Instance.RegisterManager<IUIManager>(new ConsoleUIManager());
+            AppManager.Instance.RegisterManager<ILoginManager>(_login);
+            AppManager.Instance.RegisterManager<IRegisterAccountManager>(new RegisterAccountManager());
+            var loginPage = new LoginPageViewModel { IsAgreePrivacyPolicyChecked = true };
+            var page = new RegisterAccountPageViewModel { RegistInfo = "doctor" };
+            Run(page, page.SendVerifyCodeCommand);
+            Assert.Equal(RegistAccountStatus.AccountExists, page.Status);
+
+            page.RegistInfo = "13800000000";
+            Run(page, page.SendVerifyCodeCommand);
+            Assert.Equal(RegistAccountStatus.Success, page.Status);
+            page.AccountName = "nurse";
+            page.Password = "first";
+            page.VerifyCode = "000000";
+            Run(page, page.SubmitCommand);
+            Assert.Equal(RegistAccountStatus.WrongVerifyCode, page.Status);
+            Assert.False(page.IsClosed);
+            Assert.Null(_cloud.Account);
+
+            page.VerifyCode = miviVelServer.AccountService.VerifyCode;
+            Run(page, page.SubmitCommand);
+            Assert.Equal(ModalPageResult.Submit, page.Result);
+            Assert.True(SpinWait.SpinUntil(() => loginPage.Status == LoginPageViewModel.LoginProccessStatus.Success, 10000));
+            Assert.Equal("nurse", _cloud.Account.AccountName);
+        }
+
+        [Fact]
+        public void RecoverPasswordThroughItsPage()
         {
             var register = new RegisterAccountManager();
-            Assert.Equal(RegistAccountStatus.Success, register.SendVerifyCodeAsync("13800000000").Result);
-            Assert.Equal(RegistAccountStatus.WrongVerifyCode, register.RegistAccountAsync("13800000000", "000000", "nurse", "first").Result);
-            Assert.Equal(RegistAccountStatus.Success, register.RegistAccountAsync("13800000000", miviVelServer.AccountService.VerifyCode, "nurse", "first").Result);
-            Assert.Equal(RegistAccountStatus.AccountExists, register.SendVerifyCodeAsync("13800000000").Result);
+            AppManager.Instance.RegisterManager<IRegisterAccountManager>(register);
+            var recovered = 0;
+            register.RecoverPasswordSuccessful += (s, e) => recovered++;
+            var page = new RecoverPasswordPageViewModel { RegistInfo = "13900000000" };
+            Run(page, page.SendVerifyCodeCommand);
+            Assert.Equal(RecoverPasswordStatus.AccountNotExist, page.Status);
 
-            Assert.Equal(RecoverPasswordStatus.AccountNotExist, register.SendRecoverPasswordVerifyCode("13900000000").Result);
-            Assert.Equal(RecoverPasswordStatus.Success, register.SendRecoverPasswordVerifyCode("13800000000").Result);
-            Assert.Equal(RecoverPasswordStatus.Success, register.RecoverPassword("13800000000", miviVelServer.AccountService.VerifyCode, "second").Result);
+            page.RegistInfo = "doctor";
+            Run(page, page.SendVerifyCodeCommand);
+            Assert.Equal(RecoverPasswordStatus.Success, page.Status);
+            page.Password = "second";
+            page.VerifyCode = "000000";
+            Run(page, page.SubmitCommand);
+            Assert.Equal(RecoverPasswordStatus.WrongVerifyCode, page.Status);
+            page.VerifyCode = miviVelServer.AccountService.VerifyCode;
+            Run(page, page.SubmitCommand);
+            Assert.Equal(ModalPageResult.Submit, page.Result);
+            Assert.Equal(1, recovered);
 
-            _login.AccountLogin(7, "nurse", "first", LoginSource.PC);
+            _login.AccountLogin(7, "doctor", "secret", LoginSource.PC);
             Assert.Equal(LoginStatus.AccountNamePasswordNotCorrect, _login.LoginArgs.LoginStatus);
-            _login.AccountLogin(7, "nurse", "second", LoginSource.PC);
+            _login.AccountLogin(7, "doctor", "second", LoginSource.PC);
             Assert.Equal(LoginStatus.Success, _login.LoginArgs.LoginStatus);
+        }
+
+        /// <summary>Runs a page's command and waits until the page is no longer busy with it.</summary>
+        private static void Run(BasePageViewModel page, System.Windows.Input.ICommand command)
+        {
+            command.Execute(null);
+            Assert.True(SpinWait.SpinUntil(() => !page.IsBusy, 10000));
         }
 
         [Fact]

@@ -1,8 +1,8 @@
 using System;
+using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Text;
-using System.Threading;
 using Alsaren.miviVel.Common.Client.Helpers;
 using Xunit;
 
@@ -32,40 +32,13 @@ namespace miviVel.Tests._012
         public void ConnectServerSpeedTimesTheConnectPageAndFailsOnAClosedPort()
         {
             var port = TestPorts.FreePort();
-            var http = new HttpListener();
-            http.Prefixes.Add($"http://127.0.0.1:{port}/");
-            http.Start();
-            var served = 0;
-            var thread = new Thread(() =>
+            var folder = Path.Combine(Path.GetTempPath(), "012-connect-" + port);
+            using (var server = new VodHttpServer.VodServer(port, folder))
             {
-                try
-                {
-                    while (true)
-                    {
-                        var context = http.GetContext();
-                        var found = context.Request.Url.AbsolutePath == "/HomePage/API/Connect.json";
-                        context.Response.StatusCode = found ? 200 : 404;
-                        var body = Encoding.UTF8.GetBytes(found ? "{\"ok\":true}" : "");
-                        context.Response.OutputStream.Write(body, 0, body.Length);
-                        context.Response.Close();
-                        Interlocked.Increment(ref served);
-                    }
-                }
-                catch (Exception)
-                {
-                }
-            }) { IsBackground = true };
-            thread.Start();
-            try
-            {
-                var speed = ConnectServerHomePageHelpler.GetConnectServerSpeed("127.0.0.1:" + port, 2);
-                Assert.InRange(speed, 0, 3000);
-                Assert.Equal(2, served);
+                Assert.InRange(ConnectServerHomePageHelpler.GetConnectServerSpeed("127.0.0.1:" + port, 2), 0, 3000);
+                Assert.Equal(2, server.Requests.Count(r => r == "GET /HomePage/API/Connect.json"));
             }
-            finally
-            {
-                http.Stop();
-            }
+            Directory.Delete(folder);
             Assert.Equal(-1, ConnectServerHomePageHelpler.GetConnectServerSpeed("127.0.0.1:" + TestPorts.FreePort(), 1));
         }
 

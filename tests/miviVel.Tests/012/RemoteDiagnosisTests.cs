@@ -2,13 +2,18 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using Alsaren.IUS.Common.Utilities;
+using Alsaren.miviVel.Common.Client.Common.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers;
+using Alsaren.miviVel.Common.Client.Managers.Account;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data.RemoteConsultation;
 using Alsaren.miviVel.Common.Client.Managers.miviVelClient;
 using Alsaren.miviVel.Common.Client.Managers.RemoteDiagnosis;
 using Alsaren.miviVel.Common.Client.Managers.Share;
+using Alsaren.miviVel.Common.Client.Plugins.RemoteDiagnosis.ViewModels;
 using Alsaren.miviVel.Protocol.Infrastructures;
 using Alsaren.miviVel.Protocol.Messages.Login;
 using Xunit;
@@ -84,6 +89,47 @@ namespace miviVel.Tests._012
             added.Clear();
             manager.RefreshAppointmentsAsync().Wait();
             Assert.Empty(added);
+        }
+
+        [Fact]
+        public void AppointmentCreatedThroughTheAddAppointmentPageOnTheAccountsTerminal()
+        {
+            Assert.Equal(LoginStatus.Success, _cloud.Login("doctor", "secret", LoginSource.PC, "c1"));
+            AppManager.Instance.RegisterManager<IPlatformManager>(new PlatformManager());
+            AppManager.Instance.RegisterManager<IUIManager>(new ConsoleUIManager());
+            var accounts = new AccountManager();
+            AppManager.Instance.RegisterManager<IAccountManager>(accounts);
+            var manager = new RemoteDiagnosisManager();
+            AppManager.Instance.RegisterManager<IRemoteDiagnosisManager>(manager);
+            var created = new ManualResetEventSlim();
+            var page = new AddAppointmentPageViewModel(null, o => created.Set());
+            // Newest first; the virtual device is left out.
+            Assert.Equal(new[] { "US-0002", "US-0001" }, page.Terminals.Select(t => t.Id));
+            var record = page.Record;
+            record.Name = "Ann";
+            record.Gender = "Female";
+            record.Age = "34";
+            record.ScanDoctor = "Dr. Wu";
+            record.History = "none";
+            record.PrimaryDiagnosis = "thyroid nodule";
+            record.InspectionItem = page.InspectionItemSource[0];
+            Assert.True(SpinWait.SpinUntil(() => page.Hospitals.Count == 2, 5000));
+            record.SelectedHospital = page.Hospitals[1];
+            Assert.True(SpinWait.SpinUntil(() => record.SelectedExpert != null, 5000));
+
+            page.SubmitCommand.Execute(null);
+            Assert.Equal("DeviceModelEmptyHint".Translate(), record.HintText);
+            record.SelectedTerminal = page.Terminals[1];
+            page.SubmitCommand.Execute(null);
+            Assert.True(created.Wait(5000));
+
+            var added = new List<ConsultationRecord>();
+            manager.ConsultationRecordsChanged += (s, e) => added.AddRange(e.AddedItems);
+            manager.RefreshAppointmentsAsync().Wait();
+            var stored = Assert.Single(added);
+            Assert.Equal(("Ann", "H-02", "E-03", "US-0001"), (stored.PatientName, stored.CentralHospital.Id, stored.ExpertInfo.Id, stored.TerminalInfo.Id));
+            accounts.RefreshTerminalsAsync("portable").Wait();
+            Assert.Equal("US-0002", Assert.Single(accounts.Terminals).Id);
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Alsaren.IUS.Common.Network.Leaf;
 using Alsaren.IUS.Common.Network.Transfer;
@@ -16,7 +17,9 @@ namespace Alsaren.miviVel.Common.Client.Managers.Account
     /// </summary>
     public class AccountManager : IAccountManager
     {
+        private readonly List<TerminalInfo> _terminals = new List<TerminalInfo>();
         private AccountDetail _detail;
+        private string _terminalsAccountId;
 
         /// <inheritdoc />
         public event EventHandler<AccountDetailUpdatedArgs> AccountDetailUpdated;
@@ -30,8 +33,21 @@ namespace Alsaren.miviVel.Common.Client.Managers.Account
         /// <inheritdoc />
         public bool ifHasQCPermission { get; set; }
 
-        /// <inheritdoc />
-        public List<TerminalInfo> Terminals { get; } = new List<TerminalInfo>();
+        /// <summary>
+        /// The signed-in account's terminals, read from the server the first time they are asked
+        /// for after a sign-in; <see cref="RefreshTerminalsAsync"/> reads them again.
+        /// </summary>
+        public List<TerminalInfo> Terminals
+        {
+            get
+            {
+                if (AppManager.Instance.GetManager<IvCloudClientManager>()?.Account?.AccountId != _terminalsAccountId)
+                {
+                    ReadTerminals(string.Empty);
+                }
+                return _terminals;
+            }
+        }
 
         /// <inheritdoc />
         public AccountDetail CurrentAccountDetail
@@ -54,7 +70,32 @@ namespace Alsaren.miviVel.Common.Client.Managers.Account
         /// <inheritdoc />
         public Task RefreshTerminalsAsync(string keyword)
         {
-            return Task.CompletedTask;
+            return Task.Run(() => ReadTerminals(keyword));
+        }
+
+        /// <summary>
+        /// Replaces <see cref="Terminals"/> with the signed-in account's terminals matching the
+        /// keyword (none while no account is signed in).
+        /// </summary>
+        private void ReadTerminals(string keyword)
+        {
+            var cloud = AppManager.Instance.GetManager<IvCloudClientManager>();
+            var account = cloud?.Account;
+            lock (_terminals)
+            {
+                _terminals.Clear();
+                _terminalsAccountId = null;
+                if (account == null || !cloud.IsConnected)
+                {
+                    return;
+                }
+                var result = FindAccountTerminalsResult.Convert(cloud.Leaf.Send(new FindAccountTerminalsRequest { AccountData = cloud.AccountMessage(), Keyword = keyword }));
+                _terminals.AddRange(result.Terminals.Select(t => new TerminalInfo
+                {
+                    Id = t.Id, Name = t.Name, Description = t.Description, Model = t.Model, IsVirtualDevice = t.IsVirtualDevice, CreateTime = t.CreateTime,
+                }));
+                _terminalsAccountId = account.AccountId;
+            }
         }
 
         /// <inheritdoc />
