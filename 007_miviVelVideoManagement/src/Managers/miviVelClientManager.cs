@@ -624,6 +624,9 @@ namespace miviVel.Video.Management.Managers
                                     case VideoPermissions.GuiPei:
                                         visitInfo = TranslateHelper.Translate("GuiPei");
                                         break;
+                                    case VideoPermissions.AssignedClass:
+                                        visitInfo = TranslateHelper.Translate("VisibleOnlyToTheSelectedClass");
+                                        break;
                                     default:
                                         continue;
                                 }

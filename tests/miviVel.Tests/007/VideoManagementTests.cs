@@ -51,7 +51,8 @@ namespace miviVel.Tests.VideoManagement
                 login.Login += (s, e) => answer = e;
 
                 await login.LoginAsync(1, "teacher", "wrong", LoginSource.UIManagement);
-                Assert.Equal(LoginStatus.AccountNamePasswordNotCorrect, answer.LoginStatus);
+                // The sign-in's answer is the status the login page switches on to show its message.
+                Assert.Equal(LoginStatus.PasswordIsIncorrect, answer.LoginStatus);
                 Assert.False(login.Logined);
 
                 await login.LoginAsync(1, "teacher", "secret", LoginSource.UIManagement);
@@ -70,6 +71,24 @@ namespace miviVel.Tests.VideoManagement
                 Assert.Equal("Public", video.Description);
                 await client.DeleteVideo(id);
                 Assert.Empty(await client.GetVideoList("", 0, 20));
+                client.Dispose();
+            }
+        }
+
+        [Fact]
+        public async Task ClassVisibleVideoIsListed()
+        {
+            using (var server = miviVelServer.Program.Start(0, _folder, new VideoService("teacher", "http://127.0.0.1:1", "Custom"), "teacher:secret"))
+            {
+                var client = new miviVelClientManager("127.0.0.1:" + server.Port);
+                Assert.Equal(LoginStatus.Success, client.Login("teacher", "secret", LoginSource.UIManagement, "a"));
+                var linked = new List<VideoLinkItemInfo> { new VideoLinkItemInfo { Id = "c1", Name = "Class 1", ItemType = VideoLinkItemType.Class } };
+                var id = await client.UploadVideo("", "Thyroid", "", 30, "", "http://127.0.0.1:1/t.mp4", VideoImportance.Default,
+                    VideoPermissions.AssignedClass, DateTime.Now, DateTime.Now, linked, new List<string>(), CurrencyType.RMB, 0);
+
+                var video = Assert.Single(await client.GetVideoList("", 0, 20));
+                Assert.Equal(id, video.Id);
+                Assert.Equal("VisibleOnlyToTheSelectedClass", video.Description);
                 client.Dispose();
             }
         }

@@ -37,10 +37,8 @@ namespace Alsaren.miviVel.Common.Client.Managers.Interfaces
                     case LoginStatus.OffLineSuccessful:
                         return LoginResult.Success;
                     case LoginStatus.AccountNameNotExist:
-                    case LoginStatus.AccountNameIsIncorrect:
                         return LoginResult.WrongAccount;
                     case LoginStatus.AccountNamePasswordNotCorrect:
-                    case LoginStatus.PasswordIsIncorrect:
                     case LoginStatus.PasswordOrAccountError:
                         return LoginResult.WrongPassword;
                     case LoginStatus.DoNotLoginAgain:

@@ -4,7 +4,9 @@ using System.Collections.Generic;
 namespace Alsaren.miviVel.Protocol.Infrastructures
 {
     /// <summary>
-    /// Outcome of a sign-in; Succeed names the same value as Success.
+    /// Outcome of a sign-in; Succeed names the same value as Success, AccountNameIsIncorrect as
+    /// AccountNameNotExist and PasswordIsIncorrect as AccountNamePasswordNotCorrect (the login
+    /// pages read the first names, the sign-in service answers with the second).
     /// </summary>
     public enum LoginStatus
     {
@@ -29,11 +31,11 @@ namespace Alsaren.miviVel.Protocol.Infrastructures
         /// <summary>Password or account error.</summary>
         PasswordOrAccountError,
 
-        /// <summary>Account name is incorrect.</summary>
-        AccountNameIsIncorrect,
+        /// <summary>Same as <see cref="AccountNameNotExist"/>.</summary>
+        AccountNameIsIncorrect = AccountNameNotExist,
 
-        /// <summary>Password is incorrect.</summary>
-        PasswordIsIncorrect,
+        /// <summary>Same as <see cref="AccountNamePasswordNotCorrect"/>.</summary>
+        PasswordIsIncorrect = AccountNamePasswordNotCorrect,
 
         /// <summary>Password expirated.</summary>
         PasswordExpirated,
