@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
 using miviVel.Video.Management.Managers;
@@ -42,6 +43,34 @@ namespace miviVel.Video.Management.Views
                 // The Login subscription is tied to the view model's lifetime and removed in
                 // OnViewModelChanging, so replaced view models leave no handler behind.
                 AppManager.Instance.GetManager<ILoginManager>().Login += this.OnLogin;
+                if (this.ViewModel is LoginPageViewModel viewModel)
+                {
+                    viewModel.PropertyChanged += this.OnViewModelPropertyChanged;
+                    this.LoginPasswordBox.Password = viewModel.Password ?? string.Empty;
+                }
+            }
+        }
+
+        /// <summary>
+        /// A password the view model takes from a saved profile goes into the password box, which cannot be bound.
+        /// </summary>
+        private void OnViewModelPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == nameof(LoginPageViewModel.Password) && sender is LoginPageViewModel viewModel
+                && this.LoginPasswordBox.Password != (viewModel.Password ?? string.Empty))
+            {
+                this.LoginPasswordBox.Password = viewModel.Password ?? string.Empty;
+            }
+        }
+
+        /// <summary>
+        /// What is typed into the password box goes to the view model's password.
+        /// </summary>
+        private void LoginPasswordBox_OnPasswordChanged(object sender, RoutedEventArgs e)
+        {
+            if (this.DataContext is LoginPageViewModel viewModel && viewModel.Password != this.LoginPasswordBox.Password)
+            {
+                viewModel.Password = this.LoginPasswordBox.Password;
             }
         }
 
@@ -62,6 +91,10 @@ namespace miviVel.Video.Management.Views
             if (this.ViewModel != null)
             {
                 AppManager.Instance.GetManager<ILoginManager>().Login -= this.OnLogin;
+                if (this.ViewModel is LoginPageViewModel viewModel)
+                {
+                    viewModel.PropertyChanged -= this.OnViewModelPropertyChanged;
+                }
             }
 
             base.OnViewModelChanging();
