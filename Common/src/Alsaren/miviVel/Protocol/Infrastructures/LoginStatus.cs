@@ -25,17 +25,17 @@ namespace Alsaren.miviVel.Protocol.Infrastructures
         /// <summary>Account name not exist.</summary>
         AccountNameNotExist,
 
-        /// <summary>Account name password not correct.</summary>
-        AccountNamePasswordNotCorrect,
-
-        /// <summary>Password or account error.</summary>
-        PasswordOrAccountError,
-
         /// <summary>Same as <see cref="AccountNameNotExist"/>.</summary>
         AccountNameIsIncorrect = AccountNameNotExist,
 
+        /// <summary>Account name password not correct.</summary>
+        AccountNamePasswordNotCorrect,
+
         /// <summary>Same as <see cref="AccountNamePasswordNotCorrect"/>.</summary>
         PasswordIsIncorrect = AccountNamePasswordNotCorrect,
+
+        /// <summary>Password or account error.</summary>
+        PasswordOrAccountError,
 
         /// <summary>Password expirated.</summary>
         PasswordExpirated,
