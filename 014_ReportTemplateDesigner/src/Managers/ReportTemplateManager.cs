@@ -44,19 +44,22 @@ namespace ReportTemplateDesigner.Managers
 
             // A name match makes this save replace that template under its existing Id.
             var template = _reportTemplates.FirstOrDefault(t => t.Name == reportTemplateDocument.Name);
-            if (template == null)
-                _reportTemplates.Add(reportTemplateDocument);
-            else
-            {
+            if (template != null)
                 reportTemplateDocument.Id = template.Id;
-                // The list entry is replaced too, so the list and storage hold the same document.
-                _reportTemplates[_reportTemplates.IndexOf(template)] = reportTemplateDocument;
-            }
+
+            // The list holds a copy of what was saved, so the document the designer goes on
+            // editing (and later renames) is never the listed one.
+            var saved = reportTemplateDocument.Clone();
+            // The list entry is replaced too, so the list and storage hold the same document.
+            if (template == null)
+                _reportTemplates.Add(saved);
+            else
+                _reportTemplates[_reportTemplates.IndexOf(template)] = saved;
 
             // Storage is written whether the template was added or replaced.
-            _reportTemplateStorage.Store(reportTemplateDocument);
+            _reportTemplateStorage.Store(saved);
 
-            CurrentTemplateChanged?.Invoke(this, reportTemplateDocument);
+            CurrentTemplateChanged?.Invoke(this, saved);
         }
 
         /// <summary>

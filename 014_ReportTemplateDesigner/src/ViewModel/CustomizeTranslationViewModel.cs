@@ -68,6 +68,13 @@ namespace ReportTemplateDesigner.ViewModel
             table.Columns.Add(CommentColumnName, typeof(bool));
             table.Columns.Add(CommentReportColumnName, typeof(bool));
 
+            // Every language the program supports gets its column, also in a template that has no
+            // translation yet.
+            foreach (string language in TranslateHelper.SupportedLanguages.Where(x => !template.CustomizeTranslation.ContainsKey(x)))
+            {
+                template.CustomizeTranslation.Add(language, new Dictionary<string, string>());
+            }
+
             DataColumn[] columns = template.CustomizeTranslation.Keys
                 .Select(x => new DataColumn(x)).ToArray();
             table.Columns.AddRange(columns);
@@ -127,7 +134,11 @@ namespace ReportTemplateDesigner.ViewModel
         protected override void OnExecuteClose(object o)
         {
             // Callback after modal dialog of Close() is hided.
-            Dispatcher.CurrentDispatcher.BeginInvoke((Action)Commit);
+            Dispatcher.CurrentDispatcher.BeginInvoke((Action)(() =>
+            {
+                Commit();
+                ReinitCommonMeasures();
+            }));
             base.OnExecuteClose(o);
         }
 
@@ -261,7 +272,11 @@ namespace ReportTemplateDesigner.ViewModel
             }
         }
 
-        private void Commit()
+        /// <summary>
+        /// Writes the rows back into the template: one key-to-text map per language, and the
+        /// comment sets.
+        /// </summary>
+        internal void Commit()
         {
             // Only languages already in CustomizeTranslation are rebuilt; each becomes a
             // key-to-text map from the current rows.
@@ -277,7 +292,13 @@ namespace ReportTemplateDesigner.ViewModel
             _template.CustomizeReportComments = new HashSet<string>(
                DataView.Table.AsEnumerable().Where(x => (bool)x[CommentReportColumnName])
                    .Select(x => x[KeyColumnName].ToString()));
+        }
 
+        /// <summary>
+        /// The designer page's common measures list the calculations under their committed ids.
+        /// </summary>
+        private static void ReinitCommonMeasures()
+        {
             ReportTemplateDesignerPageViewModel viewModel =
                 Application.Current.MainWindow?.DataContext as ReportTemplateDesignerPageViewModel;
             viewModel?.TagSettingGroupViewModel.CommonMeasureTagSettingViewModel.ReinitCommon();

@@ -43,9 +43,6 @@ namespace ReportTemplateDesigner.ViewModel
                 if (_reportTemplateName != value)
                 {
                     _reportTemplateName = value;
-                    // Every edit renames the document at once, so the name is already changed even
-                    // if the save is then refused or cancelled.
-                    _reportTemplateDocument.Name = _reportTemplateName;
                     OnPropertyChanged(() => ReportTemplateName);
                 }
             }
@@ -70,6 +67,9 @@ namespace ReportTemplateDesigner.ViewModel
             var reportTemplate = _reportTemplateManager.ReportTemplates.FirstOrDefault(t => t.Name == ReportTemplateName);
             if (reportTemplate == null)
             {
+                // The document takes the name only when it is saved under it, so a refused or
+                // cancelled name leaves it as it was.
+                _reportTemplateDocument.Name = ReportTemplateName;
                 _reportTemplateDocument.IsCustom = true;
                 // ResetElement must be assigned before submit; it runs before every save and a
                 // null delegate throws here.
@@ -90,6 +90,7 @@ namespace ReportTemplateDesigner.ViewModel
                 if (_uiManager.ShowMessageBox("Warning", "DuplicateReportTemplateNameHint") ==
                     Alsaren.IUS.Common.Client.Enums.MessageBoxResult.OK)
                 {
+                    _reportTemplateDocument.Name = ReportTemplateName;
                     _reportTemplateDocument.IsCustom = true;
                     ResetElement();
                     _reportTemplateManager.SaveReportTemplate(_reportTemplateDocument);

@@ -1,6 +1,8 @@
 using System;
+using System.Data;
 using System.IO;
 using System.Linq;
+using Alsaren.IUS.Common.Client.Interfaces;
 using Alsaren.miviVel.Report.Enums;
 using Alsaren.miviVel.Report.Interfaces;
 using Alsaren.miviVel.Report.Models;
@@ -35,10 +37,11 @@ namespace miviVel.Tests.ReportTemplateDesigner
 
             var replacement = new ReportTemplateDocument { Name = "Liver", IsCustom = true };
             manager.SaveReportTemplate(replacement);
-            Assert.Same(replacement, Assert.Single(manager.ReportTemplates));
+            var replaced = Assert.Single(manager.ReportTemplates);
+            Assert.Empty(replaced.Blocks);
             Assert.Equal(document.Id, replacement.Id);
 
-            manager.DeleteReportTemplate(replacement);
+            manager.DeleteReportTemplate(replaced);
             Assert.Empty(manager.ReportTemplates);
             Assert.False(File.Exists(Path.Combine(root, "user", "Liver.json")));
         }
@@ -160,10 +163,66 @@ namespace miviVel.Tests.ReportTemplateDesigner
             Assert.True(page.IsPasteEnabled);
         }
 
+        [Fact]
+        public void SaveThenSaveAsUnderAnotherNameListsBothTemplatesWithTheirOwnContent()
+        {
+            var page = NewPage();
+            AppManager.Instance.GetManager<IUiManager>().RegisterHintMessageIndicatorCreator(() => new SilentHint());
+            var first = "First" + Guid.NewGuid().ToString("N");
+            var second = "Second" + Guid.NewGuid().ToString("N");
+
+            page.AddTable(1, 1);
+            Save(page, first);
+            page.AddTable(2, 2);
+            Save(page, second);
+            page.AddTable(3, 3);
+
+            var templates = AppManager.Instance.GetManager<IReportTemplateManager>().ReportTemplates;
+            Assert.Single(templates.Single(t => t.Name == first).Blocks);
+            Assert.Equal(2, templates.Single(t => t.Name == second).Blocks.Count);
+            Assert.Equal(new[] { first, second }, page.Templates.Select(t => t.Name).Where(n => n == first || n == second));
+        }
+
+        [Fact]
+        public void TranslationDialogOfANewTemplateHasAColumnPerLanguageAndCommitsAnEditedText()
+        {
+            var document = new ReportTemplateDocument();
+            var paragraph = new Paragraph(document);
+            paragraph.AddElement(new StaticText(paragraph) { Text = "Liver" });
+            document.AddBlock(paragraph);
+
+            var dialog = new CustomizeTranslationViewModel(document);
+            var columns = dialog.DataView.Table.Columns.Cast<DataColumn>().Select(c => c.ColumnName).ToList();
+            Assert.Contains("English", columns);
+            Assert.Contains("Chinese", columns);
+            dialog.DataView.Table.Rows.Cast<DataRow>().Single()["Chinese"] = "Gan";
+            dialog.Commit();
+
+            Assert.Equal("Gan", document.CustomizeTranslation["Chinese"]["Liver"]);
+            Assert.Empty(document.CustomizeTranslation["English"]);
+        }
+
         private static ReportTemplateDesignerPageViewModel NewPage()
         {
-            AppManager.Instance.Initialize(new ReportTemplateStorage());
+            var root = Path.Combine(Path.GetTempPath(), "rtd-" + Guid.NewGuid().ToString("N"));
+            var storage = new ReportTemplateStorage();
+            storage.SetUserDefinedFolder(Path.Combine(root, "default"), Path.Combine(root, "user"));
+            AppManager.Instance.Initialize(storage);
             return new ReportTemplateDesignerPageViewModel();
+        }
+
+        private static void Save(ReportTemplateDesignerPageViewModel page, string name)
+        {
+            var dialog = new SaveReportTemplatePageViewModel(page.TemplateDocument) { ResetElement = () => page.CurrentElement = null };
+            dialog.ReportTemplateName = name;
+            dialog.SubmitCommand.Execute(null);
+        }
+
+        private class SilentHint : IHintMessageIndicator
+        {
+            public void Show(string message)
+            {
+            }
         }
 
         private static CellViewModel CellAt(ReportTemplateDesignerPageViewModel page, int row, int column)
