@@ -37,10 +37,10 @@ namespace Syncfusion.Windows.Tools.Controls
                 panel.Children.Add(swatch);
             }
             Popup = new Popup { Child = panel, PlacementTarget = this, StaysOpen = false };
-            Template = new ControlTemplate(typeof(ColorPickerPalette))
-            {
-                VisualTree = new FrameworkElementFactory(typeof(Border))
-            };
+            // The border shows the palette's Background, which also makes it take the click.
+            var border = new FrameworkElementFactory(typeof(Border));
+            border.SetValue(Border.BackgroundProperty, new TemplateBindingExtension(BackgroundProperty));
+            Template = new ControlTemplate(typeof(ColorPickerPalette)) { VisualTree = border };
             MouseLeftButtonUp += (s, e) => Popup.IsOpen = true;
         }
 

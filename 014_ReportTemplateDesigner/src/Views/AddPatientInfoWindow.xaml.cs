@@ -70,15 +70,20 @@ namespace ReportTemplateDesigner.Views
                 if (elements != null && elements.Count > 0)
                 {
                     // Each element is matched to the first listed type whose name is a substring
-                    // of the tag name, so list order decides overlapping names. If nothing
-                    // matches, the enum default is added.
+                    // of the tag name, so list order decides overlapping names; the perf physician
+                    // type is spelt "Paitent" while its tag is "Patient". An element whose tag
+                    // names no listed type is left out.
                     var mint = PatientInfoTypesListBox.Items.SourceCollection.OfType<PatientInfoType>(); // 把控件上所有患者信息按顺序转成枚举值
                     var currentSelection = new List<PatientInfoType>();
                     this._selectedPatientInfoTypes = null; // 清空
                     foreach (var patientInfoElement in elements.Where(el => el.Tag != null)) // 获取对应的患者信息
                     {
-                        var matchResult = mint.FirstOrDefault(l => patientInfoElement.Tag.Name.Contains(l.ToString()));
-                        currentSelection.Add(matchResult);
+                        var matchResult = mint.Where(l => patientInfoElement.Tag.Name.Contains(l.ToString().Replace("Paitent", "Patient")))
+                                              .Select(l => (PatientInfoType?)l).FirstOrDefault();
+                        if (matchResult.HasValue)
+                        {
+                            currentSelection.Add(matchResult.Value);
+                        }
                     }
                     this._selectedPatientInfoTypes = currentSelection;
                 }
