@@ -2,22 +2,25 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Windows;
 using System.Xml;
 using Alsaren.Infrastructure.Enums;
 using Alsaren.Models.Base.Persistence;
 using Alsaren.Models.Base.ProbeAndApplications;
 using Alsaren.Modules.MeasureModule;
+using Alsaren.Modules.MeasureModule.Items;
 using Alsaren.Modules.MeasureModule.OBGraphs;
 using Alsaren.Modules.MeasureModule.Results;
+using Alsaren.Modules.RenderModule;
 using ScannerHost;
 
 namespace miviVel.Examples
 {
     /// <summary>
     /// measure [BPD cm] [FL cm] [AC cm] [HC cm]: starts the measurement modules over the stand-in
-    /// scanner, lists the measure applications and their items, and for an OB exam gives GA/EDD
-    /// from the BPD and FL, the EFW by the preferred method and its growth percentile, saves the
-    /// results to XML and reads them back, then imports a user OB table from CSV.
+    /// scanner, lists the measure applications and their items, draws a Distance and an OB exam
+    /// through the render layer (GA/EDD of the BPD and FL, the fetus's EFW and its growth
+    /// percentile), saves BPD and FL to XML and reads them back, then imports a user OB table from CSV.
     /// </summary>
     internal static class MeasureExample
     {
@@ -48,27 +51,35 @@ namespace miviVel.Examples
                     folder?.Name, string.Join(", ", items));
             }
 
-            var obData = program.Measure.ObstetricDataProvider;
-            var examDate = new DateTime(2026, 12, 13);
-            var bpd = Value("BPD", input[0], Unit.cm);
-            var fl = Value("FL", input[1], Unit.cm);
+            // The exam is measured as the scanner's UI does it: measuring starts, an item is picked,
+            // and the pointer's moves and clicks on the image reach it through the render layer.
+            program.Measure.IsMeasureRunning = true;
+            var distance = Draw(program, "Distance", null, 1, 1, 4, 5);
+            Console.WriteLine("Distance drawn from (1, 1) to (4, 5) cm: {0}", Show(distance.Values["Distance"]));
+            var bpd = (FloatValue)Draw(program, "BPD", null, 0, 0, 0, input[0]).Values["Distance"];
+            var fl = (FloatValue)Draw(program, "FL", null, 0, 0, input[1], 0).Values["Distance"];
+            var names = new[] { "BPD", "FL" };
             foreach (var measured in new[] { bpd, fl })
             {
-                var index = new FetalGrowthIndex(OBTableCategory.GA, measured, measured.Name, "Hadlock", "Hadlock", examDate, null);
-                measured.FetalGrowthIndex = index;
-                Console.WriteLine("{0} {1} cm: GA {2:0.0} weeks ({3}), EDD {4:yyyy-MM-dd}", measured.Name, measured.Value,
+                var index = measured.FetalGrowthIndex;
+                Console.WriteLine("{0} drawn: {1}, GA {2:0.0} weeks ({3}), EDD {4:yyyy-MM-dd}", names[measured == bpd ? 0 : 1], Show(measured),
                     index.GrowthAge.Days / 7.0, index.GrowthAge.Status, index.EstimateDueDate);
             }
+            // AC and HC by their two-diameter methods: AC is the perimeter of the ellipse of APAD and
+            // TAD, drawn as two equal diameters; HC is 2.325 sqrt(BPD^2 + OFD^2), its BPD taken from
+            // the BPD drawn above, so only its OFD is drawn.
+            var acDiameter = input[2] / Math.PI;
+            var ofd = Math.Sqrt(Math.Pow(input[3] / 2.325, 2) - Math.Pow(input[0], 2));
+            var ac = Draw(program, "AC", "LW", 0, 0, 0, acDiameter, 0, 0, acDiameter, 0);
+            var hc = Draw(program, "HC", "BpdOfd", 0, 0, ofd, 0);
+            Console.WriteLine("AC drawn (APAD, TAD): {0}; HC drawn (BPD, OFD): {1}", Show(ac.Values["Perimeter"]), Show(hc.Values["Perimeter"]));
 
-            var efw = obData.EFW;
-            var group = efw.MethodGroup;
-            var method = group.CandidateMethods.FirstOrDefault(m => group.GetDependentItems(m).All(d => new[] { "BPD", "FL", "AC", "HC" }.Contains(d))) ?? group.WorkingMethod;
-            var weight = group.EstimateFetalWeight(method, new[] { bpd, fl, Value("AC", input[2], Unit.cm), Value("HC", input[3], Unit.cm) });
-            var gaDays = (int)Math.Round(bpd.FetalGrowthIndex.GrowthAge.Days);
-            var growth = new GrowthPercentile(OBTableCategory.EFW, "Hadlock", weight, "EFW");
-            growth.Update(gaDays);
-            Console.WriteLine("EFW ({0}, {1}): {2:0} {3}, growth percentile {4:0.#} ({5}) at {6} days",
-                group.AuthorName, method, weight.Value, weight.Unit.GetDescription(), growth.Percentage * 100, growth.Status, gaDays);
+            // The fetus's averages and EFW, as the results keep them.
+            var fetus = program.Measure.GetScanNode().First(f => f.FetusIndex == program.Measure.ObstetricDataProvider.SelectedFetusIndex).AvgUsOBInfo;
+            var growth = new GrowthPercentile(OBTableCategory.EFW, "Hadlock", fetus.EFW, "EFW");
+            growth.Update(fetus.GAInDays);
+            Console.WriteLine("fetus EFW ({0}): {1}, growth percentile {2:0.#} ({3}) at {4:0} days", fetus.EFWMethod.Name, Show(fetus.EFW),
+                growth.Percentage * 100, growth.Status, fetus.GAInDays);
 
             var document = new XmlDocument();
             var root = document.CreateElement("Results");
@@ -81,10 +92,10 @@ namespace miviVel.Examples
             document.Save(file);
             var loaded = new XmlDocument();
             loaded.Load(file);
-            foreach (XmlElement element in loaded.DocumentElement.ChildNodes)
+            for (var i = 0; i < names.Length; i++)
             {
-                var value = (FloatValue)SerializeHelper.DeSerialize(null, element);
-                Console.WriteLine("read back {0} = {1} {2}", value.Name, value.Value, value.Unit.GetDescription());
+                var value = (FloatValue)SerializeHelper.DeSerialize(null, (XmlElement)loaded.DocumentElement.ChildNodes[i]);
+                Console.WriteLine("read back {0} = {1} {2}", names[i], value.Value, value.Unit.GetDescription());
             }
 
             var csv = Path.Combine(userDir, "hct.csv");
@@ -104,9 +115,37 @@ namespace miviVel.Examples
             return 0;
         }
 
-        private static FloatValue Value(string name, float value, Unit unit)
+        /// <summary>
+        /// Picks the OB item <paramref name="item"/> (by <paramref name="method"/> when given) and
+        /// clicks at each point (x, y pairs, cm) of the live image's B-mode area through the
+        /// stand-in render layer, moving the pointer there first; gives the item's feature.
+        /// </summary>
+        private static IMeasuredFeature Draw(ScannerProgram program, string item, string method, params double[] points)
         {
-            return new FloatValue(name) { Value = value, Unit = unit, Description = name };
+            var folder = program.Measure.WorkingApplication.CurrentMode.CurrentFolder;
+            var top = folder.WorkingItems.First(i => i.Name == item);
+            if (method != null)
+            {
+                var methods = (IMultiMethodItem)top.AssociatedItem;
+                methods.WorkingMethod = methods.AvailableMethods[method];
+            }
+            folder.CurrentItem = top;
+            var area = program.ProbeManager.ScanImage.LiveVisual.PrimaryTissueArea;
+            for (var i = 0; i < points.Length; i += 2)
+            {
+                var point = new Point(points[i], points[i + 1]);
+                foreach (var action in new[] { PointAction.MouseMove, PointAction.LeftButtonDown, PointAction.LeftButtonUp })
+                {
+                    program.Render.Point(new PointInfo(area, action, point, point, Rect.Empty, Unit.cm, Unit.cm));
+                }
+            }
+            return top.Feature;
+        }
+
+        private static string Show(ValueBase value)
+        {
+            var number = (FloatValue)value;
+            return string.Format(CultureInfo.InvariantCulture, "{0:0.##} {1}", number.Value, number.Unit.GetDescription());
         }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for the scanner program's live image (not in the repository): one image with a tissue
-// mode and no areas, probe "C5-2", never frozen by hardware.
+// Stand-in for the scanner program's live image (not in the repository): one image with a B mode
+// and its area, probe "C5-2", never frozen by hardware.
 using System;
 using Alsaren.DataManager.Infrastructure;
 using Alsaren.Infrastructure.Collections;
@@ -22,6 +22,10 @@ namespace ScannerHost
         public HostVisual(IProbe probe)
         {
             Probe = probe;
+            Tissue = new HostMode(this);
+            PrimaryTissueArea = new HostTissueArea(Tissue);
+            WorkingModes = new NotificationList<IMode> { Tissue };
+            VisualAreas = new NotificationList<IVisualArea> { PrimaryTissueArea };
         }
 
         /// <summary>Raised when adorners come or go.</summary>
@@ -57,11 +61,11 @@ namespace ScannerHost
         /// <summary>The body mark.</summary>
         public BodyPattern BodyPattern { get; set; }
 
-        /// <summary>No tissue area is drawn here.</summary>
-        public TissueArea PrimaryTissueArea => null;
+        /// <summary>The B-mode area, the whole screen.</summary>
+        public TissueArea PrimaryTissueArea { get; private set; }
 
-        /// <summary>No tissue mode.</summary>
-        public IMode Tissue => null;
+        /// <summary>The B mode.</summary>
+        public IMode Tissue { get; private set; }
 
         /// <summary>No flow mode.</summary>
         public IMode Flow => null;
@@ -75,14 +79,14 @@ namespace ScannerHost
         /// <summary>The probe.</summary>
         public IProbe Probe { get; private set; }
 
-        /// <summary>No active mode.</summary>
-        public IMode ActiveMode => null;
+        /// <summary>The B mode.</summary>
+        public IMode ActiveMode => Tissue;
 
-        /// <summary>No modes.</summary>
-        public IReadableList<IMode> WorkingModes { get; } = new NotificationList<IMode>();
+        /// <summary>The B mode.</summary>
+        public IReadableList<IMode> WorkingModes { get; private set; }
 
-        /// <summary>No areas.</summary>
-        public IReadableList<IVisualArea> VisualAreas { get; } = new NotificationList<IVisualArea>();
+        /// <summary>The B-mode area.</summary>
+        public IReadableList<IVisualArea> VisualAreas { get; private set; }
 
         /// <summary>Always the active image.</summary>
         public bool Active { get; set; } = true;

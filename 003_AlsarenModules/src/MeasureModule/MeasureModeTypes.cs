@@ -48,8 +48,20 @@ namespace Alsaren.Modules.MeasureModule
                 return null;
             }
 
-            // Other modes rely on the ModeType enum name matching one of the constants above.
-            return mode.ModeType.ToString();
+            // The scanner's mode types are B, BM, M, D, PW, DopplerTime and U (colour): each is
+            // measured in the measure mode of its image.
+            switch (mode.ModeType)
+            {
+                case ModeTypeEnum.B:
+                case ModeTypeEnum.BM:
+                    return Tissue;
+                case ModeTypeEnum.M:
+                    return TissueTM;
+                case ModeTypeEnum.U:
+                    return Flow;
+                default:
+                    return Doppler;
+            }
         }
 
         internal static string GetModeTypeForUnit(string modeType)

@@ -2608,6 +2608,7 @@ namespace Alsaren.Modules.MeasureModule
             #region Execute Item Operation and record value
 
             var hint = false;
+            var forwarded = e?.PointInfo;
 
             var topItem = GetMeasureCurrentItem();
             if (topItem != null && topItem.BaseType == MeasureTypes.Depth)
@@ -2628,7 +2629,10 @@ namespace Alsaren.Modules.MeasureModule
                 var selectedItem = topItem.SelectedItem;
                 var pointInfo = e.PointInfo;
                 var visualMode = pointInfo.VisualArea.Mode;
-                if (pointInfo.Action == PointAction.LeftButtonDown)
+                // A click is a press, a release (Rect and the Doppler trace act on it), a double click
+                // (it ends a polyline) or a touch (the cardiac axis).
+                if (pointInfo.Action == PointAction.LeftButtonDown || pointInfo.Action == PointAction.LeftButtonUp ||
+                    pointInfo.Action == PointAction.MouseDoubleClick || pointInfo.Action == PointAction.TouchDown)
                 {
                     // A click in a mode the item does not support activates that mode and its
                     // visual instead of measuring.
@@ -2645,9 +2649,17 @@ namespace Alsaren.Modules.MeasureModule
                         hint = true;
                     }
                 }
-                else if (pointInfo.Action == PointAction.RightButtonDown || e.PointInfo.Action == PointAction.MouseMove || e.PointInfo.Action == PointAction.WheelMove)
+                else if (pointInfo.Action == PointAction.RightButtonDown || e.PointInfo.Action == PointAction.MouseMove || e.PointInfo.Action == PointAction.WheelMove || e.PointInfo.Action == PointAction.TouchMove)
                 {
                     hint = true;
+                }
+
+                // The angle places a point on Move and drags its active point on Active, while Move is
+                // the traces' pointer move: a press and a move reach it under its own names.
+                if (hint && selectedItem is Angle && (pointInfo.Action == PointAction.LeftButtonDown || pointInfo.Action == PointAction.MouseMove))
+                {
+                    forwarded = new PointInfo(pointInfo.VisualArea, pointInfo.Action == PointAction.MouseMove ? PointAction.Active : PointAction.Move,
+                        pointInfo.LogicPoint, pointInfo.PhyPoint, pointInfo.ContainerBound, pointInfo.XUnit, pointInfo.YUnit, pointInfo.OriginalSource, pointInfo.DragItem);
                 }
             }
 
@@ -2657,7 +2669,7 @@ namespace Alsaren.Modules.MeasureModule
                 // not treated as deletes.
                 using (_deleteAdornerBreaker.PauseProcessing())
                 {
-                    if (topItem.Execute(e.PointInfo))
+                    if (topItem.Execute(forwarded))
                     {
                         _measuredResults.AddItemFeature(topItem as TopItem, ObstetricDataProvider.SelectedFetusIndex);
                     }

@@ -6,6 +6,7 @@ using System.Xml;
 using Alsaren.Infrastructure.Enums;
 using Alsaren.Models.Base.Persistence;
 using Alsaren.Models.Base.ProbeAndApplications;
+using Alsaren.Modules.MeasureModule.Formulas;
 using Alsaren.Modules.MeasureModule.ItemMetas;
 using Alsaren.Modules.MeasureModule.Items;
 using Alsaren.Modules.MeasureModule.OBGraphs;
@@ -56,6 +57,34 @@ namespace miviVel.Tests.Modules
                 Assert.True(top.Execute(new PointInfo(null, PointAction.New, point, point, System.Windows.Rect.Empty, xUnit, yUnit)));
             }
             return ((IMeasureItem)top).Feature;
+        }
+
+        /// <summary>
+        /// Measures <paramref name="name"/> (by <paramref name="method"/> when given) as the scanner's
+        /// UI does: measuring runs, the item is picked, and at each point (x, y pairs, cm) of the
+        /// live image's area the pointer moves, presses and releases through the render layer.
+        /// </summary>
+        public IMeasuredFeature Draw(string name, string method, params double[] points)
+        {
+            Program.Measure.IsMeasureRunning = true;
+            var folder = Program.Measure.WorkingApplication.CurrentMode.CurrentFolder;
+            var top = folder.WorkingItems.First(i => i.Name == name);
+            if (method != null)
+            {
+                var methods = (IMultiMethodItem)top.AssociatedItem;
+                methods.WorkingMethod = methods.AvailableMethods[method];
+            }
+            folder.CurrentItem = top;
+            var area = Program.ProbeManager.ScanImage.LiveVisual.PrimaryTissueArea;
+            for (var i = 0; i < points.Length; i += 2)
+            {
+                var point = new Point(points[i], points[i + 1]);
+                foreach (var action in new[] { PointAction.MouseMove, PointAction.LeftButtonDown, PointAction.LeftButtonUp })
+                {
+                    Program.Render.Point(new PointInfo(area, action, point, point, System.Windows.Rect.Empty, Unit.cm, Unit.cm));
+                }
+            }
+            return top.Feature;
         }
     }
 
@@ -112,6 +141,55 @@ namespace miviVel.Tests.Modules
             var percentile = new GrowthPercentile(OBTableCategory.EFW, "Hadlock", new FloatValue("EFW") { Value = 1635, Unit = Unit.g }, "EFW");
             percentile.Update(32 * 7);
             Assert.Equal(0.1, percentile.Percentage, 2);
+        }
+
+        [Fact]
+        public void DistanceDrawnThroughTheRenderLayerGivesItsLength()
+        {
+            var distance = _scanner.Draw("Distance", null, 1, 1, 4, 5);
+            Assert.Equal(5, ((FloatValue)distance.Values["Distance"]).Value, 3);
+            Assert.Equal(ItemStates.Finished, distance.Creator.State);
+        }
+
+        [Fact]
+        public void EfwPercentileAtNearbyAgesMovesNoMoreThanTheTablesWeeklyStep()
+        {
+            Func<float, float, float> percentile = (grams, days) =>
+            {
+                var growth = new GrowthPercentile(OBTableCategory.EFW, "Hadlock", new FloatValue("EFW") { Value = grams, Unit = Unit.g }, "EFW");
+                growth.Update(days);
+                return growth.Percentage;
+            };
+            // The weekly step: a fetus on the table's mean at 30 weeks (1559 g) seen against the
+            // row a week later. 1422 g a week apart, at 30 and 31 weeks, moves less than that.
+            var weeklyStep = 0.5f - percentile(1559, 217);
+            Assert.InRange(weeklyStep, 0.2f, 0.4f);
+            Assert.InRange(Math.Abs(percentile(1422, 210) - percentile(1422, 217)), 0, weeklyStep);
+            Assert.Equal(0.5, percentile(1379, 205), 2);
+        }
+
+        [Fact]
+        public void FetusEfwFollowsItsMeasurementsByTheMethodsHadlockFormula()
+        {
+            _scanner.Draw("BPD", null, 0, 0, 0, 8);
+            _scanner.Draw("FL", null, 0, 0, 6, 0);
+            _scanner.Draw("AC", "LW", 0, 0, 0, 8.5, 0, 0, 8.5, 0);
+            _scanner.Draw("HC", "BpdOfd", 0, 0, 10, 0);
+            var measure = _scanner.Program.Measure;
+            var fetus = measure.GetScanNode().First(f => f.FetusIndex == measure.ObstetricDataProvider.SelectedFetusIndex).AvgUsOBInfo;
+            var averages = new[] { "BPD", "HC", "AC", "FL" }.Select(name =>
+            {
+                FloatValue value;
+                Assert.True(fetus.TryGetAvgUsValue(name, out value));
+                return value;
+            }).ToArray();
+            FloatValue bpd = averages[0], hc = averages[1], ac = averages[2], fl = averages[3];
+            // AC: an ellipse of diameters 8.5 and 8.5; HC = 2.325 sqrt(8^2 + 10^2), with the BPD drawn before.
+            Assert.Equal(Math.PI * 8.5, ac.Value, 2);
+            Assert.Equal(2.325 * Math.Sqrt(164), hc.Value, 2);
+            Assert.Equal("EfwByHadlock5", fetus.EFWMethod.Name);
+            Assert.Equal(Unit.g, fetus.EFW.Unit);
+            Assert.Equal(EFWFormulas.Hadlock5(ac.Value, fl.Value, hc.Value, bpd.Value), fetus.EFW.Value, 1);
         }
 
         [Fact]

@@ -585,8 +585,12 @@ namespace Alsaren.Modules.MeasureModule.Results
                     // missing items are left out of the list, so the method must handle a short or
                     // empty list.
                     var efw = this.EFWMethod.EstimateFetalWeight(valueList);
-                    this._efw.Value = efw.Value;
-                    this._efw.TargetUnit = efw.TargetUnit;
+                    using (this._efw.LockOnUpdate())
+                    {
+                        this._efw.Value = efw.Value;
+                        this._efw.Unit = efw.Unit;
+                        this._efw.TargetUnit = efw.TargetUnit;
+                    }
                 }
             }
 
@@ -627,8 +631,12 @@ namespace Alsaren.Modules.MeasureModule.Results
                     }
                     if (fv != null && !fv.IsNaN)
                     {
-                        this._efw.Value = fv.Value;
-                        this._efw.TargetUnit = fv.TargetUnit;
+                        using (this._efw.LockOnUpdate())
+                        {
+                            this._efw.Value = fv.Value;
+                            this._efw.Unit = fv.Unit;
+                            this._efw.TargetUnit = fv.TargetUnit;
+                        }
                     }
                 }
 

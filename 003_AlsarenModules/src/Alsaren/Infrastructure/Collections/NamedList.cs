@@ -4,8 +4,8 @@ using System.Collections.Generic;
 namespace Alsaren.Infrastructure.Collections
 {
     /// <summary>
-    /// An ordered list of named items: the order is kept, and an item is found by its name. Two
-    /// items may not share a name.
+    /// An ordered list of named items: the order is kept, and an item is found by its name. Items
+    /// may share a name (the features of an item measured again): the name finds the earliest added.
     /// </summary>
     public class NamedList<TKey, T> : NotificationList<T>, INamedList<TKey, T>
         where T : INamedObject<TKey>
@@ -65,26 +65,31 @@ namespace Alsaren.Infrastructure.Collections
         /// <summary>The item named <paramref name="key"/>, or the default.</summary>
         public T GetItem(TKey key) => TryGetItem(key);
 
-        /// <summary>Refuses an item without a name or with a name already taken.</summary>
+        /// <summary>Refuses an item without a name.</summary>
         protected override void CheckAdd(T item)
         {
             if (item == null || item.Name == null)
             {
                 throw new ArgumentNullException(nameof(item));
             }
-            if (_byName.ContainsKey(item.Name))
+            if (!_byName.ContainsKey(item.Name))
             {
-                throw new ArgumentException(string.Format("An item named {0} is already in the list.", item.Name));
+                _byName.Add(item.Name, item);
             }
-            _byName.Add(item.Name, item);
         }
 
-        /// <summary>Forgets the name of a removed item.</summary>
+        /// <summary>Hands the name of a removed item on to the next item of that name, if any.</summary>
         protected override void OnItemRemoved(T item)
         {
-            if (item != null && item.Name != null)
+            T named;
+            if (item != null && item.Name != null && _byName.TryGetValue(item.Name, out named) && ReferenceEquals(named, item))
             {
                 _byName.Remove(item.Name);
+                var next = FindAll(other => !ReferenceEquals(other, item) && Equals(other.Name, item.Name));
+                if (next.Count > 0)
+                {
+                    _byName.Add(item.Name, next[0]);
+                }
             }
         }
     }

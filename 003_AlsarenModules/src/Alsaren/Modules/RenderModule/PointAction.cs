@@ -2,6 +2,8 @@ namespace Alsaren.Modules.RenderModule
 {
     /// <summary>
     /// What the pointer did: the render host reports each mouse, touch or menu action on a visual area with one of these.
+    /// The tools spell one action in several ways (New, DOWN, Click, Press ... for a left press); every spelling of one
+    /// action shares its value.
     /// </summary>
     public enum PointAction
     {
@@ -14,44 +16,23 @@ namespace Alsaren.Modules.RenderModule
         /// <summary>ActiveButtonDown</summary>
         ActiveButtonDown,
 
-        /// <summary>Click</summary>
-        Click,
-
         /// <summary>ContextMenuClicked</summary>
         ContextMenuClicked,
 
         /// <summary>Cop</summary>
         Cop,
 
-        /// <summary>DOWN</summary>
-        DOWN,
-
         /// <summary>Exited</summary>
         Exited,
 
-        /// <summary>FirstActiveClick</summary>
-        FirstActiveClick,
-
         /// <summary>FirstPoint</summary>
         FirstPoint,
-
-        /// <summary>Free</summary>
-        Free,
 
         /// <summary>LeftButtonDown</summary>
         LeftButtonDown,
 
         /// <summary>LeftButtonUp</summary>
         LeftButtonUp,
-
-        /// <summary>LeftMove</summary>
-        LeftMove,
-
-        /// <summary>LeftUp</summary>
-        LeftUp,
-
-        /// <summary>MOVE</summary>
-        MOVE,
 
         /// <summary>Menu</summary>
         Menu,
@@ -65,41 +46,11 @@ namespace Alsaren.Modules.RenderModule
         /// <summary>MouseDoubleClick</summary>
         MouseDoubleClick,
 
-        /// <summary>MouseLeftBtnDown</summary>
-        MouseLeftBtnDown,
-
-        /// <summary>Mouse_Move</summary>
-        Mouse_Move,
-
-        /// <summary>Mouse_LeftUp</summary>
-        Mouse_LeftUp,
-
         /// <summary>MouseMove</summary>
         MouseMove,
 
-        /// <summary>MouseRightBtnUp</summary>
-        MouseRightBtnUp,
-
-        /// <summary>MouseRightClick</summary>
-        MouseRightClick,
-
-        /// <summary>MouseRightDown</summary>
-        MouseRightDown,
-
-        /// <summary>MouseWheel</summary>
-        MouseWheel,
-
         /// <summary>MouseWheelDown</summary>
         MouseWheelDown,
-
-        /// <summary>Move</summary>
-        Move,
-
-        /// <summary>New</summary>
-        New,
-
-        /// <summary>Press</summary>
-        Press,
 
         /// <summary>RemoveOneStep</summary>
         RemoveOneStep,
@@ -110,25 +61,76 @@ namespace Alsaren.Modules.RenderModule
         /// <summary>RightButtonUp</summary>
         RightButtonUp,
 
-        /// <summary>RightClick</summary>
-        RightClick,
-
-        /// <summary>RightDown</summary>
-        RightDown,
-
-        /// <summary>SingleClick</summary>
-        SingleClick,
-
         /// <summary>TouchDown</summary>
         TouchDown,
 
         /// <summary>TouchMove</summary>
         TouchMove,
 
-        /// <summary>UP</summary>
-        UP,
-
         /// <summary>WheelMove</summary>
         WheelMove,
+
+        /// <summary>Same as LeftButtonDown.</summary>
+        Click = LeftButtonDown,
+
+        /// <summary>Same as LeftButtonDown.</summary>
+        DOWN = LeftButtonDown,
+
+        /// <summary>Same as LeftButtonDown.</summary>
+        FirstActiveClick = LeftButtonDown,
+
+        /// <summary>Same as LeftButtonDown.</summary>
+        MouseLeftBtnDown = LeftButtonDown,
+
+        /// <summary>Same as LeftButtonDown.</summary>
+        New = LeftButtonDown,
+
+        /// <summary>Same as LeftButtonDown.</summary>
+        Press = LeftButtonDown,
+
+        /// <summary>Same as LeftButtonDown.</summary>
+        SingleClick = LeftButtonDown,
+
+        /// <summary>Same as LeftButtonUp.</summary>
+        LeftUp = LeftButtonUp,
+
+        /// <summary>Same as LeftButtonUp.</summary>
+        Mouse_LeftUp = LeftButtonUp,
+
+        /// <summary>Same as LeftButtonUp.</summary>
+        UP = LeftButtonUp,
+
+        /// <summary>Same as MouseMove.</summary>
+        Free = MouseMove,
+
+        /// <summary>Same as MouseMove.</summary>
+        LeftMove = MouseMove,
+
+        /// <summary>Same as MouseMove.</summary>
+        Mouse_Move = MouseMove,
+
+        /// <summary>Same as MouseMove.</summary>
+        MOVE = MouseMove,
+
+        /// <summary>Same as MouseMove.</summary>
+        Move = MouseMove,
+
+        /// <summary>Same as RightButtonDown.</summary>
+        MouseRightClick = RightButtonDown,
+
+        /// <summary>Same as RightButtonDown.</summary>
+        MouseRightDown = RightButtonDown,
+
+        /// <summary>Same as RightButtonDown.</summary>
+        RightClick = RightButtonDown,
+
+        /// <summary>Same as RightButtonDown.</summary>
+        RightDown = RightButtonDown,
+
+        /// <summary>Same as RightButtonUp.</summary>
+        MouseRightBtnUp = RightButtonUp,
+
+        /// <summary>Same as WheelMove.</summary>
+        MouseWheel = WheelMove,
     }
 }

@@ -10,9 +10,10 @@ namespace Alsaren.Infrastructure.Collections
     public class CollectionChangedArgs<T> : EventArgs
     {
         /// <summary>
-        /// Makes the arguments; a null side means no item on that side.
+        /// Makes the arguments, the removed items first as 003's callers pass them; a null side
+        /// means no item on that side.
         /// </summary>
-        public CollectionChangedArgs(IEnumerable<T> addedItems, IEnumerable<T> removedItems)
+        public CollectionChangedArgs(IEnumerable<T> removedItems, IEnumerable<T> addedItems)
         {
             AddedItems = addedItems == null ? new T[0] : addedItems.ToArray();
             RemovedItems = removedItems == null ? new T[0] : removedItems.ToArray();

@@ -7,12 +7,15 @@ namespace Alsaren.Infrastructure.Collections
 {
     /// <summary>
     /// An ordered list that raises <see cref="CollectionChanged"/> with the added and removed items
-    /// after every change, unless a lock from <see cref="LockOnCollectionChanged"/> is held.
+    /// after every change; while a lock from <see cref="LockOnCollectionChanged"/> is held, the
+    /// changes are gathered and raised as one when the last lock is released.
     /// </summary>
     public class NotificationList<T> : IList<T>, IReadableList<T>
     {
         private readonly List<T> _items;
         private int _lockCount;
+        private readonly List<T> _heldAdded = new List<T>();
+        private readonly List<T> _heldRemoved = new List<T>();
 
         /// <summary>Raised after each change.</summary>
         public event CollectionChangedEventHandler<T> CollectionChanged;
@@ -47,14 +50,15 @@ namespace Alsaren.Infrastructure.Collections
 
         /// <summary>A list holding <paramref name="items"/> (each let in by <see cref="CheckAdd"/>), whose later changes go to <paramref name="handler"/>.</summary>
         public NotificationList(IEnumerable<T> items, CollectionChangedEventHandler<T> handler)
-            : this(handler, 4)
+            : this((CollectionChangedEventHandler<T>)null, 4)
         {
             if (items != null)
             {
-                using (LockOnCollectionChanged())
-                {
-                    AddRange(items);
-                }
+                AddRange(items);
+            }
+            if (handler != null)
+            {
+                CollectionChanged += handler;
             }
         }
 
@@ -82,12 +86,22 @@ namespace Alsaren.Infrastructure.Collections
         }
 
         /// <summary>
-        /// Holds back change events until the returned object is disposed.
+        /// Holds back change events until the returned object is disposed; the last release raises
+        /// what was held as one change.
         /// </summary>
         public IDisposable LockOnCollectionChanged()
         {
             _lockCount++;
-            return new Unlocker(() => _lockCount--);
+            return new Unlocker(() =>
+            {
+                if (--_lockCount == 0 && (_heldAdded.Count > 0 || _heldRemoved.Count > 0))
+                {
+                    var args = new CollectionChangedArgs<T>(_heldRemoved, _heldAdded);
+                    _heldAdded.Clear();
+                    _heldRemoved.Clear();
+                    CollectionChanged?.Invoke(this, args);
+                }
+            });
         }
 
         /// <summary>Adds an item at the end.</summary>
@@ -176,14 +190,22 @@ namespace Alsaren.Infrastructure.Collections
         {
         }
 
-        /// <summary>Raises <see cref="CollectionChanged"/> unless locked.</summary>
+        /// <summary>Raises <see cref="CollectionChanged"/>, or holds the change while locked (an item added and removed again under the lock is not reported).</summary>
         protected virtual void OnCollectionChanged(IEnumerable<T> added, IEnumerable<T> removed)
         {
-            var handler = CollectionChanged;
-            if (_lockCount == 0 && handler != null)
+            if (_lockCount > 0)
             {
-                handler(this, new CollectionChangedArgs<T>(added, removed));
+                foreach (var item in removed ?? Enumerable.Empty<T>())
+                {
+                    if (!_heldAdded.Remove(item))
+                    {
+                        _heldRemoved.Add(item);
+                    }
+                }
+                _heldAdded.AddRange(added ?? Enumerable.Empty<T>());
+                return;
             }
+            CollectionChanged?.Invoke(this, new CollectionChangedArgs<T>(removed, added));
         }
 
         private sealed class Unlocker : IDisposable

@@ -9,7 +9,7 @@ namespace Alsaren.IUS.Common.Args
     {
         /// <summary>Makes the arguments; a null side means no item on that side.</summary>
         public CollectionChangedArgs(IEnumerable<T> addedItems, IEnumerable<T> removedItems)
-            : base(addedItems, removedItems)
+            : base(removedItems, addedItems)
         {
         }
     }
