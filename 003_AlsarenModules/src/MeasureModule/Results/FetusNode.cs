@@ -584,13 +584,20 @@ namespace Alsaren.Modules.MeasureModule.Results
                     // The method gets only the dependent items that have a non-NaN average;
                     // missing items are left out of the list, so the method must handle a short or
                     // empty list.
-                    var efw = this.EFWMethod.EstimateFetalWeight(valueList);
-                    using (this._efw.LockOnUpdate())
-                    {
-                        this._efw.Value = efw.Value;
-                        this._efw.Unit = efw.Unit;
-                        this._efw.TargetUnit = efw.TargetUnit;
-                    }
+                    SetEFW(this.EFWMethod.EstimateFetalWeight(valueList));
+                }
+            }
+
+            /// <summary>
+            /// Takes the value and units of <paramref name="efw"/> as one update.
+            /// </summary>
+            private void SetEFW(FloatValue efw)
+            {
+                using (this._efw.LockOnUpdate())
+                {
+                    this._efw.Value = efw.Value;
+                    this._efw.Unit = efw.Unit;
+                    this._efw.TargetUnit = efw.TargetUnit;
                 }
             }
 
@@ -631,12 +638,7 @@ namespace Alsaren.Modules.MeasureModule.Results
                     }
                     if (fv != null && !fv.IsNaN)
                     {
-                        using (this._efw.LockOnUpdate())
-                        {
-                            this._efw.Value = fv.Value;
-                            this._efw.Unit = fv.Unit;
-                            this._efw.TargetUnit = fv.TargetUnit;
-                        }
+                        SetEFW(fv);
                     }
                 }
 
