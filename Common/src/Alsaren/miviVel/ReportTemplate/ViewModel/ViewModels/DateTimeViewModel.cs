@@ -24,6 +24,24 @@ namespace Alsaren.miviVel.ReportTemplate.ViewModel.ViewModels
             set => Change(() => ((DateTimeElement)Element).DateTimeFormat = value);
         }
 
+        /// <summary>
+        /// Whether the date is taken at the time the report is made.
+        /// </summary>
+        public bool IsRealTime
+        {
+            get => ((DateTimeElement)Element).IsRealTime;
+            set => Change(() => ((DateTimeElement)Element).IsRealTime = value);
+        }
+
+        /// <summary>
+        /// Whether the date is filled in only, not typed.
+        /// </summary>
+        public bool IsReadOnly
+        {
+            get => ((DateTimeElement)Element).IsReadOnly;
+            set => Change(() => ((DateTimeElement)Element).IsReadOnly = value);
+        }
+
         /// <inheritdoc />
         public bool RequiredSettingFinished()
         {
