@@ -267,7 +267,7 @@ namespace ReportTemplateDesigner.ViewModel
         private void OnRemove(object obj)
         {
             if (obj is CustomizeCalculationViewmodel model
-                && Alsaren.IUS.Common.Client.Enums.MessageBoxResult.Yes == AppManager.Instance.GetManager<IUiManager>().ShowMessageBox("Question","ConfirmToDeleteTemplate"))
+                && Alsaren.IUS.Common.Client.Enums.MessageBoxResult.OK == AppManager.Instance.GetManager<IUiManager>().ShowMessageBox("Question","ConfirmToDeleteTemplate"))
             {
                 _items.Remove(model);
             }
