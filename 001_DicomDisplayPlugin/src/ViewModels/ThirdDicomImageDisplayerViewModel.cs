@@ -139,6 +139,11 @@ namespace DicomDisplayPlugin.ViewModels
         public DicomResultWindowViewModel DicomResults { get; }
         public DicomAreaViewModel DicomAreaViewModel { get; }
         public event EventHandler<string> UpdateAIVaidDescription;
+        /// <summary>
+        /// Raised by the change-size button; the panel that created this displayer switches its
+        /// full screen on it.
+        /// </summary>
+        public event EventHandler ChangeSizeRequested;
         private void OnIsActiveChanged()
         {
             if (ActiveVisual != null)
@@ -323,7 +328,7 @@ namespace DicomDisplayPlugin.ViewModels
 
         private void OnChangeSizeCommand(object obj)
         {
-            
+            ChangeSizeRequested?.Invoke(this, EventArgs.Empty);
         }
         /// <summary>
         /// Unsubscribes from the manager's settings event; the manager would otherwise keep this

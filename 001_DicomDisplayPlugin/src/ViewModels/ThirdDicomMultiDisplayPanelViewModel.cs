@@ -290,7 +290,9 @@ namespace DicomDisplayPlugin.ViewModels
             var displayers = new List<ThirdDicomImageDisplayerViewModel>();
             for (var i = 0; i < _pageSize; i++)
             {
-                displayers.Add(new ThirdDicomImageDisplayerViewModel(i));
+                var displayer = new ThirdDicomImageDisplayerViewModel(i);
+                displayer.ChangeSizeRequested += (sender, e) => ExecuteMouseDoubleClick(null);
+                displayers.Add(displayer);
             }
             Displayers = displayers.AsReadOnly();
             CinePlayer = new ThirdDicomCinePlayerViewModel();
