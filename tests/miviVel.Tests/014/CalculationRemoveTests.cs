@@ -1,6 +1,4 @@
-using System;
 using System.Collections.ObjectModel;
-using System.IO;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Threading.Tasks;
@@ -25,10 +23,7 @@ namespace miviVel.Tests.ReportTemplateDesigner
             dialog.Items = new ObservableCollection<CustomizeCalculationViewmodel> { calculation };
             var remove = typeof(CustomizeCalculationWindowViewModel).GetMethod("OnRemove", BindingFlags.NonPublic | BindingFlags.Instance);
             var answer = MessageBoxResult.Cancel;
-            var storage = new ReportTemplateStorage();
-            var root = Path.Combine(Path.GetTempPath(), "rtd-" + Guid.NewGuid().ToString("N"));
-            storage.SetUserDefinedFolder(Path.Combine(root, "default"), Path.Combine(root, "user"));
-            AppManager.Instance.Initialize(storage);
+            ReportTemplateDesignerTests.InitializeApp();
             AppManager.Instance.GetManager<IUiManager>().RegisterMessageBoxCreator((title, message, buttons, owner, ok, cancel) => new AnsweredBox(answer));
 
             remove.Invoke(dialog, new object[] { calculation });

@@ -204,11 +204,17 @@ namespace miviVel.Tests.ReportTemplateDesigner
 
         private static ReportTemplateDesignerPageViewModel NewPage()
         {
+            InitializeApp();
+            return new ReportTemplateDesignerPageViewModel();
+        }
+
+        /// <summary>Initializes the designer's managers over template folders of its own.</summary>
+        internal static void InitializeApp()
+        {
             var root = Path.Combine(Path.GetTempPath(), "rtd-" + Guid.NewGuid().ToString("N"));
             var storage = new ReportTemplateStorage();
             storage.SetUserDefinedFolder(Path.Combine(root, "default"), Path.Combine(root, "user"));
             AppManager.Instance.Initialize(storage);
-            return new ReportTemplateDesignerPageViewModel();
         }
 
         private static void Save(ReportTemplateDesignerPageViewModel page, string name)
@@ -218,7 +224,7 @@ namespace miviVel.Tests.ReportTemplateDesigner
             dialog.SubmitCommand.Execute(null);
         }
 
-        private class SilentHint : IHintMessageIndicator
+        internal class SilentHint : IHintMessageIndicator
         {
             public void Show(string message)
             {

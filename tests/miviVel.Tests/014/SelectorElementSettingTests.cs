@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using Alsaren.IUS.Common.Client.Interfaces;
 using Alsaren.miviVel.Report.Models;
 using Alsaren.miviVel.ReportTemplate.ViewModel.ViewModels;
@@ -14,11 +12,8 @@ namespace miviVel.Tests.ReportTemplateDesigner
         [Fact]
         public void ChoicesAddedAndRemovedInThePanelReachTheElementAndEmptyOrRepeatedOnesAreRefused()
         {
-            var storage = new ReportTemplateStorage();
-            var root = Path.Combine(Path.GetTempPath(), "rtd-" + Guid.NewGuid().ToString("N"));
-            storage.SetUserDefinedFolder(Path.Combine(root, "default"), Path.Combine(root, "user"));
-            AppManager.Instance.Initialize(storage);
-            AppManager.Instance.GetManager<IUiManager>().RegisterHintMessageIndicatorCreator(() => new SilentHint());
+            ReportTemplateDesignerTests.InitializeApp();
+            AppManager.Instance.GetManager<IUiManager>().RegisterHintMessageIndicatorCreator(() => new ReportTemplateDesignerTests.SilentHint());
             var element = new SingleSelected { Items = { "Normal" } };
             var panel = (SelectorElementSettingViewModel)new ElementSettingViewModelFactory()
                 .CreateElementSettingViewModel(new SingleSelectedViewModel(element, null));
@@ -34,13 +29,6 @@ namespace miviVel.Tests.ReportTemplateDesigner
             panel.RemoveCommand.Execute("Unknown");
             Assert.Equal(new[] { "Abnormal" }, element.Items);
             Assert.Equal(new[] { "Abnormal" }, panel.Items);
-        }
-
-        private class SilentHint : IHintMessageIndicator
-        {
-            public void Show(string message)
-            {
-            }
         }
     }
 }
