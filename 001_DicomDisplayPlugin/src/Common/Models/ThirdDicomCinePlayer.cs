@@ -17,14 +17,17 @@ namespace DicomDisplayPlugin.Common.Models
         private readonly IThirdDicomReplayVisual _visual;
         private IFrame _customizedEndFrame;
         /// <summary>
-        /// Sleep interval between frames in milliseconds, though the Speed setter writes it in
-        /// seconds.
+        /// Sleep interval between frames in milliseconds.
         /// </summary>
         private int waitTime;
         /// <summary>
         /// When set, tells the playback loop to exit on its next check.
         /// </summary>
-        private bool threadSwitch = false;
+        private volatile bool threadSwitch = false;
+        /// <summary>
+        /// Changes whenever a loop is started or paused, so any loop started earlier exits.
+        /// </summary>
+        private volatile int _playGeneration;
         public event EventHandler CurrentFrameChanged;
         public IFrame StartFrame { get; }
 
@@ -88,9 +91,8 @@ namespace DicomDisplayPlugin.Common.Models
 
                 _speed = speed;
                 SpeedValue = _speed / 10.0f;
-                // This expression is in seconds, not milliseconds: at 25 fps and speed 10 it gives
-                // (int)0.04, which is 0.
-                waitTime = (int)(FrameRate > 0 ? (1 / FrameRate / SpeedValue) : 10);
+                // This expression is in milliseconds: at 25 fps and speed 10 it gives 40.
+                waitTime = (int)(FrameRate > 0 ? (1000 / FrameRate / SpeedValue) : 10);
             }
         }
 
@@ -261,8 +263,8 @@ namespace DicomDisplayPlugin.Common.Models
             CustomizedStartFrame.Update();
             CustomizedEndFrame.Update();
             FrameInterval = 1;
-            // The Speed setter recomputes waitTime in seconds, so waitTime is recalculated in
-            // milliseconds below to override it. SpeedValue is also reset explicitly.
+            // The Speed setter recomputes waitTime without the 5 ms offset, so waitTime is
+            // recalculated below to override it. SpeedValue is also reset explicitly.
             Speed = 10;
             SpeedValue = 1;
             var t = 1 / FrameRate;
@@ -295,11 +297,12 @@ namespace DicomDisplayPlugin.Common.Models
         /// </summary>
         private async void StartPlayer()
         {
+            var generation = _playGeneration;
             await Task.Run(() =>
             {
                 while (true)
                 {
-                    if (threadSwitch)
+                    if (threadSwitch || generation != _playGeneration)
                     {
                         // The flag is cleared on exit, so a later InternalPlay starts with a clear
                         // flag.
@@ -354,6 +357,7 @@ namespace DicomDisplayPlugin.Common.Models
                     // thread.
                     Thread.Sleep(waitTime * 2);
                     threadSwitch = false;
+                    _playGeneration++;
                     StartPlayer();
                 }
 
@@ -371,6 +375,7 @@ namespace DicomDisplayPlugin.Common.Models
             lock (threadSwitchLock)
             {
                 threadSwitch = true;
+                _playGeneration++;
                 // Wakes a loop that is waiting so it reaches the exit check without waiting out
                 // the full interval.
                 _checkFirstFrameEvent.Set();
@@ -389,6 +394,7 @@ namespace DicomDisplayPlugin.Common.Models
             lock (threadSwitchLock)
             {
                 threadSwitch = true;
+                _playGeneration++;
             }
         }
     }
