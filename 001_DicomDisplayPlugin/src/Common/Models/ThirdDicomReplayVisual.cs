@@ -250,7 +250,7 @@ namespace DicomDisplayPlugin.Common.Models
                         Logger.WriteLineError($"ThirdDicomReplayVisual.SetImage failed. {e}");
                         // Any load failure pauses playback as if the user had paused, which the
                         // player's state rules keep until an explicit Play.
-                        _uiManager.MainDispatcher.Invoke(() => { CinePlayer.Pause(); });
+                        _uiManager.MainDispatcher.Invoke(() => { CinePlayer?.Pause(); });
                     }
                 }
             }
@@ -341,7 +341,7 @@ namespace DicomDisplayPlugin.Common.Models
                 PlayFrame(startframeIndex);
                 // Reset runs after the indexes are set, so the player's frames read the new
                 // record's bounds.
-                CinePlayer.Reset();
+                CinePlayer?.Reset();
                 return true;
             }
             catch (Exception e)
