@@ -44,17 +44,20 @@ namespace DicomDisplayPlugin.Manager
             }
 
             // The lock keeps two callers from creating two indicators.
-            lock (_showHintMessageLocker)
+            if (_hintMessageIndicator == null)
             {
-                if (_hintMessageIndicator == null)
+                MainDispatcher?.Invoke(() =>
                 {
-                    MainDispatcher?.Invoke(() =>
+                    lock (_showHintMessageLocker)
                     {
-                        _hintMessageIndicator = _hintMessageIndicatorCreator.Invoke();
-                    });
-                }
-                _hintMessageIndicator?.Show(message);
+                        if (_hintMessageIndicator == null)
+                        {
+                            _hintMessageIndicator = _hintMessageIndicatorCreator.Invoke();
+                        }
+                    }
+                });
             }
+            _hintMessageIndicator?.Show(message);
             
         }
 
