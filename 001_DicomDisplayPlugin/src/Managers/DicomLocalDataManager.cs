@@ -76,8 +76,20 @@ namespace DicomDisplayPlugin.Managers
 
         public void Delete<T>(T model) where T : class, IVidStorage
         {
-            // Always goes to the database manager, even for file-backed models.
-            _vidLocalDataManager.Delete(model);
+            // Routed like Store: database models first, then file storages by exact runtime type.
+            if (model is ILocalDbVIdStorage)
+            {
+                _vidLocalDataManager.Delete(model);
+                return;
+            }
+            if (model is IVidFileStorage)
+            {
+                var type = model.GetType();
+                if (_fileStorages.ContainsKey(type))
+                {
+                    _fileStorages[type].Delete(model);
+                }
+            }
         }
 
         public void Delete<T>(string id) where T : class, IVidStorage
