@@ -2,6 +2,7 @@ using DicomDisplayPlugin.Common.Utilities;
 using DicomDisplayPlugin.Managers.DicomMeasure.Common;
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 
 namespace DicomDisplayPlugin.Managers.DicomMeasure.Measure.Features
@@ -44,7 +45,7 @@ namespace DicomDisplayPlugin.Managers.DicomMeasure.Measure.Features
             return new DicomAngleLineFeature
             {
                 Id = Id,
-                InnerPoints = InnerPoints,
+                InnerPoints = new ObservableCollection<MeasureDicomPoint>(InnerPoints),
                 Annotation = Annotation
             };
         }
