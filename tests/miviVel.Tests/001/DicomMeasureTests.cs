@@ -43,7 +43,7 @@ namespace miviVel.Tests._001
         private void Calibrate()
         {
             _manager.StandardLine.MearsureUnit = MearsureUnit.cm;
-            _manager.StandardLine.SetPixelSpacingFromImageData(new VidExamData { Id = "exam" }, Tags(("0028", "0030", "0.2\\0.5")));
+            _manager.StandardLine.SetPixelSpacingFromImageData(new VidExamData { Id = "exam" }, Tags(("0028", "0030", "0.5\\0.2")));
         }
 
         /// <summary>Picks the tool and plays mouse downs (d) and moves (m) on it.</summary>

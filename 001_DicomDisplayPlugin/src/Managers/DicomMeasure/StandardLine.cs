@@ -56,6 +56,8 @@ namespace DicomDisplayPlugin.Managers.DicomMeasure
                 if (_mearsureUnit != value)
                 {
                     _mearsureUnit = value;
+                    if (CurrentPixelSpacing != null)
+                        CurrentPhysicsLength = GetLengthWithUnit(DefaultPhysicsLength);
                     OnValueChanged();
                 }
             }
@@ -139,8 +141,8 @@ namespace DicomDisplayPlugin.Managers.DicomMeasure
             else if (extendedData != null)
             { //标尺只跟着胶片走，不跟着图像走
                 PixelSpacing pixelSpacing = new PixelSpacing();
-                // The Pixel Spacing tag holds two backslash-separated numbers; the first goes to X
-                // and the second to Y. A part that does not parse keeps the default of 1, which
+                // The Pixel Spacing tag holds two backslash-separated numbers; the first (row spacing)
+                // goes to Y and the second (column spacing) to X. A part that does not parse keeps the default of 1, which
                 // then fails the range check below.
                 var pixelSpacingObj = GetVidValueByTag(DicomTagPixelSpacing, extendedData);
                 if (pixelSpacingObj != null)
@@ -148,11 +150,11 @@ namespace DicomDisplayPlugin.Managers.DicomMeasure
                     var values = pixelSpacingObj.GetValue().ToString().Split('\\');
                     if (values.Length > 1)
                     {
-                        if (double.TryParse(values[0], out double pixelDeltaX))
+                        if (double.TryParse(values[1], out double pixelDeltaX))
                         {
                             pixelSpacing.PhysicalDeltaX = pixelDeltaX;
                         }
-                        if (double.TryParse(values[1], out double pixelDeltaY))
+                        if (double.TryParse(values[0], out double pixelDeltaY))
                         {
                             pixelSpacing.PhysicalDeltaY = pixelDeltaY;
                         }
@@ -285,10 +287,10 @@ namespace DicomDisplayPlugin.Managers.DicomMeasure
         /// <param name="pixelSpacing"></param>
         public void SetPixelSpacing(PixelSpacing pixelSpacing)
         {
-            CurrentPixelSpacing = pixelSpacing;
             // Divides by the X delta. A zero delta gives an infinite pixel length.
             SetPixelLength(DefaultPhysicsLength / pixelSpacing.PhysicalDeltaX);
             CurrentPhysicsLength = GetLengthWithUnit(DefaultPhysicsLength);
+            CurrentPixelSpacing = pixelSpacing;
         }
         #endregion
 
