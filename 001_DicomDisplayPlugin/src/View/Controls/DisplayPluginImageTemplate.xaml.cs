@@ -176,9 +176,9 @@ namespace DicomDisplayPlugin.View.Controls
         {
             if (listPoint.Count > 1)
             {
-                // Both pairs are always read once there are at least two points. With only two or
-                // three points, the second pass indexes past the end and throws.
-                for (int i = 0; i < 2; i++)
+                // Each pair is read only when both of its points are present. With only two or
+                // three points, just the first line is drawn.
+                for (int i = 0; i < 2 && 2 * i + 1 < listPoint.Count; i++)
                 {
                     var line = new Path();
                     line.Stroke = GetBrushColor(aILabel);
