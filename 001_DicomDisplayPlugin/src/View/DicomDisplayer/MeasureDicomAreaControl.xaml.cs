@@ -28,7 +28,7 @@ namespace DicomDisplayPlugin.View.DicomDisplayer
 				new FrameworkPropertyMetadata(true, OnShowSystemCursorPropertyChanged));
 
 		/// <summary>
-		/// Set only by the hit-test callback; keeps the last result until the next hit test, so it
+		/// Cleared before each hit test and set by the hit-test callback; keeps the last result until the next hit test, so it
 		/// is stale outside eraser mode.
 		/// </summary>
 		IShape _currentElement;
@@ -174,6 +174,7 @@ namespace DicomDisplayPlugin.View.DicomDisplayer
 		/// <param name="point"></param>
 		private void GetCurrentElement(Point point)
 		{
+			this._currentElement = null;
 			PointHitTestParameters hitTestParameters = new PointHitTestParameters(point);
 			VisualTreeHelper.HitTest(this, new HitTestFilterCallback(this.HitTestFilter),
 				new HitTestResultCallback(this.HitTestCallback), hitTestParameters);
