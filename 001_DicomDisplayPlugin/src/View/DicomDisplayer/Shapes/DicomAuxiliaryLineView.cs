@@ -219,18 +219,18 @@ namespace DicomDisplayPlugin.View.DicomDisplayer.Shapes
                     // skipped when drawing.
                     if (HorizontalMoveable)
                     {
-                        _horizontal.StartPoint = new Point(CurrentVisualAreaRegion.Left * imageControl.ActualWidth,
+                        _horizontal.StartPoint = new Point(CurrentVisualAreaRegion.Left * imageControl.ActualWidth - MouseLocation.X,
                         MouseLocationOnScanImage.Y);
-                        _horizontal.EndPoint = new Point(CurrentVisualAreaRegion.Right * imageControl.ActualWidth,
+                        _horizontal.EndPoint = new Point(CurrentVisualAreaRegion.Right * imageControl.ActualWidth - MouseLocation.X,
                              MouseLocationOnScanImage.Y);
                     }
 
                     if (VerticalMoveable)
                     {
                         _vertical.StartPoint = new Point(MouseLocationOnScanImage.X,
-                          CurrentVisualAreaRegion.Top * imageControl.ActualHeight);
+                          CurrentVisualAreaRegion.Top * imageControl.ActualHeight - MouseLocation.Y);
                         _vertical.EndPoint = new Point(MouseLocationOnScanImage.X,
-                            CurrentVisualAreaRegion.Bottom * imageControl.ActualHeight);
+                            CurrentVisualAreaRegion.Bottom * imageControl.ActualHeight - MouseLocation.Y);
                     }
                     break;
             }
