@@ -191,6 +191,10 @@ namespace DicomDisplayPlugin.View.DicomDisplayer.Shapes
             if (e.OldValue != null)
             {
                 ClearViewModelBinding();
+                if (e.OldValue is DicomShapeViewModel oldShape)
+                {
+                    oldShape.Points.CollectionChanged -= Points_CollectionChanged;
+                }
             }
 
             if (e.NewValue != null)
@@ -229,7 +233,7 @@ namespace DicomDisplayPlugin.View.DicomDisplayer.Shapes
         {
             if (d is MeasureShapeBase dT) {
                 dT.StrokeDashArray =
-                    new DoubleCollection((List<double>)e.NewValue);
+                    new DoubleCollection((List<double>)e.NewValue ?? new List<double>());
             }
         }
 
