@@ -143,8 +143,8 @@ namespace DicomDisplayPlugin.View
                                 }
 
                                 var lesionColor = GetBrushColor(currentAIRectInfos.Label);
-                                // The index counts only detections with a contour, so it can
-                                // differ from the position numbers used in the hover list.
+                                // The index counts every detection in list order, so it
+                                // matches the position numbers used in the hover list.
                                 var tb = new TextBlock { Text = currentAIRectInfos.Label < AILabelEnum.Nodule ? index.ToString() : "" };
                                 tb.Foreground = lesionColor;
                                 tb.FontSize = 20;
@@ -153,8 +153,8 @@ namespace DicomDisplayPlugin.View
                                 Canvas.SetLeft(tb, leftTopP.X - 25);
                                 Canvas.SetTop(tb, leftTopP.Y);
                                 AICanvas.Children.Add(tb);
-                                index += 1;
                             }
+                            index += 1;
 
                             var listPointRect = new List<Point>();
                             if (currentAIRectInfos.Descriptions != null)
@@ -218,15 +218,14 @@ namespace DicomDisplayPlugin.View
         }
 
         /// <summary>
-        /// Draws up to two dashed segments (points 0-1 and 2-3) with a 10 px cross at each end; it
-        /// requires at least four points once Count exceeds 1, since a list of two or three points
-        /// indexes past the end on the second pass.
+        /// Draws up to two dashed segments (points 0-1 and 2-3) with a 10 px cross at each end; a
+        /// segment is drawn only when both of its points exist.
         /// </summary>
         private void SetLinePoint(List<Point> listPoint, AILabelEnum aILabel)
         {
             if (listPoint.Count > 1)
             {
-                for (int index = 0; index < 2; index++)
+                for (int index = 0; index < 2 && 2 * index + 1 < listPoint.Count; index++)
                 {
                     var ph = new System.Windows.Shapes.Path();
                     ph.Stroke = GetBrushColor(aILabel);
@@ -336,7 +335,7 @@ namespace DicomDisplayPlugin.View
                     {
                         if (record.Label == AILabelEnum.Background) continue;
                         var brush = GetBrushColor(record.Label);
-                        _lastAIRectInfos.FirstOrDefault(a => CompareRect(a.BondingBox, record.BondingBox));
+                        _lastAIRectInfos.FirstOrDefault(a => a.BondingBox != null && record.BondingBox != null && CompareRect(a.BondingBox, record.BondingBox));
                         MivivelRectangle newRect = record.BondingBox;
                         tempList.Add(record);
 
