@@ -63,6 +63,11 @@ namespace DicomDisplayPlugin.ViewModels.DicomMeasure.Annotations
                 // emptying them would make this throw.
                 SelectedThicknessItem = ThicknessItems.First();
                 SelectedBorderItem = BorderColorItems.First();
+                if (_activeToolItem != null)
+                {
+                    _activeToolItem.Thickness = _selectedThicknessItem.Thickness;
+                    _activeToolItem.BorderColor = _selectedBorderItem.Fill;
+                }
             }
         }
 
