@@ -150,8 +150,8 @@ namespace DicomDisplayPlugin.ViewModels.DicomMeasure.Areas
          
         /// <summary>
         /// The ruler height is fixed at 10. It is centred horizontally and raised two heights above
-        /// the bottom edge. If there is no standard line or pixel spacing, only the label is
-        /// refreshed and length and location keep their old values.
+        /// the bottom edge. If there is no pixel spacing, only the label is refreshed, and without a
+        /// standard line not even the label is; length and location keep their old values.
         /// </summary>
         private void InitRadarTickBarViewModel()
         {
@@ -169,7 +169,10 @@ namespace DicomDisplayPlugin.ViewModels.DicomMeasure.Areas
                 // y = Height − 20.
                 _radarTickBarViewModel.Location = new MeasureDicomPoint(Width / 2 - _radarTickBarViewModel.Length / 2, Height - _radarTickBarViewModel.Height * 2);
             }
-            _radarTickBarViewModel.TickBarLabel = GetTickBarLabel();
+            if (_dicomMeasureManager.StandardLine != null)
+            {
+                _radarTickBarViewModel.TickBarLabel = GetTickBarLabel();
+            }
         }
 
         private string GetTickBarLabel()
