@@ -128,8 +128,11 @@ namespace DicomDisplayPlugin.ViewModels.DicomMeasure.Areas
         {
             if (_isActive)
             {
-                _dicomMeasureManager.StandardLine.IsNeedSetPixelSpacingChanged += OnIsNeedSetPixelSpacingChanged;
-                _dicomMeasureManager.MeasurDicomSettings.SettingValueChanged += OnSettingValueChanged;
+                if (_dicomMeasureManager.StandardLine != null)
+                {
+                    _dicomMeasureManager.StandardLine.IsNeedSetPixelSpacingChanged += OnIsNeedSetPixelSpacingChanged;
+                    _dicomMeasureManager.MeasurDicomSettings.SettingValueChanged += OnSettingValueChanged;
+                }
             }
             else
             {
@@ -137,7 +140,8 @@ namespace DicomDisplayPlugin.ViewModels.DicomMeasure.Areas
                 // visible.
                 IsVisible = false;
 
-                _dicomMeasureManager.StandardLine.IsNeedSetPixelSpacingChanged -= OnIsNeedSetPixelSpacingChanged;
+                if (_dicomMeasureManager.StandardLine != null)
+                    _dicomMeasureManager.StandardLine.IsNeedSetPixelSpacingChanged -= OnIsNeedSetPixelSpacingChanged;
                 _dicomMeasureManager.MeasurDicomSettings.SettingValueChanged -= OnSettingValueChanged;
             }
         }
@@ -149,7 +153,8 @@ namespace DicomDisplayPlugin.ViewModels.DicomMeasure.Areas
         protected override void DoDispose()
         {
             _dicomMeasureManager.MeasurDicomSettings.SettingValueChanged -= OnSettingValueChanged;
-            _dicomMeasureManager.StandardLine.IsNeedSetPixelSpacingChanged -= OnIsNeedSetPixelSpacingChanged;
+            if (_dicomMeasureManager.StandardLine != null)
+                _dicomMeasureManager.StandardLine.IsNeedSetPixelSpacingChanged -= OnIsNeedSetPixelSpacingChanged;
             base.DoDispose();
         }
 
