@@ -171,6 +171,7 @@ namespace DicomDisplayPlugin.ViewModels
                     _isFullScreen = value;
                     OnPropertyChanged(() => IsFullScreen);
                     OnIsFullScreenChanged();
+                    if (!_isFullScreen) OnPageIndexChanged(false);
                 }
             }
         }
@@ -462,7 +463,7 @@ namespace DicomDisplayPlugin.ViewModels
                 if (end >= _imageCount - 1) end = _imageCount - 1;
                 if (_vidDisplayChannel != null)
                 {
-                    var displayer = Displayers[0];
+                    var displayer = Displayers[PageIndex % MaxPageSize];
                     displayer.LoadDataByChannel(_vidDisplayChannel, start, end, true);
                     ActiveDisplayer = displayer;
                 }
@@ -552,9 +553,9 @@ namespace DicomDisplayPlugin.ViewModels
                 OnPageIndexChanged();
             }
 
-            // The last segment's displayer slot. Past one grid page, the slot comes from the
-            // remainder of the page count.
-            var lastActiveDisplayerIndex = PageCount <= MaxPageSize ? PageIndex % MaxPageSize : PageCount % MaxPageSize;
+            // The last segment's displayer slot, which is the last segment index modulo the grid
+            // page size in both grid and full-screen modes.
+            var lastActiveDisplayerIndex = (CineCount - 1) % MaxPageSize;
             ActiveDisplayer = Displayers[lastActiveDisplayerIndex];
         }
 
@@ -994,7 +995,8 @@ namespace DicomDisplayPlugin.ViewModels
         {
             try
             {
-                ShowAIInfo();
+                var cinePlayer = ActiveVisual?.CinePlayer as ThirdDicomCinePlayer;
+                ShowAIInfo(null, cinePlayer != null ? cinePlayer.CurrentFrame.Index : 0);
             }
             catch (Exception exception)
             {
@@ -1205,9 +1207,12 @@ namespace DicomDisplayPlugin.ViewModels
                 if (_systemSettingManager.AutoDivideVideo)
                 {
                     DicomMenus.IsActive = false;
-                    // A zero frame count per segment would make this modulo throw, so a zero
-                    // interval or frame rate cannot reach this branch.
-                    if (_imageCount % _pageFrameSize == 0)
+                    // A zero frame count per segment leaves the clip undivided as a single cine.
+                    if (_pageFrameSize == 0)
+                    {
+                        CineCount = 1;
+                    }
+                    else if (_imageCount % _pageFrameSize == 0)
                     {
                         CineCount = _imageCount / _pageFrameSize;
                     }
