@@ -570,7 +570,6 @@ namespace miviVel.Windows.Displayers.AlsarenDisplayer.ViewModels
                     {
                         _displayChannel.ExamData.QualityControlCount += 1;
                     }
-                    _displayChannel.ExamData.QualityControlCount += 1;
                     uIManager.ShowHintMessage(TranslateHelper.Translate("QCSuccess"));
                     _miviVelClientManager.Lorvizo.IfShowTextBox = Visibility.Collapsed.ToString();
                     // The list is reloaded before the exam data is refreshed, so the new or edited
@@ -595,14 +594,6 @@ namespace miviVel.Windows.Displayers.AlsarenDisplayer.ViewModels
                 {
                     _displayChannel.ExamData.IfShowQCLogo = true;
                     _displayChannel.ExamData.CurrentQCScore = StringToDouble(ComprehensiveScoreEdit);
-
-                    if (QCRecords.FirstOrDefault(x => x.Id == AccountId) == null)
-                    {
-                        _displayChannel.ExamData.QualityControlCount += 1;
-                    }
-
-
-                    _displayChannel.ExamData.QualityControlCount += 1;
 
                     uIManager.ShowHintMessage(TranslateHelper.Translate("QCSuccess"));
                     _miviVelClientManager.Lorvizo.IfShowTextBox = Visibility.Collapsed.ToString();
