@@ -457,7 +457,7 @@ namespace Alsaren.Modules.BodyPatternModule
                         {
                             // Pressing the left button outside the highlighted mark releases it;
                             // pressing inside it keeps the highlight.
-                            if (Mouse.LeftButton == MouseButtonState.Pressed && IsHighlightedBodyPatternContains(pointInfo.VisualArea, pointInfo.LogicPoint))
+                            if (Mouse.LeftButton == MouseButtonState.Pressed && !IsHighlightedBodyPatternContains(pointInfo.VisualArea, pointInfo.LogicPoint))
                             {
                                 HighlightedBodyPattern = null;
 
@@ -595,7 +595,7 @@ namespace Alsaren.Modules.BodyPatternModule
 
                 // A change out of Pause also counts as staying in the window, so leaving Pause
                 // never clears the highlight here.
-                bool isBodyPatternWindow = (newState == BodyPatternStates.Running || oldState == BodyPatternStates.Pause);
+                bool isBodyPatternWindow = (newState == BodyPatternStates.Running || newState == BodyPatternStates.Pause || oldState == BodyPatternStates.Pause);
 
                 // Categories are loaded before the window is created so it can list them on first
                 // show.
