@@ -346,6 +346,18 @@ namespace Alsaren.Modules.MeasureModule.Applications
                     AvailableItemsChanged(this, e);
                 }
             }
+
+            // Working items removed above are reported only when the last lock on the list is
+            // released, and that report never moves the current item, so default and current
+            // items are moved off any item that is no longer working.
+            if (_defaultItem != null && !_workingItems.Contains(_defaultItem))
+            {
+                DefaultItem = _workingItems.TryGetItem(DefaultItemParam.DefaultValue) ?? _workingItems.FirstOrDefault();
+            }
+            if (_currentItem != null && !_workingItems.Contains(_currentItem))
+            {
+                CurrentItem = DefaultItem;
+            }
         }
 
         private void OnWorkingItemsChanged(object sender, CollectionChangedArgs<ITopItem> e)
