@@ -121,7 +121,7 @@ namespace Alsaren.Modules.MeasureModule.Applications
             {
                 // A folder outside the working list is ignored rather than raising, so the default
                 // is always either null or a working folder.
-                if (this._defaultFolder != value && this._workingFolders.Contains(value))
+                if (this._defaultFolder != value && (this._workingFolders.Contains(value) || (value == null && !this._workingFolders.Any())))
                 {
                     this._defaultFolder = value;
                     this.OnDefaultFolderChanged();
