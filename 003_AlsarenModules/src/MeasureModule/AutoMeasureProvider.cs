@@ -108,9 +108,8 @@ namespace Alsaren.Modules.MeasureModule
 
         public void UnInitialize()
         {
-            // A new facade is built here instead of reusing the one from Initialize. DeActivate
-            // therefore acts on this new instance.
-            _dopplerTraceFunctionFacade = new FunctionFacade<IDopplerTraceFunction>("DopplerTraceFunction", OnRegisterDopplerTraceFunctionEvents);
+            // The facade from Initialize is reused, so DeActivate acts on the instance that was
+            // activated.
             _dopplerTraceFunctionFacade.DeActivate();
             _timer.Tick -= OnTimeOut;
         }
@@ -535,16 +534,19 @@ namespace Alsaren.Modules.MeasureModule
             // Enabling an item disables every item listed in its InverseItems. This runs inside
             // PauseProcessing, so the chain of changes it sets off ends in one save, not one save
             // per item. Disabling an item never re-enables anything.
-            if (item != null && item.IsEnabled)
+            if (item != null)
             {
                 using (_itemIsEnableChangeTransaction.PauseProcessing())
                 {
-                    foreach (var name in item.InverseItems)
+                    if (item.IsEnabled)
                     {
-                        var inverseItem = _autoTraceItems.TryGetItem(name);
-                        if (inverseItem != null)
+                        foreach (var name in item.InverseItems)
                         {
-                            inverseItem.IsEnabled = false;
+                            var inverseItem = _autoTraceItems.TryGetItem(name);
+                            if (inverseItem != null)
+                            {
+                                inverseItem.IsEnabled = false;
+                            }
                         }
                     }
                 }
@@ -594,7 +596,7 @@ namespace Alsaren.Modules.MeasureModule
             {
                 try
                 {
-                    using (var fs = new System.IO.FileStream(fileName, System.IO.FileMode.Open))
+                    using (var fs = new System.IO.FileStream(fileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read))
                     {
                         using (var sr = new System.IO.StreamReader(fs))
                         {
