@@ -37,8 +37,10 @@ namespace Alsaren.Modules.MeasureModule.Calculators
         {
             var currFolderMeasureItems = ValueReferenceProcessor
                 .FindMeasureItemFolder(_measureService.Results, _measureService.ObstetricDataProvider.SelectedFetusIndex, _calculator.RefItem);
-            // The scan node is dereferenced directly, so a scan must exist whenever this runs.
+            // Without a current scan node there is nothing to compute, and no value is changed.
             var scan = _measureService.GetScanNode();
+            if (scan == null)
+            { return new NotifyDictionary<ValueBase>(); }
             return EFW.RepresentationToFeatureValues(
                 _measureService.ObstetricDataProvider.EFW.UpdateEFWValues(feature, currFolderMeasureItems, scan.ExamDate, scan.GestationalAge),
                 _measureService.Settings);
