@@ -10,7 +10,7 @@ namespace Alsaren.Modules.MeasureModule.Calculators
     public abstract class MultiFormulaCal<T> : Calculator<T>
         where T : IMeasureItem
     {
-        private NotificationList<string> _availableFormulas;
+        private NotificationList<string> _availableFormulas = new NotificationList<string>();
 
         private string _selectedFormula;
 
@@ -34,11 +34,10 @@ namespace Alsaren.Modules.MeasureModule.Calculators
         public string SelectedFormula
         {
             get { return _selectedFormula; }
-            // The value is stored only while the current selection is non-null and listed. The new
-            // value itself is not checked.
+            // The value is stored only when it is non-null and listed.
             set
             {
-                if (_selectedFormula != null && AvailableFormulas.Contains(_selectedFormula))
+                if (value != null && AvailableFormulas.Contains(value))
                 {
                     _selectedFormula = value;
                     OnSelectedFormulaChanged();
