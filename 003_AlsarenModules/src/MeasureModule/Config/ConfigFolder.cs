@@ -166,13 +166,20 @@ namespace Alsaren.Modules.MeasureModule.Config
             if (configSettingItem != null)
             {
                 // Appends to both the list and the parameter; an item already working is ignored.
-                // On an empty parameter the result starts with ';', e.g. ";A".
+                // On an empty parameter the result is the name alone, e.g. "A".
                 if (!_workingitems.Contains(configSettingItem))
                 {
                     _workingitems.Add(configSettingItem);
                     if (_folder.WorkingItemsParam !=null)
                     {
-                        _folder.WorkingItemsParam.Value += ";" + configSettingItem.Name;
+                        if (string.IsNullOrEmpty(_folder.WorkingItemsParam.Value))
+                        {
+                            _folder.WorkingItemsParam.Value = configSettingItem.Name;
+                        }
+                        else
+                        {
+                            _folder.WorkingItemsParam.Value += ";" + configSettingItem.Name;
+                        }
                     }
                 }
             }
