@@ -255,7 +255,7 @@ namespace Alsaren.Modules.MeasureModule.Config
             if (newIndex >= this._workingFolders.Count) newIndex = this._workingFolders.Count - 1;
             if (oldIndex >= this._workingFolders.Count) oldIndex = this._workingFolders.Count - 1;
 
-            if (_workingFolders.Count > oldIndex && _workingFolders.Count > newIndex)
+            if (_workingFolders.Count > 0 && _workingFolders.Count > oldIndex && _workingFolders.Count > newIndex)
             {
                 List<ConfigFolder> list = this._workingFolders.ToList();
 
