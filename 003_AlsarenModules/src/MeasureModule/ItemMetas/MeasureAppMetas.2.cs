@@ -256,9 +256,9 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
                                                 _cachedBaseFolders.TryGetValue(targetModeType, out cachedBaseFolderItems);
                                             }
 
-                                            // The root "General" section and not the folder's own
-                                            // section is merged here. The folder's own section is
-                                            // merged only when isUpdated stays false.
+                                            // The root "General" section is merged here first. The
+                                            // folder's own section is merged after the base cache
+                                            // has been filled.
                                             UpdateFolderMeta(folderMeta, generalSection, priority, cachedBaseFolderItems);
 
                                             if (targetModeType == modeMeta.ModeType)
@@ -273,6 +273,8 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
                                             // not leak into new folders.
                                             _cachedBaseFolders[modeMeta.ModeType] = folderMeta.CloneItemMetas();
 
+                                            UpdateFolderMeta(folderMeta, folderSection, priority);
+
                                             isUpdated = true;
                                         }
                                     }
@@ -281,8 +283,8 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
                         }
                     }
 
-                    // A folder seeded from the root General section skips the merge of its own
-                    // section in this pass. The folder section itself was not applied here.
+                    // A folder seeded from the root General section has already merged its own
+                    // section above, so it is not merged again here.
                     if (!isUpdated)
                     {
                         UpdateFolderMeta(folderMeta, folderSection, priority);
@@ -655,8 +657,7 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
         /// <param name="measureApp">The measure application.</param>
         public bool SaveMeasureAppMetas(MeasureApplication measureApp)
         {
-            // Every failure is only logged, and the method returns true even then. Callers cannot
-            // use the result to find a failed save.
+            // Every failure is logged, and the method then returns false.
             try
             {
                 bool isModified = false;
@@ -777,6 +778,8 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
             catch (Exception ex)
             {
                 Logger.WriteLineError("UpdateMeasureAppMetas error: {0}", ex.Message);
+
+                return false;
             }
 
             return true;
