@@ -651,11 +651,12 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
 
                         // A child of a multi-method item only stores a unit that differs from the
                         // one on the parent method calculator, so the child keeps inheriting the
-                        // parent value. The parent calculator is expected to have an output
-                        // section of the same name here, since FirstOrDefault is dereferenced
-                        // directly.
-                        if (methodCalSection == null || !methodCalSection.FirstOrDefault(x => x.Name == outputItemMeta.Name).
-                            Attributes.TryGetValue(param.Name, out value) ||
+                        // parent value. When the parent calculator has no output section of the
+                        // same name, the unit is stored.
+                        MeasureMetaSection parentOutputSection = methodCalSection == null ? null :
+                            methodCalSection.FirstOrDefault(x => x.Name == outputItemMeta.Name);
+
+                        if (parentOutputSection == null || !parentOutputSection.Attributes.TryGetValue(param.Name, out value) ||
                             !string.Equals(value, param.Value))
                         {
                             isUpdated = true;
