@@ -133,8 +133,8 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
                 // e.g. "RVIDd" and "RVIDs".
                 folder.Add(CreateTwoStraightLine("RV Study", MeasureTypes.TwoVerticalDistance,
                     MeasureTypes.VerticalDistance, "RVIDd", "RVIDs"));
-                folder.Add(CreateItem("RVPEP", MeasureTypes.VerticalDistance));
-                folder.Add(CreateItem("RVET", MeasureTypes.VerticalDistance));
+                folder.Add(CreateItem("RVPEP", MeasureTypes.TimeSpan));
+                folder.Add(CreateItem("RVET", MeasureTypes.TimeSpan));
                 folder.Add(CreateItem("Q-to-TV close", MeasureTypes.TimeSpan));
                 folder.Add(CreateItem("Q-to-TV open", MeasureTypes.TimeSpan));
                 folder.Add(CreateItem("Q-to-PV close", MeasureTypes.TimeSpan));
