@@ -1508,7 +1508,7 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
             var argsMeta = new Dictionary<string, List<KeyValuePair<string, string>>>();
             argsMeta[Pisa.PlaceholderKey] = new List<KeyValuePair<string, string>> { CreatePlaceHoldArg(true) };
             argsMeta[Pisa.VmaxKey] = new List<KeyValuePair<string, string>> { CreateUnitArgument(Unit.Velocity) };
-            argsMeta[Pisa.RVKey] = new List<KeyValuePair<string, string>> { CreateUnitArgument(Unit.Distance) };
+            argsMeta[Pisa.RVKey] = new List<KeyValuePair<string, string>> { CreateUnitArgument(Unit.Volume) };
             argsMeta[Pisa.EROAKey] = new List<KeyValuePair<string, string>> { CreateUnitArgument(Unit.DistanceArea) };
             argsMeta[Pisa.FlowRateKey] = new List<KeyValuePair<string, string>> { CreateUnitArgument(Unit.VolumeTime) };
             var subMeasures = new List<MeasureMetaSection>();

@@ -422,5 +422,8 @@ namespace Alsaren.Infrastructure.Enums
 
         /// <summary>VolumeTime</summary>
         VolumeTime = 82,
+
+        /// <summary>Volume</summary>
+        Volume = 83,
     }
 }
