@@ -336,7 +336,7 @@ namespace Alsaren.Modules.MeasureModule
                     if (topItem == creator)
                         creator.Initialize(null);
 
-                    _measuredResults.RemoveFeature(feature as MeasuredFeature);
+                    _measuredResults.DeleteFeature(feature as MeasuredFeature);
                     _measuredResults.UpdateIndex();
                 }
             }

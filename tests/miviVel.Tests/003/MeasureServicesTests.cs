@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Xml;
+using Alsaren.Infrastructure;
 using Alsaren.Infrastructure.Enums;
 using Alsaren.Models.Base.Persistence;
 using Alsaren.Models.Base.ProbeAndApplications;
@@ -12,6 +13,7 @@ using Alsaren.Modules.MeasureModule.Items;
 using Alsaren.Modules.MeasureModule.OBGraphs;
 using Alsaren.Modules.MeasureModule.Results;
 using Alsaren.Modules.RenderModule;
+using Alsaren.Modules.SequenceModule;
 using ScannerHost;
 using Xunit;
 
@@ -149,6 +151,16 @@ namespace miviVel.Tests.Modules
             var distance = _scanner.Draw("Distance", null, 1, 1, 4, 5);
             Assert.Equal(5, ((FloatValue)distance.Values["Distance"]).Value, 3);
             Assert.Equal(ItemStates.Finished, distance.Creator.State);
+        }
+
+        [Fact]
+        public void DeletingTheLastEntryTakesTheMeasurementOffTheWorksheet()
+        {
+            var distance = _scanner.Draw("Distance", null, 1, 1, 4, 5);
+            Func<bool> inWorksheet = () => _scanner.Program.Measure.GetScanNode().SelectMany(fetus => fetus).SelectMany(folder => folder).Contains(distance);
+            Assert.True(inWorksheet());
+            ServiceManager.Instance.GetService<ISequenceManager>().DelelteLastEntry();
+            Assert.False(inWorksheet());
         }
 
         [Fact]
