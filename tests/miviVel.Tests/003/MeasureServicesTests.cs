@@ -261,6 +261,13 @@ namespace miviVel.Tests.Modules
         }
 
         [Fact]
+        public void CsvRowsEndingInAnEmptySdCellAreImported()
+        {
+            string error;
+            Assert.True(ImportCsv("MCV", "Mine", out error, "1,30,18,20,22,", "2,34,22,24,26,"), error);
+        }
+
+        [Fact]
         public void CsvTableWithAMissingMeanIsRejected()
         {
             string error;

@@ -86,7 +86,7 @@ namespace Alsaren.Modules.MeasureModule.OBGraphs
         private string _userFilePath = null;
 
         /// <summary>
-        /// Paths of written XML files. Filled by ToXml, and on the failing branch of SaveToXml.
+        /// Paths of written XML files. Filled by ToXml, and by SaveToXml when it writes a file.
         /// </summary>
         private List<string> _cachedFiles = new List<string>();
 
@@ -108,6 +108,7 @@ namespace Alsaren.Modules.MeasureModule.OBGraphs
                 {
                     int lineIndex = 1;
                     int tableDataBeginLineIndex = 0;
+                    bool firstDataRowRead = false;
                     CsvRow row = new CsvRow();
                     // Header phase. It reads until the first data row, which follows the title
                     // row. A blank line ends reading here as well, so the parser goes on with
@@ -142,6 +143,7 @@ namespace Alsaren.Modules.MeasureModule.OBGraphs
                             }
 
                             this.UpdateTableData(row);
+                            firstDataRowRead = true;
                             // Break before lineIndex++ so that the second loop's increment numbers
                             // the next row correctly.
                             break;
@@ -149,6 +151,13 @@ namespace Alsaren.Modules.MeasureModule.OBGraphs
 
                         lineIndex++;
                         row = new CsvRow();
+                    }
+
+                    if (!firstDataRowRead)
+                    {
+                        var message = TranslateHelper.Translate("FillCSVFileByRules");
+                        errorMessage = string.Format(message, this._filePath);
+                        return false;
                     }
 
                     // Data phase. Every remaining row must fill the same optional columns as the
@@ -198,12 +207,12 @@ namespace Alsaren.Modules.MeasureModule.OBGraphs
                 if (this._xmlDocument != null && !string.IsNullOrEmpty(this._userFilePath))
                 {
                     this._xmlDocument.Save(this._userFilePath);
+                    this._cachedFiles.Add(this._userFilePath);
                     this._xmlDocument = null;
                     return true;
                 }
                 else
                 {
-                    this._cachedFiles.Add(this._userFilePath);
                     errorMessage = "FailToSaveOBTableFile";
                     return false;
                 }
@@ -298,6 +307,20 @@ namespace Alsaren.Modules.MeasureModule.OBGraphs
                 if (pos < row.LineText.Length)
                 {
                     pos++;
+                    // A comma at the end of the line leaves one empty last cell.
+                    if (pos == row.LineText.Length)
+                    {
+                        if (rows < row.Count)
+                        {
+                            row[rows] = string.Empty;
+                        }
+                        else
+                        {
+                            row.Add(string.Empty);
+                        }
+
+                        rows++;
+                    }
                 }
             }
 
