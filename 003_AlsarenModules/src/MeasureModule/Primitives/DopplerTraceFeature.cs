@@ -440,6 +440,7 @@ namespace Alsaren.Modules.MeasureModule.Primitives
                     InnerPoints.Clear();
                     TraceType = ASEType.Max;
                 }
+                _version = 1;
             }
             else if (_version == 1)
             {
