@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Alsaren.Modules.MeasureModule.ItemMetas;
 using Alsaren.Modules.MeasureModule.Items;
 using Alsaren.Modules.MeasureModule.Primitives;
@@ -36,7 +37,7 @@ namespace Alsaren.Modules.MeasureModule.Primitives
             if (meta.Args.ContainsKey(MeasureParam.CoefficientKey))
             {
                 double result = 0;
-                if (double.TryParse(meta.Args[MeasureParam.CoefficientKey].Value, out result))
+                if (double.TryParse(meta.Args[MeasureParam.CoefficientKey].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
                 {
                     Coefficient = result;
                 }
