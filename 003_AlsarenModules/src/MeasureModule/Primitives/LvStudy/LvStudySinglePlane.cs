@@ -91,7 +91,8 @@ namespace Alsaren.Modules.MeasureModule.Primitives.LvStudy
                 float ret = float.NaN;
                 // The null check is on Feature, but the length below is read from GeoFeature, so a
                 // line with a feature yet no geometry still ends in NaN.
-                if (RefItem.LvAd.Feature != null && RefItem.LvLd.Feature != null)
+                if (RefItem.LvAd != null && RefItem.LvLd != null &&
+                    RefItem.LvAd.Feature != null && RefItem.LvLd.Feature != null)
                 {
                     var fea = RefItem.LvAd.Feature;
                     ValueBase area = null;
@@ -130,7 +131,8 @@ namespace Alsaren.Modules.MeasureModule.Primitives.LvStudy
             protected override float Lvesv()
             {
                 float ret = float.NaN;
-                if (RefItem.LvAs.Feature != null && RefItem.LvLs.Feature != null)
+                if (RefItem.LvAs != null && RefItem.LvLs != null &&
+                    RefItem.LvAs.Feature != null && RefItem.LvLs.Feature != null)
                 {
                     var fea = RefItem.LvAs.Feature;
                     ValueBase area = null;
