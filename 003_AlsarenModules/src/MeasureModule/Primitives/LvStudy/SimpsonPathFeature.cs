@@ -719,6 +719,7 @@ namespace Alsaren.Modules.MeasureModule.Primitives.LvStudy
 
                 var movePointX = (Double)0;
                 var k0 = (Double)0;
+                var parallel = false;
                 // Each vertex is projected onto the base line along the drag direction, or
                 // straight down the X axis for a vertical drag.
                 if (offset.X.AlmostEquals(0, 1e-06))//vertical
@@ -729,9 +730,13 @@ namespace Alsaren.Modules.MeasureModule.Primitives.LvStudy
                 {
                     k0 = offset.Y / offset.X;
                     var b0 = InnerPoints[index0].Y - k0 * InnerPoints[index0].X;
-                    movePointX = (b1 - b0) / (k0 - k1);
+                    // A drag parallel to the base line never meets it, so the apex's height is
+                    // measured straight down the Y axis instead.
+                    parallel = k0 == k1;
+                    movePointX = parallel ? InnerPoints[index0].X : (b1 - b0) / (k0 - k1);
                 }
                 var movePointY = k1 * movePointX + b1;
+                var pastHeight = InnerPoints[index0].Y - movePointY;
 
                 var newPointX = InnerPoints[index0].X + offset.X;
                 var newPointY = InnerPoints[index0].Y + offset.Y;
@@ -754,6 +759,14 @@ namespace Alsaren.Modules.MeasureModule.Primitives.LvStudy
                         {//x
                             movePointX = InnerPoints[index].X;
                             movePointY = k1 * movePointX + b1;
+                        }
+                        else if (parallel)
+                        {
+                            // Each vertex follows the drag in proportion to its height over the
+                            // base line, which is what the projection gives for any other drag.
+                            movePointY = k1 * InnerPoints[index].X + b1;
+                            InnerPoints[index] += (InnerPoints[index].Y - movePointY) / pastHeight * offset;
+                            continue;
                         }
                         else
                         {
