@@ -215,11 +215,13 @@ namespace Alsaren.Modules.MeasureModule.Primitives
                     else if (GeoFeature.ActivePointIndex >= 10)
                     {
                         // 回退时移除一组。每组10个点
-                        for (int i = 10; i > 0; i--)
+                        // The trace is rebuilt from the points before the last group, so the
+                        // removed points are always the trailing ones.
+                        var remaining = GeoFeature.Points.Take(GeoFeature.Points.Count - 10).ToList();
+                        GeoFeature.ClearPoints();
+                        foreach (var point in remaining)
                         {
-                            // RemovePoint removes the first point equal to Points.Last(), so a
-                            // repeated coordinate earlier in the trace is removed in its place.
-                            GeoFeature.RemovePoint(GeoFeature.Points.Last());
+                            GeoFeature.AddPoint(point);
                         }
                         GeoFeature.ActivePoint = GeoFeature.Points.Last();
                         GeoFeature.ActivePoint.SynchToMainMonitorScreen(GeoFeature.HostArea);
