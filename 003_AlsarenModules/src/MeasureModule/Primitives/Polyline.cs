@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media;
@@ -52,7 +53,7 @@ namespace Alsaren.Modules.MeasureModule.Primitives
             if (tension != null)
             {
                 // A value that fails to parse leaves f at 0, which turns spline smoothing off.
-                double.TryParse(tension.Value, out f);
+                double.TryParse(tension.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out f);
             }
 
             SplineTension = f;
@@ -373,6 +374,11 @@ namespace Alsaren.Modules.MeasureModule.Primitives
                     {
                         area      = Area(RefItem.GeoFeature.Points);
                         perimeter = Perimeter(RefItem.GeoFeature.Points);
+                        if (RefItem.GeoFeature.IsClosed && RefItem.GeoFeature.Points.Count > 2)
+                        {
+                            var pts = RefItem.GeoFeature.Points;
+                            perimeter += (float)(pts[pts.Count - 1] - pts[0]).Length;
+                        }
                     }
 
                     foreach (var item in Outputs)
@@ -421,8 +427,8 @@ namespace Alsaren.Modules.MeasureModule.Primitives
             }
 
             /// <summary>
-            /// Sums the open path only. No closing segment back to the start is added, so closed
-            /// shapes rely on the moving point lying on the start.
+            /// Sums the open path only. No closing segment back to the start is added here; the
+            /// caller adds it for closed shapes.
             /// </summary>
             internal static float Perimeter(IReadableList<Point> points)
             {
