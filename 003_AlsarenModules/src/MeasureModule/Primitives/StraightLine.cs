@@ -522,7 +522,7 @@ namespace Alsaren.Modules.MeasureModule.Primitives
 
                             break;
                         case PointAction.New:
-                            GeoFeature.EndPoint = args.LogicPoint;
+                            GeoFeature.EndPoint = BaseType == MeasureTypes.Pht ? new Point(args.LogicPoint.X, GeoFeature.EndPoint.Y) : args.LogicPoint;
                             GeoFeature.ActivePointIndex = -1;
                             State = ItemStates.Finished;
                             if (BaseType == MeasureTypes.VerticalDistance || BaseType == MeasureTypes.TimeSpan || BaseType == MeasureTypes.Pht)
