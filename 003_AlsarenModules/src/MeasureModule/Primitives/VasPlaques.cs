@@ -346,11 +346,11 @@ namespace Alsaren.Modules.MeasureModule.Primitives
 
                 if (DistancesInZone.Count > 0)
                 {
-                    // Std holds the population variance (the mean squared deviation) with no
-                    // square root. Example: values 1 and 3 give a mean of 2 and (1+1)/2 = 1.
+                    // Std holds the population standard deviation (the square root of the mean
+                    // squared deviation). Example: values 1 and 3 give a mean of 2 and sqrt((1+1)/2) = 1.
                     Max = DistancesInZone.Max(x => x.Value);
                     Mean = DistancesInZone.Average(x => x.Value);
-                    Std = (float)DistancesInZone.Average(x => Math.Pow(x.Value - Mean, 2));
+                    Std = (float)Math.Sqrt(DistancesInZone.Average(x => Math.Pow(x.Value - Mean, 2)));
 
                     IsEmpty = false;
                 }
