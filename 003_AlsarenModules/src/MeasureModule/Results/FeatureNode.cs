@@ -208,10 +208,9 @@ namespace Alsaren.Modules.MeasureModule.Results
 
         private void OnStatisticChanged()
         {
-            // Only the first top-level row (Parent null) is told; the rest of the tree is reached
+            // Every top-level row (Parent null) is told; the rest of each tree is reached
             // through it.
-            var item = Rows.FirstOrDefault(x => x != null && x.Parent == null);
-            if (item != null)
+            foreach (var item in Rows.Where(x => x != null && x.Parent == null).ToList())
             {
                 item.OnStatisticChanged();
             }
@@ -279,8 +278,7 @@ namespace Alsaren.Modules.MeasureModule.Results
         }
 
         /// <summary>
-        /// Walks the whole subtree, removing value rows from the flat list; nested feature rows are
-        /// only descended into.
+        /// Walks the whole subtree, removing value rows and nested feature rows from the flat list.
         /// </summary>
         private void RemoveChildRow(FeatureRow row)
         {
@@ -291,6 +289,7 @@ namespace Alsaren.Modules.MeasureModule.Results
             foreach (var featureRow in row.ChildFeatureRows)
             {
                 RemoveChildRow(featureRow);
+                _rows.Remove(featureRow);
             }
         }
 
