@@ -143,6 +143,9 @@ namespace miviVel.Tests.Modules
             var percentile = new GrowthPercentile(OBTableCategory.EFW, "Hadlock", new FloatValue("EFW") { Value = 1635, Unit = Unit.g }, "EFW");
             percentile.Update(32 * 7);
             Assert.Equal(0.1, percentile.Percentage, 2);
+            // The same age again keeps the result.
+            percentile.Update(32 * 7);
+            Assert.Equal(0.1, percentile.Percentage, 2);
         }
 
         [Fact]

@@ -125,7 +125,7 @@ namespace Alsaren.Modules.MeasureModule.Results
         internal GrowthPercentile Clone(FloatValue floatValue)
         {
             // Copying Status, Percentage and limitation keeps the source's result in case Update
-            // takes no new value; Update either recomputes the result or resets it.
+            // takes no new value; Update recomputes, keeps or resets the result.
             GrowthPercentile growthPercentile = new GrowthPercentile(this._category, this._author, floatValue, this._measureNomenclature)
             {
                 _limitation = this._limitation,
@@ -145,8 +145,8 @@ namespace Alsaren.Modules.MeasureModule.Results
         /// <param name="gaInDays">The ga in days.</param>
         public void Update(float gaInDays)
         {
-            // Passing the same age again, or an age when percentiles are not allowed, lands in the
-            // Reset branch and clears the result instead of keeping it.
+            // Passing the same age again keeps the result; an age when percentiles are not allowed
+            // lands in the Reset branch and clears the result.
             if (!NumericTools.AlmostEquals(this._gaInDays, gaInDays) && this.AllowUpdate())
             {
                 this._gaInDays = gaInDays;
@@ -162,7 +162,7 @@ namespace Alsaren.Modules.MeasureModule.Results
                     this.Reset();
                 }
             }
-            else
+            else if (!this.AllowUpdate())
             {
                 this.Reset();
             }
