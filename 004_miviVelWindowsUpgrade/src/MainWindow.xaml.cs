@@ -154,9 +154,16 @@ namespace miviVel.Windows.Upgrade
                         var processList = Process.GetProcessesByName(processName);
                         foreach (var process in processList)
                         {
-                            // Kill throws if the process has already exited or access is denied,
-                            // which ends the whole upgrade with the error message.
-                            process.Kill();
+                            // Kill throws if the process has already exited or access is denied;
+                            // such a process is skipped.
+                            try
+                            {
+                                process.Kill();
+                            }
+                            catch (Exception ex)
+                            {
+                                FileHelper.AppendWriteFile("UpgradeLog.txt", ex.Message + "|" + ex.StackTrace);
+                            }
                         }
                         Thread.Sleep(100);
                         //顺便杀死RtmpServer进程
@@ -198,8 +205,8 @@ namespace miviVel.Windows.Upgrade
             {
                 OnUpload(100);
             }
-            // The staged folder is removed even if some copies failed; those failures are only in
-            // the log.
+            // The staged folder is removed only after every copy succeeded; a failed copy stops
+            // the upgrade before this point.
             if (Directory.Exists(updateTemp))
             {
                 Directory.Delete(updateTemp, true);
@@ -256,6 +263,7 @@ namespace miviVel.Windows.Upgrade
                         catch(Exception ex)
                         {
                             FileHelper.AppendWriteFile("UpgradeLog.txt", DateTime.Now.ToString("yyyyMMdd-HHmmss fff ") + "" + ex.Message + "|" + ex.StackTrace+ "\n\r");
+                            throw;
                         }
                     }
 
@@ -268,7 +276,7 @@ namespace miviVel.Windows.Upgrade
                 // every occurrence.
                 MoveFiles(folder, folder.Replace(srcFolder, targetFolder));
             }
-            // Reports 100 when the top folder is finished even if some files failed.
+            // Reports 100 when the top folder is finished.
             if (progressCallback != null) progressCallback(100);
         }
 
