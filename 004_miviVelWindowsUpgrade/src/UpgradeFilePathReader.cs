@@ -201,7 +201,7 @@ namespace miviVel.Windows.Upgrade
                 {
                     // The manifest itself is never packaged.
                     if (item.Key.IndexOf("FileList.json") > -1) continue;
-                    var currentFilePath = item.Key.Replace("RootPath\\", rootPath + "\\");
+                    var currentFilePath = item.Key.Replace("RootPath\\", tempClientPath + "\\");
                     var tempFilePath2 = item.Key.Replace("RootPath\\", "");
                     var file = tempFilePath + "\\" + tempFilePath2;
                     var tempFileInfo = new FileInfo(currentFilePath);
@@ -215,7 +215,10 @@ namespace miviVel.Windows.Upgrade
                     // tempFilePath.
                     File.Delete(file);
                 }
-                catch { }
+                catch (Exception ex)
+                {
+                    FileHelper.AppendWriteFile("InstallLog.txt", ex.Message + "|" + ex.StackTrace);
+                }
             }
             if (System.IO.Directory.Exists(tempClientPath))
             {
@@ -240,7 +243,7 @@ namespace miviVel.Windows.Upgrade
                 process.StartInfo.CreateNoWindow = true;
                 process.StartInfo.Verb = "runas";
                 process.Start();
-                process.WaitForExit(1000 * 10);
+                process.WaitForExit();
             }
         }
     }
