@@ -143,7 +143,7 @@ namespace miviVel.Windows.Upgrade
                     ArchiveEncoding = encoding,
                     LeaveStreamOpen = false
                 };
-                var archive = ArchiveFactory.Open(zipFile);
+                using (var archive = ArchiveFactory.Open(zipFile))
                 foreach (var entry in archive.Entries)
                 {
                     if (!entry.IsDirectory)
