@@ -51,9 +51,9 @@ namespace PushApp.Helpers
 
         public void Stop()
         {
-            // Stop does nothing once the device has stopped by itself, so _videoSource stays set
-            // and a later Start is ignored.
-            if (_videoSource != null && _videoSource.IsRunning)
+            // Stop also releases a device that has stopped by itself, so a later Start can open
+            // it again.
+            if (_videoSource != null)
             {
                 _videoSource.NewFrame -= OnNewFrame;
                 _videoSource.Stop();
