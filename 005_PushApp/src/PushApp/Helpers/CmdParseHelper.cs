@@ -65,7 +65,8 @@ namespace PushApp.Helpers
                         if (camera != null)
                         {
                             // The camera's chosen capability supplies the frame size. It is at
-                            // most 1280x720 and is picked in DeviceHelper.
+                            // most 1280x720 when the camera offers such a size, and is picked in
+                            // DeviceHelper.
                             CommonConfig.CameraResolution = camera.VideoResolution.FrameSize;
                             CommonConfig.PushConfig.CameraDeviceId = camera.Source;
                             PushManager.Instance.SelectedCameraResolution = camera.VideoResolution;

@@ -153,11 +153,12 @@ namespace PushApp.Helpers
             if (camera != null)
             {
                 // Picks the largest capability within 1280x720 by pixel count. If none fits,
-                // resolution is null and the FrameSize access in the log line throws.
-                var resolution = camera.VideoCapabilities.Where(c => c.FrameSize.Width <= 1280 && c.FrameSize.Height <= 720).OrderByDescending(c => c.FrameSize.Width * c.FrameSize.Height).FirstOrDefault();
+                // the smallest capability is taken, so callers always get a frame size.
+                var resolution = camera.VideoCapabilities.Where(c => c.FrameSize.Width <= 1280 && c.FrameSize.Height <= 720).OrderByDescending(c => c.FrameSize.Width * c.FrameSize.Height).FirstOrDefault()
+                    ?? camera.VideoCapabilities.OrderBy(c => c.FrameSize.Width * c.FrameSize.Height).FirstOrDefault();
 
                 camera.VideoResolution = resolution;
-                PushLogger.WriteLineInfo($"Set Camera :{id},Resolution:{resolution.FrameSize}");
+                PushLogger.WriteLineInfo($"Set Camera :{id},Resolution:{resolution?.FrameSize}");
                 return camera;
             }
 
@@ -184,10 +185,11 @@ namespace PushApp.Helpers
 
             if (terminal != null)
             {
-                var resolution = terminal.VideoCapabilities.Where(c => c.FrameSize.Width <= 1280 && c.FrameSize.Height <= 720).OrderByDescending(c => c.FrameSize.Width * c.FrameSize.Height).FirstOrDefault();
+                var resolution = terminal.VideoCapabilities.Where(c => c.FrameSize.Width <= 1280 && c.FrameSize.Height <= 720).OrderByDescending(c => c.FrameSize.Width * c.FrameSize.Height).FirstOrDefault()
+                    ?? terminal.VideoCapabilities.OrderBy(c => c.FrameSize.Width * c.FrameSize.Height).FirstOrDefault();
 
                 terminal.VideoResolution = resolution;
-                PushLogger.WriteLineInfo($"Set Terminal :{id},Resolution:{resolution.FrameSize}");
+                PushLogger.WriteLineInfo($"Set Terminal :{id},Resolution:{resolution?.FrameSize}");
                 return terminal;
             }
 
