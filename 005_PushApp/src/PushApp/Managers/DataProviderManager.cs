@@ -14,7 +14,7 @@ namespace PushApp.Managers {
     public class DataProviderManager {
         private ConcurrentDictionary<string, IDataProvider> _providers;
         private static DataProviderManager _instance;
-        private string _guestProvideId;
+        private string _guestProvideId = string.Empty;
 
         /// <summary>
         /// The lazy instance is created without a lock, so the first access should happen on a
