@@ -51,6 +51,7 @@ namespace TrainingPushApp {
             }
             catch (Exception exception) {
                 PushLogger.WriteLineError(string.Format("Start Training Push App Error:{0}", exception));
+                KillApp();
             }
         }
 
