@@ -3,6 +3,7 @@ using System.IO;
 using System.IO.Pipes;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
 using System.Text;
 using System.Threading;
@@ -144,6 +145,30 @@ namespace miviVel.Tests.PushApp
                     DataProviderManager.Instance.StopCamera(CommonConfig.PushConfig.CameraDeviceId, "Camera");
                 }
             }
+        }
+
+        [Fact]
+        public void GuestFrameWithAPaddedStrideCopiesEachRowIntoTheFrameBuffer()
+        {
+            var player = new SmartPlayer(new GuestInfo("rtmp://127.0.0.1/live/guest|2|2"), "guest");
+            byte[] received = null;
+            player.VideoFrameReceived += (s, e) => received = e.FrameData.Data.ToArray();
+            // Two rows of 2 pixels, each row padded to a 16-byte stride.
+            var plane = Enumerable.Range(0, 32).Select(i => (byte)i).ToArray();
+            var pinned = GCHandle.Alloc(plane, GCHandleType.Pinned);
+            var frame = Marshal.AllocHGlobal(Marshal.SizeOf<NT_SP_VideoFrame>());
+            try
+            {
+                Marshal.StructureToPtr(new NT_SP_VideoFrame { width_ = 2, height_ = 2, plane0_ = pinned.AddrOfPinnedObject(), stride0_ = 16 }, frame, false);
+                typeof(SmartPlayer).GetMethod("VideoDataCallback", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(player, new object[] { IntPtr.Zero, IntPtr.Zero, 0u, frame });
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(frame);
+                pinned.Free();
+            }
+            Assert.Equal(plane.Take(8).Concat(plane.Skip(16).Take(8)), received);
         }
     }
 }

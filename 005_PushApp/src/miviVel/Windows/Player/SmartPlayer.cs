@@ -267,6 +267,7 @@ namespace miviVel.Windows.Player
                         throw new InvalidOperationException("Stop player failed.");
                     }
                     PushLogger.WriteLineInfo("SmartPlayer Stop Successfully!!");
+                    IsPlaying = false;
                 }
             }
         }
@@ -422,8 +423,11 @@ namespace miviVel.Windows.Player
             {
                 return;
             }
-            var length = frame.stride0_ * frame.height_;
-            Marshal.Copy(frame.plane0_, _frameBuffer, 0, length);
+            var lineSize = frame.width_ * 4;
+            for (var row = 0; row < frame.height_; row++)
+            {
+                Marshal.Copy(IntPtr.Add(frame.plane0_, row * frame.stride0_), _frameBuffer, row * lineSize, lineSize);
+            }
         }
 
         private void EventCallback(IntPtr handle, IntPtr userData, uint eventId, long param1, long param2, ulong param3, string param4, string param5, IntPtr param6)
