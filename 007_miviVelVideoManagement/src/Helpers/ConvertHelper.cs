@@ -100,10 +100,8 @@ namespace miviVel.Video.Management.Helpers
             {
                 return defaultValue;
             }
-            // defaultValue only applies to blank input. TryParse overwrites it, so unparseable
-            // text returns 0.
-            Int32.TryParse(str, out defaultValue);
-            return defaultValue;
+            // Blank or unparseable text returns defaultValue.
+            return Int32.TryParse(str, out Int32 result) ? result : defaultValue;
         }
         /// <summary>
         /// 转换为Float类型
@@ -118,8 +116,7 @@ namespace miviVel.Video.Management.Helpers
                 return defaultValue;
             }
             // Same rule as ToInt. Parsing follows the current culture, unlike ToObject.
-            float.TryParse(str, out defaultValue);
-            return defaultValue;
+            return float.TryParse(str, out float result) ? result : defaultValue;
         }
 
         /// <summary>
@@ -134,9 +131,8 @@ namespace miviVel.Video.Management.Helpers
             {
                 return defaultValue;
             }
-            // Same rule as ToInt: unparseable text returns 0, not defaultValue.
-            long.TryParse(str, out defaultValue);
-            return defaultValue;
+            // Same rule as ToInt: unparseable text returns defaultValue.
+            return long.TryParse(str, out long result) ? result : defaultValue;
         }
 
         /// <summary>
