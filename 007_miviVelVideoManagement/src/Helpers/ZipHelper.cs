@@ -221,12 +221,14 @@ namespace miviVel.Video.Management.Helpers
                 readerOptions.ArchiveEncoding = archiveEncoding;
                 readerOptions.LeaveStreamOpen = false;
 
-                var archive = ArchiveFactory.Open(zipFile);
-                foreach (var entry in archive.Entries)
+                using (var archive = ArchiveFactory.Open(zipFile))
                 {
-                    if (!entry.IsDirectory && IsInsideDirectory(outDirectory, entry.Key))
+                    foreach (var entry in archive.Entries)
                     {
-                        entry.WriteToDirectory(outDirectory, new ExtractionOptions { Overwrite = true, ExtractFullPath = true });
+                        if (!entry.IsDirectory && IsInsideDirectory(outDirectory, entry.Key))
+                        {
+                            entry.WriteToDirectory(outDirectory, new ExtractionOptions { Overwrite = true, ExtractFullPath = true });
+                        }
                     }
                 }
             }
