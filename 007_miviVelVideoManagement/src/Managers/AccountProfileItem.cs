@@ -46,6 +46,10 @@ namespace miviVel.Video.Management.Managers
                     //Update user profile in list
                     profile.AccountPassord = password;
                 }
+                else
+                {
+                    profile.AccountPassord = string.Empty;
+                }
                 profile.ProcessId = processId;
                 profile.IsRememberPassword = rememberPassword;
                 profile.AutoLogin = autoLogin;

@@ -71,6 +71,11 @@ namespace miviVel.Tests.VideoManagement
                 Assert.Equal("Public", video.Description);
                 await client.DeleteVideo(id);
                 Assert.Empty(await client.GetVideoList("", 0, 20));
+
+                // Signing in again with remember-password off drops the password saved before.
+                await login.LoginAsync(1, "teacher", "secret", LoginSource.UIManagement, false);
+                Assert.Equal(LoginStatus.Success, answer.LoginStatus);
+                Assert.Equal(string.Empty, login.ProfileOfLastLogin.AccountPassord);
                 client.Dispose();
             }
         }
