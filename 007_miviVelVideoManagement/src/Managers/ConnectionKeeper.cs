@@ -28,6 +28,7 @@ namespace miviVel.Video.Management.Managers
         public void Start()
         {
             _stopped = false;
+            _waitEvent.Reset();
 
             // The first check is queued on a pool thread after the delay, so Start returns at
             // once.
@@ -122,6 +123,7 @@ namespace miviVel.Video.Management.Managers
         public void Start()
         {
             _stopped = false;
+            _waitEvent.Reset();
             DoHeartRate();
         }
 
