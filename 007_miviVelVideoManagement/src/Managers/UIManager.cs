@@ -131,16 +131,21 @@ namespace miviVel.Video.Management.Managers
             {
                 throw new NullReferenceException("Hint message indicator creator is null");
             }
+            IHintMessageIndicator createdIndicator = null;
+            if (_hintMessageIndicator == null)
+            {
+                AppManager.Instance.MainDispatcher.Invoke(() =>
+                   createdIndicator =
+                   _hintMessageIndicatorCreator.Invoke());
+            }
             lock (_showHintMessageLocker)
             {
                 if (_hintMessageIndicator == null)
                 {
-                    AppManager.Instance.MainDispatcher.Invoke(() =>
-                       _hintMessageIndicator =
-                       _hintMessageIndicatorCreator.Invoke());
+                    _hintMessageIndicator = createdIndicator;
                 }
-                _hintMessageIndicator.Show(message);
             }
+            _hintMessageIndicator.Show(message);
         }
 
         public MessageBoxResult ShowMessageBox(string title, string message,
