@@ -387,14 +387,17 @@ namespace miviVel.Video.Management.Managers
         private object GetLocker(string path)
         {
             Object locker = null;
-            if (_videoLocks.ContainsKey(path))
+            lock (_videoLocks)
             {
-                _videoLocks.TryGetValue(path, out locker);
-            }
-            else
-            {
-                locker = new object();
-                _videoLocks.Add(path, locker);
+                if (_videoLocks.ContainsKey(path))
+                {
+                    _videoLocks.TryGetValue(path, out locker);
+                }
+                else
+                {
+                    locker = new object();
+                    _videoLocks.Add(path, locker);
+                }
             }
             return locker;
         }
