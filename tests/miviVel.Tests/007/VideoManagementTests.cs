@@ -130,7 +130,11 @@ namespace miviVel.Tests.VideoManagement
                 client.ProcessChanged += (s, e) => cancel.Cancel();
                 Assert.Equal(string.Empty, client.UploadVideo("u1", "Case", file, cancel.Token).PlayVideoUrl);
 
+                string recordedVid = null;
+                client.ProcessChanged += (s, e) => recordedVid = recordedVid ?? UploadRecorder.GetRecorderInfo(Directory.GetFiles(_folder, "*.txt").Single()).Vid;
                 var done = client.UploadVideo("u2", "Case", file, CancellationToken.None);
+                // The finished upload answers the vid its record carried, not a fresh one.
+                Assert.Equal(recordedVid, done.Vid);
                 Assert.StartsWith(vod.Url, done.PlayVideoUrl);
                 // 1,300,000 bytes are three chunks of 512 KB: one before the cancel, two after.
                 Assert.Equal(3, vod.Requests.Count(r => r.EndsWith("/UploadVideo")));

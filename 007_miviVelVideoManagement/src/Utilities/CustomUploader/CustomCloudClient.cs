@@ -38,10 +38,10 @@ namespace miviVel.Video.Management.Utilities.CustomUploader
 
             // 512 is in kilobytes. UpLoadFile multiplies it by 1024, so each chunk is 524,288
             // bytes.
-            string returnVideoId = UpLoadFile(uploadId, title, filePath, 512, Id, recorder, cancellationToken);
+            string returnVideoId = UpLoadFile(uploadId, title, filePath, 512, Id, recorder, cancellationToken, out string uploadVid);
             var recordInfo = UploadRecorder.GetRecorderInfo(recorderFilePath);
-            // Falls back to a fresh id when no record can be read back.
-            string vid = recordInfo?.Vid ?? IdHelper.Generate<string>();
+            // Uses the vid from the upload, then the record, and falls back to a fresh id.
+            string vid = uploadVid ?? recordInfo?.Vid ?? IdHelper.Generate<string>();
 
             return new UploadInfo(returnVideoId, vid);
 
@@ -85,8 +85,9 @@ namespace miviVel.Video.Management.Utilities.CustomUploader
             return BitConverter.ToString(md5Hash).Replace("-", "");
         }
 
-        private string UpLoadFile(string uploadId, string title, string filePath, int byteCount, string clientId, UploadRecorder recorder, CancellationToken cancelToken)
+        private string UpLoadFile(string uploadId, string title, string filePath, int byteCount, string clientId, UploadRecorder recorder, CancellationToken cancelToken, out string uploadVid)
         {
+            uploadVid = null;
             // Converts kilobytes to bytes, for example 512 becomes 524,288.
             byteCount = byteCount * 1024;
             UploadWebClient webClient = new UploadWebClient(_clientConfiguration.ConnectionTimeout);
@@ -126,6 +127,7 @@ namespace miviVel.Video.Management.Utilities.CustomUploader
                 {
                     vid = IdHelper.Generate<string>();
                 }
+                uploadVid = vid;
                 while (position < fs.Length && !cancelToken.IsCancellationRequested)
                 {
                     // Hashing left the stream at its end, so every pass seeks back to the offset
