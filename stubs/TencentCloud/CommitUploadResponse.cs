@@ -8,5 +8,8 @@ namespace TencentCloud.Vod.V20180717.Models
     {
         /// <summary>The media's address.</summary>
         public string MediaUrl { get; set; }
+
+        /// <summary>The media's id.</summary>
+        public string FileId { get; set; }
     }
 }

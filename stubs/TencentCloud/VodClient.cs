@@ -70,7 +70,8 @@ namespace TencentCloud.Vod.V20180717
             File.Delete(session);
             return new CommitUploadResponse
             {
-                MediaUrl = "http://" + Bucket + ".vod2.myqcloud.com" + path
+                MediaUrl = "http://" + Bucket + ".vod2.myqcloud.com" + path,
+                FileId = request.VodSessionKey
             };
         }
 

@@ -13,10 +13,12 @@ using miviVel.Video.Management.Utilities;
 using miviVel.Video.Management.Utilities.CustomUploader;
 using miviVel.Video.Management.Utilities.miviVelUploader;
 using miviVelServer;
+using Newtonsoft.Json;
 using NPOI.HSSF.UserModel;
 using QRCodeGenerator = QRCoder.QRCodeGenerator;
 using QRCodeHelper = miviVel.Video.Management.Helpers.QRCodeHelper;
 using SharpCompress.Archives.Zip;
+using TencentCloud.Vod.V20180717.Models;
 using VodHttpServer;
 using Xunit;
 
@@ -188,6 +190,7 @@ namespace miviVel.Tests.VideoManagement
             Assert.Throws<IOException>(() => client.UploadVideo("u1", "Heart", file, CancellationToken.None));
             var record = Directory.GetFiles(Config.RecorderFileDic).Single();
             Assert.Equal(1024 * 1024, UploadRecorder.GetRecorderInfo(record).Offset);
+            var session = JsonConvert.DeserializeObject<ApplyUploadResponse>(UploadRecorder.GetRecorderInfo(record).Context).VodSessionKey;
 
             var finished = new TaskCompletionSource<UploadRecorderArgs>();
             manager.UploadFinished += (s, e) => finished.TrySetResult(e);
@@ -195,6 +198,8 @@ namespace miviVel.Tests.VideoManagement
             Assert.Same(finished.Task, await Task.WhenAny(finished.Task, Task.Delay(20000)));
             Assert.StartsWith("http://127.0.0.1:9/", finished.Task.Result.Url);
             Assert.EndsWith("/heart.mp4", finished.Task.Result.Url);
+            // The video is registered under the file id the commit of the resumed session answers.
+            Assert.Equal(session, finished.Task.Result.VId);
             var stored = Directory.GetFiles(Path.Combine(_folder, "cos"), "heart.mp4", SearchOption.AllDirectories).Single();
             Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(stored));
             Assert.False(File.Exists(record));

@@ -72,8 +72,8 @@ namespace miviVel.Video.Management.Utilities.miviVelUploader
             //文件填写上传进度
             UploadRecorder recorder = new UploadRecorder(recorderPath);
             CommitUploadResponse resp = DoUpload(uploadId, title, filePath, recorder, cancellationToken);
-            // Falls back to a generated id when no recorder info can be read.
-            string vid = UploadRecorder.GetRecorderInfo(recorderPath)?.Vid ?? IdHelper.Generate<string>();
+            // Falls back to a generated id when the commit response carries no file id.
+            string vid = resp.FileId ?? IdHelper.Generate<string>();
             int startIndex = resp.MediaUrl.IndexOf("myqcloud.com") + "myqcloud.com".Length;
             string videoUrl = resp.MediaUrl.Substring(startIndex);
             return new UploadInfo(Config.VideoSettingInfo.Url + videoUrl, vid);
@@ -320,6 +320,7 @@ namespace miviVel.Video.Management.Utilities.miviVelUploader
                         req.Recorder.deleteRecorder();
                         // 暂停成断点续传,删除本地文件，会话要从新获取，不删除要再次让跳转到下个任务
                         cosXml.AbortMultiUpload(new AbortMultipartUploadRequest(bucket, key, uploadId));
+                        req.CancellationToken.ThrowIfCancellationRequested();
                     }
                     else
                     {
