@@ -705,6 +705,7 @@ namespace miviVel.Video.Management.ViewModels
             catch (Exception ex)
             {
                 Logger.WriteLineError($"OnExecuteSubmitCommand error. ex: {ex}");
+                AppManager.Instance.MainDispatcher.Invoke(() => IsBusy = false);
             }
         }
 
@@ -787,6 +788,11 @@ namespace miviVel.Video.Management.ViewModels
             catch (Exception ex)
             {
                 Logger.WriteLineError($"Add video error. ex: {ex}");
+                AppManager.Instance.MainDispatcher.Invoke(() =>
+                {
+                    IsBusy = false;
+                    _uIManager.ShowHintMessage(TranslateHelper.Translate("SubmissionFailed"));
+                });
             }
         }
 
