@@ -247,10 +247,13 @@ namespace miviVel.Video.Management.ViewModels
                         }
                         foreach (var item in cheeckList)
                         {
-                            // Files are named after titles, so two checked videos with the same
-                            // title write to the same PNG and only the last one ends up in the
-                            // zip.
+                            // Files are named after titles; a second checked video with the same
+                            // title adds its id, so each video keeps its own PNG in the zip.
                             var name = $"{item.Title}.png";
+                            if (File.Exists(Path.Combine(QRPath, name)))
+                            {
+                                name = $"{item.Title}_{item.Id}.png";
+                            }
                             var destPath = Path.Combine(QRPath, name);
 
                             var content = htmlUrl + item.Id;
