@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using Alsaren.IUS.Common.Log;
 using Alsaren.IUS.Common.Utilities;
 using Alsaren.miviVel.Common.Client.Shared.Common.ViewModels;
 using miviVel.Video.Management.Managers;
@@ -29,7 +30,15 @@ namespace miviVel.Video.Management.ViewModels
 
         private async void OnLoadedAsync()
         {
-            await DoActionAsync();
+            try
+            {
+                await DoActionAsync();
+            }
+            catch (Exception ex)
+            {
+                // A failing action is logged and still ends with the modal closed.
+                Logger.WriteLineError($"ModalAction error. ex: {ex}");
+            }
         }
 
         private async Task DoActionAsync()
@@ -37,10 +46,16 @@ namespace miviVel.Video.Management.ViewModels
             IsBusy = true;
             // The action runs on a thread-pool thread, so it must not touch WPF objects owned by
             // the UI thread.
-            await Task.Run(() => { this._action(); });
-            IsBusy = false;
+            try
+            {
+                await Task.Run(() => { this._action(); });
+            }
+            finally
+            {
+                IsBusy = false;
 
-            OnClosedRequest();
+                OnClosedRequest();
+            }
         }
     }
 }
