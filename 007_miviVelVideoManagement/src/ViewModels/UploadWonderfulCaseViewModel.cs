@@ -548,6 +548,10 @@ namespace miviVel.Video.Management.ViewModels
                         IsBusy = false; _uiManager.ShowHintMessage("SubmitCompleted");
                         OnClosedRequest();
                     }
+                    else
+                    {
+                        IsBusy = false;
+                    }
                 }
                 else
                 {
@@ -647,6 +651,13 @@ namespace miviVel.Video.Management.ViewModels
                 this._uiManager.ShowHintMessage("SubmitCompleted");
                 OnClosedRequest();
             }
+            else
+            {
+                Application.Current.Dispatcher.Invoke(() =>
+                {
+                    IsBusy = false;
+                });
+            }
         }
         /// <summary>
         /// Used for edits when a new local video was uploaded. The uploaded URL becomes the case's
@@ -672,6 +683,13 @@ namespace miviVel.Video.Management.ViewModels
                 });
                 this._uiManager.ShowHintMessage("SubmitCompleted");
                 OnClosedRequest();
+            }
+            else
+            {
+                Application.Current.Dispatcher.Invoke(() =>
+                {
+                    IsBusy = false;
+                });
             }
         }
 
@@ -699,6 +717,13 @@ namespace miviVel.Video.Management.ViewModels
                 });
                 this._uiManager.ShowHintMessage("SubmitCompleted");
                 OnClosedRequest();
+            }
+            else
+            {
+                Application.Current.Dispatcher.Invoke(() =>
+                {
+                    IsBusy = false;
+                });
             }
         }
         #endregion
