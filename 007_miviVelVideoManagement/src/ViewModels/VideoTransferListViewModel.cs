@@ -100,8 +100,8 @@ namespace miviVel.Video.Management.ViewModels
         /// <summary>
         /// Runs when a file transfer finishes. It reads the saved upload model from the temp file,
         /// uploads the poster, then registers the video with the server. The row is updated, or a
-        /// finished row is inserted at the top if none exists. Any failure is only logged, so the
-        /// row keeps its last progress text.
+        /// finished row is inserted at the top if none exists. Any failure is logged and shown in a
+        /// message box, and the row keeps its last progress text.
         /// </summary>
         private async void OnUploadFinished(object sender, UploadRecorderArgs e)
         {
@@ -151,6 +151,10 @@ namespace miviVel.Video.Management.ViewModels
             catch (Exception ex)
             {
                 Logger.WriteLineError($"OnUploadFinished error:{ex}");
+                AppManager.Instance.MainDispatcher.Invoke(() =>
+                {
+                    AppManager.Instance.GetManager<IUIManager>().ShowMessageBox(TranslateHelper.Translate("PromptMessage"), TranslateHelper.Translate("SubmissionFailed"));
+                });
             }
         }
 
