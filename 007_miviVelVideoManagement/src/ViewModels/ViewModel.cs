@@ -46,7 +46,7 @@ namespace miviVel.Video.Management.ViewModels
             // property in the given order.
             foreach (var expression in propertyExpressions)
             {
-                this.OnPropertyChanged(expression);
+                this.OnPropertyChanged<object>(expression);
             }
         }
 
