@@ -20,7 +20,7 @@ namespace miviVel.Video.Management.Views.Controls
         }
 
         public static readonly DependencyProperty DirectionProperty =
-        DependencyProperty.Register("Direction", typeof(PlacementDirection), typeof(BlackToolTip), new PropertyMetadata(null));
+        DependencyProperty.Register("Direction", typeof(PlacementDirection), typeof(BlackToolTip), new PropertyMetadata(default(PlacementDirection)));
         public PlacementDirection Direction
         {
             get { return (PlacementDirection)GetValue(DirectionProperty); }
