@@ -77,12 +77,11 @@ namespace miviVel.Video.Management.Views.Controls
         }
 
         /// <summary>
-        /// Enter runs the search only when no ClearCommand is set; with a ClearCommand bound, Enter
-        /// does nothing here.
+        /// Enter runs the search whether or not a ClearCommand is set.
         /// </summary>
         private void SearchTextBox_KeyDown(object sender, KeyEventArgs e)
         {
-            if (e.Key == Key.Return && ClearCommand == null)
+            if (e.Key == Key.Return)
             {
                 // The command receives null, so it must read the search text from its own binding;
                 // a missing SearchCommand is ignored.
