@@ -28,8 +28,8 @@ namespace miviVel.Video.Management.Views
         /// <param name="routedEventArgs">The routed event arguments.</param>
         private void OnLoaded(object sender, RoutedEventArgs routedEventArgs)
         {
-            // The animation is built on load, so a Show call before Loaded would start a null
-            // animation.
+            // The animation is built on load, or by the first Show call if that comes before
+            // Loaded.
             _visibilityAnimation = new ObjectAnimationUsingKeyFrames
             {
                 Duration = new Duration(System.TimeSpan.FromSeconds(2))
@@ -62,6 +62,10 @@ namespace miviVel.Video.Management.Views
                 }
                 TxtMessage.Text = TranslateHelper.Translate(message);
                 this.Visibility = Visibility.Visible;
+                if (this._visibilityAnimation == null)
+                {
+                    OnLoaded(this, null);
+                }
                 this.BeginAnimation(VisibilityProperty, this._visibilityAnimation);
                 return;
             }));
