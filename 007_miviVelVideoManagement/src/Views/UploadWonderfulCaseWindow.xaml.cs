@@ -170,14 +170,14 @@ namespace miviVel.Video.Management.Views
                             {
                                 foreach (string tokenUrl in AppManager.Instance._imageTokens)
                                 {
-                                    // Each picture is downloaded and added on the UI thread,
-                                    // because WonderfulCaseImages is bound to the view; the
-                                    // downloads therefore run on the dispatcher, one after
-                                    // another.
+                                    // Each picture is downloaded on this background thread and
+                                    // added on the UI thread, because WonderfulCaseImages is
+                                    // bound to the view.
+                                    byte[] imageDatas = readImageFromUrl(tokenUrl);
                                     this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => {
                                         WonderfulCaseImage wonderfulCaseImage = new WonderfulCaseImage
                                         {
-                                            ImageDatas = readImageFromUrl(tokenUrl)
+                                            ImageDatas = imageDatas
                                         };
                                         // Hooking the remove event lets the user delete a picture
                                         // that came from the start-up data.
@@ -187,7 +187,7 @@ namespace miviVel.Video.Management.Views
                                 }
                             }
                             WonderfulCaseViewModel.VideoPath = AppManager.Instance._videoToken;
-                            // The poster is downloaded on this background thread, unlike the
+                            // The poster is downloaded on this background thread, like the
                             // pictures above.
                             WonderfulCaseViewModel.PosterBytes = readImageFromUrl(AppManager.Instance._posterToken);
                         }
