@@ -98,12 +98,17 @@ namespace Alsaren.miviVel.XunFeiAudio
 
             // Signs the path only; any query string already on the URL is left out of the request
             // line.
-            string signature = getSignature(url.Host, date, getRequestLine(httpMethod, url.AbsolutePath), apiSecret);
             string digest = null;
             if (!string.IsNullOrEmpty(body))
             {
                 digest = signBody(body);
             }
+            string requestLine = getRequestLine(httpMethod, url.AbsolutePath);
+            if (!string.IsNullOrEmpty(digest))
+            {
+                requestLine += "\ndigest: " + DIGEST_NAME + "=" + digest;
+            }
+            string signature = getSignature(url.Host, date, requestLine, apiSecret);
             // Null or empty falls back to the default label.
             apiKeyKey = string.IsNullOrEmpty(apiKeyKey) ? "hmac api_key" : apiKeyKey;
 
@@ -154,7 +159,8 @@ namespace Alsaren.miviVel.XunFeiAudio
         }
 
         /// <summary>
-        /// The signed text is three lines joined by a bare "\n" with no trailing newline, e.g.
+        /// The signed text is three lines (four when a digest line follows the request line)
+        /// joined by a bare "\n" with no trailing newline, e.g.
         /// "host: h\ndate: d\nGET /p HTTP/1.1"; any change to spacing or order changes the
         /// signature.
         /// </summary>
