@@ -23,6 +23,7 @@ namespace Alsaren.miviVel.ReportGenerator
                 {
                     var info = new ImageInfo();
 
+                    using (image)
                     using (var stream = new MemoryStream())
                     {
                         image.Save(stream, ImageFormat.Jpeg);
