@@ -117,6 +117,28 @@ namespace miviVel.Tests._012
             Assert.Equal(LoginStatus.Success, _login.LoginArgs.LoginStatus);
         }
 
+        [Fact]
+        public void ThreeWrongPasswordsLockTheTypedAccountOnTheAllInOneVersion()
+        {
+            ((ClientConfigurationManager)AppManager.Instance.GetManager<IClientConfigurationManager>()).IsAllInOneVersion = true;
+            AppManager.Instance.RegisterManager<IClientServerConfigManager>(new ClientServerConfigManager("127.0.0.1:" + _server.Port));
+            AppManager.Instance.RegisterManager<IUIManager>(new ConsoleUIManager());
+            AppManager.Instance.RegisterManager<ILoginManager>(_login);
+            AppManager.Instance.RegisterManager<IRegisterAccountManager>(new RegisterAccountManager());
+            var page = new LoginPageViewModel { IsAgreePrivacyPolicyChecked = true, AccountName = "doctor", Password = "wrong" };
+            for (var i = 0; i < 3; i++)
+            {
+                page.Status = LoginPageViewModel.LoginProccessStatus.Idle;
+                page.LoginCommand.Execute(null);
+                Assert.True(SpinWait.SpinUntil(() => page.Status == LoginPageViewModel.LoginProccessStatus.WrongPassword, 10000));
+            }
+            Assert.True(page.Locked);
+
+            // The next start: the account name is typed, not picked from the saved profiles.
+            var next = new LoginPageViewModel { AccountName = "doctor" };
+            Assert.True(next.Locked);
+        }
+
         /// <summary>Runs a page's command and waits until the page is no longer busy with it.</summary>
         private static void Run(BasePageViewModel page, System.Windows.Input.ICommand command)
         {

@@ -114,7 +114,8 @@ namespace Alsaren.miviVel.Common.Client.Common.ViewModels
                             _timer?.Stop();
                             Locked = false;
                         }
-                        var accoutId = SelectedAccount == null ? value : SelectedAccount.AccountId;
+                        var serverAddress = AppManager.Instance.GetManager<IClientServerConfigManager>().ServerAddress;
+                        var accoutId = SelectedAccount == null ? value + serverAddress : SelectedAccount.AccountId;
                         _clientConfigurationManager.InvokeCurrentAccountLock(accoutId, value);
                     }
                     OnPropertyChanged(() => AccountName);
