@@ -774,8 +774,8 @@ namespace Alsaren.miviVel.Common.Client.Managers.miviVelClient
         }
 
         /// <summary>
-        /// Detaches the message handler and drops the leaf. The OnlineChanged handler added in
-        /// Initialize stays subscribed, and the leaf is not closed here.
+        /// Detaches the message and OnlineChanged handlers and drops the leaf. The leaf is not
+        /// closed here.
         /// </summary>
         public void Dispose()
         {
@@ -783,6 +783,7 @@ namespace Alsaren.miviVel.Common.Client.Managers.miviVelClient
             if (_leaf != null)
             {
                 _leaf.MessageArrived -= OnMessageArrived;
+                _leaf.OnlineChanged -= OnLineChanged;
             }
 
             _leaf = null;
@@ -950,8 +951,8 @@ namespace Alsaren.miviVel.Common.Client.Managers.miviVelClient
 
 
         /// <summary>
-        /// Forwards the leaf's Online state. This reads _leaf, so after Dispose sets it to null, a
-        /// late OnlineChanged would throw.
+        /// Forwards the leaf's Online state. This reads _leaf, so Dispose detaches it before
+        /// setting _leaf to null.
         /// </summary>
         private void OnLineChanged(object sender, EventArgs e)
         {
