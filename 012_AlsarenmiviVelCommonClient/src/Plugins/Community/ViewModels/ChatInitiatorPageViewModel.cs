@@ -114,6 +114,8 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Community.ViewModels
                 IsBusy = false;
                 if (!success)
                 {
+                    UnRegisterEvent();
+
                     // After a failure the page stays open two seconds before it closes.
                     await Task.Delay(2000);
 
