@@ -18,8 +18,11 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Community.ViewModels
             var account = AppManager.Instance.GetManager<IAccountManager>().CurrentAccountDetail;
             // The subscriber id is the signed-in account id, so this tile matches the local member
             // in the chat table.
-            ChatSubscriberId = account.Id;
-            Description = account.DisplayName;
+            if (account != null)
+            {
+                ChatSubscriberId = account.Id;
+                Description = account.DisplayName;
+            }
 
         }
 
