@@ -287,7 +287,7 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Community.ViewModels.Consultatio
     protected virtual void OnLiveChanged() {
       // The provider is set in Initialize, so the subscriptions below only happen once that has
       // run.
-      if (_meetingLiveVideoProvider != null) {
+      if (_meetingLiveVideoProvider != null && _isLive) {
         // These two handlers resend this client's current board whenever a meeting is accepted or
         // a member notice arrives, so members who join late receive it.
         _meetingLiveManager.MeetingInitiator.AcceptMeetingNotificationArrived += OnAcceptMeetingNotificationArrived;
@@ -456,8 +456,7 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Community.ViewModels.Consultatio
     }
 
     /// <summary>
-    /// Only the handlers attached in Initialize are removed here. Stream handlers are detached only
-    /// when IsLive turns false.
+    /// The handlers attached in Initialize and the stream handlers are removed here.
     /// </summary>
     protected override void DoDispose() {
       _meetingLiveManager.RequestOpenTerminalSucceed -= OnRequestOpenTerminalSucceed;
@@ -465,6 +464,7 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Community.ViewModels.Consultatio
       _chatLiveManager.ClearInteractiveBoardArrived -= OnClearInteractiveBoardArrived;
       _meetingLiveManager.MeetingInitiator.AcceptMeetingNotificationArrived -= OnConnected;
       _meetingLiveManager.MeetingRecipient.StartMeetingNotificationArrived -= OnStartMeetingNotificationArrived;
+      OnLiveChanging();
 
       base.DoDispose();
     }
