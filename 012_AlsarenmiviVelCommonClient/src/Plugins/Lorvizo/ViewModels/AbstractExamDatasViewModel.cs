@@ -224,6 +224,7 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Lorvizo.ViewModels
             {
                 IssGroupbyApplication.ValueChanged -= OnIsGroupbyApplicationValueChanged;
             }
+            ExamDataManager.OnSubmitQCHandler -= ExamDataManager_OnSubmitQCHandler;
             Groups.SelectMany(g => g.ExamDatas).ToList().ForEach(d => d.Dispose());
         }
     }
