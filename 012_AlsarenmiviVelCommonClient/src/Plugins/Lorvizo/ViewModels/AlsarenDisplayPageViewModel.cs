@@ -319,6 +319,8 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Lorvizo.ViewModels
         protected override void DoDispose()
         {
             base.DoDispose();
+            this.ChannelManager.IsLoagingStateChanged -= OnIsLoagingStateChanged;
+            this.ChannelManager.SaveLocalImage -= OnSaveLocalImage;
             this.ExamDatasViewModel?.Dispose();
         }
         private INewReportManager _reportManager;
