@@ -77,7 +77,7 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Lorvizo.ViewModels
             _systemManager = AppManager.Instance.GetManager<ISystemManager>();
             _createNewCaseManager = AppManager.Instance.GetManager<ICreateNewCaseManager>();
             _platformManager= AppManager.Instance.GetManager<IPlatformManager>();
-            // Unsubscribed in OnClosedRequest, which only runs after a successful upload.
+            // Unsubscribed in OnClosedRequest, which the close command runs through as well.
             _createNewCaseManager.OnUpLoadCompleted += OnUpLoadCompleted;
             PatientId=GetPatientId();
         }
