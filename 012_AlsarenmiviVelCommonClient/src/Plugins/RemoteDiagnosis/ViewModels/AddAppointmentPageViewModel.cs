@@ -354,9 +354,16 @@ namespace Alsaren.miviVel.Common.Client.Plugins.RemoteDiagnosis.ViewModels
                 };
             }
             // A failed update shows nothing and does not run the refresh callback.
-            if (await _remoteDiagnosisManager.UpdateAppointmentAsync(Record.Id, record))
+            try
             {
-                _uiManager.ShowHintMessage("Success");
+                if (await _remoteDiagnosisManager.UpdateAppointmentAsync(Record.Id, record))
+                {
+                    _uiManager.ShowHintMessage("Success");
+                }
+            }
+            catch (Exception e)
+            {
+                Logger.WriteLineError($"UpdateAppointment failed, ex:{e}");
             }
         }
 
@@ -402,10 +409,17 @@ namespace Alsaren.miviVel.Common.Client.Plugins.RemoteDiagnosis.ViewModels
                 };
             }
             // Only a successful create shows a hint and runs the refresh callback.
-            if (await _remoteDiagnosisManager.CreateAppointmentAsync(record))
+            try
             {
-                _uiManager.ShowHintMessage("CreateSuccess");
-                _callback?.Invoke(this);
+                if (await _remoteDiagnosisManager.CreateAppointmentAsync(record))
+                {
+                    _uiManager.ShowHintMessage("CreateSuccess");
+                    _callback?.Invoke(this);
+                }
+            }
+            catch (Exception e)
+            {
+                Logger.WriteLineError($"CreateAppointment failed, ex:{e}");
             }
         }
     }
