@@ -58,9 +58,8 @@ namespace Alsaren.miviVel.Common.Client.Plugins.RemoteDiagnosis.ViewModels
                     if(value != null)
                     {
                         IsSelectVideo = true;
-                        // Url is only assigned here and raises no change notice of its own, so
-                        // bindings see a new path only when they re-read it after SelectVideo
-                        // changes.
+                        // Url is only assigned here; its change notice is raised below, next to
+                        // the one for SelectVideo.
                         Url = GetVideoPath(_selectVideo.RecordVideo);
                     }
                     else
@@ -68,6 +67,7 @@ namespace Alsaren.miviVel.Common.Client.Plugins.RemoteDiagnosis.ViewModels
                         IsSelectVideo = false;
                         Url = null;
                     }
+                    OnPropertyChanged(() => this.Url);
                     OnPropertyChanged(() => this.SelectVideo);
                 }
             }
