@@ -40,6 +40,7 @@ namespace miviVel.Tests._012
             AppManager.Instance.RegisterManager<IPlatformManager>(new PlatformManager(LoginSource.Auto) { AccountIdFolder = _folder });
             AppManager.Instance.RegisterManager<ISystemManager>(new SystemManager("[Display]\nAIDiagnosis=Bool:false"));
             AppManager.Instance.RegisterManager<IAccountManager>(new AccountManager());
+            AppManager.Instance.RegisterManager<IUIManager>(new ConsoleUIManager());
             AppManager.Instance.RegisterManager<ILocalDataManager>(new LocalDataManager(Path.Combine(_folder, "local")));
             AppManager.Instance.RegisterManager<IExamDataManager>(new ExamDataManager(_cloud, Path.Combine(_folder, "ExamDatas")));
             AppManager.Instance.RegisterManager<IReportTemplateManager>(new ReportTemplateManager(storage));

@@ -480,6 +480,7 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Report.ViewModels
                     {
                         _reportInfo.ElementValues.Add(ElementTag.AIIndexFlag, new TextElementValue("AI"));
                     }
+                    _reportManager.CarotidReportGenerator.ImageLoaded -= OnAllCarotidAIImageLoadChanged;
                     _reportManager.CarotidReportGenerator.ImageLoaded += OnAllCarotidAIImageLoadChanged;
                     // Tab 1 is preferred when there is more than one tab. A single tab falls back
                     // to index 0, and a carotid report with one tab keeps its current selection.
@@ -506,6 +507,7 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Report.ViewModels
                     _isImageListIndexVisible = isExistAI || _hasAIReport;
                     if (_hasAIReport)
                     {
+                        _reportManager.NotifyImageLoadFailed -= OnNotifyImageLoadFailed;
                         _reportManager.NotifyImageLoadFailed += OnNotifyImageLoadFailed;
                         // For an AI-capable exam, only an existing report gets the flag
                         // automatically. A new report gets it only through the AI load commands.
@@ -946,7 +948,7 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Report.ViewModels
                         var imagesIsEmpty = images != null;
                         if (images != null)
                         {
-                            if (images.GetValue() is ImageListElementValue listValue)
+                            if (images is ImageListElementValue listValue)
                             {
                                 imagesIsEmpty = listValue.Value.Any();
                             }
@@ -980,7 +982,7 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Report.ViewModels
                         var otherData = _reportManager.GetRerportDataByRecordsAnReportsInfo(_examRecord, otherReports.ToList());
                         reportDatas.AddRange(otherData);
                         // The last argument is true only after a save has turned off caching.
-                        _reportManager.ReportUploader.Upload(reportDatas, tagCodeList, !IsSaveReportCache);
+                        await _reportManager.ReportUploader.Upload(reportDatas, tagCodeList, !IsSaveReportCache);
                     }
                     else
                     {
