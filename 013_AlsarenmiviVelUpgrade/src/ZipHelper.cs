@@ -141,6 +141,7 @@ namespace Alsaren.miviVel.Upgrade
                     {
                         MemoryStream targetStream = new MemoryStream();
                         entry.WriteTo(targetStream);
+                        targetStream.Seek(0, SeekOrigin.Begin);
                         return targetStream;
                     }
                 }
