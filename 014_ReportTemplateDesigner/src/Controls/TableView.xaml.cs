@@ -42,7 +42,9 @@ namespace ReportTemplateDesigner.Controls
                 oldViewModel.CellsChanged -= OnCellsChanged;
                 oldViewModel.CellsClear -= OnCellsClear;
                 oldViewModel.RowDefinitionCollectionChanged -= OnRowDefinitionChanged;
+                oldViewModel.RowHeightChanged -= OnRowHeightChanged;
                 oldViewModel.ColumnDefinitionCollectionChanged -= OnColumnDefinitionChanged;
+                oldViewModel.ColumnWidthChanged -= OnColumnWidthChanged;
             }
 
             if (e.NewValue is GridViewModel viewModel)
@@ -118,9 +120,9 @@ namespace ReportTemplateDesigner.Controls
                     Grid.Children.Add(row);
                     Panel.SetZIndex(row, 1);
                     Grid.SetColumn(row, position.Column);
-                    Grid.SetRow(row, position.Row);
+                    Grid.SetRow(row, position.Row + position.RowSpan - 1);
                     Grid.SetColumnSpan(row, position.ColumnSpan);
-                    Grid.SetRowSpan(row, position.RowSpan);
+                    Grid.SetRowSpan(row, 1);
 
                     if (item.Key.Column == 0)
                     {
