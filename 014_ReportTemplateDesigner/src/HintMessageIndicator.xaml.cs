@@ -9,8 +9,8 @@ namespace ReportTemplateDesigner
     public partial class HintMessageIndicator : IHintMessageIndicator
     {
         /// <summary>
-        /// Built in OnLoaded, so it is null until the window has loaded; the first Show then runs
-        /// with a null animation.
+        /// Built when the window is constructed and again in OnLoaded, so it is ready for the
+        /// first Show.
         /// </summary>
         private ObjectAnimationUsingKeyFrames _visibilityAnimation;
         private bool _showed;
@@ -18,6 +18,7 @@ namespace ReportTemplateDesigner
         public HintMessageIndicator()
         {
             InitializeComponent();
+            OnLoaded(this, null);
         }
 
         /// <summary>
