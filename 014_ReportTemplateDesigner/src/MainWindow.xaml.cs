@@ -1148,8 +1148,8 @@ namespace ReportTemplateDesigner
             return;
           }
 
-          // Line elements are ignored. For each remaining element the flag is reassigned, so the
-          // last non-line element decides whether the paragraph counts as editable.
+          // Line elements are ignored. Any remaining element that is not a placeholder hint
+          // marks the paragraph as editable.
           var hasEditAble = false;
           foreach (var element in paragraphVM.Elements)
           {
@@ -1158,7 +1158,7 @@ namespace ReportTemplateDesigner
 
             if (element is StaticTextViewModel text)
             {
-              hasEditAble = !IsDefaultHitContent(text.Text);
+              hasEditAble |= !IsDefaultHitContent(text.Text);
             }
             else
               hasEditAble = true;
