@@ -284,6 +284,10 @@ namespace ReportTemplateDesigner.ViewModel
 
         private void OnVerify(object obj)
         {
+            if (SelectedItem == null)
+            {
+                return;
+            }
             var hint = VerifyFormula() ? "Measure.LegalFormula" : "Measure.IllegalFormula";
             AppManager.Instance.GetManager<IUiManager>().ShowHintMessage(hint);
         }
