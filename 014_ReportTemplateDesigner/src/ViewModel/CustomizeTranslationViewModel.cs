@@ -40,7 +40,7 @@ namespace ReportTemplateDesigner.ViewModel
 
         /// <summary>
         /// Maps each keyword to the elements that use it, so a rename can rewrite those elements;
-        /// filled only while rows are built in the constructor.
+        /// filled while rows are built in the constructor and moved to the new key on each rename.
         /// </summary>
         private readonly Dictionary<string, List<IElement>> _keyToElements =
             new Dictionary<string, List<IElement>>();
@@ -168,11 +168,20 @@ namespace ReportTemplateDesigner.ViewModel
                 return false;
             }
 
-            // Elements are rewritten only if they were indexed under the old key when the dialog
-            // opened.
+            // Elements are rewritten only if they are indexed under the old key; their entries then
+            // move to the new key.
             if (_keyToElements.TryGetValue(oldKey, out List<IElement> elements))
             {
                 elements.ForEach(x => ChangeKey(x, oldKey, newKey));
+                _keyToElements.Remove(oldKey);
+                if (_keyToElements.TryGetValue(newKey, out List<IElement> existing))
+                {
+                    existing.AddRange(elements.Except(existing).ToList());
+                }
+                else
+                {
+                    _keyToElements[newKey] = elements;
+                }
             }
 
             // Every calculation is checked, since a formula may reference the old key even when

@@ -202,6 +202,25 @@ namespace miviVel.Tests.ReportTemplateDesigner
             Assert.Empty(document.CustomizeTranslation["English"]);
         }
 
+        [Fact]
+        public void KeywordRenamedTwiceInTheTranslationDialogRewritesItsTextBothTimes()
+        {
+            var document = new ReportTemplateDocument();
+            var paragraph = new Paragraph(document);
+            var text = new StaticText(paragraph) { Text = "Liver" };
+            paragraph.AddElement(text);
+            document.AddBlock(paragraph);
+            var dialog = new CustomizeTranslationViewModel(document);
+            var row = dialog.DataView.Table.Rows.Cast<DataRow>().Single();
+
+            // The grid writes the new key into the row once ChangeKey accepts it.
+            Assert.True(dialog.ChangeKey(row, "Kidney"));
+            row[CustomizeTranslationViewModel.KeyColumnName] = "Kidney";
+            Assert.True(dialog.ChangeKey(row, "Spleen"));
+
+            Assert.Equal("Spleen", text.Text);
+        }
+
         private static ReportTemplateDesignerPageViewModel NewPage()
         {
             InitializeApp();
