@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using System.Reflection;
 using System.Text.RegularExpressions;
 
@@ -43,7 +44,7 @@ namespace ReportTemplateDesigner.ViewModel
 
             public Constant(String text)
             {
-                if (!Single.TryParse(text, out _value))
+                if (!Single.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out _value))
                 {
                     throw new ArgumentException("'" + text + "' is not a valid number");
                 }
@@ -347,7 +348,7 @@ namespace ReportTemplateDesigner.ViewModel
                                     break;
                                 }
 
-                                var indexComma = paramString.IndexOf(',', i + 1);
+                                var indexComma = IndexOfTopLevelComma(paramString, i + 1);
 
                                 if (indexComma > 0)
                                 {
@@ -371,6 +372,27 @@ namespace ReportTemplateDesigner.ViewModel
                 }
 
                 return parameterList;
+            }
+            private static int IndexOfTopLevelComma(String s, int start)
+            {
+                var depth = 0;
+                for (var k = start; k < s.Length; k++)
+                {
+                    if (s[k] == '(')
+                    {
+                        depth++;
+                    }
+                    else if (s[k] == ')')
+                    {
+                        depth--;
+                    }
+                    else if (s[k] == ',' && depth == 0)
+                    {
+                        return k;
+                    }
+                }
+
+                return -1;
             }
             private static Single Ln(Single[] parameters)
             {
@@ -655,7 +677,7 @@ namespace ReportTemplateDesigner.ViewModel
                     default:
                         // Accepts digits with an optional decimal point, such as "12", "1.5", ".5"
                         // and "3.".
-                        var match = Regex.Match(text.Substring(pos), @"(\d+\.?\d*|\d*\.?\d+)");
+                        var match = Regex.Match(text.Substring(pos), @"^(\d+\.?\d*|\d*\.?\d+)");
                         if (!match.Success)
                         {
                             throw new ArgumentException(string.Format("Unexpeted character '{0}'", c));
@@ -708,6 +730,7 @@ namespace ReportTemplateDesigner.ViewModel
                                 // closing bracket.
                                 var paramString = text.Substring(posBracket + 1, i - posBracket - 1);
                                 pos = i + 1;
+                                SkipWhiteSpace();
 
                                 return new Function(name, paramString);
                             }
