@@ -216,7 +216,7 @@ namespace ReportTemplateDesigner.ViewModel
             {
                 // An editable id also offers the typed value and the default for the item or type,
                 // so both stay selectable.
-                items = items.Concat(new[] { UserId, GetDefaultUserId(SelectedItemOrType.Value[0]) });
+                items = items.Concat(new[] { UserId, GetDefaultUserId(SelectedItemOrType.Value?[0]) });
             }
 
             // Removes duplicates and keeps first-seen order.
@@ -579,7 +579,7 @@ namespace ReportTemplateDesigner.ViewModel
                 ModeDescription = "CustomizeCalculation".Translate(),
                 DefaultUnitId = calculation.Unit,
                 CategoryId = "Common",
-                CategoryDescription = "Common",
+                CategoryDescription = MeasureXmlData.TryTranslate("Common"),
                 DefaultMethodId = "",
                 MethodId = "",
                 DefaultMethodDescription = "",
