@@ -203,7 +203,7 @@ namespace ReportTemplateDesigner.ViewModel
         {
             GetSearchItems();
             // The popup opens only for a non-empty search text with at least one match.
-            SearchVisbile = !string.IsNullOrEmpty(_searchText) && SearchItems.Count > 0;
+            SearchVisbile = !string.IsNullOrEmpty(_searchText) && SearchItems != null && SearchItems.Count > 0;
             OnPropertyChanged(() => SearchVisbile);
             OnPropertyChanged(() => SearchItems);
         }
