@@ -1,5 +1,6 @@
 using DicomDisplayPlugin.Managers.DicomMeasure.Features;
 using Newtonsoft.Json;
+using System.Collections.ObjectModel;
 
 namespace DicomDisplayPlugin.Managers.DicomMeasure.Annotations.Features
 {
@@ -23,7 +24,7 @@ namespace DicomDisplayPlugin.Managers.DicomMeasure.Annotations.Features
                 Id = this.Id,
                 StrokeThickness = StrokeThickness,
                 BorderStroke = BorderStroke,
-                InnerPoints = InnerPoints,
+                InnerPoints = new ObservableCollection<MeasureDicomPoint>(InnerPoints),
             };
         }
     }

@@ -2,6 +2,7 @@ using DicomDisplayPlugin.Managers.DicomMeasure.Features;
 using Newtonsoft.Json;
 using System;
 using System.Runtime.Serialization;
+using System.Collections.ObjectModel;
 
 namespace DicomDisplayPlugin.Managers.DicomMeasure.Annotations.Features
 {
@@ -43,7 +44,7 @@ namespace DicomDisplayPlugin.Managers.DicomMeasure.Annotations.Features
                 BorderStroke = this.BorderStroke,
                 Text = Text,
                 IsEditing = IsEditing,
-                InnerPoints = InnerPoints,
+                InnerPoints = new ObservableCollection<MeasureDicomPoint>(InnerPoints),
             };
             return cloneFeature;
         }

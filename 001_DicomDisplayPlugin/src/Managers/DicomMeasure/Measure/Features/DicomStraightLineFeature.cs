@@ -1,4 +1,5 @@
 using DicomDisplayPlugin.Managers.DicomMeasure.Common;
+using System.Collections.ObjectModel;
 
 namespace DicomDisplayPlugin.Managers.DicomMeasure.Measure.Features
 {
@@ -55,7 +56,7 @@ namespace DicomDisplayPlugin.Managers.DicomMeasure.Measure.Features
             return new DicomStraightLineFeature
             {
                 Id = Id,
-                InnerPoints = InnerPoints,
+                InnerPoints = new ObservableCollection<MeasureDicomPoint>(InnerPoints),
                 Annotation = Annotation,
             };
         }

@@ -3,6 +3,7 @@ using DicomDisplayPlugin.Managers.DicomMeasure.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Collections.ObjectModel;
 
 namespace DicomDisplayPlugin.Managers.DicomMeasure.Measure.Features
 {
@@ -50,7 +51,7 @@ namespace DicomDisplayPlugin.Managers.DicomMeasure.Measure.Features
             {
                 Id = Id,
                 IsClosed = IsClosed,
-                InnerPoints = InnerPoints,
+                InnerPoints = new ObservableCollection<MeasureDicomPoint>(InnerPoints),
                 Annotation = Annotation
             };
         }
