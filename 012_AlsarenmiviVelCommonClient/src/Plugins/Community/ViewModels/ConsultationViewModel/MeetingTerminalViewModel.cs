@@ -247,8 +247,10 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Community.ViewModels.Consultatio
 
     void OnClearInteractiveBoardArrived(object sender, string e) {
       if (e == ChatSubscriberId) {
-        MyInteractiveBoard.UpdateLocalData(string.Empty);
-        OtherInteractiveBoards?.Clear();
+        _platformManager.MainDispatcher.Invoke(new Action(() => {
+          MyInteractiveBoard.UpdateLocalData(string.Empty);
+          OtherInteractiveBoards?.Clear();
+        }));
       }
     }
 
