@@ -169,7 +169,14 @@ namespace miviVel.Windows.Upgrade
                         //顺便杀死RtmpServer进程
                         foreach (var process in Process.GetProcessesByName("RtmpServer"))
                         {
-                            process.Kill();
+                            try
+                            {
+                                process.Kill();
+                            }
+                            catch (Exception ex)
+                            {
+                                FileHelper.AppendWriteFile("UpgradeLog.txt", ex.Message + "|" + ex.StackTrace);
+                            }
                         }
                     }
                 }
