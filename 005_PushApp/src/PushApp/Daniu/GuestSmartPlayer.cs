@@ -205,6 +205,7 @@ namespace PushApp.Daniu
 					{
 						throw new InvalidOperationException("Stop player failed.");
 					}
+					IsPlaying = false;
 				}
 			}
 		}
