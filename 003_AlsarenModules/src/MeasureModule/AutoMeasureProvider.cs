@@ -668,7 +668,7 @@ namespace Alsaren.Modules.MeasureModule
             try
             {
                 var loader = new ParameterMetaLoader();
-                using (var fs = new System.IO.FileStream(fileName, System.IO.FileMode.Open))
+                using (var fs = new System.IO.FileStream(fileName, System.IO.FileMode.Open, System.IO.FileAccess.Read))
                 {
                     var sections = loader.LoadParamMetas(fs);
 

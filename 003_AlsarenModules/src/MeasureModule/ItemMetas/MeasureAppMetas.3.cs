@@ -328,7 +328,7 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
         {
             if (File.Exists(fileName))
             {
-                using (FileStream fs = new FileStream(fileName, FileMode.Open))
+                using (FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read))
                 {
                     MeasureMetaSection s = new MeasureMetaSection(GlobalSettingName, MeasureSectionType.Application);
                     

@@ -162,7 +162,7 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
                 var definatePath = Path.Combine(rootPath, PredefinedFile) + FileExt;
                 if (File.Exists(definatePath))
                 {
-                    using (var fileStream = new FileStream(definatePath, FileMode.Open))
+                    using (var fileStream = new FileStream(definatePath, FileMode.Open, FileAccess.Read))
                     {
                         sectionCache[RootApp] = LoadAppSection(fileStream, RootApp, RootApp);
                     }
@@ -209,7 +209,7 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
                         var definatePath = Path.Combine(category.FullName, PredefinedFile) + FileExt;
                         if (File.Exists(definatePath))
                         {
-                            using (var fileStream = new FileStream(definatePath, FileMode.Open))
+                            using (var fileStream = new FileStream(definatePath, FileMode.Open, FileAccess.Read))
                             {
                                 sectionCache[categoryName] = LoadAppSection(
                                     fileStream, categoryName, categoryName);
@@ -241,7 +241,7 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
                             var definatePath = Path.Combine(app.FullName, PredefinedFile) + FileExt;
                             if (File.Exists(definatePath))
                             {
-                                using (var fileStream = new FileStream(definatePath, FileMode.Open))
+                                using (var fileStream = new FileStream(definatePath, FileMode.Open, FileAccess.Read))
                                 {
                                     sectionCache[appId] = LoadAppSection(
                                         fileStream, appId, categoryName);
@@ -300,7 +300,7 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
                         {
                             continue;
                         }
-                        using (var fileStream = new FileStream(file.FullName, FileMode.Open))
+                        using (var fileStream = new FileStream(file.FullName, FileMode.Open, FileAccess.Read))
                         {
                             // A later file whose name gives the same key replaces the earlier one
                             // in this layer.
@@ -348,7 +348,7 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
                         {
                             continue;
                         }
-                        using (var fileStream = new FileStream(file.FullName, FileMode.Open))
+                        using (var fileStream = new FileStream(file.FullName, FileMode.Open, FileAccess.Read))
                         {
                             sectionCache[sectionKey] = LoadAppSection(fileStream, appId, probe, category);
                         }
@@ -369,7 +369,7 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
             var itemCategoryFile = Path.Combine(_rootPath, ItemCateotyFile) + FileExt;
             if (File.Exists(itemCategoryFile))
             {
-                using (var fileStream = new FileStream(itemCategoryFile, FileMode.Open))
+                using (var fileStream = new FileStream(itemCategoryFile, FileMode.Open, FileAccess.Read))
                 {
                     _mapItemsToApplications = LoadAppSection(fileStream, "Items", string.Empty);
                 }
