@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Alsaren.DataManager.Infrastructure;
 using Alsaren.Infrastructure;
 using Alsaren.Infrastructure.Collections;
@@ -49,7 +50,7 @@ namespace Alsaren.Modules.MeasureModule.Primitives.AutoOB
             if (meta.Args.ContainsKey(MeasureParam.CoefficientKey))
             {
                 double coefficient = 0;
-                if (double.TryParse(meta.Args[MeasureParam.CoefficientKey].Value, out coefficient))
+                if (double.TryParse(meta.Args[MeasureParam.CoefficientKey].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out coefficient))
                 {
                     Coefficient = coefficient;
                 }
