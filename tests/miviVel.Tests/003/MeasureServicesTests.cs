@@ -7,6 +7,9 @@ using Alsaren.Infrastructure;
 using Alsaren.Infrastructure.Enums;
 using Alsaren.Models.Base.Persistence;
 using Alsaren.Models.Base.ProbeAndApplications;
+using Alsaren.Modules.MeasureModule;
+using Alsaren.Modules.MeasureModule.Applications;
+using Alsaren.Modules.MeasureModule.Config;
 using Alsaren.Modules.MeasureModule.Formulas;
 using Alsaren.Modules.MeasureModule.ItemMetas;
 using Alsaren.Modules.MeasureModule.Items;
@@ -164,6 +167,27 @@ namespace miviVel.Tests.Modules
             Assert.True(inWorksheet());
             ServiceManager.Instance.GetService<ISequenceManager>().DelelteLastEntry();
             Assert.False(inWorksheet());
+        }
+
+        [Fact]
+        public void RightVentriclePreEjectionPeriodIsATimeSpan()
+        {
+            // RVPEP is measured like LVPEP: the time between the two points, not their distance.
+            var rvpep = _scanner.Measure("RVPEP", null, Unit.sec, Unit.cm, 0.1, 1, 0.4, 3);
+            Assert.Equal(0.3, ((FloatValue)rvpep.Values["Timespan"]).Value, 3);
+        }
+
+        [Fact]
+        public void WorkingItemsAddedToAnEmptyFolderMoveInTheStoredOrder()
+        {
+            var folder = new MeasureFolder("Empty", null, DefinitionPriorityEnum.UserDefined);
+            folder.AvailableItemMetas.AddRange(_scanner.Program.Measure.WorkingApplication.Tisse.DefaultFolder.AvailableItemMetas
+                .Where(m => m.Name == "BPD" || m.Name == "HC"));
+            var config = new ConfigFolder(folder);
+            config.AddWorkingItem("BPD");
+            config.AddWorkingItem("HC");
+            config.MoveItem(1, 0);
+            Assert.Equal("HC;BPD", folder.WorkingItemsParam.Value);
         }
 
         [Fact]
