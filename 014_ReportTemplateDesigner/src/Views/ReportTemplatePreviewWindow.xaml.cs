@@ -211,8 +211,8 @@ namespace ReportTemplateDesigner.Views
                                 // except the last, which uses image3. All other rows use image1.
                                 if (i % atlasElement.Row == atlasElement.Row - 1)
                                 {
-                                    // The same stream is read once per cell; each read continues
-                                    // from wherever the previous read stopped.
+                                    // The same stream is read once per cell; each read rewinds
+                                    // it, so every cell gets the whole image.
                                     imageValue = j % atlasElement.Column == atlasElement.Column - 1
                                         ? new BufferImageValue(LoadImageHelper.StreamToBytes(imageStream3))
                                         : new BufferImageValue(LoadImageHelper.StreamToBytes(imageStream2));
