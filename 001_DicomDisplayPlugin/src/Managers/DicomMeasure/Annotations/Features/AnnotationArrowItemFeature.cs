@@ -15,7 +15,7 @@ namespace DicomDisplayPlugin.Managers.DicomMeasure.Annotations.Features
         }
 
         /// <summary>
-        /// The clone keeps the same Id and shares the InnerPoints reference.
+        /// The clone keeps the same Id and copies InnerPoints into a new collection.
         /// </summary>
         protected override IDicomItemFeature InClone()
         {

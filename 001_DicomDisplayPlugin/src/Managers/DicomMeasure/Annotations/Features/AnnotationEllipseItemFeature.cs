@@ -14,7 +14,7 @@ namespace DicomDisplayPlugin.Managers.DicomMeasure.Annotations.Features
         }
 
         /// <summary>
-        /// The clone keeps the same Id and shares the InnerPoints reference; StrokeThickness and
+        /// The clone keeps the same Id and copies InnerPoints into a new collection; StrokeThickness and
         /// BorderStroke are copied.
         /// </summary>
         protected override IDicomItemFeature InClone()

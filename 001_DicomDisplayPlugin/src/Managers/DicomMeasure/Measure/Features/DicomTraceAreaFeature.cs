@@ -32,7 +32,7 @@ namespace DicomDisplayPlugin.Managers.DicomMeasure.Measure.Features
 
         /// <summary>
         /// Unlike the perimeter clone, IsClosed is not copied; the parameterless constructor sets
-        /// it to true. InnerPoints is shared with the source.
+        /// it to true. InnerPoints is copied into a new collection.
         /// </summary>
         protected override IDicomItemFeature InClone()
         {

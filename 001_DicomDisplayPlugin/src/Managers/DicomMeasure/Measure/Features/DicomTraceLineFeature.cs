@@ -42,8 +42,8 @@ namespace DicomDisplayPlugin.Managers.DicomMeasure.Measure.Features
         }
 
         /// <summary>
-        /// The clone shares the same InnerPoints collection object, so points edited on either copy
-        /// show on both.
+        /// The clone gets its own copy of the InnerPoints collection, so points edited on either copy
+        /// do not show on the other.
         /// </summary>
         protected override IDicomItemFeature InClone()
         {
