@@ -471,13 +471,13 @@ namespace DicomDisplayPlugin.View
             {
                 if (CheckPosition(new Point(left, top), newAiRectInfo))
                 {
-                    return new Tuple<double, double>(left, (double)top);
+                    return new Tuple<double, double>(left, top);
                 }
 
                 top = Math.Max((rect.Top + rect.Height) * _hRate - 30, 1);
                 if (CheckPosition(new Point(left, top), newAiRectInfo))
                 {
-                    return new Tuple<double, double>(left, (double)top);
+                    return new Tuple<double, double>(left, top);
                 }
 
                 left = (rect.Left + rect.Width) * _wRate + 10;
@@ -490,12 +490,12 @@ namespace DicomDisplayPlugin.View
                 top = Math.Max(rect.Top * _hRate - 5, 1);
                 if (CheckPosition(new Point(left, top), newAiRectInfo))
                 {
-                    return new Tuple<double, double>(left, (double)top);
+                    return new Tuple<double, double>(left, top);
                 }
                 top = Math.Max((rect.Top + rect.Height) * _hRate - 30, 1);
                 if (CheckPosition(new Point(left, top), newAiRectInfo))
                 {
-                    return new Tuple<double, double>(left, (double)top);
+                    return new Tuple<double, double>(left, top);
                 }
             }
             else
@@ -508,19 +508,19 @@ namespace DicomDisplayPlugin.View
                 top = Math.Max(rect.Top * _hRate - 5, 1);
                 if (CheckPosition(new Point(left, top), newAiRectInfo))
                 {
-                    return new Tuple<double, double>(left, (double)top);
+                    return new Tuple<double, double>(left, top);
                 }
                 top = Math.Max((rect.Top + rect.Height) * _hRate - 30, 1);
                 if (CheckPosition(new Point(left, top), newAiRectInfo))
                 {
-                    return new Tuple<double, double>(left, (double)top);
+                    return new Tuple<double, double>(left, top);
                 }
             }
 
             left = Math.Max(rect.Left * _wRate - 20, 1);
             top = rect.Top * _hRate;
 
-            return new Tuple<double, double>(left, (double)top);
+            return new Tuple<double, double>(left, top);
         }
 
         /// <summary>

@@ -30,11 +30,11 @@ namespace DicomDisplayPlugin.ViewModels
                     // skipped, and the list keeps the manager's order.
                     if (imageProcessor is BrightnessProcessor)
                     {
-                        processors.Add((ImageProcessorViewModel)new BrightnessProcessorViewModel(imageProcessor));
+                        processors.Add(new BrightnessProcessorViewModel(imageProcessor));
                     }
                     if (imageProcessor is ContrastProcessor)
                     {
-                        processors.Add((ImageProcessorViewModel)new ContrastProcessorViewModel(imageProcessor));
+                        processors.Add(new ContrastProcessorViewModel(imageProcessor));
                     }
                 }
             }

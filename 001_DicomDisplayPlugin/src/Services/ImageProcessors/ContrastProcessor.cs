@@ -49,7 +49,7 @@ namespace DicomDisplayPlugin.Services.ImageProcessors
 
             // E.g. contrast 50 gives (150/100)² = 2.25, and -100 gives 0, which turns every
             // channel into 127.
-            var factor = (double) (100.0 + contrastValue) / 100.0;
+            var factor = (100.0 + contrastValue) / 100.0;
             factor *= factor;
 
             for (int i = 0; i < pixelDatas.Length; i++)
