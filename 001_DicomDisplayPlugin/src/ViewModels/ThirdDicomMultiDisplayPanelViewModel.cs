@@ -444,7 +444,7 @@ namespace DicomDisplayPlugin.ViewModels
             {
                 if (_vidDisplayChannel != null) Displayers[0].LoadDataByChannel(_vidDisplayChannel, 0, _imageCount - 1, true);
 
-                for (var i = 1; i < 6; i++)
+                for (var i = 1; i < MaxPageSize; i++)
                 {
                     var i1 = i;
                     _uiManager.MainDispatcher.Invoke(() =>
