@@ -46,7 +46,7 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
                 Dictionary<string, string> dbCodeConv = null,
                 Dictionary<string, string> extendWorkingItems = null)
             {
-                // Other names the callers in MeasureAppMetas.4-.6 use for the same settings:
+                // Other names the tissue, flow and Doppler folder builders use for the same settings:
                 // units by output, the brief annotation, output descriptions and short output
                 // labels. dbCode (the item's code in the report database) is kept as an
                 // attribute; isNeedReCalc is not read by any part.

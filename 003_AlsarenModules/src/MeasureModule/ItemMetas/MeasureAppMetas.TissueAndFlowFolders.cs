@@ -195,7 +195,7 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
                 string l2Desc = null, string refOutputItem=null, string prefix = null, string category = null, string outputs = null, Dictionary<string, string> calcArgs = null, string briefAnno = null,
                 Dictionary<string, string> paramValues = null, Dictionary<string, Unit> unitOverrides = null, string displayNameOverride = null)
             {
-                // The callers in MeasureAppMetas.6 name the calculator arguments paramValues and
+                // The Doppler folder's callers name the calculator arguments paramValues and
                 // the shown label displayNameOverride.
                 calcArgs = calcArgs ?? paramValues;
                 briefAnno = briefAnno ?? displayNameOverride;
