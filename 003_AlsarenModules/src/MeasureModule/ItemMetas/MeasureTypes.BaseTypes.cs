@@ -1,7 +1,7 @@
 namespace Alsaren.Modules.MeasureModule.ItemMetas
 {
     /// <summary>
-    /// The base types that the static constructor in MeasureTypes.5.cs creates, declared as the
+    /// The base types that the static constructor in MeasureTypes.Registration.cs creates, declared as the
     /// first copy (MeasureTypes.cs, left out of the build) declares them, without its initializers.
     /// </summary>
     public static partial class MeasureTypes

@@ -11,7 +11,7 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
 {
 	public static partial class MeasureTypes
 	{
-		// The base types are built by the static constructor in MeasureTypes.5.cs (declared in
+		// The base types are built by the static constructor in MeasureTypes.Registration.cs (declared in
 		// MeasureTypes.BaseTypes.cs); these initializers call a constructor that exists nowhere.
 #if MEASURETYPES_FIRST_COPY_FIELDS
 		public static readonly BaseType Depth = new BaseType

@@ -393,7 +393,7 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
         }
 
         /// <summary>
-        /// The form the callers in MeasureTypes.2-.4 use: children are the supported methods,
+        /// The form the type section builders use: children are the supported methods,
         /// workingMethodKey (or selectedChildId) the default method. isPrimary and initializeAngleKeys change nothing:
         /// whether a calculator section is made follows from itemId alone, and no angle key is
         /// read back.
@@ -434,7 +434,7 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas
             List<MeasureMetaSection> children = null,
             List<KeyValuePair<string, string>> args = null)
         {
-            // The callers in MeasureTypes.2-.4 name the output arguments "placehold", the item
+            // The type section builders name the output arguments "placehold", the item
             // arguments "args" and the child sections "children", and mark items enabled by default.
             outputsArguments = outputsArguments ?? placehold;
             itemArguments = itemArguments ?? args;
