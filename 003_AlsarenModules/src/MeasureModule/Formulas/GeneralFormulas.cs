@@ -335,12 +335,12 @@ namespace Alsaren.Modules.MeasureModule.Formulas
         /// <summary>
         /// Volume of flow 的校正系数
         /// </summary>
-        /// <param name="angleCorrection"></param>
+        /// <param name="angleCorrection">The angle correction in radians, as the caller passes it.</param>
         /// <returns></returns>
         public static float FlowVolCoefficient(float angleCorrection)
         {
-            // Math.Cos takes radians, but this range check is written in the units the caller
-            // passes.
+            // The angle is in radians, as Math.Cos takes it, so this range check compares radians
+            // with -60..60.
             if (angleCorrection < -60f || angleCorrection > 60)
             {
                 return float.NaN;

@@ -1,8 +1,9 @@
 namespace Alsaren.Modules.MeasureModule.ItemMetas
 {
     /// <summary>
-    /// The base types that the static constructor in MeasureTypes.Registration.cs creates, declared as the
-    /// first copy (MeasureTypes.cs, left out of the build) declares them, without its initializers.
+    /// The base types that the static constructor in MeasureTypes.Registration.cs creates,
+    /// declared as the first copy's field block (in MeasureTypes.cs, left out of the build)
+    /// declares them, without its initializers.
     /// </summary>
     public static partial class MeasureTypes
     {
