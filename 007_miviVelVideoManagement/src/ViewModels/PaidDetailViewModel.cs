@@ -42,8 +42,8 @@ namespace miviVel.Video.Management.ViewModels
         }
 
         /// <summary>
-        /// Loads page 0 with an empty search text. A null result from the client is not checked
-        /// here.
+        /// Loads page 0 with an empty search text. The client answers an empty list when the
+        /// request fails.
         /// </summary>
         private async void InitData()
         {
