@@ -261,7 +261,7 @@ namespace miviVel.Video.Management.Utilities
                         // 11 × 256 = 2816. A zero or negative value falls back to
                         // DefaultColumnWidth.
                         val = (val > 0 ? val : sheet.DefaultColumnWidth) + 1;
-                        sheet.SetColumnWidth(i, (int)Convert.ToInt32(((double)val * 256)));
+                        sheet.SetColumnWidth(i, Convert.ToInt32(((double)val * 256)));
                     }
                     else
                     {
