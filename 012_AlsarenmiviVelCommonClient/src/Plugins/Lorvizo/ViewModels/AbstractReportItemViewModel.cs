@@ -110,7 +110,7 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Lorvizo.ViewModels
             if (reportInfo.ElementValues.ContainsKey(ElementTag.UpdateTime))
             {
                 // The stored value must be a boxed DateTime, or this cast throws.
-                UpdateTime = (DateTime)(object)reportInfo.ElementValues[ElementTag.UpdateTime].GetValue();
+                UpdateTime = (DateTime)reportInfo.ElementValues[ElementTag.UpdateTime].GetValue();
             }
 
             IsSubmited = ReportType == Managers.miviVelClient.ReportType.RemoteReport.ToString();
