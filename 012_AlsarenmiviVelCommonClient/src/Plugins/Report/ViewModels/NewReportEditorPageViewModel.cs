@@ -943,18 +943,18 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Report.ViewModels
                     if (this._reportInfo.ElementValues.ContainsKey(ElementTag.ReportImages))
                     {
                         var images = this._reportInfo.ElementValues[ElementTag.ReportImages];
-                        // Despite its name, this is true when images exist. A list with no entries
+                        // True when images exist. A list with no entries
                         // asks for confirmation before continuing without images.
-                        var imagesIsEmpty = images != null;
+                        var hasImages = images != null;
                         if (images != null)
                         {
                             if (images is ImageListElementValue listValue)
                             {
-                                imagesIsEmpty = listValue.Value.Any();
+                                hasImages = listValue.Value.Any();
                             }
                         }
 
-                        if (!imagesIsEmpty)
+                        if (!hasImages)
                         {
                             var res = await ConfirmWithMessageBox(TranslateHelper.Translate("ContinueWithoutImageConfirmation"));
                             if (!res)
