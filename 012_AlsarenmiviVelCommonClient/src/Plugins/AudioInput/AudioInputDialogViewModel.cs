@@ -20,7 +20,6 @@ namespace Alsaren.miviVel.Common.Client.Plugins.AudioInput
             _textChanged = textChanged;
         }
 
-        /// <summary>_text changed.</summary>
         private readonly Action<string> _textChanged;
 
         /// <summary>The text.</summary>

@@ -19,7 +19,6 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Community.ViewModels
             SearchCommand = new ButtonCommand(o => search?.Invoke(), "Search");
         }
 
-        /// <summary>_search bar text.</summary>
         private string _searchBarText;
 
         /// <summary>The text searched for.</summary>

@@ -22,7 +22,6 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Lorvizo.ViewModels
             _showDisplayPage = showDisplayPage;
         }
 
-        /// <summary>_show display page.</summary>
         private readonly Action<ExamData> _showDisplayPage;
 
         /// <summary>Is image display.</summary>

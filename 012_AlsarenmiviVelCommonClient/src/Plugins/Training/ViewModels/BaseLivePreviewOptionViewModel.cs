@@ -22,7 +22,6 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Training.ViewModels
             ChangeCommand = new ButtonCommand(o => EnablePreview(), "Change");
         }
 
-        /// <summary>_video previewer.</summary>
         protected readonly IVideoPreviewer _videoPreviewer;
 
         /// <summary>The setting naming the source.</summary>
