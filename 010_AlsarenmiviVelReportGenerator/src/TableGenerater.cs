@@ -347,7 +347,7 @@ namespace Alsaren.miviVel.ReportGenerator
                         Graphics g = Graphics.FromImage(btmp);
                         g.FillRectangle(Brushes.Black, 0, 0, btmp.Width, btmp.Height);
 
-                        float imgRatio = (float)img.Width / (float)img.Height;
+                        float imgRatio = (float)img.Width / img.Height;
                         // The image is fitted inside the black canvas keeping its aspect ratio and
                         // centred along the longer side; for example a 100x100 cell and a 2:1
                         // image give a 100x50 band, offset 25 down on the 100 scale.
