@@ -918,7 +918,7 @@ namespace Alsaren.miviVel.ReportGenerator
                 blank += " ";
                 // Padding goes into the range's own paragraph as a new range, so the value range
                 // keeps its own character format.
-                if (wtext.Owner is WParagraph && wtext.Owner is WParagraph ownerParagraph)
+                if (wtext.Owner is WParagraph ownerParagraph)
                 {
                     var newText = ownerParagraph.AppendText(blank);
                     newText.CharacterFormat.FontName = "宋体";
