@@ -28,7 +28,6 @@ namespace Alsaren.miviVel.ReportGenerator
             var validDictionary = table.Cells
                 .SelectMany(x => x.Value.Blocks)
                 .OfType<RTTable>()
-                .Select(x => x)
                 .ToDictionary(x => x, x => x.IsVisibleIn(reportInfo));
             // Rows are visited from the highest index down, so deleting a row never shifts the
             // index of a row still to be visited.
