@@ -353,8 +353,8 @@ namespace ReportTemplateDesigner.ViewModel
                                 if (indexComma > 0)
                                 {
                                     parameterList.Add(paramString.Substring(0, indexComma));
-                                    string invariant = paramString.Substring(indexComma + 1);
-                                    parameterList.AddRange(GetParametersFrom(invariant));
+                                    string remainder = paramString.Substring(indexComma + 1);
+                                    parameterList.AddRange(GetParametersFrom(remainder));
                                     break;
                                 }
 
