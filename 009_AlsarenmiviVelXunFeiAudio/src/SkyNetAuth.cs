@@ -94,7 +94,7 @@ namespace Alsaren.miviVel.XunFeiAudio
             Uri url = new Uri(requestUrl.Replace("ws://", "http://").Replace("wss://", "https://"));
             //  rfc1123
 
-            string date = DateTime.UtcNow.GetDateTimeFormats('r')[0].ToString();
+            string date = DateTime.UtcNow.GetDateTimeFormats('r')[0];
 
             // Signs the path only; any query string already on the URL is left out of the request
             // line.

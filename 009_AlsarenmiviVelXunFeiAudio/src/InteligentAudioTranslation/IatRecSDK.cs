@@ -103,7 +103,7 @@ namespace Alsaren.miviVel.XunFeiAudio.InteligentAudioTranslation
 
                 // The device is matched by lower-cased module name, so _audioId must already be
                 // lower case; no match throws before recording starts.
-                InputDevice audioSource = new InputDevice(SharpDX.DirectSound.DirectSoundCapture.GetDevices().FirstOrDefault(x => x.ModuleName.ToString().ToLower() == _audioId).DriverGuid);
+                InputDevice audioSource = new InputDevice(SharpDX.DirectSound.DirectSoundCapture.GetDevices().FirstOrDefault(x => x.ModuleName.ToLower() == _audioId).DriverGuid);
                 SeaterAudioRecorder = new AudioRecorder(audioSource);
                 //  是否保存录音文件
                 SeaterAudioRecorder.IsSaveVoice = IsSaveVoice;
