@@ -124,8 +124,8 @@ namespace miviVel.Windows.Upgrade
         /// <summary>
         /// 获取差异文件
         /// </summary>
-        /// <param name="path">旧文件路径</param>
-        /// <param name="diffPath">新文件路径</param>
+        /// <param name="path">新文件路径</param>
+        /// <param name="diffPath">旧文件路径</param>
         /// <returns>差异结果：先基于新路径赛选出add操作，然后赛选出remove操作</returns>
         public Dictionary<string, UpgradeFileInfo> DiffReader(string path, string diffPath)
         {
@@ -136,7 +136,7 @@ namespace miviVel.Windows.Upgrade
                 if (oldFiles.Keys.Contains(item.Key))
                 {
                     var value = oldFiles[item.Key];
-                    // The Add mark is set on the old entry before the hash check, so a matching
+                    // The Add mark is set on the new entry before the hash check, so a matching
                     // file is removed after being marked.
                     value.Type = UpgradeOperateType.Add;
                     if (value.Md5Code == item.Value.Md5Code)
@@ -156,8 +156,8 @@ namespace miviVel.Windows.Upgrade
         /// <summary>
         /// 获取差异文件
         /// </summary>
-        /// <param name="json">旧json文件内容</param>
-        /// <param name="diffJson">新json文件内容</param>
+        /// <param name="json">新json文件内容</param>
+        /// <param name="diffJson">旧json文件内容</param>
         /// <returns>差异结果：先基于新路径赛选出add操作，然后赛选出remove操作</returns>
         public Dictionary<string, UpgradeFileInfo> DiffReaderJson(string json, string diffJson)
         {

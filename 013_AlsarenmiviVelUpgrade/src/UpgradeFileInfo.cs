@@ -135,8 +135,8 @@ namespace Alsaren.miviVel.Upgrade
         /// <summary>
         /// 获取文件集合
         /// </summary>
-        /// <param name="path">程序本地目录</param>
-        /// <param name="diffPath">程序新目录</param>
+        /// <param name="path">程序新目录</param>
+        /// <param name="diffPath">程序本地目录</param>
         /// <returns></returns>
         public Dictionary<string, UpgradeFileInfo> DiffReader(string path, string diffPath)
         {
