@@ -129,28 +129,28 @@ namespace miviVel.Windows.Upgrade
         /// <returns>差异结果：先基于新路径赛选出add操作，然后赛选出remove操作</returns>
         public Dictionary<string, UpgradeFileInfo> DiffReader(string path, string diffPath)
         {
-            var oldFiles = StartReader(path);
+            var newFiles = StartReader(path);
             var diffFiles = StartReader(diffPath);
             foreach (var item in diffFiles)
             {
-                if (oldFiles.Keys.Contains(item.Key))
+                if (newFiles.Keys.Contains(item.Key))
                 {
-                    var value = oldFiles[item.Key];
+                    var value = newFiles[item.Key];
                     // The Add mark is set on the new entry before the hash check, so a matching
                     // file is removed after being marked.
                     value.Type = UpgradeOperateType.Add;
                     if (value.Md5Code == item.Value.Md5Code)
                     {
-                        oldFiles.Remove(item.Key);
+                        newFiles.Remove(item.Key);
                     }
                 }
                 else
                 {
                     item.Value.Type = UpgradeOperateType.Remove;
-                    oldFiles.Add(item.Key, item.Value);
+                    newFiles.Add(item.Key, item.Value);
                 }
             }
-            return oldFiles;
+            return newFiles;
         }
 
         /// <summary>
@@ -161,26 +161,26 @@ namespace miviVel.Windows.Upgrade
         /// <returns>差异结果：先基于新路径赛选出add操作，然后赛选出remove操作</returns>
         public Dictionary<string, UpgradeFileInfo> DiffReaderJson(string json, string diffJson)
         {
-            var oldFiles = JsonConvert.DeserializeObject<Dictionary<string, UpgradeFileInfo>>(json);
+            var newFiles = JsonConvert.DeserializeObject<Dictionary<string, UpgradeFileInfo>>(json);
             var diffFiles = JsonConvert.DeserializeObject<Dictionary<string, UpgradeFileInfo>>(diffJson);            
             foreach (var item in diffFiles)
             {
-                if (oldFiles.Keys.Contains(item.Key))
+                if (newFiles.Keys.Contains(item.Key))
                 {
-                    var value = oldFiles[item.Key];
+                    var value = newFiles[item.Key];
                     value.Type = UpgradeOperateType.Add;
                     if (value.Md5Code == item.Value.Md5Code)
                     {
-                        oldFiles.Remove(item.Key);
+                        newFiles.Remove(item.Key);
                     }
                 }
                 else
                 {
                     item.Value.Type = UpgradeOperateType.Remove;
-                    oldFiles.Add(item.Key, item.Value);
+                    newFiles.Add(item.Key, item.Value);
                 }
             }
-            return oldFiles;
+            return newFiles;
         }
 
         /// <summary>

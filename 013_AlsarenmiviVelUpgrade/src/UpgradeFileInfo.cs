@@ -140,52 +140,52 @@ namespace Alsaren.miviVel.Upgrade
         /// <returns></returns>
         public Dictionary<string, UpgradeFileInfo> DiffReader(string path, string diffPath)
         {
-            var currUpgradeFileInfos = StartReader(path);
-            var newUpgradeFileInfos = StartReader(diffPath);
-            foreach (var upgradeFileInfo in newUpgradeFileInfos)
+            var newUpgradeFileInfos = StartReader(path);
+            var currUpgradeFileInfos = StartReader(diffPath);
+            foreach (var upgradeFileInfo in currUpgradeFileInfos)
             {
-                if (currUpgradeFileInfos.Keys.Contains(upgradeFileInfo.Key))
+                if (newUpgradeFileInfos.Keys.Contains(upgradeFileInfo.Key))
                 {
-                    var info = currUpgradeFileInfos[upgradeFileInfo.Key];
+                    var info = newUpgradeFileInfos[upgradeFileInfo.Key];
                     info.Type = UpgradeOperateType.Add;
                     if (info.Md5Code == upgradeFileInfo.Value.Md5Code)
                     {
-                        currUpgradeFileInfos.Remove(upgradeFileInfo.Key);
+                        newUpgradeFileInfos.Remove(upgradeFileInfo.Key);
                     }
                 }
                 else
                 {
                     upgradeFileInfo.Value.Type = UpgradeOperateType.Remove;
-                    currUpgradeFileInfos.Add(upgradeFileInfo.Key, upgradeFileInfo.Value);
+                    newUpgradeFileInfos.Add(upgradeFileInfo.Key, upgradeFileInfo.Value);
                 }
             }
 
-            return currUpgradeFileInfos;
+            return newUpgradeFileInfos;
         }
 
         public Dictionary<string, UpgradeFileInfo> DiffReaderJson(string json, string diffJson)
         {
-            var currUpgradeFileInfos = JsonConvert.DeserializeObject<Dictionary<string, UpgradeFileInfo>>(json);
-            var newUpgradeFileInfos = JsonConvert.DeserializeObject<Dictionary<string, UpgradeFileInfo>>(diffJson);
-            foreach (var upgradeFileInfo in newUpgradeFileInfos)
+            var newUpgradeFileInfos = JsonConvert.DeserializeObject<Dictionary<string, UpgradeFileInfo>>(json);
+            var currUpgradeFileInfos = JsonConvert.DeserializeObject<Dictionary<string, UpgradeFileInfo>>(diffJson);
+            foreach (var upgradeFileInfo in currUpgradeFileInfos)
             {
-                if (currUpgradeFileInfos.Keys.Contains(upgradeFileInfo.Key))
+                if (newUpgradeFileInfos.Keys.Contains(upgradeFileInfo.Key))
                 {
-                    var info = currUpgradeFileInfos[upgradeFileInfo.Key];
+                    var info = newUpgradeFileInfos[upgradeFileInfo.Key];
                     info.Type = UpgradeOperateType.Add;
                     if (info.Md5Code == upgradeFileInfo.Value.Md5Code)
                     {
-                        currUpgradeFileInfos.Remove(upgradeFileInfo.Key);
+                        newUpgradeFileInfos.Remove(upgradeFileInfo.Key);
                     }
                 }
                 else
                 {
                     upgradeFileInfo.Value.Type = UpgradeOperateType.Remove;
-                    currUpgradeFileInfos.Add(upgradeFileInfo.Key, upgradeFileInfo.Value);
+                    newUpgradeFileInfos.Add(upgradeFileInfo.Key, upgradeFileInfo.Value);
                 }
             }
 
-            return currUpgradeFileInfos;
+            return newUpgradeFileInfos;
         }
 
         private void DeZip(string filePath, string outPath)
