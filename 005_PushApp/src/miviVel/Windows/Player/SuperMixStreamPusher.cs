@@ -900,8 +900,8 @@ namespace miviVel.Windows.Player
 
                         var tmpWidth = (int)(width * _pushImageRate);
                         var tmpHeight = (int)(height * _pushImageRate);
-                        _cameraRegion.x_ = (int)(left);
-                        _cameraRegion.y_ = (int)(top);
+                        _cameraRegion.x_ = left;
+                        _cameraRegion.y_ = top;
                         _cameraRegion.width_ = tmpWidth;
                         _cameraRegion.height_ = tmpHeight;
                     }
