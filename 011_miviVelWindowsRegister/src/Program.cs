@@ -57,7 +57,6 @@ namespace miviVel.Windows.Register
                     // args[5] and args[3] are used.
                     if (args.Length > 5)
                     {
-                        var appKeyPath = args[4];
                         var appKeyPathPath = args[5];
                         RegisterAppKey(Registry.ClassesRoot, appKeyPathPath, value);
                     }
