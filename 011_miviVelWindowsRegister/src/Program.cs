@@ -57,8 +57,8 @@ namespace miviVel.Windows.Register
                     // args[5] and args[3] are used.
                     if (args.Length > 5)
                     {
-                        var appKeyPathPath = args[5];
-                        RegisterAppKey(Registry.ClassesRoot, appKeyPathPath, value);
+                        var protocol = args[5];
+                        RegisterAppKey(Registry.ClassesRoot, protocol, value);
                     }
 
                 }
