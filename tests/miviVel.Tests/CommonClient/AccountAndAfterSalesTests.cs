@@ -19,7 +19,7 @@ using Alsaren.miviVel.Protocol.Infrastructures;
 using Alsaren.miviVel.Protocol.Messages.RegisterAccount;
 using Xunit;
 
-namespace miviVel.Tests._012
+namespace miviVel.Tests.CommonClient
 {
     [Collection("AppManager")]
     public class AccountAndAfterSalesTests : ServerTestBase

@@ -6,7 +6,7 @@ using System.Net.Sockets;
 using Alsaren.miviVel.Common.Client.Helpers;
 using Xunit;
 
-namespace miviVel.Tests._012
+namespace miviVel.Tests.CommonClient
 {
     public class HelperTests
     {

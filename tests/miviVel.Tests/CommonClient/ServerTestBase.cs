@@ -5,7 +5,7 @@ using Alsaren.miviVel.Common.Client.Managers.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers.miviVelClient;
 using Xunit;
 
-namespace miviVel.Tests._012
+namespace miviVel.Tests.CommonClient
 {
     /// <summary>
     /// Test helper: starts the server stand-in over a new temporary folder with the given accounts

@@ -11,7 +11,7 @@ using DisplayPlugin.Common.Managers.Interfaces;
 using DisplayPlugin.Managers.Interfaces;
 using DisplayPlugin.Managers.Interfaces.Data;
 
-namespace miviVel.Tests._001
+namespace miviVel.Tests.DicomDisplay
 {
     /// <summary>
     /// What the host hands the plug-in (its settings and local data store), and the plug-in's

@@ -18,7 +18,7 @@ using Alsaren.miviVel.Report.Models;
 using Xunit;
 using ReportTemplateStorage = ReportTemplateDesigner.Managers.ReportTemplateStorage;
 
-namespace miviVel.Tests._012
+namespace miviVel.Tests.CommonClient
 {
     [Collection("AppManager")]
     public class ReportEditorTests : ServerTestBase

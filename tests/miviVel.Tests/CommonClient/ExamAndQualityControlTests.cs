@@ -13,7 +13,7 @@ using Alsaren.miviVel.Protocol.Infrastructures;
 using Alsaren.miviVel.Protocol.Messages.Client.Lorvizo.TerminalDatas;
 using Xunit;
 
-namespace miviVel.Tests._012
+namespace miviVel.Tests.CommonClient
 {
     [Collection("AppManager")]
     public class ExamAndQualityControlTests : ServerTestBase

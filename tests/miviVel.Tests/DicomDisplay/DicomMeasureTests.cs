@@ -15,7 +15,7 @@ using DisplayPlugin.Managers.Channel;
 using DisplayPlugin.Managers.Interfaces.Data;
 using Xunit;
 
-namespace miviVel.Tests._001
+namespace miviVel.Tests.DicomDisplay
 {
     public class DicomMeasureTests
     {

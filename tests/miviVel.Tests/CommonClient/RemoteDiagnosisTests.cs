@@ -18,7 +18,7 @@ using Alsaren.miviVel.Protocol.Infrastructures;
 using Alsaren.miviVel.Protocol.Messages.Login;
 using Xunit;
 
-namespace miviVel.Tests._012
+namespace miviVel.Tests.CommonClient
 {
     [Collection("AppManager")]
     public class RemoteDiagnosisTests : ServerTestBase

@@ -17,7 +17,7 @@ using Alsaren.miviVel.Protocol.Infrastructures.Training;
 using Alsaren.miviVel.Protocol.Messages.Client.LiveTalking;
 using Xunit;
 
-namespace miviVel.Tests._012
+namespace miviVel.Tests.CommonClient
 {
     [Collection("AppManager")]
     public class CommunityAndTrainingTests : ServerTestBase

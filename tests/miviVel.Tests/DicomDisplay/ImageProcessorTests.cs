@@ -3,7 +3,7 @@ using DicomDisplayPlugin.Services.ImageProcessors;
 using DicomDisplayPlugin.ViewModels;
 using Xunit;
 
-namespace miviVel.Tests._001
+namespace miviVel.Tests.DicomDisplay
 {
     public class ImageProcessorTests
     {

@@ -5,7 +5,7 @@ using DicomDisplayPlugin.Managers;
 using DicomDisplayPlugin.Managers.DicomMeasure;
 using Xunit;
 
-namespace miviVel.Tests._001
+namespace miviVel.Tests.DicomDisplay
 {
     public class SystemSettingTests
     {
