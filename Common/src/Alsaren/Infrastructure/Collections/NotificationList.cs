@@ -22,13 +22,13 @@ namespace Alsaren.Infrastructure.Collections
 
         /// <summary>An empty list.</summary>
         public NotificationList()
-            : this((CollectionChangedEventHandler<T>)null, 4)
+            : this(null, 4)
         {
         }
 
         /// <summary>An empty list with room for <paramref name="capacity"/> items.</summary>
         public NotificationList(int capacity)
-            : this((CollectionChangedEventHandler<T>)null, capacity)
+            : this(null, capacity)
         {
         }
 
@@ -50,7 +50,7 @@ namespace Alsaren.Infrastructure.Collections
 
         /// <summary>A list holding <paramref name="items"/> (each let in by <see cref="CheckAdd"/>), whose later changes go to <paramref name="handler"/>.</summary>
         public NotificationList(IEnumerable<T> items, CollectionChangedEventHandler<T> handler)
-            : this((CollectionChangedEventHandler<T>)null, 4)
+            : this(null, 4)
         {
             if (items != null)
             {

@@ -173,7 +173,7 @@ namespace Alsaren.miviVel.Report.Models
         public static IReportTemplateDocument Load(string filePath)
         {
             IReportTemplateSerializer serializer = string.Equals(Path.GetExtension(filePath), ".xml", StringComparison.OrdinalIgnoreCase)
-                ? (IReportTemplateSerializer)new ReportTemplateDataContractSerializer()
+                ? new ReportTemplateDataContractSerializer()
                 : new ReportTemplateJsonSerializer();
             return serializer.DeSerialize(filePath);
         }
