@@ -52,7 +52,7 @@ namespace miviVelServer
                 return CCR.OK;
             });
 
-            server.Handle<CheckPatchNameRequest>(r => patches.Values.Any(p => p.PatchName == r.PatchName) ? new DuplicatedNameResult() : (Message)CCR.OK);
+            server.Handle<CheckPatchNameRequest>(r => patches.Values.Any(p => p.PatchName == r.PatchName) ? new DuplicatedNameResult() : CCR.OK);
             server.Handle<NewPatchRequest3>(r =>
             {
                 var patch = new PatchMessage
@@ -93,7 +93,7 @@ namespace miviVelServer
             });
             server.Handle<CheckPrinterDriveRequest>(r => drives.Values.Any(d => d.Name == r.Name) ? new DuplicatedNameResult()
                 : drives.Values.Any(d => d.SupportedPrinterModels != null && r.SupportedPrinterModels != null && d.SupportedPrinterModels.Intersect(r.SupportedPrinterModels).Any())
-                    ? new DuplicatedPrinterModelsResult() : (Message)CCR.OK);
+                    ? new DuplicatedPrinterModelsResult() : CCR.OK);
             server.Handle<CreatePrinterDriveRequest1>(r =>
             {
                 var drive = new PrinterDriveMessage

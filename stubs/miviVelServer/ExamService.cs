@@ -84,13 +84,13 @@ namespace miviVelServer
                 Array.Copy(file, r.Offset, part, 0, part.Length);
                 return new DownloadExamDataResult { Data = part, TotalLength = file.Length };
             });
-            server.Handle<GetQualityControlDatasByIdRequest>(r => !datas.ContainsKey(r.ExamDataId ?? string.Empty) ? (Message)CCR.Failed : new GetQCDataByIdResult
+            server.Handle<GetQualityControlDatasByIdRequest>(r => !datas.ContainsKey(r.ExamDataId ?? string.Empty) ? CCR.Failed : new GetQCDataByIdResult
             {
                 QualityControlDatas = scores.TryGetValue(r.ExamDataId, out var s) ? s.Values.OrderBy(q => q.ControlTime).ToList() : new List<QualityControlDataClientMessage>(),
             });
             server.Handle<AddQualityControlDataRequest>(r => Score(r, datas, scores, false));
             server.Handle<EditQualityControlDataRequest>(r => Score(r, datas, scores, true));
-            server.Handle<CheckRecordFinishedRequest>(r => records.ContainsKey(r.ExamRecordId ?? string.Empty) ? new CheckRecordFinishedResult { IsFinished = false } : (Message)CCR.Failed);
+            server.Handle<CheckRecordFinishedRequest>(r => records.ContainsKey(r.ExamRecordId ?? string.Empty) ? new CheckRecordFinishedResult { IsFinished = false } : CCR.Failed);
         }
 
         private static Message Score(AddQualityControlDataRequest r, ConcurrentDictionary<string, ExamDataMessage> datas,

@@ -118,7 +118,7 @@ namespace miviVelServer
             {
                 Evaluations = entries.Values.Where(e => Visible(e, r.AccountData) && e.Evaluation != null).Select(e => e.Evaluation).ToList(),
             });
-            server.Handle<GetConsultationReportsRequest>(r => Find(r.ConsultationRecordId, r.AccountData) == null ? (Message)CCR.Failed : new GetConsultationReportsResult());
+            server.Handle<GetConsultationReportsRequest>(r => Find(r.ConsultationRecordId, r.AccountData) == null ? CCR.Failed : new GetConsultationReportsResult());
             server.Handle<GetSmsShareStateRequest>(r => CCR.Failed);
         }
 
