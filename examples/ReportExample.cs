@@ -61,7 +61,7 @@ namespace miviVel.Examples
                 case InputImageList _:
                 case AtlasElement _:
                     var list = images.Select(p => (IImageElementValue)new BufferImageValue(File.ReadAllBytes(Path.Combine(folder, p)))).ToList();
-                    return element is InputImage ? (IElementValue)list[0] : new ImageListElementValue(list);
+                    return element is InputImage ? list[0] : new ImageListElementValue(list);
                 default:
                     return new TextElementValue((string)value);
             }
