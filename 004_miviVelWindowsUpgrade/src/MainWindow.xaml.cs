@@ -154,34 +154,34 @@ namespace miviVel.Windows.Upgrade
                         var processList = Process.GetProcessesByName(processName);
                         foreach (var process in processList)
                         {
-                            // Kill throws if the process has already exited or access is denied;
-                            // such a process is skipped.
-                            try
-                            {
-                                process.Kill();
-                            }
-                            catch (Exception ex)
-                            {
-                                FileHelper.AppendWriteFile("UpgradeLog.txt", ex.Message + "|" + ex.StackTrace);
-                            }
+                            KillProcess(process);
                         }
                         Thread.Sleep(100);
                         //顺便杀死RtmpServer进程
                         foreach (var process in Process.GetProcessesByName("RtmpServer"))
                         {
-                            try
-                            {
-                                process.Kill();
-                            }
-                            catch (Exception ex)
-                            {
-                                FileHelper.AppendWriteFile("UpgradeLog.txt", ex.Message + "|" + ex.StackTrace);
-                            }
+                            KillProcess(process);
                         }
                     }
                 }
             }
             
+        }
+
+        /// <summary>
+        /// Kill throws if the process has already exited or access is denied; such a process is
+        /// skipped and the error logged.
+        /// </summary>
+        private static void KillProcess(Process process)
+        {
+            try
+            {
+                process.Kill();
+            }
+            catch (Exception ex)
+            {
+                FileHelper.AppendWriteFile("UpgradeLog.txt", ex.Message + "|" + ex.StackTrace);
+            }
         }
 
         /// <summary>
