@@ -131,19 +131,20 @@ namespace miviVel.Video.Management.Managers
             {
                 throw new NullReferenceException("Hint message indicator creator is null");
             }
-            IHintMessageIndicator createdIndicator = null;
+            // The indicator is created under the lock on the UI thread, so two callers create one;
+            // Show waits on the dispatcher itself and runs outside the lock.
             if (_hintMessageIndicator == null)
             {
                 AppManager.Instance.MainDispatcher.Invoke(() =>
-                   createdIndicator =
-                   _hintMessageIndicatorCreator.Invoke());
-            }
-            lock (_showHintMessageLocker)
-            {
-                if (_hintMessageIndicator == null)
                 {
-                    _hintMessageIndicator = createdIndicator;
-                }
+                    lock (_showHintMessageLocker)
+                    {
+                        if (_hintMessageIndicator == null)
+                        {
+                            _hintMessageIndicator = _hintMessageIndicatorCreator.Invoke();
+                        }
+                    }
+                });
             }
             _hintMessageIndicator.Show(message);
         }
