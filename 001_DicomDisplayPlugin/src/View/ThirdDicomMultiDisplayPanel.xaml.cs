@@ -338,11 +338,9 @@ namespace DicomDisplayPlugin.View
             var viewModel = this.DataContext as ThirdDicomMultiDisplayPanelViewModel;
             if (viewModel != null)
             {
-                // This handler writes to ImageSharpnessScore too, the same as the other score
-                // boxes.
-                if (viewModel.ScrorePageViewModel.ImageSharpnessScore != ImageMarker.Text)
+                if (viewModel.ScrorePageViewModel.ImageMarkerScore != ImageMarker.Text)
                 {
-                    viewModel.ScrorePageViewModel.ImageSharpnessScore = ImageMarker.Text;
+                    viewModel.ScrorePageViewModel.ImageMarkerScore = ImageMarker.Text;
                 }
 
 
