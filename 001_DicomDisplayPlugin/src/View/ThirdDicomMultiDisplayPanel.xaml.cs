@@ -352,9 +352,9 @@ namespace DicomDisplayPlugin.View
             var viewModel = this.DataContext as ThirdDicomMultiDisplayPanelViewModel;
             if (viewModel != null)
             {
-                if (viewModel.ScrorePageViewModel.ImageSharpnessScore != ImageBodyMark.Text)
+                if (viewModel.ScrorePageViewModel.ImageBodyMarkScore != ImageBodyMark.Text)
                 {
-                    viewModel.ScrorePageViewModel.ImageSharpnessScore = ImageBodyMark.Text;
+                    viewModel.ScrorePageViewModel.ImageBodyMarkScore = ImageBodyMark.Text;
                 }
 
 
