@@ -366,9 +366,9 @@ namespace DicomDisplayPlugin.View
             var viewModel = this.DataContext as ThirdDicomMultiDisplayPanelViewModel;
             if (viewModel != null)
             {
-                if (viewModel.ScrorePageViewModel.ImageSharpnessScore != CenterImage.Text)
+                if (viewModel.ScrorePageViewModel.CenterImageScore != CenterImage.Text)
                 {
-                    viewModel.ScrorePageViewModel.ImageSharpnessScore = CenterImage.Text;
+                    viewModel.ScrorePageViewModel.CenterImageScore = CenterImage.Text;
                 }
 
 
@@ -380,9 +380,9 @@ namespace DicomDisplayPlugin.View
             var viewModel = this.DataContext as ThirdDicomMultiDisplayPanelViewModel;
             if (viewModel != null)
             {
-                if (viewModel.ScrorePageViewModel.ImageSharpnessScore != PositiveLesionMeasurement.Text)
+                if (viewModel.ScrorePageViewModel.PositiveLesionMeasurementScore != PositiveLesionMeasurement.Text)
                 {
-                    viewModel.ScrorePageViewModel.ImageSharpnessScore = PositiveLesionMeasurement.Text;
+                    viewModel.ScrorePageViewModel.PositiveLesionMeasurementScore = PositiveLesionMeasurement.Text;
                 }
 
 
