@@ -10,6 +10,7 @@ using DicomDisplayPlugin.Managers.DicomMeasure.Common;
 using DicomDisplayPlugin.Managers.DicomMeasure.Features;
 using DicomDisplayPlugin.Managers.DicomMeasure.Measure.Features;
 using DicomDisplayPlugin.Managers.DicomMeasure.Measure.ToolItems;
+using DicomDisplayPlugin.ViewModels.DicomMeasure.Annotations;
 using DicomDisplayPlugin.ViewModels.DicomMeasure.Results;
 using DisplayPlugin.Managers.Channel;
 using DisplayPlugin.Managers.Interfaces.Data;
@@ -172,6 +173,25 @@ namespace miviVel.Tests.DicomDisplay
             Assert.Empty(_manager.DicomFeaturesManager.DicomMeasureItems);
             _manager.Undo();
             Assert.Equal(arrow.Id, _manager.DicomFeaturesManager.DicomMeasureItems.Single().Id);
+        }
+
+        [Fact]
+        public void AnAnnotationRemovedWhileItsAreaIsInactiveLosesItsShape()
+        {
+            _manager.Undo(true);
+            var area = new AnnotationAreaViewModel { IsActive = true };
+            Play(_manager.AnnotationToollItems.OfType<AnnotationArrowToolItem>().First(), "d0,0 m10,10 d10,10");
+            Assert.Single(area.AnnotationItemCollection);
+
+            area.IsActive = false;
+            _manager.Undo(true);
+            Assert.Empty(area.AnnotationItemCollection);
+
+            // Activated again, one new arrow gets one shape.
+            area.IsActive = true;
+            Play(_manager.AnnotationToollItems.OfType<AnnotationArrowToolItem>().First(), "d0,0 m10,10 d10,10");
+            Assert.Single(area.AnnotationItemCollection);
+            area.Dispose();
         }
     }
 }

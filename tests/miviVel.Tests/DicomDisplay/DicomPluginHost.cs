@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
+using DicomDisplayPlugin.Common.Interfaces;
 using DicomDisplayPlugin.Common.Utilities;
 using DicomDisplayPlugin.Manager;
 using DicomDisplayPlugin.Managers;
@@ -17,7 +18,7 @@ namespace miviVel.Tests.DicomDisplay
     /// What the host hands the plug-in (its settings and local data store), and the plug-in's
     /// managers registered in its AppManager the way Initialize registers them.
     /// </summary>
-    internal class DicomPluginHost : IDisplayPluginSetting, IVidLocalDataManager, IVidProxyChannelManager, IVidDisplayChannel
+    internal class DicomPluginHost : IDisplayPluginSetting, IVidLocalDataManager, IVidProxyChannelManager, IVidDisplayChannel, IMainDispatcher
     {
         private static DicomPluginHost _instance;
 
@@ -33,6 +34,7 @@ namespace miviVel.Tests.DicomDisplay
                 File.Delete(Path.Combine(settings.SettingFolder, "UserCommonSetting.conf"));
                 AppManager.Instance.RegisterManager<ISystemSettingManager>(settings);
                 AppManager.Instance.RegisterManager<IDicomLocalDataManager>(new DicomLocalDataManager(_instance));
+                AppManager.Instance.RegisterManager<IUiManager>(new UiManager(_instance));
                 settings.InitializeSetting();
                 AppManager.Instance.RegisterManager<IDicomMeasureManager>(new DicomMeasureManager());
             }
@@ -76,6 +78,10 @@ namespace miviVel.Tests.DicomDisplay
         public void DownloadImageData(int index, bool force) { }
         public void DownloadImageDatas(List<int> indices) { }
         public void Dispose() { }
+
+        /// <summary>The host's main thread: actions run at once on the caller's.</summary>
+        public void Invoke(Action action) => action();
+        public void BeginInvoke(Action action) => action();
 
         public string AccountId => "account";
         public bool IsVelrilorServer { get; set; }

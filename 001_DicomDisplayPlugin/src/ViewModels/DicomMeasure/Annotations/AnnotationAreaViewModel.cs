@@ -41,13 +41,12 @@ namespace DicomDisplayPlugin.ViewModels.DicomMeasure.Annotations
         //激活时
         protected override void OnActiveChanged(bool value)
         {
+            // The handler stays on while inactive, so removals still dispose their shapes; it comes
+            // off first here so a second activation does not add it twice, and at dispose.
             if (value)
             {
-                _dicomMeasureManager.DicomMeasureFeatureCollectionChanged += OnAnnotationAdornersChanged;
-            }
-            else
-            {
                 _dicomMeasureManager.DicomMeasureFeatureCollectionChanged -= OnAnnotationAdornersChanged;
+                _dicomMeasureManager.DicomMeasureFeatureCollectionChanged += OnAnnotationAdornersChanged;
             }
         }
 
