@@ -338,11 +338,9 @@ namespace DicomDisplayPlugin.View
             var viewModel = this.DataContext as ThirdDicomMultiDisplayPanelViewModel;
             if (viewModel != null)
             {
-                // This handler writes to ImageSharpnessScore too, the same as the other score
-                // boxes.
-                if (viewModel.ScrorePageViewModel.ImageSharpnessScore != ImageMarker.Text)
+                if (viewModel.ScrorePageViewModel.ImageMarkerScore != ImageMarker.Text)
                 {
-                    viewModel.ScrorePageViewModel.ImageSharpnessScore = ImageMarker.Text;
+                    viewModel.ScrorePageViewModel.ImageMarkerScore = ImageMarker.Text;
                 }
 
 
@@ -354,9 +352,9 @@ namespace DicomDisplayPlugin.View
             var viewModel = this.DataContext as ThirdDicomMultiDisplayPanelViewModel;
             if (viewModel != null)
             {
-                if (viewModel.ScrorePageViewModel.ImageSharpnessScore != ImageBodyMark.Text)
+                if (viewModel.ScrorePageViewModel.ImageBodyMarkScore != ImageBodyMark.Text)
                 {
-                    viewModel.ScrorePageViewModel.ImageSharpnessScore = ImageBodyMark.Text;
+                    viewModel.ScrorePageViewModel.ImageBodyMarkScore = ImageBodyMark.Text;
                 }
 
 
@@ -368,9 +366,9 @@ namespace DicomDisplayPlugin.View
             var viewModel = this.DataContext as ThirdDicomMultiDisplayPanelViewModel;
             if (viewModel != null)
             {
-                if (viewModel.ScrorePageViewModel.ImageSharpnessScore != CenterImage.Text)
+                if (viewModel.ScrorePageViewModel.CenterImageScore != CenterImage.Text)
                 {
-                    viewModel.ScrorePageViewModel.ImageSharpnessScore = CenterImage.Text;
+                    viewModel.ScrorePageViewModel.CenterImageScore = CenterImage.Text;
                 }
 
 
@@ -382,9 +380,9 @@ namespace DicomDisplayPlugin.View
             var viewModel = this.DataContext as ThirdDicomMultiDisplayPanelViewModel;
             if (viewModel != null)
             {
-                if (viewModel.ScrorePageViewModel.ImageSharpnessScore != PositiveLesionMeasurement.Text)
+                if (viewModel.ScrorePageViewModel.PositiveLesionMeasurementScore != PositiveLesionMeasurement.Text)
                 {
-                    viewModel.ScrorePageViewModel.ImageSharpnessScore = PositiveLesionMeasurement.Text;
+                    viewModel.ScrorePageViewModel.PositiveLesionMeasurementScore = PositiveLesionMeasurement.Text;
                 }
 
 
