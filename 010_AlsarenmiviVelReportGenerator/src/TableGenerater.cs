@@ -701,12 +701,18 @@ namespace Alsaren.miviVel.ReportGenerator
                     border.BorderType = BorderStyle.Double;
                     break;
                 case RTBorderStyle.Dot:
+                case RTBorderStyle.Dotted:
                     border.BorderType = BorderStyle.Dot;
                     break;
                 case RTBorderStyle.DotDash:
+                case RTBorderStyle.DashDot:
                     border.BorderType = BorderStyle.DotDash;
                     break;
+                case RTBorderStyle.DashDotDot:
+                    border.BorderType = BorderStyle.DotDotDash;
+                    break;
                 case RTBorderStyle.Dash:
+                case RTBorderStyle.Dashed:
                     border.BorderType = BorderStyle.DashLargeGap;
                     break;
                 case RTBorderStyle.None:

@@ -45,6 +45,27 @@ namespace miviVel.Tests.Report
         }
 
         [Fact]
+        public void CellBordersInTheDesignersDotAndDashStylesKeepThem()
+        {
+            var reportInfo = CreateReport();
+            var borders = ((RTTable)reportInfo.Template.Blocks[1]).GetCell(0, 0).Borders;
+            borders.Left = new RTBorder { BorderStyle = RTBorderStyle.Dotted, Thickness = 1 };
+            borders.Top = new RTBorder { BorderStyle = RTBorderStyle.Dashed, Thickness = 1 };
+            borders.Right = new RTBorder { BorderStyle = RTBorderStyle.DashDot, Thickness = 1 };
+            borders.Bottom = new RTBorder { BorderStyle = RTBorderStyle.DashDotDot, Thickness = 1 };
+
+            using (var docx = Open(ReportWordDocumentManager.GetGenerateWordDocument(reportInfo)))
+            {
+                var cellBorders = docx.MainDocumentPart.Document.Body.Descendants<TableCell>()
+                    .Single(c => c.TableCellProperties.GridSpan != null).TableCellProperties.TableCellBorders;
+                Assert.Equal(BorderValues.Dotted, cellBorders.LeftBorder.Val.Value);
+                Assert.Equal(BorderValues.Dashed, cellBorders.TopBorder.Val.Value);
+                Assert.Equal(BorderValues.DotDash, cellBorders.RightBorder.Val.Value);
+                Assert.Equal(BorderValues.DotDotDash, cellBorders.BottomBorder.Val.Value);
+            }
+        }
+
+        [Fact]
         public void RowHoldingOnlyAHiddenTableIsDropped()
         {
             var reportInfo = CreateReport();
