@@ -34,7 +34,7 @@ namespace ReportTemplateDesigner.Controls
         private const double Tolerance = 0.0001;
         /// <summary>
         /// Clicking one side of a cell either clears that side or stamps the current style onto it,
-        /// and records the whole cell as one undo step.
+        /// and records the whole table as one undo step.
         /// </summary>
         private void OnBorderMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
@@ -50,9 +50,13 @@ namespace ReportTemplateDesigner.Controls
                         if (parent.DataContext is BorderElementSettingViewModel buBorderElementSettingViewModel)
                         {
                             var cell = buBorderElementSettingViewModel.ElementViewModel as CellViewModel;
-                            // Snapshot is cloned before any change so undo restores the earlier
-                            // borders.
-                            var undoStackValue = CreateUpdateElementUndoRedo(cell.Element);
+                            // Snapshot of the whole table, cloned before any change, so undo
+                            // restores the earlier borders of this cell and of the neighbour whose
+                            // facing border is cleared below.
+                            var undoStackValue = CreateUpdateElementUndoRedo((IElement)cell.Element.Parent);
+                            // The border view models already show the change; the table is not
+                            // rebuilt for it.
+                            undoStackValue.IsShown = true;
                             // Clicking a side that already matches the chosen brush, style and
                             // thickness toggles it off; choosing style None always clears it.
                             if ((buBorderElementSettingViewModel.BorderBrush.Equals(borderViewModel.BorderBrush) &&
@@ -140,9 +144,9 @@ namespace ReportTemplateDesigner.Controls
                                 }
                             }
 
-                            // The new value is a clone, so later edits to the cell do not alter
+                            // The new value is a clone, so later edits to the table do not alter
                             // this undo entry.
-                            undoStackValue.NewValue = CreateUndoReDoValue(cell.Element.Clone());
+                            undoStackValue.NewValue = CreateUndoReDoValue(((IElement)cell.Element.Parent).Clone());
 
                             _undoredoManager.AddUndoStack(undoStackValue);
                         }
