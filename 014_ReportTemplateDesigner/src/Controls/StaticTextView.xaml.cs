@@ -122,10 +122,6 @@ namespace ReportTemplateDesigner.Controls
         /// <param name="e"></param>
         private void txt_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            // Detached so that clearing the hint text below does not run the overflow check. It is
-            // re-attached at the end of the character-key branch.
-            txt.TextChanged -= txt_TextChanged;
-
             // Only keys that can insert a character are checked: letters, top-row digits, numpad
             // digits and operators, OEM punctuation through ImeProcessed, and space. Navigation
             // and deletion keys pass through.
@@ -135,7 +131,8 @@ namespace ReportTemplateDesigner.Controls
                 (e.Key >= Key.OemSemicolon && e.Key <= Key.ImeProcessed) ||
                 e.Key == Key.Space)
             {
-                // Ctrl+X, Ctrl+C and Ctrl+V are let through unchecked.
+                // Ctrl+X, Ctrl+C and Ctrl+V are let through here; a paste is checked in
+                // txt_TextChanged.
                 if (Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl))
                 {
                     if (Keyboard.IsKeyDown(Key.X) || Keyboard.IsKeyDown(Key.C) || Keyboard.IsKeyDown(Key.V))
@@ -148,7 +145,11 @@ namespace ReportTemplateDesigner.Controls
                 // to it.
                 if (IsDefaultHitContent(txt.Text.Trim()))
                 {
+                    // Detached only while the hint is cleared, so clearing it does not run the
+                    // overflow check; every other path keeps the check attached.
+                    txt.TextChanged -= txt_TextChanged;
                     txt.Text = string.Empty;
+                    txt.TextChanged += txt_TextChanged;
                 }
 
                 var model = DataContext;
@@ -191,8 +192,6 @@ namespace ReportTemplateDesigner.Controls
                         }
                     }
                 }
-
-                txt.TextChanged += txt_TextChanged;
             }
         }
 
