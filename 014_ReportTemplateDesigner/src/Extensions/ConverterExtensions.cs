@@ -96,12 +96,13 @@ namespace ReportTemplateDesigner.Extensions
                     if (intValue == RTBorderStyle.Dotted)
                     {
                         // Each array alternates dash and gap lengths. WPF scales these by the
-                        // stroke thickness, so the pattern grows with the line width.
-                        return new DoubleCollection(new[] { 2.0, 2.0 });
+                        // stroke thickness, so the pattern grows with the line width. A dash of
+                        // 0 is a dot, drawn by the round dash caps of the lines that bind this.
+                        return new DoubleCollection(new[] { 0.0, 2.0 });
                     }
                     else if (intValue == RTBorderStyle.Dashed)
                     {
-                        return new DoubleCollection(new[] { 0.0, 2.0 });
+                        return new DoubleCollection(new[] { 2.0, 2.0 });
                     }
                     else if (intValue == RTBorderStyle.DashDot)
                     {
