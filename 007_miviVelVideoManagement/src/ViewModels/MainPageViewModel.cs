@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.Configuration;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows;
 using miviVel.Video.Management.Helpers;
 using miviVel.Video.Management.Managers;
@@ -316,7 +317,7 @@ namespace miviVel.Video.Management.ViewModels
                 {
                     await viewModel.AutoLoginWithCommadArgs();
                 }
-                AfterOnLogin();
+                await AfterOnLogin();
             }
             catch (Exception ex)
             {
@@ -447,7 +448,7 @@ namespace miviVel.Video.Management.ViewModels
         /// If sign-in did not succeed, the application shuts down. On success, settings are loaded,
         /// the page is made visible and the first page is fetched on the UI thread.
         /// </summary>
-        private void AfterOnLogin()
+        private async Task AfterOnLogin()
         {
             try
             {
@@ -455,7 +456,7 @@ namespace miviVel.Video.Management.ViewModels
                 {                   
                     Logger.WriteLineInfo("Begin MainPageViewModel OnLogin ");
 
-                    LoadLocalDataBeforeShowMainPage();
+                    await LoadLocalDataBeforeShowMainPage();
 
                     AppManager.Instance.MainDispatcher.Invoke(() =>
                     {
@@ -518,7 +519,7 @@ namespace miviVel.Video.Management.ViewModels
         /// defaults built from the AppKey and AppSecret app settings are used. The upload manager
         /// is initialised after Config.VideoSettingInfo is set, so it starts with those settings.
         /// </summary>
-        public  async void LoadLocalDataBeforeShowMainPage()
+        public  async Task LoadLocalDataBeforeShowMainPage()
         {
             var videoSettingInfo = await _miviVelClientManager.GetVideoSettingInfoFromServerAsync();
             if (videoSettingInfo != null && !string.IsNullOrEmpty(videoSettingInfo.StorageProvider))

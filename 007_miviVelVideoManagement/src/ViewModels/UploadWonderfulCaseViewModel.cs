@@ -6,6 +6,7 @@ using System.Diagnostics;
 using System.Diagnostics.Eventing.Reader;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows;
 using miviVel.Video.Management.Managers;
 using miviVel.Video.Management.Models;
@@ -351,7 +352,7 @@ namespace miviVel.Video.Management.ViewModels
 
                 // Runs only after the login attempt has finished. AfterOnLogin shuts the
                 // application down if the user is not logged in.
-                AfterOnLogin();
+                await AfterOnLogin();
             }
             catch (Exception ex)
             {
@@ -383,7 +384,7 @@ namespace miviVel.Video.Management.ViewModels
         /// <summary>
         /// After On Login
         /// </summary>
-        private void AfterOnLogin()
+        private async Task AfterOnLogin()
         {
             try
             {
@@ -392,7 +393,7 @@ namespace miviVel.Video.Management.ViewModels
                 if (_loginManager.Logined)
                 {
                     Logger.WriteLineInfo(string.Format("Begin MainPageViewModel OnLogin "));
-                    LoadLocalDataBeforeShowMainPage();
+                    await LoadLocalDataBeforeShowMainPage();
                     // Marshalled to the main dispatcher because this can run after an await, off
                     // the UI thread.
                     AppManager.Instance.MainDispatcher.Invoke(() =>
@@ -417,7 +418,7 @@ namespace miviVel.Video.Management.ViewModels
         /// <summary>
         /// LoadLocalData BeforeShowMainPage
         /// </summary>
-        public async void LoadLocalDataBeforeShowMainPage()
+        public async Task LoadLocalDataBeforeShowMainPage()
         {
             var tempVideoSettingInfo = await _miviVelClientManager.GetVideoSettingInfoFromServerAsync();
             // A server setting with no StorageProvider is treated the same as no setting at all,
