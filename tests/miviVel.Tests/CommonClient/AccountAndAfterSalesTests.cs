@@ -139,6 +139,23 @@ namespace miviVel.Tests.CommonClient
             Assert.True(next.Locked);
         }
 
+        [Fact]
+        public void WithTheServerDownTheSavedAutoLoginAccountSignsInOffline()
+        {
+            AppManager.Instance.RegisterManager<IUIManager>(new ConsoleUIManager());
+            AppManager.Instance.RegisterManager<ILoginManager>(_login);
+            AppManager.Instance.RegisterManager<IRegisterAccountManager>(new RegisterAccountManager());
+            var page = new LoginPageViewModel { IsAgreePrivacyPolicyChecked = true, AccountName = "doctor", Password = "secret", IsAutoLogin = true };
+            page.LoginCommand.Execute(null);
+            Assert.True(SpinWait.SpinUntil(() => page.Status == LoginPageViewModel.LoginProccessStatus.Success, 10000));
+
+            _server.Dispose();
+            Assert.True(SpinWait.SpinUntil(() => !_cloud.IsConnected, 5000));
+            page.LoginCommand.Execute(null);
+            Assert.True(SpinWait.SpinUntil(() => page.Result == ModalPageResult.Cancel, 5000));
+            Assert.Equal(LoginStatus.OffLineSuccessful, _login.LoginArgs.LoginStatus);
+        }
+
         /// <summary>Runs a page's command and waits until the page is no longer busy with it.</summary>
         private static void Run(BasePageViewModel page, System.Windows.Input.ICommand command)
         {

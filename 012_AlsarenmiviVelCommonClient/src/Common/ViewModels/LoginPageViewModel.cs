@@ -1069,8 +1069,10 @@ namespace Alsaren.miviVel.Common.Client.Common.ViewModels
                             tokenId = _clientConfigurationManager.TokenId;
                        }
 
+                       // TryLogin asks for offline even while connected; the sign-in is offline only
+                       // while there is no connection, as an offline one opens no server session.
                        _loginManager.AccountLogin(processId, AccountName, Password, _platformManager.LoginSource,
-                           IsRemeberPassword, IsAutoLogin, isOffine: false, tokenId: tokenId, authType: IsShowVerificationCode, verifyCode: VerificationCode);
+                           IsRemeberPassword, IsAutoLogin, isOffine: isOffLine && !_miviVelClientManager.IsConnected, tokenId: tokenId, authType: IsShowVerificationCode, verifyCode: VerificationCode);
                    });
             }
             catch (ConnectionTimeoutException cte)
