@@ -3,12 +3,14 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Alsaren.miviVel.Common.Client.Common.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces;
 using Alsaren.miviVel.Common.Client.Managers.Interfaces.Data;
 using Alsaren.miviVel.Common.Client.Managers.Lorvizo;
 using Alsaren.miviVel.Common.Client.Managers.Lorvizo.Measure;
 using Alsaren.miviVel.Common.Client.Managers.miviVelClient;
+using Alsaren.miviVel.Common.Client.Plugins.Lorvizo.ViewModels;
 using Alsaren.miviVel.Protocol.Infrastructures;
 using Alsaren.miviVel.Protocol.Messages.Client.Lorvizo.TerminalDatas;
 using Xunit;
@@ -69,6 +71,22 @@ namespace miviVel.Tests.CommonClient
             Assert.Equal(new[] { true, false }, loading);
 
             Assert.False(CreateCase(new SelfBuiltCaseInfo { Id = "img", AiType = "Breast", ImageData = image }).Success);
+        }
+
+        [Fact]
+        public void DownloadStatusShowsFailedWhenAnItemFailsBesideADownloadedRecord()
+        {
+            AppManager.Instance.RegisterManager<IPlatformManager>(new PlatformManager());
+            var created = CreateCase(new SelfBuiltCaseInfo { Id = "ok", AiType = "Breast", ImageData = new byte[] { 1, 2, 3 } });
+            _records.SelectedExamRecord = (ExamRecord)created.Sender;
+            _examDatas.GetSelectedExamDatasAsync(false).Wait();
+            var status = new DownloadStatusViewModel();
+
+            Assert.NotNull(_examDatas.DownloadAsync(_examDatas.ExamDatas.Single()).Result);
+            Assert.Equal(DownloadState.Downloaded, status.TotalStatus);
+            Assert.Null(_examDatas.DownloadAsync(new ExamData { Id = "missing", ExamRecordId = "R2" }).Result);
+            Assert.Equal(2, status.RecordInfoes.Count);
+            Assert.Equal(DownloadState.DownloadFailed, status.TotalStatus);
         }
 
         [Fact]

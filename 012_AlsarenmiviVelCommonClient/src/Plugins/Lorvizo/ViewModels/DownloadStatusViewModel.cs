@@ -130,9 +130,9 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Lorvizo.ViewModels
             _platformManager.MainDispatcher.Invoke(() =>
             {
                 IsVisible = RecordInfoes.Any();
-                // Failed only when every record has at least one failed file; otherwise the latest
-                // event's state decides, so any non-Downloading event shows Downloaded.
-                if (RecordInfoes.All(x => x.DataInfoes.Any(y => y.FileInfoes.Any(z => z.Status == DownloadState.DownloadFailed))))
+                // Failed while any record has a failed file; otherwise the latest event's state
+                // decides, so any non-Downloading event shows Downloaded.
+                if (RecordInfoes.Any(x => x.DataInfoes.Any(y => y.FileInfoes.Any(z => z.Status == DownloadState.DownloadFailed))))
                 {
                     TotalStatus = DownloadState.DownloadFailed;
                 }
