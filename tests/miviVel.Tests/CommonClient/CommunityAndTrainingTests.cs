@@ -36,6 +36,9 @@ namespace miviVel.Tests.CommonClient
             var page = new GroupListPageViewModel();
             var cell = Assert.Single(page.Groups);
             Assert.Equal(new[] { "doctor", "nurse" }, groups.GroupMembers[cell.Id].Select(m => m.MemberName));
+            var members = new GroupMemberListViewModel(cell.Id);
+            members.FillDatas(groups.GroupMembers[cell.Id]);
+            Assert.Equal(2, members.RowNumber);
 
             cell.DeleteCommand.Execute(null);
             for (var i = 0; i < 100 && page.Groups.Count > 0; i++)

@@ -79,10 +79,9 @@ namespace Alsaren.miviVel.Common.Client.Plugins.Community.ViewModels
                         GroupMembers.Remove(groupMemberBaseViewModel);
                     });   
                 }
-                // RowNumber is only refreshed when something was removed; additions alone leave it
-                // unchanged.
-                RowNumber = GroupMembers.Count;
             }
+            // Refreshed after additions as well as removals, so it always counts the cells.
+            RowNumber = GroupMembers.Count;
 
         }
 
