@@ -302,5 +302,27 @@ namespace miviVel.Tests.Modules
             Assert.Equal("FillCSVFileByRules", error);
             Assert.False(Directory.Exists(Path.Combine(_scanner.UserDir, "OBTables", "GA", "HCT")));
         }
+
+        [Fact]
+        public void WithoutEfwSupportThereAreNoEfwTables()
+        {
+            var settings = Path.Combine(_scanner.UserDir, "NoEfw.ini");
+            Directory.CreateDirectory(_scanner.UserDir);
+            File.WriteAllText(settings, File.ReadAllText(ResourceManager.SettingsFile).Replace("SupportEFW = 1", "SupportEFW = 0"));
+            var shipped = ResourceManager.SettingsFile;
+            ResourceManager.SettingsFile = settings;
+            try
+            {
+                var measure = _scanner.Program.Measure;
+                var obData = new ObstetricDataProvider(measure, new MeasureServiceImpl.MeasuredResults(measure));
+                Assert.Empty(obData.GetTableAuthors(OBTableCategory.EFW));
+                Assert.Empty(obData.GetTableDescriptions(OBTableCategory.EFW, "Hadlock"));
+                Assert.False(obData.TableExists(OBTableCategory.EFW, "Hadlock", "EfwByHadlock1"));
+            }
+            finally
+            {
+                ResourceManager.SettingsFile = shipped;
+            }
+        }
     }
 }

@@ -32,7 +32,7 @@ namespace Alsaren.Modules.MeasureModule.OBGraphs
         private int _selectedFetusIndex;
         private readonly List<OBTable> _cachedOBTables;
 
-        private readonly Dictionary<string, List<OBTableDescription>> _efwTables;
+        private readonly Dictionary<string, List<OBTableDescription>> _efwTables = new Dictionary<string, List<OBTableDescription>>();
         private Dictionary<string, List<OBTableDescription>> _gaTables;
         private Dictionary<string, List<OBTableDescription>> _fgTables;
 
