@@ -324,5 +324,22 @@ namespace miviVel.Tests.Modules
                 ResourceManager.SettingsFile = shipped;
             }
         }
+
+        [Fact]
+        public void ChoosingNoFormulaClearsTheWorkingFormulaArgument()
+        {
+            var meta = _scanner.Program.Measure.WorkingApplication.Modes.SelectMany(m => m.AvailableFolders)
+                .SelectMany(f => f.AvailableItemMetas)
+                .First(m => m.Calculator != null && m.Calculator.AvailableFormulars.Count > 1
+                    && m.Calculator.Args.TryGetItem(MeasureParam.WorkingFormularKey) != null);
+            var param = meta.Calculator.Args.TryGetItem(MeasureParam.WorkingFormularKey);
+            var config = new ConfigItem(meta);
+            var chosen = config.WorkingFormular;
+            config.WorkingFormular = config.SupportFormulars[1];
+            Assert.Equal(config.SupportFormulars[1].Name, param.Value);
+            config.WorkingFormular = null;
+            Assert.Null(param.Value);
+            config.WorkingFormular = chosen;
+        }
     }
 }

@@ -39,14 +39,13 @@ namespace Alsaren.Modules.MeasureModule.Config
             }
             set
             {
-                // Assigning null when WorkingFormularParam exists dereferences the null formula
-                // when the name is written.
+                // Assigning null clears the working formula argument.
                 if (_workingFormular != value)
                 {
                     _workingFormular = value;
                     if (WorkingFormularParam != null)
                     {
-                        WorkingFormularParam.Value = _workingFormular.Name;
+                        WorkingFormularParam.Value = _workingFormular?.Name;
                     }
                 }
             }
@@ -166,8 +165,7 @@ namespace Alsaren.Modules.MeasureModule.Config
                 }
                 if (_supportFormulars.Count > 0 && WorkingFormularParam != null)
                 {
-                    // An unknown stored formula name gives null, which the setter then tries to
-                    // write back.
+                    // An unknown stored formula name gives null, which leaves no working formula.
                     WorkingFormular = _supportFormulars.TryGetItem(WorkingFormularParam.Value);
                 }               
                
