@@ -304,6 +304,21 @@ namespace miviVel.Tests.Modules
         }
 
         [Fact]
+        public void UserTableOfAFactoryAuthorGoesWhenItIsRemoved()
+        {
+            // Hadlock's factory GA tables have no TCD; a user TCD table joins them until it is removed.
+            string error;
+            Assert.True(ImportCsv("TCD", "Hadlock", out error, "1,30,18,20,22,1", "2,34,22,24,26,1"), error);
+            var obData = _scanner.Program.Measure.ObstetricDataProvider;
+            obData.UpdateOBTables();
+            Assert.True(obData.TableExists(OBTableCategory.GA, "Hadlock", "TCD"));
+            Directory.Delete(Path.Combine(_scanner.UserDir, "OBTables", "GA", "TCD"), true);
+            obData.UpdateOBTables();
+            Assert.False(obData.TableExists(OBTableCategory.GA, "Hadlock", "TCD"));
+            Assert.True(obData.TableExists(OBTableCategory.GA, "Hadlock", "BPD"));
+        }
+
+        [Fact]
         public void WithoutEfwSupportThereAreNoEfwTables()
         {
             var settings = Path.Combine(_scanner.UserDir, "NoEfw.ini");

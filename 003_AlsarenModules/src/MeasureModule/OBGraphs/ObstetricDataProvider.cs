@@ -95,8 +95,7 @@ namespace Alsaren.Modules.MeasureModule.OBGraphs
             _fgTables = LoadOBTables(OBTableCategory.FG, tableFolder, TablePriorityEnum.Root);
             // These are shallow copies of the factory dictionaries. UpdateOBTables rebuilds from
             // them each time, so user tables can be merged again without reloading the factory
-            // files. The List values are shared, though, so items appended to a list during a
-            // merge also appear in the root copy.
+            // files.
             _gaRootTables = _gaTables.ToDictionary(x => x.Key, x => x.Value);
             _fgRootTables = _fgTables.ToDictionary(x => x.Key, x => x.Value);
             // UpdateOBTables overwrites _gaTables and _fgTables with the factory tables merged
@@ -568,9 +567,9 @@ namespace Alsaren.Modules.MeasureModule.OBGraphs
 
         private Dictionary<string, List<OBTableDescription>> UpdateOBTables(OBTableCategory category,Dictionary<string, List<OBTableDescription>> rootTablesDict)
         {
-            // The dictionary is copied, but the lists inside it are the same root lists. Add calls
-            // below modify those shared lists.
-            var result = rootTablesDict.ToDictionary(x => x.Key, x => x.Value); //copy root tables
+            // The dictionary and its lists are copied, so the Add calls below leave the root lists
+            // as loaded.
+            var result = rootTablesDict.ToDictionary(x => x.Key, x => new List<OBTableDescription>(x.Value)); //copy root tables
 
             var userDefineRoot =
                 Path.Combine(ServiceManager.UserDefinedPath,
