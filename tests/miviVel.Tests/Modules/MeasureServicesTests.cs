@@ -356,5 +356,12 @@ namespace miviVel.Tests.Modules
             Assert.Null(param.Value);
             config.WorkingFormular = chosen;
         }
+
+        [Fact]
+        public void SectionTypesAreWrittenByTheirOwnNames()
+        {
+            Assert.Equal("Mechanism", MeasureSectionType.Mechanism.ConverterToString());
+            Assert.Equal("Step", MeasureSectionType.Step.ConverterToString());
+        }
     }
 }

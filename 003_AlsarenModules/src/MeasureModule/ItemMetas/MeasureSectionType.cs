@@ -16,8 +16,7 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas {
 
     internal static class MeasureSectionTypeEx {
         /// <summary>
-        /// MeasureSectionType to text. Mechanism and Step have no case and fall into default, so
-        /// they come out as "None".
+        /// MeasureSectionType to text.
         /// </summary>
         public static string ConverterToString(this MeasureSectionType type) {
             switch (type) {
@@ -41,6 +40,10 @@ namespace Alsaren.Modules.MeasureModule.ItemMetas {
                     return "Formular";
                 case MeasureSectionType.Processor:
                     return "Processor";
+                case MeasureSectionType.Mechanism:
+                    return "Mechanism";
+                case MeasureSectionType.Step:
+                    return "Step";
                 default:
                     return "None";
             }   
