@@ -229,6 +229,8 @@ namespace miviVel.Tests.Modules
             Assert.Equal("EfwByHadlock5", fetus.EFWMethod.Name);
             Assert.Equal(Unit.g, fetus.EFW.Unit);
             Assert.Equal(EFWFormulas.Hadlock5(ac.Value, fl.Value, hc.Value, bpd.Value), fetus.EFW.Value, 1);
+            // A fetus with nothing measured yet holds its EFW in grams too.
+            Assert.Equal(Unit.g, new FetusNode(1, measure.GetScanNode()).AvgUsOBInfo.EFW.Unit);
         }
 
         [Fact]

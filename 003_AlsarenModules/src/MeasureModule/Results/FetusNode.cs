@@ -347,7 +347,7 @@ namespace Alsaren.Modules.MeasureModule.Results
                 this._avgTransaction = new ProcessingBreaker(this.DoAvgTransaction);
                 this._avgValues = new NamedList<AvgValue>(this.OnAvgValuesChanged);
                 this._featureNodes = new NamedList<FeatureNode>(this.OnOBFeatureNodesChanged);
-                this._efw = new FloatValue("EFW") { Unit = Unit.MilliMeter, TargetUnit = Unit.MilliMeter };
+                this._efw = new FloatValue("EFW") { Unit = Unit.G, TargetUnit = Unit.G };
                 this._efw.Updated += this.OnEFWUpdated;
 
                 var methodName = string.Empty;
