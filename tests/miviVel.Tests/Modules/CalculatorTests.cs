@@ -1,5 +1,9 @@
+using System.Linq;
+using System.Windows;
 using Alsaren.Infrastructure.Enums;
 using Alsaren.Models.Base.Persistence;
+using Alsaren.Modules.MeasureModule.Items;
+using Alsaren.Modules.MeasureModule.Primitives;
 using Alsaren.Modules.MeasureModule.Results;
 using Xunit;
 
@@ -45,6 +49,19 @@ namespace miviVel.Tests.Modules
         {
             // pi/6 * 4 * 3 * 2 cm.
             AssertValue(_scanner.Measure("Prostate", null, Unit.cm, Unit.cm, 0, 0, 4, 0, 0, 0, 0, 3, 0, 0, 2, 0), "Volume", 12.57, Unit.mL);
+        }
+
+        [Fact]
+        public void EllipsoidVolumeOnAnUncalibratedImageIsInPixels()
+        {
+            // Axes 4 and 2 pixels: pi/6 * 4 * 2 * 2. The feature is set, not drawn: Mono's default
+            // Matrix is not the identity, so dragging the Y axis cannot run here.
+            var top = (TopItem)_scanner.Program.Measure.WorkingApplication.Modes.SelectMany(m => m.AvailableFolders)
+                .SelectMany(f => f.AvailableItems).First(i => i.Name == "Volume");
+            var ellipse = (Ellipse)((IMultiMethodItem)top.AssociatedItem).AvailableMethods["Ellipse"];
+            ellipse.GeoFeature = new EllipseFeature(new Point(0, 0), new Point(4, 0), new Point(2, 1), new Point(2, -1), ellipse, Unit.Pixel, Unit.Pixel);
+            ellipse.Calculator.Calculate();
+            AssertValue(ellipse.GeoFeature, "Volume", 8.38, Unit.CubicPixel);
         }
 
         [Fact]

@@ -224,7 +224,8 @@ namespace Alsaren.Modules.MeasureModule.Primitives
 
             /// <summary>
             /// Ellipsoid volume pi/6 times a times b squared, with the longer axis as a and the
-            /// shorter axis used twice. For example, axes 4 and 2 give about 8.38.
+            /// shorter axis used twice. For example, axes 4 and 2 give about 8.38. The unit is cubic
+            /// pixels for pixel input and cubic centimetres otherwise, as for the area.
             /// </summary>
             protected override void OnCalculate()
             {
@@ -236,7 +237,7 @@ namespace Alsaren.Modules.MeasureModule.Primitives
                     double a = Math.Max(length, width);
                     double b = Math.Min(length, width);
                     double result = Convert.ToDouble(Math.PI) / 6 * a * b * b;
-                    RefItem.GeoFeature.UpdateValue(PrimaryOutput, RoundValue(result, GetResultDigits(PrimaryOutput)), Unit.CubicCentiMeter, true);
+                    RefItem.GeoFeature.UpdateValue(PrimaryOutput, RoundValue(result, GetResultDigits(PrimaryOutput)), RefItem.GeoFeature.XUnit == Unit.Pixel ? Unit.CubicPixel : Unit.CubicCentiMeter, true);
 
                 }
             }

@@ -425,5 +425,8 @@ namespace Alsaren.Infrastructure.Enums
 
         /// <summary>Volume</summary>
         Volume = 83,
+
+        /// <summary>CubicPixel</summary>
+        CubicPixel = 84,
     }
 }
