@@ -229,6 +229,8 @@ namespace miviVel.Tests.Modules
             Assert.Equal("EfwByHadlock5", fetus.EFWMethod.Name);
             Assert.Equal(Unit.g, fetus.EFW.Unit);
             Assert.Equal(EFWFormulas.Hadlock5(ac.Value, fl.Value, hc.Value, bpd.Value), fetus.EFW.Value, 1);
+            // A fetus with nothing measured yet holds its EFW in grams too.
+            Assert.Equal(Unit.g, new FetusNode(1, measure.GetScanNode()).AvgUsOBInfo.EFW.Unit);
         }
 
         [Fact]
@@ -301,6 +303,67 @@ namespace miviVel.Tests.Modules
             Assert.False(ImportCsv("HCT", "Bad", out error, "1,30,18,20,22,1", "2,34,22,,26,1"));
             Assert.Equal("FillCSVFileByRules", error);
             Assert.False(Directory.Exists(Path.Combine(_scanner.UserDir, "OBTables", "GA", "HCT")));
+        }
+
+        [Fact]
+        public void UserTableOfAFactoryAuthorGoesWhenItIsRemoved()
+        {
+            // Hadlock's factory GA tables have no TCD; a user TCD table joins them until it is removed.
+            string error;
+            Assert.True(ImportCsv("TCD", "Hadlock", out error, "1,30,18,20,22,1", "2,34,22,24,26,1"), error);
+            var obData = _scanner.Program.Measure.ObstetricDataProvider;
+            obData.UpdateOBTables();
+            Assert.True(obData.TableExists(OBTableCategory.GA, "Hadlock", "TCD"));
+            Directory.Delete(Path.Combine(_scanner.UserDir, "OBTables", "GA", "TCD"), true);
+            obData.UpdateOBTables();
+            Assert.False(obData.TableExists(OBTableCategory.GA, "Hadlock", "TCD"));
+            Assert.True(obData.TableExists(OBTableCategory.GA, "Hadlock", "BPD"));
+        }
+
+        [Fact]
+        public void WithoutEfwSupportThereAreNoEfwTables()
+        {
+            var settings = Path.Combine(_scanner.UserDir, "NoEfw.ini");
+            Directory.CreateDirectory(_scanner.UserDir);
+            File.WriteAllText(settings, File.ReadAllText(ResourceManager.SettingsFile).Replace("SupportEFW = 1", "SupportEFW = 0"));
+            var shipped = ResourceManager.SettingsFile;
+            ResourceManager.SettingsFile = settings;
+            try
+            {
+                var measure = _scanner.Program.Measure;
+                var obData = new ObstetricDataProvider(measure, new MeasureServiceImpl.MeasuredResults(measure));
+                Assert.Empty(obData.GetTableAuthors(OBTableCategory.EFW));
+                Assert.Empty(obData.GetTableDescriptions(OBTableCategory.EFW, "Hadlock"));
+                Assert.False(obData.TableExists(OBTableCategory.EFW, "Hadlock", "EfwByHadlock1"));
+            }
+            finally
+            {
+                ResourceManager.SettingsFile = shipped;
+            }
+        }
+
+        [Fact]
+        public void ChoosingNoFormulaClearsTheWorkingFormulaArgument()
+        {
+            var meta = _scanner.Program.Measure.WorkingApplication.Modes.SelectMany(m => m.AvailableFolders)
+                .SelectMany(f => f.AvailableItemMetas)
+                .First(m => m.Calculator != null && m.Calculator.AvailableFormulars.Count > 1
+                    && m.Calculator.Args.TryGetItem(MeasureParam.WorkingFormularKey) != null);
+            var param = meta.Calculator.Args.TryGetItem(MeasureParam.WorkingFormularKey);
+            var config = new ConfigItem(meta);
+            var chosen = config.WorkingFormular;
+            config.WorkingFormular = config.SupportFormulars[1];
+            Assert.Equal(config.SupportFormulars[1].Name, param.Value);
+            config.WorkingFormular = null;
+            Assert.Null(param.Value);
+            config.WorkingFormular = chosen;
+        }
+
+        [Fact]
+        public void SectionTypesAreWrittenByTheirOwnNames()
+        {
+            Assert.Equal("Mechanism", MeasureSectionType.Mechanism.ConverterToString());
+            Assert.Equal("Step", MeasureSectionType.Step.ConverterToString());
         }
     }
 }
