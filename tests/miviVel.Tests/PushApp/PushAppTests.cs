@@ -148,6 +148,42 @@ namespace miviVel.Tests.PushApp
         }
 
         [Fact]
+        public void GuestPullFrameOfANewWidthAndHeightReachesListenersAtThatSize()
+        {
+            var player = new global::PushApp.Daniu.GuestSmartPlayer("rtmp://127.0.0.1/live/guest", "guest");
+            try
+            {
+                VideoFrameData received = null;
+                player.VideoFrameReceived += (s, e) => received = e.FrameData;
+                void Send(int width, int height)
+                {
+                    var plane = new byte[width * 4 * height];
+                    var pinned = GCHandle.Alloc(plane, GCHandleType.Pinned);
+                    var frame = Marshal.AllocHGlobal(Marshal.SizeOf<NT_SP_VideoFrame>());
+                    try
+                    {
+                        Marshal.StructureToPtr(new NT_SP_VideoFrame { width_ = width, height_ = height, plane0_ = pinned.AddrOfPinnedObject(), stride0_ = width * 4 }, frame, false);
+                        typeof(global::PushApp.Daniu.GuestSmartPlayer).GetMethod("VideoDataCallback", BindingFlags.Instance | BindingFlags.NonPublic)
+                            .Invoke(player, new object[] { IntPtr.Zero, IntPtr.Zero, 0u, frame });
+                    }
+                    finally
+                    {
+                        Marshal.FreeHGlobal(frame);
+                        pinned.Free();
+                    }
+                }
+                Send(2, 2);
+                // The stream changes both its width and its height.
+                Send(4, 3);
+                Assert.Equal(new[] { 4, 3, 48 }, new[] { received.Width, received.Height, received.Data.Length });
+            }
+            finally
+            {
+                player.Dispose();
+            }
+        }
+
+        [Fact]
         public void GuestFrameWithAPaddedStrideCopiesEachRowIntoTheFrameBuffer()
         {
             var player = new SmartPlayer(new GuestInfo("rtmp://127.0.0.1/live/guest|2|2"), "guest");

@@ -352,8 +352,8 @@ namespace PushApp.Daniu
 				_videoFrameData.Data = _frameBuffer;
 			}
 
-			// The wrapper is created once and then reused for every frame after that.
-			if (_customFrame == null || _customFrame.FrameData == null)
+			// The wrapper is reused for every frame until the frame object above is replaced.
+			if (_customFrame == null || _customFrame.FrameData != _videoFrameData)
 				_customFrame = new CustomFrameData(ProviderTypes, _videoFrameData);
 			VideoFrameReceived?.Invoke(this, _customFrame);
 		}
