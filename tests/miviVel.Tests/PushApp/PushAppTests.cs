@@ -148,6 +148,33 @@ namespace miviVel.Tests.PushApp
         }
 
         [Fact]
+        public void CommandPipeWaitsForTheNextClientOnceItsClientCloses()
+        {
+            // A byte-mode pipe stands for the message-mode one, as in the test above. The server is
+            // left open: the receive thread keeps waiting on it for a further client, until the test
+            // host aborts it and Mono's WaitForPipeDrain fails its "Error" reply.
+            var name = "pushapp-test-" + Guid.NewGuid().ToString("N");
+            var manager = (PipeServerManager)FormatterServices.GetUninitializedObject(typeof(PipeServerManager));
+            var server = new NamedPipeServerStream(name, PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous);
+            var fields = BindingFlags.Instance | BindingFlags.NonPublic;
+            typeof(PipeServerManager).GetField("_messagePipeServer", fields).SetValue(manager, server);
+            typeof(PipeServerManager).GetField("_receiveData", fields).SetValue(manager, new byte[65535]);
+            var receive = typeof(PipeServerManager).GetMethod("ReceiveCommandThreadPrc", fields);
+            new Thread(() => { try { receive.Invoke(manager, null); } catch (Exception) { } }) { IsBackground = true }.Start();
+            using (var first = new NamedPipeClientStream(".", name, PipeDirection.InOut))
+            {
+                first.Connect(5000);
+                Assert.True(SpinWait.SpinUntil(() => server.IsConnected, 5000));
+            }
+            Assert.True(SpinWait.SpinUntil(() => !server.IsConnected, 5000));
+            using (var second = new NamedPipeClientStream(".", name, PipeDirection.InOut))
+            {
+                second.Connect(5000);
+                Assert.True(SpinWait.SpinUntil(() => server.IsConnected, 5000));
+            }
+        }
+
+        [Fact]
         public void GuestPullFrameOfANewWidthAndHeightReachesListenersAtThatSize()
         {
             var player = new global::PushApp.Daniu.GuestSmartPlayer("rtmp://127.0.0.1/live/guest", "guest");

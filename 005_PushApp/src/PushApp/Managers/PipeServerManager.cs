@@ -97,8 +97,8 @@ namespace PushApp.Managers
         }
 
         /// <summary>
-        /// Blocks for exactly one client, then loops on reads until the pipe can no longer be read;
-        /// there is no second WaitForConnection, so a reconnecting client is not served.
+        /// Blocks for a client, then loops on reads until the pipe can no longer be read; when the
+        /// client closes its end, the pipe is disconnected and waits for the next client.
         /// </summary>
         private void ReceiveCommandThreadPrc()
         {
@@ -107,13 +107,18 @@ namespace PushApp.Managers
             {
                 try
                 {
-                    // A return of 0 means nothing was read and no reply is sent for that pass.
+                    // A return of 0 means the client closed its end; no reply is sent for that pass.
                     var read = _messagePipeServer.Read(_receiveData, 0, _receiveData.Length);
                     if (read > 0)
                     {
                         var msg = UTF8Encoding.UTF8.GetString(_receiveData, 0, read);
                         PushLogger.WriteLineInfo("[PipeServerManager] ReceiveCmd:" + msg);
                         HandleCommand(msg);
+                    }
+                    else
+                    {
+                        _messagePipeServer.Disconnect();
+                        _messagePipeServer.WaitForConnection();
                     }
                 }
                 catch (Exception ex)
