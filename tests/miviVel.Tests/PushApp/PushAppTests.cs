@@ -148,6 +148,69 @@ namespace miviVel.Tests.PushApp
         }
 
         [Fact]
+        public void CommandPipeWaitsForTheNextClientOnceItsClientCloses()
+        {
+            // A byte-mode pipe stands for the message-mode one, as in the test above. The server is
+            // left open: the receive thread keeps waiting on it for a further client, until the test
+            // host aborts it and Mono's WaitForPipeDrain fails its "Error" reply.
+            var name = "pushapp-test-" + Guid.NewGuid().ToString("N");
+            var manager = (PipeServerManager)FormatterServices.GetUninitializedObject(typeof(PipeServerManager));
+            var server = new NamedPipeServerStream(name, PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous);
+            var fields = BindingFlags.Instance | BindingFlags.NonPublic;
+            typeof(PipeServerManager).GetField("_messagePipeServer", fields).SetValue(manager, server);
+            typeof(PipeServerManager).GetField("_receiveData", fields).SetValue(manager, new byte[65535]);
+            var receive = typeof(PipeServerManager).GetMethod("ReceiveCommandThreadPrc", fields);
+            new Thread(() => { try { receive.Invoke(manager, null); } catch (Exception) { } }) { IsBackground = true }.Start();
+            using (var first = new NamedPipeClientStream(".", name, PipeDirection.InOut))
+            {
+                first.Connect(5000);
+                Assert.True(SpinWait.SpinUntil(() => server.IsConnected, 5000));
+            }
+            Assert.True(SpinWait.SpinUntil(() => !server.IsConnected, 5000));
+            using (var second = new NamedPipeClientStream(".", name, PipeDirection.InOut))
+            {
+                second.Connect(5000);
+                Assert.True(SpinWait.SpinUntil(() => server.IsConnected, 5000));
+            }
+        }
+
+        [Fact]
+        public void GuestPullFrameOfANewWidthAndHeightReachesListenersAtThatSize()
+        {
+            var player = new global::PushApp.Daniu.GuestSmartPlayer("rtmp://127.0.0.1/live/guest", "guest");
+            try
+            {
+                VideoFrameData received = null;
+                player.VideoFrameReceived += (s, e) => received = e.FrameData;
+                void Send(int width, int height)
+                {
+                    var plane = new byte[width * 4 * height];
+                    var pinned = GCHandle.Alloc(plane, GCHandleType.Pinned);
+                    var frame = Marshal.AllocHGlobal(Marshal.SizeOf<NT_SP_VideoFrame>());
+                    try
+                    {
+                        Marshal.StructureToPtr(new NT_SP_VideoFrame { width_ = width, height_ = height, plane0_ = pinned.AddrOfPinnedObject(), stride0_ = width * 4 }, frame, false);
+                        typeof(global::PushApp.Daniu.GuestSmartPlayer).GetMethod("VideoDataCallback", BindingFlags.Instance | BindingFlags.NonPublic)
+                            .Invoke(player, new object[] { IntPtr.Zero, IntPtr.Zero, 0u, frame });
+                    }
+                    finally
+                    {
+                        Marshal.FreeHGlobal(frame);
+                        pinned.Free();
+                    }
+                }
+                Send(2, 2);
+                // The stream changes both its width and its height.
+                Send(4, 3);
+                Assert.Equal(new[] { 4, 3, 48 }, new[] { received.Width, received.Height, received.Data.Length });
+            }
+            finally
+            {
+                player.Dispose();
+            }
+        }
+
+        [Fact]
         public void GuestFrameWithAPaddedStrideCopiesEachRowIntoTheFrameBuffer()
         {
             var player = new SmartPlayer(new GuestInfo("rtmp://127.0.0.1/live/guest|2|2"), "guest");
