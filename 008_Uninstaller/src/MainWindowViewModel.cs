@@ -220,13 +220,13 @@ namespace Uninstaller
                 // is neither counted nor deleted.
                 var totalCountInCurrentDir = filesInCurrentDir.Length + directoryInCurrentDir.Length;
                 var currentCountInCurrentDir = 0; // 删除进度
-                if (IsCarotid)
+                // 对颈动脉存放患者文件进行处理
+                string vCarotidPatientsRootDir = Path.Combine(Path.GetPathRoot(rootDir), "Alsaren.MiviVel"); // 患者资料目录
+                // Patient data lives at the root of the install drive, so an install on D:
+                // uses D:\Alsaren.MiviVel. An install without that folder has no patient data to
+                // remove.
+                if (IsCarotid && Directory.Exists(vCarotidPatientsRootDir))
                 {
-                    // 对颈动脉存放患者文件进行处理
-                    string vCarotidPatientsRootDir = Path.Combine(Path.GetPathRoot(rootDir), "Alsaren.MiviVel"); // 患者资料目录
-                    // Patient data lives at the root of the install drive, so an install on D:
-                    // uses D:\Alsaren.MiviVel. If that folder is absent, GetFiles throws and the
-                    // uninstall fails.
                     string[] vCarotidPatientFileInfos = Directory.GetFiles(vCarotidPatientsRootDir, "*.*", SearchOption.AllDirectories);
                     string[] directory = Directory.GetDirectories(vCarotidPatientsRootDir, "*.*", SearchOption.AllDirectories);
                     totalCountInCurrentDir += vCarotidPatientFileInfos.Length + directory.Length;
