@@ -550,9 +550,9 @@ namespace Alsaren.miviVel.Common.Client.Plugins.RemoteDiagnosis.ViewModels
                     OnPropertyChanged(() => IfShowStartTip);
                 }
 
-                // Central hospital means the account has any lower hospitals; this reads
-                // HospitalInfo without a null check.
-                if (_accountManager.CurrentAccountDetail?.HospitalInfo.LowerHospitals.Count() > 0)
+                // Central hospital means the account has any lower hospitals; an account without
+                // hospital info is not one.
+                if (_accountManager.CurrentAccountDetail?.HospitalInfo?.LowerHospitals.Count() > 0)
                 {
                     IsCentralHospital = true;
                     OnPropertyChanged(() => IsCentralHospital);
