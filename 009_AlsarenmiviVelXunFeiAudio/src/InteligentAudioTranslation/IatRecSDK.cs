@@ -82,7 +82,7 @@ namespace Alsaren.miviVel.XunFeiAudio.InteligentAudioTranslation
 
         /// <summary>
         /// Each call makes a new file name and recorder, but the websocket is reused if one already
-        /// exists; errors are only written to the console.
+        /// exists; an error is written to the console, leaves the state stopped and is thrown on.
         /// </summary>
         public void start()
         {
@@ -131,6 +131,8 @@ namespace Alsaren.miviVel.XunFeiAudio.InteligentAudioTranslation
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                _stopRecord = true;
+                throw;
             }
         }
 

@@ -107,5 +107,16 @@ namespace miviVel.Tests.XunFeiAudio
             Assert.Equal(-1, answers.Single().code);
             Assert.Equal("WebSocket fall", answers.Single().message);
         }
+
+        [Fact]
+        public void StartWithNoMatchingCaptureDeviceFailsAndStaysStopped()
+        {
+            var sdk = new IatRecSDK(new Dictionary<string, object>(), new Dictionary<string, object>(), new Dictionary<string, object>(),
+                "ws://localhost/v2/iat", "no-such-device");
+
+            Assert.ThrowsAny<Exception>(() => sdk.start());
+            // IsRec is true while stopped.
+            Assert.True(sdk.IsRec);
+        }
     }
 }
