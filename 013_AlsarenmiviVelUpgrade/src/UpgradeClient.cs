@@ -141,6 +141,10 @@ namespace Alsaren.miviVel.Upgrade
                                         upgradeFileInfoDic.Count);
                                 }
                             }
+                            else
+                            {
+                                throw new NetWorkException("Download upgrade file failed: " + tempFilePath);
+                            }
                         }
                         catch (Exception e)
                         {

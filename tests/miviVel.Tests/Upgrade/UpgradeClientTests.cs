@@ -55,6 +55,12 @@ namespace miviVel.Tests.Upgrade
                     client.RunUpgrade(new Dictionary<string, UpgradeFileInfo> { [@"RootPath\UpgradeJob\evil.txt"] = new UpgradeFileInfo() }, null, logs.Add);
                     Assert.Single(logs);
                     Assert.False(File.Exists(Path.Combine(Base, "evil.txt")));
+
+                    // With the server gone, a file that can't be fetched is logged, not skipped.
+                    server.Dispose();
+                    logs.Clear();
+                    client.RunUpgrade(new Dictionary<string, UpgradeFileInfo> { [@"RootPath\UpgradeJob\gone.txt"] = new UpgradeFileInfo() }, null, logs.Add);
+                    Assert.Single(logs);
                 }
             }
             finally
