@@ -50,8 +50,9 @@ namespace Alsaren.miviVel.ReportGenerator
                 {
                     var rowNum = rowCells.Key;
                     // When the table sits in a header, the header height shrinks by the removed
-                    // row's height, so the header keeps matching the rows that remain.
-                    if (document.HeaderHeight.HasValue && isInHeader)
+                    // row's set height, so the header keeps matching the rows that remain; a row
+                    // of auto height leaves it as it is.
+                    if (document.HeaderHeight.HasValue && isInHeader && !double.IsNaN(table.RowDefinitions[rowNum].Height))
                     {
                         document.HeaderHeight -= (float)table.RowDefinitions[rowNum].Height;
                     }

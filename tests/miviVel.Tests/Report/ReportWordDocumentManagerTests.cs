@@ -79,6 +79,20 @@ namespace miviVel.Tests.Report
             {
                 Assert.Single(docx.MainDocumentPart.Document.Body.Elements<Table>().Single().Elements<TableRow>());
             }
+
+            // In a header of fixed height, a dropped row of auto height leaves the header's height.
+            reportInfo.Template.HeaderHeight = 60;
+            var header = new RTTable();
+            header.SetCells(2, 1);
+            header.RowDefinitions[1].Height = double.NaN;
+            header.GetCell(0, 0).AddBlock(new Alsaren.miviVel.Report.Models.Paragraph());
+            header.GetCell(1, 0).AddBlock(new RTTable { Tag = nested.Tag });
+            ((ReportTemplateDocument)reportInfo.Template).AddHeaderBlock(header);
+            using (var docx = Open(ReportWordDocumentManager.GetGenerateWordDocument(reportInfo)))
+            {
+                var row = docx.MainDocumentPart.HeaderParts.Single().Header.Elements<Table>().First().Elements<TableRow>().First();
+                Assert.Equal(55u * 20, row.TableRowProperties.GetFirstChild<TableRowHeight>().Val.Value);
+            }
         }
 
         [Fact]
