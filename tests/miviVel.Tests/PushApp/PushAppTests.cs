@@ -96,6 +96,16 @@ namespace miviVel.Tests.PushApp
             Assert.Equal(540, screen.region_.height_);
             PushManager.Instance.ChangeImageRate(0.5);
             Assert.Equal(270, publisher.Layers[2].region_.height_);
+            // A camera in a left corner sits at the picture's left edge (240 to 720 at half size),
+            // one in a right corner at its right edge.
+            CommonConfig.CameraResolution = new System.Drawing.Size(1280, 720);
+            CommonConfig.PushConfig.CameraDeviceId = "standin-camera";
+            PushManager.Instance.EnableCamera = true;
+            PushManager.Instance.ChangeRegion(CameraRegion.UpperLeft);
+            Assert.Equal(240, publisher.Layers[5].region_.x_);
+            PushManager.Instance.ChangeRegion(CameraRegion.LowerRight);
+            Assert.Equal(720 - 120, publisher.Layers[5].region_.x_);
+            PushManager.Instance.EnableCamera = false;
             PushManager.Instance.EnableScreen = false;
             Assert.Equal(0, publisher.Layers[2].enable_);
 

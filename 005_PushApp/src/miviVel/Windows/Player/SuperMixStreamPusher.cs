@@ -853,19 +853,19 @@ namespace miviVel.Windows.Player
                         switch (_cameraRegionSide)
                         {
                             case CameraRegion.UpperLeft:
-                            left = (int)((OutputWidth - _pushImageRate * OutputWidth) / 2 + (OutputWidth - width) * _pushImageRate);
+                            left = (int)((OutputWidth - _pushImageRate * OutputWidth) / 2);
                             top = (int)((OutputHeight - _pushImageRate * OutputHeight) / 2);
                             break;
                             case CameraRegion.LowerLeft:
-                            left = (int)((OutputWidth - _pushImageRate * OutputWidth) / 2 + (OutputWidth - width) * _pushImageRate);
+                            left = (int)((OutputWidth - _pushImageRate * OutputWidth) / 2);
                             top = (int)((OutputHeight - _pushImageRate * OutputHeight) / 2 + (OutputHeight - height) * _pushImageRate);
                             break;
                             case CameraRegion.UpperRight:
-                            left = (int)((OutputWidth - _pushImageRate * OutputWidth) / 2);
+                            left = (int)((OutputWidth - _pushImageRate * OutputWidth) / 2 + (OutputWidth - width) * _pushImageRate);
                             top = (int)((OutputHeight - _pushImageRate * OutputHeight) / 2);
                             break;
                             case CameraRegion.LowerRight:
-                            left = (int)((OutputWidth - _pushImageRate * OutputWidth) / 2);
+                            left = (int)((OutputWidth - _pushImageRate * OutputWidth) / 2 + (OutputWidth - width) * _pushImageRate);
                             top = (int)((OutputHeight - _pushImageRate * OutputHeight) / 2 + (OutputHeight - height) * _pushImageRate);
                             break;
                             case CameraRegion.BottomRight:
