@@ -29,5 +29,10 @@ namespace NT
         /// region.
         /// </summary>
         public Dictionary<int, NT_PB_LayerBaseConfig> Layers { get; } = new Dictionary<int, NT_PB_LayerBaseConfig>();
+
+        /// <summary>
+        /// The layer index of each picture posted with NT_PB_PostLayerImage, in order.
+        /// </summary>
+        public List<int> PostedLayers { get; } = new List<int>();
     }
 }

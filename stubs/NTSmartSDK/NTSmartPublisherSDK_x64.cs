@@ -237,7 +237,7 @@ namespace NT
             {
                 return Failed;
             }
-            return WithLayer(handle, index, (p, layer) => { });
+            return WithLayer(handle, index, (p, layer) => p.PostedLayers.Add(index));
         }
 
         /// <summary>

@@ -117,6 +117,34 @@ namespace miviVel.Tests.PushApp
         }
 
         [Fact]
+        public void ChangingTheAudioDeviceRestartsThePushWithItsBackgroundImage()
+        {
+            SuperMixStreamPusher.Init();
+            var background = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png");
+            using (var bitmap = new System.Drawing.Bitmap(4, 4))
+            {
+                bitmap.Save(background);
+            }
+            var url = "rtmp://localhost/live/" + Guid.NewGuid().ToString("N");
+            CommonConfig.PushConfig.Url = url;
+            CommonConfig.PushConfig.BackgroundPath = background;
+            PushManager.Instance.Init();
+            PushManager.Instance.StartPusher();
+            Func<NTPublisherState, bool> hasBackground = p => { lock (p) { return p.PostedLayers.Contains(1); } };
+            var first = NTSmartPublisherSDK_x64.Publishers.Values.Single(p => p.Url == url);
+            Assert.True(SpinWait.SpinUntil(() => hasBackground(first), 5000));
+
+            PushManager.Instance.ChangeAudioIndex(CommonConfig.PushConfig.AudioDeviceIndex + 1, CommonConfig.PushConfig.Mode);
+            var publisher = NTSmartPublisherSDK_x64.Publishers.Values.Single(p => p.Url == url);
+            Assert.NotSame(first, publisher);
+            Assert.True(publisher.IsPublishing);
+            Assert.True(SpinWait.SpinUntil(() => hasBackground(publisher), 5000));
+            PushManager.Instance.StopPusher();
+            CommonConfig.PushConfig.BackgroundPath = null;
+            File.Delete(background);
+        }
+
+        [Fact]
         public void CameraDeviceIdCommandStartsTheNewCameraAtItsOwnSize()
         {
             CmdParseHelper.ParseCommand(new[] { "/p:cid=standin-camera" });

@@ -1335,6 +1335,7 @@ namespace miviVel.Windows.Player
                 InitPusher(index, mode);
                 SetLayers();
                 SetBackgroundImage(_backgroundImageFilePath);
+                SetBackgroundPath(_backgroundImageFilePath);
                 UpdateRegion();
                 EnablePreview = true;
                 Start();
