@@ -343,11 +343,11 @@ namespace Alsaren.miviVel.ReportGenerator
                 }
                 else
                 {
-                    // A hidden table in a fixed-height header gives its row heights back, so the
-                    // header row gets smaller.
+                    // A hidden table in a fixed-height header gives its set row heights back, so
+                    // the header row gets smaller; rows of auto height give nothing.
                     if (reportInfo.Template.HeaderHeight != null && EntityHelper.IsInHeader(textBody))
                     {
-                        reportInfo.Template.HeaderHeight -= table.RowDefinitions.Sum(x => x.Height);
+                        reportInfo.Template.HeaderHeight -= table.RowDefinitions.Where(x => !double.IsNaN(x.Height)).Sum(x => x.Height);
                     }
                 }
                 return;

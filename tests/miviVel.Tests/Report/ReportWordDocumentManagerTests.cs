@@ -80,7 +80,8 @@ namespace miviVel.Tests.Report
                 Assert.Single(docx.MainDocumentPart.Document.Body.Elements<Table>().Single().Elements<TableRow>());
             }
 
-            // In a header of fixed height, a dropped row of auto height leaves the header's height.
+            // In a header of fixed height, a dropped row or hidden table of auto height leaves the
+            // header's height.
             reportInfo.Template.HeaderHeight = 60;
             var header = new RTTable();
             header.SetCells(2, 1);
@@ -88,6 +89,10 @@ namespace miviVel.Tests.Report
             header.GetCell(0, 0).AddBlock(new Alsaren.miviVel.Report.Models.Paragraph());
             header.GetCell(1, 0).AddBlock(new RTTable { Tag = nested.Tag });
             ((ReportTemplateDocument)reportInfo.Template).AddHeaderBlock(header);
+            var hidden = new RTTable { Tag = nested.Tag };
+            hidden.SetCells(1, 1);
+            hidden.RowDefinitions[0].Height = double.NaN;
+            ((ReportTemplateDocument)reportInfo.Template).AddHeaderBlock(hidden);
             using (var docx = Open(ReportWordDocumentManager.GetGenerateWordDocument(reportInfo)))
             {
                 var row = docx.MainDocumentPart.HeaderParts.Single().Header.Elements<Table>().First().Elements<TableRow>().First();
